@@ -1,0 +1,10 @@
+namespace GalleTor.Revit.Extentions.BIDGUI.CommandManager
+{
+    public class ContextualMenu
+    {
+        public ContextualMenu()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace GalleTor.Revit.Extentions.BIDGUI.Interfaces
+{
+    public interface ITreeViewController
+    {
+        void UpdateTree();
+    }
+}

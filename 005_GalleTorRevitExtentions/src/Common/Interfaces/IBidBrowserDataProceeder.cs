@@ -1,0 +1,12 @@
+using GalleTor.ElementExtentions;
+using System.Collections.Generic;
+using System.Data;
+
+namespace GalleTor.Revit.Extentions.Common.Interfaces
+{
+    public interface IBidBrowserDataProceeder
+    {
+        void PrepareBidBrowserData(DataTable dt,
+            ref Dictionary<string, ParameterInfo> allParameters);
+    }
+}

@@ -1,0 +1,9 @@
+using GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers;
+
+namespace GalleTor.Revit.Extentions.Common.Interfaces
+{
+     public interface IBidBrowserSortFilter2
+    {
+        SortFilterController2 SortFilterController { get; set; }
+    }
+}

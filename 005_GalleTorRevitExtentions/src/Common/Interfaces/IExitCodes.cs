@@ -1,0 +1,7 @@
+namespace GalleTor.Revit.Extentions.Common.Interfaces
+{
+    public interface IExitCodes
+    {
+        void CloseDataRefresh();
+    }
+}

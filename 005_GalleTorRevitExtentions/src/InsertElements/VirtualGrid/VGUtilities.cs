@@ -1,0 +1,3 @@
+namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
+{
+}

@@ -1,0 +1,8 @@
+namespace Tallenex.Revit.CutOpeningPro.OpeningUtils
+{
+    public enum JoineryType
+    {
+        None = 0,
+        Auto = 1
+    };
+}
