@@ -6,6 +6,7 @@ using GalleTor.VentmasterImporter.UI.Base;
 using GalleTor.VentmasterImporter.UI.View;
 using GalleTor.VentmasterImporter.UI.ViewModel;
 using Autodesk.Revit.UI;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace GalleTor.VentmasterImporter.Starts
@@ -28,10 +29,20 @@ namespace GalleTor.VentmasterImporter.Starts
                 return Result.Failed;
             }
 
-            InsertAhuView view = new InsertAhuView(new InsertAhuViewModel(new VentmasterApplicationService()));
-            view.ShowDialog();
+            ShowInsertAhuView();
 
             return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// The WPF dialog is kept in a method of its own, so the check above also runs where WPF
+        /// cannot be loaded.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ShowInsertAhuView()
+        {
+            InsertAhuView view = new InsertAhuView(new InsertAhuViewModel(new VentmasterApplicationService()));
+            view.ShowDialog();
         }
     }
 }

@@ -8,6 +8,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace GalleTor.VentmasterImporter.Starts
@@ -80,9 +81,8 @@ namespace GalleTor.VentmasterImporter.Starts
                     if (started && File.Exists(filePathParam.AsString()))
                     {
                         var ahus = oDataService.GetData(filePathParam.AsString());
-                        if (ahus != null)
+                        if (ahus != null && ahus.Select(ahu => ahu.LoadAhuFamily(uiApp, filePathParam.AsString())).ToList().All(f => f != null))
                         {
-                            ahus.ForEach(ahu => ahu.LoadAhuFamily(uiApp, filePathParam.AsString()));
                             result = Result.Succeeded;
                         }
                     }

@@ -90,7 +90,7 @@ namespace GalleTor.VentmasterImporter.Service.DataService
         #region Public Methods
 
         /// <summary>
-        /// Each .xml entry becomes one AhuData whose DXF is assumed to share the entry's base name.
+        /// Each .xml entry becomes one AhuData whose DXF is assumed to lie beside it under the same base name.
         /// Any failure to open or deserialize returns null for the whole archive rather than a
         /// partial list. The extension comparison is case-sensitive, so ".XML" entries are skipped.
         /// </summary>
@@ -108,7 +108,7 @@ namespace GalleTor.VentmasterImporter.Service.DataService
                     foreach (var entry in entries)
                     {
                         AhuData aHU = (AhuData)reader.Deserialize(entry.Open());
-                        aHU.DxfName = Path.GetFileNameWithoutExtension(entry.Name) + ".dxf";
+                        aHU.DxfName = Path.ChangeExtension(entry.FullName, ".dxf");
                         data.Add(aHU);
                     }
                 }
@@ -156,6 +156,7 @@ namespace GalleTor.VentmasterImporter.Service.DataService
                     finalDxfPath = targetPath;
                     // Overwrites any existing file of the same name in that folder, and that file
                     // is deleted again in finally.
+                    Directory.CreateDirectory(Path.GetDirectoryName(finalDxfPath));
                     entry.ExtractToFile(finalDxfPath, true);
                 }
 

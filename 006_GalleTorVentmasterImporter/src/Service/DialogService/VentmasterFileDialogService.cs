@@ -1,4 +1,3 @@
-using GalleTor.VentmasterImporter.Messages;
 using System;
 using System.IO;
 using System.Linq;

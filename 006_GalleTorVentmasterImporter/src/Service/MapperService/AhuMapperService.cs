@@ -2,9 +2,10 @@ using GalleTor.VentmasterImporter.Model;
 using GalleTor.VentmasterImporter.Model.Enums;
 using GalleTor.VentmasterImporter.Service.DataService;
 using Autodesk.Revit.DB;
-using GalleTor.VentmasterImporter.Model.Interfaces;
+using GalleTor.Revit.UnitUtilities;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using GalleTor.VentmasterImporter.Utilities;
@@ -73,7 +74,7 @@ namespace GalleTor.VentmasterImporter.Service.MapperService
 
         /// <summary>
         /// Returns null as soon as any token fails to parse. Double spaces give an empty token, so
-        /// "10  20" yields null rather than [10, 20]. Parsing follows the current culture.
+        /// "10  20" yields null rather than [10, 20]. Numbers are read with a dot, whatever the culture.
         /// </summary>
         private List<double> MapStringToNumList(string text, char seperator)
         {
@@ -82,7 +83,7 @@ namespace GalleTor.VentmasterImporter.Service.MapperService
             foreach (var str in strs)
             {
                 double num = 0.0;
-                if (double.TryParse(str, out num))
+                if (double.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out num))
                     numArr.Add(num);
                 else
                     return null;
@@ -129,7 +130,7 @@ namespace GalleTor.VentmasterImporter.Service.MapperService
 
             // A price that is missing or will not parse stays 0 instead of failing the import.
             double price = 0;
-            double.TryParse(GetPropertyData<Price>(ahuPropData).Value, out price);
+            double.TryParse(GetPropertyData<Price>(ahuPropData).Value, NumberStyles.Float, CultureInfo.InvariantCulture, out price);
             result.Price = price;
 
             result.Height = height.Value;

@@ -1,0 +1,144 @@
+// Stand-in for the Revit API (Element, ElementType, Category, Location): elements of the in-memory
+// document, each with an id, a category, a type, parameters and a location.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class Element
+    {
+        internal readonly List<Parameter> parameters = new List<Parameter>();
+        internal BuiltInCategory categoryId = BuiltInCategory.INVALID;
+        string name = "";
+
+        public Document Document { get; internal set; }
+        public ElementId Id { get; internal set; } = ElementId.InvalidElementId;
+        public bool IsValidObject => Document != null && Document.GetElement(Id) == this;
+        public Category Category => categoryId == BuiltInCategory.INVALID ? null : Category.Get(categoryId);
+        public ElementId LevelId { get; internal set; } = ElementId.InvalidElementId;
+        public Location Location { get; internal set; }
+        internal ElementId typeId = ElementId.InvalidElementId;
+
+        public virtual string Name
+        {
+            get => name;
+            set { Document?.CheckModifiable(); name = value; }
+        }
+
+        public ElementId GetTypeId() => typeId;
+        public ParameterSet Parameters => new ParameterSet(parameters);
+        public Parameter get_Parameter(BuiltInParameter parameterId) =>
+            parameters.FirstOrDefault(p => p.Definition is InternalDefinition d && d.BuiltInParameter == parameterId);
+        public Parameter get_Parameter(Guid guid) =>
+            parameters.FirstOrDefault(p => p.Definition is ExternalDefinition d && d.GUID == guid);
+        public Parameter LookupParameter(string name) => parameters.FirstOrDefault(p => p.Definition.Name == name);
+        public IList<Parameter> GetParameters(string name) => parameters.Where(p => p.Definition.Name == name).ToList();
+
+        /// <summary>Adds a parameter the way Revit's element kinds carry them; not part of Revit's API.</summary>
+        internal Parameter AddParameter(Definition definition, StorageType storageType, object value = null)
+        {
+            var p = new Parameter(this, definition, storageType) { value = value };
+            parameters.Add(p);
+            return p;
+        }
+
+        internal Parameter AddBuiltIn(BuiltInParameter bip, string name, StorageType storageType, object value = null) =>
+            get_Parameter(bip) ?? AddParameter(new InternalDefinition(name, bip), storageType, value);
+
+        internal virtual void Save(XElement x)
+        {
+            x.SetAttributeValue("id", Id.IntegerValue);
+            x.SetAttributeValue("class", GetType().Name);
+            if (categoryId != BuiltInCategory.INVALID) x.SetAttributeValue("category", categoryId);
+            x.SetAttributeValue("name", name);
+            if (typeId != ElementId.InvalidElementId) x.SetAttributeValue("type", typeId.IntegerValue);
+            if (LevelId != ElementId.InvalidElementId) x.SetAttributeValue("level", LevelId.IntegerValue);
+            Location?.Save(x);
+            foreach (var p in parameters)
+                x.Add(ModelXml.SaveParameter(p));
+        }
+
+        internal virtual void Load(XElement x)
+        {
+            Id = new ElementId((int)x.Attribute("id"));
+            if (x.Attribute("category") != null) categoryId = (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), (string)x.Attribute("category"));
+            name = (string)x.Attribute("name") ?? "";
+            typeId = new ElementId((int?)x.Attribute("type") ?? -1);
+            LevelId = new ElementId((int?)x.Attribute("level") ?? -1);
+            Location = Location.Read(x);
+            foreach (var px in x.Elements("Param"))
+                parameters.Add(ModelXml.LoadParameter(this, px));
+        }
+    }
+
+    public class ElementType : Element { }
+
+    public class Category
+    {
+        static readonly Dictionary<BuiltInCategory, string> names = new Dictionary<BuiltInCategory, string>
+        {
+            { BuiltInCategory.OST_GenericModel, "Generic Models" },
+            { BuiltInCategory.OST_MechanicalEquipment, "Mechanical Equipment" },
+            { BuiltInCategory.OST_ImportObjectStyles, "Imports in Families" },
+            { BuiltInCategory.OST_CLines, "Reference Planes" },
+            { BuiltInCategory.OST_DuctConnector, "Duct Connectors" },
+            { BuiltInCategory.OST_PipeConnections, "Pipe Connectors" },
+        };
+
+        Category(BuiltInCategory id) { Id = new ElementId(id); Name = names.TryGetValue(id, out var n) ? n : id.ToString().Replace("OST_", ""); }
+
+        public ElementId Id { get; }
+        public string Name { get; }
+        public static Category Get(BuiltInCategory id) => new Category(id);
+        public override bool Equals(object obj) => obj is Category c && c.Id == Id;
+        public override int GetHashCode() => Id.GetHashCode();
+    }
+
+    public class Categories
+    {
+        public Category this[BuiltInCategory categoryId] => Category.Get(categoryId);
+    }
+
+    public class Settings
+    {
+        public Categories Categories { get; } = new Categories();
+    }
+
+    public abstract class Location
+    {
+        internal abstract void Save(XElement x);
+
+        internal static Location Read(XElement x)
+        {
+            var p = x.Element("Point");
+            if (p != null)
+                return new LocationPoint(ModelXml.ReadXYZ(p), (double?)p.Attribute("rotation") ?? 0);
+            var c = x.Element("Curve");
+            return c != null ? new LocationCurve(ModelXml.ReadCurve(c)) : null;
+        }
+    }
+
+    public class LocationPoint : Location
+    {
+        internal LocationPoint(XYZ point, double rotation) { Point = point; Rotation = rotation; }
+        public XYZ Point { get; set; }
+        public double Rotation { get; internal set; }
+
+        internal override void Save(XElement x)
+        {
+            var p = ModelXml.WriteXYZ("Point", Point);
+            p.SetAttributeValue("rotation", Rotation.ToString("R", CultureInfo.InvariantCulture));
+            x.Add(p);
+        }
+    }
+
+    public class LocationCurve : Location
+    {
+        internal LocationCurve(Curve curve) { Curve = curve; }
+        public Curve Curve { get; set; }
+        internal override void Save(XElement x) => x.Add(ModelXml.WriteCurve(Curve));
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Revit API: the fixed tolerances of Revit's geometry (as Application.VertexTolerance,
+// ShortCurveTolerance and AngleTolerance report them, in feet and radians).
+namespace Autodesk.Revit.DB
+{
+    internal static class GeometryTolerance
+    {
+        internal const double Vertex = 0.0005233832795;
+        internal const double ShortCurve = 0.00256026455729167;
+        internal const double Angle = 0.00174532925199433;
+        internal const double Default = 1.0e-9;
+    }
+}

@@ -1,0 +1,85 @@
+// Stand-in for the Revit API (Parameter, Definition, InternalDefinition, ParameterSet): a parameter
+// holds one typed value; writes need an open transaction, as in Revit.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract class Definition
+    {
+        public string Name { get; internal set; }
+        public ParameterType ParameterType { get; internal set; }
+        public BuiltInParameterGroup ParameterGroup { get; internal set; } = BuiltInParameterGroup.INVALID;
+    }
+
+    public class InternalDefinition : Definition
+    {
+        internal InternalDefinition(string name, BuiltInParameter bip) { Name = name; BuiltInParameter = bip; }
+        public BuiltInParameter BuiltInParameter { get; }
+    }
+
+    public class Parameter
+    {
+        internal object value;
+
+        internal Parameter(Element element, Definition definition, StorageType storageType)
+        {
+            Element = element;
+            Definition = definition;
+            StorageType = storageType;
+        }
+
+        public Element Element { get; internal set; }
+        public Definition Definition { get; }
+        public StorageType StorageType { get; }
+        public bool IsReadOnly { get; internal set; }
+        public bool IsShared => Definition is ExternalDefinition;
+        public Guid GUID => (Definition as ExternalDefinition)?.GUID ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter is not shared.");
+        public bool HasValue => value != null;
+        public ElementId Id => Definition is InternalDefinition d && d.BuiltInParameter != BuiltInParameter.INVALID
+            ? new ElementId(d.BuiltInParameter) : new ElementId(Math.Abs(Definition.Name.GetHashCode() % 1000000) + 1000000);
+
+        public double AsDouble() => value is double d ? d : value is int i ? i : 0.0;
+        public int AsInteger() => value is int i ? i : 0;
+        public string AsString() => StorageType == StorageType.String ? value as string : null;
+        public ElementId AsElementId() => value as ElementId ?? ElementId.InvalidElementId;
+        public string AsValueString()
+        {
+            switch (StorageType)
+            {
+                case StorageType.Double: return AsDouble().ToString(CultureInfo.InvariantCulture);
+                case StorageType.Integer: return AsInteger().ToString(CultureInfo.InvariantCulture);
+                case StorageType.ElementId: return AsElementId().ToString();
+                default: return AsString();
+            }
+        }
+
+        public bool Set(double v) => Store(StorageType.Double, v);
+        public bool Set(int v) => StorageType == StorageType.Double ? Store(StorageType.Double, (double)v) : Store(StorageType.Integer, v);
+        public bool Set(string v) => Store(StorageType.String, v);
+        public bool Set(ElementId v) => Store(StorageType.ElementId, v);
+
+        bool Store(StorageType type, object v)
+        {
+            if (type != StorageType)
+                throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter's storage type is " + StorageType + ", not " + type + ".");
+            if (IsReadOnly)
+                throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter is read-only.");
+            Element?.Document?.CheckModifiable();
+            value = v;
+            return true;
+        }
+    }
+
+    public class ParameterSet : IEnumerable<Parameter>
+    {
+        readonly List<Parameter> items;
+        internal ParameterSet(IEnumerable<Parameter> parameters) { items = new List<Parameter>(parameters); }
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public IEnumerator<Parameter> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+}

@@ -1,0 +1,103 @@
+// Stand-in for the Revit API UI (UIApplication, UIDocument, Selection, IExternalCommand): the
+// selection and the user's picks come from the host, in order; with no pick left, a pick throws
+// OperationCanceledException, as Escape does in Revit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.UI
+{
+    public enum Result { Failed = -1, Succeeded = 0, Cancelled = 1 }
+
+    public interface IExternalCommand
+    {
+        Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements);
+    }
+
+    public class ExternalCommandData
+    {
+        internal ExternalCommandData(UIApplication application) { Application = application; }
+        public UIApplication Application { get; }
+        public IDictionary<string, string> JournalData { get; } = new Dictionary<string, string>();
+    }
+
+    public class UIApplication
+    {
+        internal readonly Queue<string> picks = new Queue<string>();
+
+        public UIApplication(Autodesk.Revit.ApplicationServices.Application application) { Application = application; }
+        public Autodesk.Revit.ApplicationServices.Application Application { get; }
+        public UIDocument ActiveUIDocument { get; internal set; }
+
+        internal string NextPick(Func<string, bool> fits)
+        {
+            if (picks.Count == 0 || !fits(picks.Peek()))
+                throw new Autodesk.Revit.Exceptions.OperationCanceledException("The user aborted the pick operation.");
+            return picks.Dequeue();
+        }
+
+        internal static bool IsPoint(string pick) => pick.Contains(':');
+    }
+
+    public class UIDocument
+    {
+        internal UIDocument(UIApplication application, Document document)
+        {
+            Application = application;
+            Document = document;
+            Selection = new Selection.Selection(this);
+        }
+
+        public UIApplication Application { get; }
+        public Document Document { get; }
+        public Selection.Selection Selection { get; }
+
+        /// <summary>Places one instance at each of the host's next pick points, in a transaction of its own.</summary>
+        public void PromptForFamilyInstancePlacement(FamilySymbol familySymbol)
+        {
+            if (Document.IsModifiable)
+                throw new Autodesk.Revit.Exceptions.InvalidOperationException("A transaction is open in the document.");
+            while (Application.picks.Count > 0 && UIApplication.IsPoint(Application.picks.Peek()))
+            {
+                var point = Selection.PickPoint();
+                Document.InTransaction(() => FamilyInstance.Place(Document, familySymbol, point));
+            }
+        }
+    }
+}
+
+namespace Autodesk.Revit.UI.Selection
+{
+    public enum ObjectType { Nothing, Element, PointOnElement, Edge, Face, LinkedElement, Subelement }
+
+    public class Selection
+    {
+        readonly UIDocument uiDocument;
+        ICollection<ElementId> selected = new List<ElementId>();
+
+        internal Selection(UIDocument uiDocument) { this.uiDocument = uiDocument; }
+
+        public ICollection<ElementId> GetElementIds() => selected.ToList();
+        public void SetElementIds(ICollection<ElementId> elementIds) { selected = elementIds.ToList(); }
+
+        public Reference PickObject(ObjectType objectType) => PickObject(objectType, "");
+
+        public Reference PickObject(ObjectType objectType, string statusPrompt)
+        {
+            var pick = uiDocument.Application.NextPick(p => !UIApplication.IsPoint(p));
+            var element = uiDocument.Document.GetElement(new ElementId(int.Parse(pick, CultureInfo.InvariantCulture)))
+                ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The picked element " + pick + " is not in the document.");
+            return new Reference(element);
+        }
+
+        public XYZ PickPoint() => PickPoint("");
+
+        public XYZ PickPoint(string statusPrompt)
+        {
+            var p = uiDocument.Application.NextPick(UIApplication.IsPoint).Split(':').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+            return new XYZ(p[0], p[1], p[2]);
+        }
+    }
+}

@@ -1,0 +1,64 @@
+// The host example: plays Revit's part in starting one add-in command. It reads the add-in manifest,
+// opens a model through the Revit stand-in, sets the selection and the pick list, calls Execute,
+// prints the Result and message, runs the WinForms loop while a modeless form is open, and saves.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace RevitHost
+{
+    static class Program
+    {
+        [STAThread]
+        static int Main(string[] args)
+        {
+            if (args.Length < 3)
+            {
+                Console.Error.WriteLine("usage: RevitHost ADDIN-MANIFEST MODEL.xml COMMAND-CLASS [--select id,id] [--pick id|x:y:z,...] [--save OUT.xml]");
+                return 2;
+            }
+            string Option(string name) => args.SkipWhile(a => a != name).Skip(1).FirstOrDefault();
+
+            var manifest = XElement.Load(args[0]);
+            var addIn = manifest.Elements("AddIn").FirstOrDefault(a => (string)a.Attribute("Type") == "Command"
+                && ((string)a.Element("FullClassName") == args[2] || ((string)a.Element("FullClassName")).EndsWith("." + args[2])));
+            if (addIn == null)
+            {
+                Console.Error.WriteLine("The manifest has no command " + args[2] + ".");
+                return 2;
+            }
+            var assemblyPath = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(args[0])), ((string)addIn.Element("Assembly")).Replace('\\', '/'));
+            var command = (IExternalCommand)Assembly.LoadFrom(assemblyPath).GetType((string)addIn.Element("FullClassName"), true).GetConstructor(Type.EmptyTypes).Invoke(null);
+
+            var application = new Application();
+            var document = application.OpenDocumentFile(args[1]);
+            var uiApplication = new UIApplication(application);
+            uiApplication.ActiveUIDocument = new UIDocument(uiApplication, document);
+            var select = Option("--select");
+            if (select != null)
+                uiApplication.ActiveUIDocument.Selection.SetElementIds(select.Split(',').Select(s => new ElementId(int.Parse(s))).ToList());
+            foreach (var pick in (Option("--pick") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                uiApplication.picks.Enqueue(pick);
+
+            string message = "";
+            var result = command.Execute(new ExternalCommandData(uiApplication), ref message, new ElementSet());
+            Console.WriteLine("Result: " + result + (string.IsNullOrEmpty(message) ? "" : " (" + message + ")"));
+
+            while (System.Windows.Forms.Application.OpenForms.Count > 0)
+                System.Windows.Forms.Application.Run(System.Windows.Forms.Application.OpenForms[0]);
+
+            var save = Option("--save");
+            if (save != null)
+            {
+                document.SaveAs(Path.GetFullPath(save), new SaveAsOptions { OverwriteExistingFile = true });
+                Console.WriteLine("Saved " + save);
+            }
+            return result == Result.Failed ? 1 : 0;
+        }
+    }
+}

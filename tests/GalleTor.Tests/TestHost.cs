@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace GalleTor.Tests
+{
+    /// <summary>
+    /// Plays the host and the user for a test: opens a model through the Revit stand-in, queues the
+    /// user's picks, and answers the dialogs a command shows (a file name typed into the open-file
+    /// dialog, OK on a message box), recording the captions of the message boxes.
+    /// </summary>
+    sealed class TestHost : IDisposable
+    {
+        readonly Timer timer = new Timer { Interval = 100 };
+        public readonly List<string> Captions = new List<string>();
+        public string FileToOpen;
+        public UIApplication UiApp { get; }
+        public Document Document => UiApp.ActiveUIDocument.Document;
+
+        public TestHost(string model, params string[] picks)
+        {
+            var app = new Autodesk.Revit.ApplicationServices.Application();
+            UiApp = new UIApplication(app);
+            UiApp.ActiveUIDocument = new UIDocument(UiApp, app.OpenDocumentFile(model));
+            foreach (var pick in picks) UiApp.picks.Enqueue(pick);
+            timer.Tick += (s, e) => Answer();
+            timer.Start();
+        }
+
+        public Result Run(IExternalCommand command)
+        {
+            string message = "";
+            return command.Execute(new ExternalCommandData(UiApp), ref message, new ElementSet());
+        }
+
+        void Answer()
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+            {
+                var buttons = All<Button>(form).ToList();
+                var name = All<ComboBox>(form).FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+                if (name != null)
+                {
+                    name.Text = FileToOpen;
+                    buttons.First(b => b.Text.Replace("&", "") == "Open").PerformClick();
+                }
+                else if (buttons.Any(b => b.Text == "OK"))
+                {
+                    Captions.Add(form.Text);
+                    buttons.First(b => b.Text == "OK").PerformClick();
+                }
+            }
+        }
+
+        static IEnumerable<T> All<T>(Control c) where T : Control =>
+            c.Controls.Cast<Control>().SelectMany(k => (k is T t ? new[] { t } : new T[0]).Concat(All<T>(k)));
+
+        public static string Data(string name) => Path.Combine(Path.GetDirectoryName(typeof(TestHost).Assembly.Location), "data", name);
+
+        public static string TempFolder()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "galletor-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public void Dispose() { timer.Stop(); timer.Dispose(); }
+    }
+}
