@@ -28,13 +28,15 @@ namespace GalleTor.Revit.ExcelReader
     public static EReaderPack OpenExcel(string source)
       {
       EReaderPack ep = null;
-      string fileName = PrepareFileName(source);
+      string fileName = null;
 
       Microsoft.Office.Interop.Excel.Application exApp = null;
       Workbook workBook = null;
 
       try
         {
+        fileName = PrepareFileName(source);
+
         // Creates the spreadsheet application by COM class id, so the code needs the installed
         // application rather than a direct type reference.
         exApp = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(
@@ -151,13 +153,12 @@ namespace GalleTor.Revit.ExcelReader
       string product = Resources.ApplicationData_Product3G;
       string subProduct = Resources.ApplicationData_SubProduct3G;
       string path = Path.Combine(userAppData, product, subProduct);
-      // The extension check is case-sensitive, so "A.XLSX" takes the last branch and becomes
-      // "A.XLSXm".
-      if (Path.GetExtension(source) == ".xlsm")
+      Directory.CreateDirectory(path);
+      if (Path.GetExtension(source).ToLowerInvariant() == ".xlsm")
         {
         fileName = Path.Combine(path, file);
         }
-      else if (Path.GetExtension(source) == ".xlsx")
+      else if (Path.GetExtension(source).ToLowerInvariant() == ".xlsx")
         {
         file = file.Remove(file.Length - 1, 1);
         fileName = Path.Combine(path, file + "m");
@@ -201,14 +202,17 @@ namespace GalleTor.Revit.ExcelReader
       // Sizes below 1 are raised to 1 before measuring.
       if (emSize < minFontSize) emSize = (float)minFontSize;
 
+      return WrapText(text, pixels, t => GetTextWidthByFormattedText(fontFamily, emSize, t));
+      }
+
+    /// <summary>
+    /// The wrapping itself, with the text width in pixels given by measure.
+    /// </summary>
+    private static List<string> WrapText(string text, double pixels, Func<string, double> measure)
+      {
       string[] originalLines = text.Split(new string[] { "\n" }, StringSplitOptions.None);
 
       List<string> wrappedLines = new List<string>();
-
-      System.Windows.Media.FormattedText actualFormattedText = new System.Windows.Media.FormattedText("E",
-                                  System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight,
-                                  new System.Windows.Media.Typeface(fontFamily),
-                                  emSize, System.Windows.Media.Brushes.Black);
 
       string actual = "";
       foreach (string item in originalLines)
@@ -219,12 +223,7 @@ namespace GalleTor.Revit.ExcelReader
           // Words carried over from the line before go in front of the rest of the current source
           // line.
           wrapped = actual + wrapped;
-          actualFormattedText = new System.Windows.Media.FormattedText(wrapped,
-               System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight,
-               new System.Windows.Media.Typeface(fontFamily),
-               emSize, System.Windows.Media.Brushes.Black);
-
-          double actualWidth = actualFormattedText.Width;
+          double actualWidth = measure(wrapped);
 
           actual = "";
           while (actualWidth > pixels)
@@ -232,7 +231,7 @@ namespace GalleTor.Revit.ExcelReader
             string[] words = wrapped.Split(new string[] { " " }, StringSplitOptions.None);
             if (words.Count() >= 2)
               {
-              actual = words[words.Count() - 1] + " " + actual;
+              actual = words[words.Count() - 1] + (actual == "" ? "" : " " + actual);
               wrapped = "";
               for (int i = 0; i < words.Count() - 2; i++)
                 {
@@ -246,12 +245,7 @@ namespace GalleTor.Revit.ExcelReader
               break;
               }
 
-            actualFormattedText = new System.Windows.Media.FormattedText(wrapped,
-                 System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight,
-                 new System.Windows.Media.Typeface(fontFamily),
-                 emSize, System.Windows.Media.Brushes.Black);
-
-            actualWidth = actualFormattedText.Width;
+            actualWidth = measure(wrapped);
             }
 
           wrappedLines.Add(wrapped);
@@ -565,15 +559,15 @@ namespace GalleTor.Revit.ExcelReader
               string btsty = er1.Style.Border.Top.Style.ToString();
               string blsty = er1.Style.Border.Left.Style.ToString();
               string brsty = er1.Style.Border.Right.Style.ToString();
-              string bddsty = er1.Style.Border.Diagonal.Style.ToString();
-              string budsty = er1.Style.Border.Diagonal.Style.ToString();
+              string bddsty = Constants.lineStyleName_None;
+              string budsty = Constants.lineStyleName_None;
 
               string bbclr = er1.Style.Border.Bottom.Color.Rgb;
               string blclr = er1.Style.Border.Left.Color.Rgb;
               string brclr = er1.Style.Border.Right.Color.Rgb;
               string btclr = er1.Style.Border.Top.Color.Rgb;
-              string bddclr = er1.Style.Border.Diagonal.Color.Rgb;
-              string budclr = er1.Style.Border.Diagonal.Color.Rgb;
+              string bddclr = string.Empty;
+              string budclr = string.Empty;
 
               int txtors = er1.Style.TextRotation;
               string rot = txtors.ToString();
@@ -586,16 +580,18 @@ namespace GalleTor.Revit.ExcelReader
               if (indntlvl < 0) indent = "0";
               else indent = indntlvl.ToString();
 
-              // Both diagonal style values start as the same Diagonal style and are set to that
-              // same value again here, so DU and DD always carry the same style.
+              // Each diagonal (DD into budsty/budclr, DU into bddsty/bddclr) takes the Diagonal
+              // style and colour only when its own flag is set.
               if (er1.Style.Border.DiagonalDown) // xlUpToDown
                 {
                 budsty = er1.Style.Border.Diagonal.Style.ToString();
+                budclr = er1.Style.Border.Diagonal.Color.Rgb;
                 }
 
               if (er1.Style.Border.DiagonalUp) // xlDownToUp
                 {
                 bddsty = er1.Style.Border.Diagonal.Style.ToString();
+                bddclr = er1.Style.Border.Diagonal.Color.Rgb;
                 }
 
               // The order of values must match the order of the Columns.Add calls: rolhei fills

@@ -1,11 +1,11 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.Arc): a circular arc, counterclockwise around Normal =
-// XDirection × YDirection. The raw parameter is the angle from XDirection; a range of 2π or more is a
-// full, unbound circle.
+// Stand-in for the Revit API (Autodesk.Revit.DB.Arc): a circular arc with real math, written from the callers.
 using System;
 using ArgumentException = Autodesk.Revit.Exceptions.ArgumentException;
 
 namespace Autodesk.Revit.DB
 {
+    // Counterclockwise around Normal = XDirection × YDirection; the raw parameter is the angle from
+    // XDirection; a range of 2π or more makes a full, unbound circle.
     public class Arc : Curve
     {
         private readonly XYZ center, xDir, yDir;

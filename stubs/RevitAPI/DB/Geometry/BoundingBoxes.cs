@@ -1,7 +1,7 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.BoundingBoxXYZ, BoundingBoxUV): plain boxes; Min and Max
-// of a BoundingBoxXYZ are in the coordinates of its Transform.
+// Stand-in for the Revit API (Autodesk.Revit.DB.BoundingBoxXYZ, BoundingBoxUV): plain boxes, written from the callers.
 namespace Autodesk.Revit.DB
 {
+    // Min and Max are in the coordinates of Transform.
     public partial class BoundingBoxXYZ
     {
         public XYZ Min { get; set; } = XYZ.Zero;

@@ -1,6 +1,4 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.Curve): the base of bound and unbound curves with real
-// math (raw and normalized parameters, projection clamped to the ends, derivatives, tessellation,
-// intersection), written from the callers.
+// Stand-in for the Revit API (Autodesk.Revit.DB.Curve): the base of the curves, with real math, written from the callers.
 using System;
 using System.Collections.Generic;
 using ArgumentException = Autodesk.Revit.Exceptions.ArgumentException;

@@ -1,5 +1,4 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.CurveArray, CurveArrayIterator, CurveArrArray): plain
-// ordered lists of curves, written from the callers (both get_Item and the indexer are called).
+// Stand-in for the Revit API (Autodesk.Revit.DB.CurveArray, CurveArrayIterator, CurveArrArray): plain lists of curves.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +6,7 @@ using System.Runtime.CompilerServices;
 
 namespace Autodesk.Revit.DB
 {
+    // The callers use both get_Item and the indexer, so the indexer has another metadata name.
     public class CurveArray : IEnumerable
     {
         private readonly List<Curve> items = new List<Curve>();

@@ -1,11 +1,11 @@
-// Stand-in for the Revit API: the curve/curve intersection behind Curve.Intersect (lines and arcs
-// exactly, other curves through their tessellation), with Revit's result kinds.
+// Stand-in for the Revit API: the curve/curve intersection behind Curve.Intersect, with Revit's result kinds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
+    // Lines and arcs exactly; other curves through their tessellation.
     internal static class CurveIntersector
     {
         private const double Eps = 1e-9;

@@ -1,5 +1,4 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.CurveLoop): a chain of bound curves, each starting where
-// the one before ends (within Revit's vertex tolerance), with real planarity, offset and thickening.
+// Stand-in for the Revit API (Autodesk.Revit.DB.CurveLoop): a chain of curves with real math, written from the callers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,6 +9,7 @@ using InvalidOperationException = Autodesk.Revit.Exceptions.InvalidOperationExce
 
 namespace Autodesk.Revit.DB
 {
+    // Each curve must start where the one before ends (within Revit's vertex tolerance).
     public class CurveLoop : IEnumerable<Curve>
     {
         private readonly List<Curve> curves = new List<Curve>();

@@ -1,11 +1,11 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.Ellipse): an elliptical arc, Center + RadiusX·cos t·XDirection
-// + RadiusY·sin t·YDirection, with real math; the code tests curves for this type.
+// Stand-in for the Revit API (Autodesk.Revit.DB.Ellipse): an elliptical arc with real math; the callers test curves for this type.
 using System;
 using ArgumentException = Autodesk.Revit.Exceptions.ArgumentException;
 using InvalidOperationException = Autodesk.Revit.Exceptions.InvalidOperationException;
 
 namespace Autodesk.Revit.DB
 {
+    // Center + RadiusX·cos t·XDirection + RadiusY·sin t·YDirection.
     public class Ellipse : Curve
     {
         private readonly XYZ center, xDir, yDir;

@@ -1,7 +1,7 @@
-// Stand-in for the Revit API: the fixed tolerances of Revit's geometry (as Application.VertexTolerance,
-// ShortCurveTolerance and AngleTolerance report them, in feet and radians).
+// Stand-in for the Revit API: Revit's fixed geometry tolerances (Application.VertexTolerance, ShortCurveTolerance, AngleTolerance).
 namespace Autodesk.Revit.DB
 {
+    // Feet and radians.
     internal static class GeometryTolerance
     {
         internal const double Vertex = 0.0005233832795;

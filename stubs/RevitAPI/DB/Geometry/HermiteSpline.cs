@@ -1,6 +1,4 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.HermiteSpline): a cubic Hermite spline through control
-// points, parameterized by chord length, with tangents from the neighbouring points; the code tests
-// curves for this type.
+// Stand-in for the Revit API (Autodesk.Revit.DB.HermiteSpline): a cubic Hermite spline; the callers test curves for this type.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +7,7 @@ using InvalidOperationException = Autodesk.Revit.Exceptions.InvalidOperationExce
 
 namespace Autodesk.Revit.DB
 {
+    // Through the control points, parameterized by chord length, tangents from the neighbouring points.
     public class HermiteSpline : Curve
     {
         private readonly List<XYZ> points, tangents;

@@ -1,5 +1,4 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.IntersectionResult, IntersectionResultArray,
-// SetComparisonResult): the results of projections and intersections.
+// Stand-in for the Revit API (Autodesk.Revit.DB.IntersectionResult, IntersectionResultArray, SetComparisonResult).
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

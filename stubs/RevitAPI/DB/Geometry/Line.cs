@@ -1,9 +1,9 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.Line): a bound or unbound straight line. The raw
-// parameter is the distance from Origin along the unit Direction, so a bound line runs 0 … Length.
+// Stand-in for the Revit API (Autodesk.Revit.DB.Line): a bound or unbound straight line with real math, written from the callers.
 using ArgumentException = Autodesk.Revit.Exceptions.ArgumentException;
 
 namespace Autodesk.Revit.DB
 {
+    // The raw parameter is the distance from Origin along the unit Direction: a bound line runs 0 … Length.
     public class Line : Curve
     {
         private readonly XYZ origin, direction;

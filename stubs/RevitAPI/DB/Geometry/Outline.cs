@@ -1,9 +1,9 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.Outline): an axis-aligned box given by its minimum and
-// maximum corners; a positive tolerance widens the tests.
+// Stand-in for the Revit API (Autodesk.Revit.DB.Outline): an axis-aligned box, written from the callers.
 using System;
 
 namespace Autodesk.Revit.DB
 {
+    // A positive tolerance widens the tests.
     public class Outline
     {
         public Outline(XYZ minimumPoint, XYZ maximumPoint)

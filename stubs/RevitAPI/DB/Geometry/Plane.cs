@@ -1,5 +1,4 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.Plane): a plane with an orthonormal frame, with the
-// old constructors of Revit 2016 and the Create methods of 2017 on, written from the callers.
+// Stand-in for the Revit API (Autodesk.Revit.DB.Plane): a plane with an orthonormal frame, old constructors and 2017's Create methods.
 using System;
 using ArgumentException = Autodesk.Revit.Exceptions.ArgumentException;
 

@@ -1,11 +1,11 @@
-// Stand-in for the Revit API (Autodesk.Revit.DB.Transform): an affine map given by an origin and three
-// basis vectors (the columns of the matrix), with real math, written from the callers.
+// Stand-in for the Revit API (Autodesk.Revit.DB.Transform): an affine map with real math, written from the callers.
 using System;
 using ArgumentException = Autodesk.Revit.Exceptions.ArgumentException;
 using InvalidOperationException = Autodesk.Revit.Exceptions.InvalidOperationException;
 
 namespace Autodesk.Revit.DB
 {
+    // Origin plus the basis vectors, which are the columns of the matrix.
     public class Transform
     {
         public Transform(Transform source) : this(source.Origin, source.BasisX, source.BasisY, source.BasisZ) { }
