@@ -93,6 +93,22 @@ namespace GalleTor.Geometry
                     }
                 }
 
+                // Follows the chain from that free end, each next line turned to run onward.
+                while (processedIndex >= 0 && processedLinesDict.Count < linesDict1.Count)
+                {
+                    var chainEnd = LineUtils.GetEndPoint(processedLinesDict[processedIndex], 1);
+                    var next = linesDict1.FirstOrDefault(l => !processedLinesDict.ContainsKey(l.Key)
+                        && Math.Min(LineUtils.GetEndPoint(l.Value, 0).DistanceTo(chainEnd), LineUtils.GetEndPoint(l.Value, 1).DistanceTo(chainEnd)) <= 0.001);
+                    if (next.Value == null)
+                    {
+                        break;
+                    }
+                    processedIndex = next.Key;
+                    bool runsOnward = LineUtils.GetEndPoint(next.Value, 0).DistanceTo(chainEnd) <= 0.001;
+                    processedLinesDict.Add(processedIndex, runsOnward ? next.Value : LineUtils.ReverseLine(next.Value));
+                }
+                lineList = processedLinesDict.Values.ToList();
+
                 if (lineList == null)
                 {
                     return null;

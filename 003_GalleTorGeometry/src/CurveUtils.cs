@@ -119,7 +119,7 @@ namespace GalleTor.Geometry
             {
                 midpointDegree += 2 * pi;
             }
-            XYZ pos = new XYZ(arc.Center.X + (arc.Radius * Math.Cos(midpointDegree)), arc.Center.Y + (arc.Radius * Math.Sin(midpointDegree)), 0);
+            XYZ pos = arc.Center + arc.Radius * (Math.Cos(midpointDegree) * arc.XDirection + Math.Sin(midpointDegree) * arc.YDirection);
             return pos;
         }
 

@@ -960,10 +960,10 @@ namespace GalleTor.Geometry
 
                 XYZ po10 = new XYZ(oInsertionPoint.X, oInsertionPoint.Y, oInsertionPoint.Z);
 
-                LineUtils.NewLineUnbound(po10, vector);
+                Line line = LineUtils.NewLineUnbound(po10, vector);
 
                 List<Face> points = new List<Face>();
-                List<XYZ> pointsXYZ = new List<XYZ>();
+                List<XYZ> pointsXYZ = IntersectionUtils.FindIntersectionsMethod(line, Wall, ref points, Wall.Document.Application);
 
                 double minetedLenght = double.MaxValue;
 
@@ -1851,9 +1851,8 @@ namespace GalleTor.Geometry
             {
                 var filtered = FindPlannarFacesByDirection(frontVector, partFacesTransform, partFaces);
 
-                // The faces are sorted by area in ascending order, so First() picks the smallest
-                // matching face. An empty match throws and returns null.
-                filtered = filtered.OrderBy(x => x.Area).ToList();
+                // The biggest matching face comes first. An empty match throws and returns null.
+                filtered = filtered.OrderByDescending(x => x.Area).ToList();
 
                 retVal = filtered.First();
             }

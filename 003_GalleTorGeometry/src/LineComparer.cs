@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using Assemble.GalleTor.DebugUtilities;
-using Assemble.GalleTor.Utilities;
-using Autodesk.Revit.DB.Architecture;
+using GalleTor.DebugUtilities;
+using GalleTor.Utilities;
 
 
 namespace GalleTor.Geometry
@@ -15,9 +14,7 @@ namespace GalleTor.Geometry
     public class LineComparer : IEqualityComparer<Autodesk.Revit.DB.Line>
     {
         /// <summary>
-        /// Equality is decided by LineUtils.AreLinesEqual, while the hash comes from end point
-        /// strings, so lines that compare equal must also produce matching end point text for set
-        /// lookups to find them.
+        /// Equality is decided by LineUtils.AreLinesEqual, within a tolerance.
         /// </summary>
         public bool Equals(Autodesk.Revit.DB.Line x, Autodesk.Revit.DB.Line y) 
         {
@@ -26,18 +23,9 @@ namespace GalleTor.Geometry
 
         public int GetHashCode(Autodesk.Revit.DB.Line obj)
         {
-            try
-            {
-                return ( CurveUtils.GetEndPoint(obj, (int)PointToUse.P0).ToString()
-                        + CurveUtils.GetEndPoint(obj, (int)PointToUse.P1).ToString()).GetHashCode();
-            }
-            catch
-            {
-
-            }
-            // If reading the end points throws, the object's own hash is used instead.
-            return obj.GetHashCode();
-
+            // Lines equal within the tolerance can differ in their exact end points, so they all
+            // share one hash and Equals decides.
+            return 0;
         }
     }
 }

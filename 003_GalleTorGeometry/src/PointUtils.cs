@@ -342,7 +342,7 @@ namespace GalleTor.Geometry
       return null;
     }
 
-    public static double GetDistance( Point p1, Point p2, double defaultValue )
+    public static double GetDistance( Point p1, Point p2, double defaultValue = 0 )
     {
       try
       {

@@ -10,6 +10,7 @@ namespace Autodesk.Revit.ApplicationServices
     {
         internal readonly List<Document> documents = new List<Document>();
 
+        public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
         public string VersionNumber => "2020";
         public string VersionName => "Autodesk Revit 2020";
         public string Username { get; set; } = System.Environment.UserName;

@@ -121,7 +121,7 @@ namespace Autodesk.Revit.Creation
         }
     }
 
-    public class Document
+    public partial class Document
     {
         internal readonly DB.Document document;
         internal Document(DB.Document document) { this.document = document; }

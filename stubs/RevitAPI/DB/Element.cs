@@ -19,7 +19,13 @@ namespace Autodesk.Revit.DB
         public bool IsValidObject => Document != null && Document.GetElement(Id) == this;
         public Category Category => categoryId == BuiltInCategory.INVALID ? null : Category.Get(categoryId);
         public ElementId LevelId { get; internal set; } = ElementId.InvalidElementId;
-        public Location Location { get; internal set; }
+        Location location;
+
+        public Location Location
+        {
+            get => location;
+            internal set { location = value; if (value != null) value.owner = this; }
+        }
         internal ElementId typeId = ElementId.InvalidElementId;
 
         public virtual string Name
@@ -109,6 +115,8 @@ namespace Autodesk.Revit.DB
 
     public abstract class Location
     {
+        internal Element owner;
+
         internal abstract void Save(XElement x);
 
         internal static Location Read(XElement x)
@@ -123,8 +131,14 @@ namespace Autodesk.Revit.DB
 
     public class LocationPoint : Location
     {
-        internal LocationPoint(XYZ point, double rotation) { Point = point; Rotation = rotation; }
-        public XYZ Point { get; set; }
+        XYZ point;
+        internal LocationPoint(XYZ point, double rotation) { this.point = point; Rotation = rotation; }
+
+        public XYZ Point
+        {
+            get => point;
+            set { owner?.Document?.CheckModifiable(); point = value; }
+        }
         public double Rotation { get; internal set; }
 
         internal override void Save(XElement x)
@@ -137,8 +151,14 @@ namespace Autodesk.Revit.DB
 
     public class LocationCurve : Location
     {
-        internal LocationCurve(Curve curve) { Curve = curve; }
-        public Curve Curve { get; set; }
+        Curve curve;
+        internal LocationCurve(Curve curve) { this.curve = curve; }
+
+        public Curve Curve
+        {
+            get => curve;
+            set { owner?.Document?.CheckModifiable(); curve = value; }
+        }
         internal override void Save(XElement x) => x.Add(ModelXml.WriteCurve(Curve));
     }
 }

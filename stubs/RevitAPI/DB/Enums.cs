@@ -14,6 +14,8 @@ namespace Autodesk.Revit.DB
         OST_CLines = -2000190,
         OST_DuctConnector = -2001160,
         OST_PipeConnections = -2001161,
+        OST_Walls = -2000011,
+        OST_Floors = -2000032,
     }
 
     public enum BuiltInParameter
@@ -36,6 +38,11 @@ namespace Autodesk.Revit.DB
         RBS_PIPE_CALCULATED_SIZE = -1140333,
         RBS_CONDUIT_COMPUTED_FLOW_DIRECTION_PARAM = -1140340,
         IMPORT_SYMBOL_NAME = -1002400,
+        ELEM_ROTATION_PARAM = -1001401,
+        WALL_USER_HEIGHT_PARAM = -1001300,
+        WALL_ATTR_WIDTH_PARAM = -1001000,
+        FLOOR_ATTR_THICKNESS_PARAM = -1006020,
+        FLOOR_ATTR_DEFAULT_THICKNESS_PARAM = -1006003,
     }
 
     public enum BuiltInParameterGroup
@@ -93,4 +100,9 @@ namespace Autodesk.Revit.Attributes
 namespace Autodesk.Revit.DB
 {
     public enum FlowDirectionType { Bidirectional = 0, In = 1, Out = 2 }
+}
+
+namespace Autodesk.Revit.DB.Structure
+{
+    public enum StructuralType { NonStructural = 0, Beam = 1, Brace = 2, Column = 3, Footing = 4, UnknownFraming = 5 }
 }

@@ -70,7 +70,7 @@ namespace Autodesk.Revit.DB
         internal override void Load(XElement x) { base.Load(x); familyId = new ElementId((int)x.Attribute("family")); }
     }
 
-    public class FamilyInstance : Element
+    public partial class FamilyInstance : Instance
     {
         public FamilySymbol Symbol => Document.GetElement(GetTypeId()) as FamilySymbol;
         public Element Host => null;

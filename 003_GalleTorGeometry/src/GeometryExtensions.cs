@@ -1,0 +1,23 @@
+using Autodesk.Revit.DB;
+using System.Collections.Generic;
+
+namespace GalleTor.Geometry
+{
+    /// <summary>
+    /// The extension forms of the Geometry helpers, each handing on to the static method.
+    /// </summary>
+    public static class GeometryExtensions
+    {
+        public static XYZ GetMiddlePointOfCurve(this Curve curve) => CurveUtils.GetMiddlePointOfCurve(curve);
+        public static List<XYZ> GetCurvePoints(this Curve curve, bool includeMidPointOfArc = false) => CurveUtils.GetCurvePoints(curve, includeMidPointOfArc);
+        public static bool IsPointOnCurve(this Curve curve, XYZ point) => CurveUtils.IsPointOnCurve(curve, point);
+        public static bool IsCurvesEqualAnyDirection(this Curve curve, Curve curve2) => CurveUtils.IsCurvesEqualAnyDirection(curve, curve2);
+        public static Curve GetCurveByEndPointEqualToPoint(this List<Curve> curves, XYZ point) => CurveUtils.GetCurveByEndPointEqualToPoint(curves, point);
+        public static bool CheckIfLoopIsClosed(this List<Curve> curves) => CurveUtils.CheckIfLoopIsClosed(curves);
+        public static EdgeArray GetLongestEdgeLoop(this EdgeArrayArray edgeArrayArray) => CurveArrayUtils.GetLongestEdgeLoop(edgeArrayArray);
+        public static XYZ CloneXYZ(this XYZ point) => PointUtils.CloneXYZ(point);
+        public static double GetDistance(this XYZ point1, XYZ point2) => PointUtils.GetDistance(point1, point2);
+        public static XYZ GetMeanPoint(this List<XYZ> points) => PointUtils.GetMeanPoint(points);
+        public static List<XYZ> GetDistinctPoints(this List<XYZ> points) => PointUtils.GetDistinctPoints(points);
+    }
+}

@@ -1,0 +1,44 @@
+using Autodesk.Revit.DB;
+
+namespace GalleTor.Geometry
+{
+    public static class VectorUtils
+    {
+        /// <summary>
+        /// The unit vector from p1 towards p2.
+        /// </summary>
+        public static XYZ GetVector(XYZ p1, XYZ p2)
+        {
+            return (p2 - p1).Normalize();
+        }
+
+        /// <summary>
+        /// The unit vector from the start of the curve to its end; a line's direction.
+        /// </summary>
+        public static XYZ GetVectorOfCurve(this Curve curve)
+        {
+            Line line = curve as Line;
+            if (line != null)
+                return line.Direction;
+            return GetVector(CurveUtils.GetEndPoint(curve, 0), CurveUtils.GetEndPoint(curve, 1));
+        }
+
+        public static bool IsVectorsEqual(XYZ vector1, XYZ vector2)
+        {
+            return vector1.IsAlmostEqualTo(vector2);
+        }
+
+        public static bool IsVectorsEqual(XYZ vector1, XYZ vector2, double tolerance)
+        {
+            return vector1.IsAlmostEqualTo(vector2, tolerance);
+        }
+
+        /// <summary>
+        /// True when the vector has a positive component along side.
+        /// </summary>
+        public static bool IsVectorPointingToSide(this XYZ vector, XYZ side)
+        {
+            return vector.DotProduct(side) > 0;
+        }
+    }
+}

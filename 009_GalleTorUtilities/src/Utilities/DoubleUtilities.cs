@@ -1,0 +1,19 @@
+using System;
+
+namespace GalleTor.Utilities
+{
+    public static class DoubleUtilities
+    {
+        public const double Tolerance = 1.0e-9;
+
+        public static bool IsDoublesEqual(double value1, double value2)
+        {
+            return IsDoublesEqual(value1, value2, Tolerance);
+        }
+
+        public static bool IsDoublesEqual(double value1, double value2, double tolerance)
+        {
+            return Math.Abs(value1 - value2) <= tolerance;
+        }
+    }
+}
