@@ -74,7 +74,7 @@ namespace GalleTor.ElementUtils
         {
             try
             {
-                return GetThicknessFromLayers(HostObjectUtilities.GetHostObjectType(ceiling));
+                return GetThicknessFromLayers(GetHostObjectType(ceiling));
             }
             catch
             {
@@ -106,9 +106,9 @@ namespace GalleTor.ElementUtils
         {
             try
             {
-                // Any type that is not a floor or roof type is cast to WallType. A ceiling type
-                // would get a null cast, which throws and returns 0.
-                if (hostType is FloorType || hostType is Autodesk.Revit.DB.RoofType)
+                // Floor, roof and ceiling types are measured by their layers; any other type is
+                // cast to WallType.
+                if (hostType is FloorType || hostType is Autodesk.Revit.DB.RoofType || hostType is CeilingType)
                 {
                    return GetThicknessFromLayers(hostType as HostObjAttributes);
                 }

@@ -115,7 +115,7 @@ namespace GalleTor.ElementUtils
                     case ParameterType.Pulsation:
                         return "PULSATION";
                     case ParameterType.PipeInsulationThickness:
-                        return "PIPE_INSUlATION_THICKNESS";
+                        return "PIPE_INSULATION_THICKNESS";
                     case ParameterType.PipeSize:
                         return "PIPE_SIZE";
                     case ParameterType.PipingDensity:

@@ -19,6 +19,14 @@ namespace GalleTor.Geometry
         }
 
         /// <summary>
+        /// How steeply the vector rises out of the horizontal plane, in [0, π/2].
+        /// </summary>
+        public static double SlopeAngle(XYZ vector)
+        {
+            return Math.Asin(Math.Min(1, Math.Abs(vector.Normalize().Z)));
+        }
+
+        /// <summary>
         /// The angle between the two lines that the vectors span, in [0, π/2]; the orientation of
         /// either vector does not count.
         /// </summary>

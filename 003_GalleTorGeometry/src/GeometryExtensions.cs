@@ -1,5 +1,7 @@
 using Autodesk.Revit.DB;
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GalleTor.Geometry
 {
@@ -19,5 +21,19 @@ namespace GalleTor.Geometry
         public static double GetDistance(this XYZ point1, XYZ point2) => PointUtils.GetDistance(point1, point2);
         public static XYZ GetMeanPoint(this List<XYZ> points) => PointUtils.GetMeanPoint(points);
         public static List<XYZ> GetDistinctPoints(this List<XYZ> points) => PointUtils.GetDistinctPoints(points);
+        public static List<XYZ> GetPointsOfCurves(this List<Curve> curves, bool includeMidPointOfArc = false, bool distinct = false) => CurveUtils.GetPointsOfCurves(curves, includeMidPointOfArc, distinct);
+        public static XYZ GetPointProjected(this Curve curve, XYZ point) => ProjectionUtils.GetPointProjected(curve, point);
+        public static XYZ GetXYZWithZ(this XYZ point, double z) => PointUtils.GetXYZWithZ(point, z);
+        public static List<Curve> GetConnectedCurvesOnEndsOfCurve(this List<Curve> curves, Curve curve) => CurveUtils.GetConnectedCurvesOnEndsOfCurve(curves, curve);
+        public static Curve GetLocationCurveCurve(this Element element) => LocationUtils.GetLocationCurveCurve(element);
+        public static LocationCurve GetLocationCurve(this Element element) => LocationUtils.GetLocationCurve(element);
+        public static List<Solid> GetSolids(this Element element) => SolidUtilities.GetSolids(element);
+        public static List<Tuple<Transform, Solid>> GetSolidsAndTransforms(this Element element, Options options = null) => SolidUtilities.GetSolidsAndTransforms(element, options);
+
+        /// <summary>
+        /// The edges of the element's solids as curves.
+        /// </summary>
+        public static List<Curve> GetEdgesAsCurves(this Element element) =>
+            EdgeUtils.GetEdgesAsCurves(SolidUtilities.GetSolids(element).SelectMany(s => s.Edges.Cast<Edge>()).ToList());
     }
 }

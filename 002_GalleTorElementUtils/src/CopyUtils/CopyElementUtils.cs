@@ -19,8 +19,7 @@ namespace GalleTor.ElementUtils.CopyUtils
         }
 
         /// <summary>
-        /// This reports success from _currentDoc, not _sourceDoc, so it is true even when no file
-        /// was opened.
+        /// True when the source document was opened.
         /// </summary>
         public bool SetSourceDocument(string fullPathToRvtFile)
         {
@@ -31,7 +30,7 @@ namespace GalleTor.ElementUtils.CopyUtils
                 _sourceDoc = _currentDoc.Application.OpenDocumentFile(fullPathToRvtFile);
             }
 
-            return _currentDoc != null;
+            return _sourceDoc != null;
         }
 
         /// <summary>

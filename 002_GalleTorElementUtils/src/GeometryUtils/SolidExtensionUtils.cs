@@ -30,7 +30,7 @@ namespace GalleTor.ElementUtils.GeometryUtils
                     {
                         var subs = instance.GetSubComponents();
                         if (subs != null)
-                            foreach (var e in subs) GetSolidsAndTransforms(e, ref solids, recursive);
+                            foreach (var e in subs) GetSolidsAndTransforms(element.Document.GetElement(e), ref solids, recursive);
                     }
                 }
             }
@@ -55,7 +55,7 @@ namespace GalleTor.ElementUtils.GeometryUtils
                 var subs = instance.GetSubComponents();
                 if (subs != null && subs.Count > 0)
                     foreach (var e in subs)
-                        GetSolids(e, ref solids, recursive);
+                        GetSolids(element.Document.GetElement(e), ref solids, recursive);
             }
         }
     }

@@ -51,6 +51,17 @@ namespace GalleTor.Geometry.Comparers
     }
 
     /// <summary>
+    /// Orders points along three directions in turn.
+    /// </summary>
+    public class XYZ_ByTripleDirectionComparer : XYZ_ByMultipleDirectionComparer
+    {
+        public XYZ_ByTripleDirectionComparer(XYZ primaryDirection, XYZ secondaryDirection, XYZ thirdDirection)
+            : base(primaryDirection, secondaryDirection, thirdDirection)
+        {
+        }
+    }
+
+    /// <summary>
     /// Orders curves by where their middle points lie along a direction.
     /// </summary>
     public class CurveByDirectionComparer : IComparer<Curve>

@@ -21,6 +21,11 @@ namespace GalleTor.Utilities
             return true;
         }
 
+        public static bool IsEmptyIList<T>(this ICollection<T> collection)
+        {
+            return IsNullOrEmpty(collection);
+        }
+
         public static bool IsNullOrEmpty<T>(ICollection<T> collection)
         {
             return collection == null || collection.Count == 0;

@@ -65,6 +65,7 @@ namespace Autodesk.Revit.DB
             Location?.Save(x);
             foreach (var p in parameters)
                 x.Add(ModelXml.SaveParameter(p));
+            SaveModel(x);
         }
 
         internal virtual void Load(XElement x)
@@ -77,6 +78,7 @@ namespace Autodesk.Revit.DB
             Location = Location.Read(x);
             foreach (var px in x.Elements("Param"))
                 parameters.Add(ModelXml.LoadParameter(this, px));
+            LoadModel(x);
         }
     }
 

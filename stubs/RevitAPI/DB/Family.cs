@@ -8,7 +8,7 @@ using System.Xml.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class Family : Element
+    public partial class Family : Element
     {
         internal XElement content;
         internal string name;
@@ -73,13 +73,13 @@ namespace Autodesk.Revit.DB
     public partial class FamilyInstance : Instance
     {
         public FamilySymbol Symbol => Document.GetElement(GetTypeId()) as FamilySymbol;
-        public Element Host => null;
 
         internal static FamilyInstance Place(Document doc, FamilySymbol symbol, XYZ point)
         {
             var instance = doc.Add(new FamilyInstance { categoryId = symbol.categoryId, typeId = symbol.Id });
             instance.Name = symbol.Name;
             instance.Location = new LocationPoint(point, 0);
+            if (symbol.Family?.content == null) return instance;
             var familyDoc = ModelXml.FromXml(new XElement(symbol.Family.content), null, symbol.FamilyName);
             var type = familyDoc.FamilyManager.types.FirstOrDefault(t => t.Name == symbol.Name) ?? familyDoc.FamilyManager.types.FirstOrDefault(t => string.IsNullOrWhiteSpace(t.Name));
             foreach (var fp in familyDoc.FamilyManager.parameters.Where(p => p.IsInstance))
@@ -146,6 +146,7 @@ namespace Autodesk.Revit.DB
         readonly Document document;
         internal readonly List<FamilyParameter> parameters = new List<FamilyParameter>();
         internal readonly List<FamilyType> types = new List<FamilyType>();
+        internal FamilyHostingBehavior hosting;
         FamilyType current;
 
         internal FamilyManager(Document document) { this.document = document; }
@@ -234,6 +235,7 @@ namespace Autodesk.Revit.DB
         internal XElement Save()
         {
             var x = new XElement("FamilyManager");
+            if (hosting != FamilyHostingBehavior.None) x.SetAttributeValue("hosting", hosting);
             foreach (var fp in parameters)
             {
                 var px = new XElement("FamilyParameter", new XAttribute("name", fp.Definition.Name), new XAttribute("type", fp.Definition.ParameterType),
@@ -251,6 +253,7 @@ namespace Autodesk.Revit.DB
 
         internal void Load(XElement x)
         {
+            hosting = (FamilyHostingBehavior)Enum.Parse(typeof(FamilyHostingBehavior), (string)x.Attribute("hosting") ?? "None");
             foreach (var px in x.Elements("FamilyParameter"))
             {
                 var name = (string)px.Attribute("name");

@@ -5,7 +5,7 @@ using System.Xml.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class Transaction : IDisposable
+    public partial class Transaction : IDisposable
     {
         readonly Document document;
         XElement snapshot;
@@ -39,6 +39,7 @@ namespace Autodesk.Revit.DB
         {
             if (status != TransactionStatus.Started)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has not been started.");
+            if (!ProcessFailures()) return RollBack();
             document.transaction = null;
             return status = TransactionStatus.Committed;
         }

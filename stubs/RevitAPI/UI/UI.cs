@@ -72,6 +72,12 @@ namespace Autodesk.Revit.UI.Selection
 {
     public enum ObjectType { Nothing, Element, PointOnElement, Edge, Face, LinkedElement, Subelement }
 
+    public interface ISelectionFilter
+    {
+        bool AllowElement(Element elem);
+        bool AllowReference(Reference reference, XYZ position);
+    }
+
     public class Selection
     {
         readonly UIDocument uiDocument;
@@ -84,12 +90,19 @@ namespace Autodesk.Revit.UI.Selection
 
         public Reference PickObject(ObjectType objectType) => PickObject(objectType, "");
 
-        public Reference PickObject(ObjectType objectType, string statusPrompt)
+        public Reference PickObject(ObjectType objectType, string statusPrompt) => PickObject(objectType, null, statusPrompt);
+
+        /// <summary>Takes the next pick that the filter allows; picks it refuses cannot be made and are passed over.</summary>
+        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
         {
-            var pick = uiDocument.Application.NextPick(p => !UIApplication.IsPoint(p));
-            var element = uiDocument.Document.GetElement(new ElementId(int.Parse(pick, CultureInfo.InvariantCulture)))
-                ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The picked element " + pick + " is not in the document.");
-            return new Reference(element);
+            while (true)
+            {
+                var pick = uiDocument.Application.NextPick(p => !UIApplication.IsPoint(p));
+                var element = uiDocument.Document.GetElement(new ElementId(int.Parse(pick, CultureInfo.InvariantCulture)))
+                    ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The picked element " + pick + " is not in the document.");
+                if (selectionFilter == null || selectionFilter.AllowElement(element))
+                    return new Reference(element);
+            }
         }
 
         public XYZ PickPoint() => PickPoint("");

@@ -24,12 +24,11 @@ namespace GalleTor.ElementExtentions.StorageClasses.CNC
         }
 
         /// <summary>
-        /// Hashes with the tuple's own hash, so values within tolerance but not bit-identical
-        /// usually get different hashes and a hashed set or dictionary will keep both.
+        /// Hashes the label only, as values within tolerance count as equal.
         /// </summary>
         public int GetHashCode(Tuple<double, string> obj)
         {
-            return obj.GetHashCode();
+            return null == obj.Item2 ? 0 : obj.Item2.GetHashCode();
         }
     }
 }

@@ -41,8 +41,9 @@ namespace Autodesk.Revit.DB
     {
         public override Transform GetTransform()
         {
+            if (Location is LocationCurve lc) return CurveFrame(lc.Curve);
             if (!(Location is LocationPoint lp)) return Transform.Identity;
-            var t = Transform.CreateRotation(XYZ.BasisZ, lp.Rotation);
+            var t = Transform.CreateRotation(XYZ.BasisZ, lp.Rotation) * (tilt ?? Transform.Identity);
             t.Origin = lp.Point;
             return t;
         }

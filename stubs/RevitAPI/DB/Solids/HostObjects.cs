@@ -10,7 +10,7 @@ namespace Autodesk.Revit.DB
     public enum WallKind { Unknown = -1, Basic = 0, Curtain = 1, Stacked = 2 }
 
     public class HostObject : Element { }
-    public class HostObjAttributes : ElementType { }
+    public partial class HostObjAttributes : ElementType { }
     public class CeilingAndFloor : HostObject { }
 
     public class WallType : HostObjAttributes
@@ -24,7 +24,7 @@ namespace Autodesk.Revit.DB
 
     // The location line is the wall's centre line at its base; the wall rises by its unconnected height
     // and is as wide as its type. Orientation, the exterior side, is Z × the direction of the line.
-    public class Wall : HostObject
+    public partial class Wall : HostObject
     {
         public bool Flipped { get; internal set; }
         public WallType WallType => Document?.GetElement(GetTypeId()) as WallType;
@@ -52,6 +52,8 @@ namespace Autodesk.Revit.DB
             wall.Name = type.Name;
             wall.Location = new LocationCurve(offset == 0 ? curve.Clone() : curve.CreateTransformed(Transform.CreateTranslation(new XYZ(0, 0, offset))));
             wall.AddBuiltIn(BuiltInParameter.WALL_USER_HEIGHT_PARAM, "Unconnected Height", StorageType.Double, height);
+            wall.AddBuiltIn(BuiltInParameter.WALL_STRUCTURAL_SIGNIFICANT, "Structural", StorageType.Integer, structural ? 1 : 0);
+            if (structural) wall.StructuralUsage = Structure.StructuralWallUsage.Bearing;
             return wall;
         }
 
@@ -63,8 +65,19 @@ namespace Autodesk.Revit.DB
             return GeometryOf(options, Solid.Extrude(new[] { CurveLoop.CreateViaThicken(curve, width, XYZ.BasisZ) }, XYZ.BasisZ, height));
         }
 
-        internal override void Save(XElement x) { base.Save(x); if (Flipped) x.SetAttributeValue("flipped", true); }
-        internal override void Load(XElement x) { base.Load(x); Flipped = (bool?)x.Attribute("flipped") ?? false; }
+        internal override void Save(XElement x)
+        {
+            base.Save(x);
+            if (Flipped) x.SetAttributeValue("flipped", true);
+            if (StructuralUsage != Structure.StructuralWallUsage.NonBearing) x.SetAttributeValue("usage", StructuralUsage);
+        }
+
+        internal override void Load(XElement x)
+        {
+            base.Load(x);
+            Flipped = (bool?)x.Attribute("flipped") ?? false;
+            usage = (Structure.StructuralWallUsage)Enum.Parse(typeof(Structure.StructuralWallUsage), (string)x.Attribute("usage") ?? "NonBearing");
+        }
     }
 
     public class FloorType : HostObjAttributes { }

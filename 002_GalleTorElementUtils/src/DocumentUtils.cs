@@ -1,0 +1,63 @@
+using Autodesk.Revit.DB;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GalleTor.ElementUtils
+{
+    public static class DocumentUtils
+    {
+        /// <summary>
+        /// Deletes the element and what depends on it; returns all deleted ids, or null when the
+        /// element could not be deleted.
+        /// </summary>
+        public static ICollection<ElementId> DeleteElement(this Document document, ElementId elementId)
+        {
+            try
+            {
+                return document.Delete(elementId);
+            }
+            catch { }
+            return null;
+        }
+
+        /// <summary>
+        /// Deletes the elements with these unique ids; ids not in the document are skipped.
+        /// </summary>
+        public static void DeleteElements(Document document, List<string> uniqueIds)
+        {
+            List<ElementId> ids = uniqueIds.Select(id => document.GetElement(id)).Where(e => e != null).Select(e => e.Id).ToList();
+            if (ids.Count > 0)
+                document.Delete(ids);
+        }
+    }
+
+    public static class DocumentRefreshUtils
+    {
+        public static void RegenerateDocument(this Document document)
+        {
+            document.Regenerate();
+        }
+
+        public static void RegenerateWithRefreshActiveView(this Document document)
+        {
+            document.Regenerate();
+        }
+    }
+
+    public static class TransformationUtils
+    {
+        /// <summary>
+        /// A copy of the element moved by the vector; null when it cannot be copied.
+        /// </summary>
+        public static Element CopyElement(this Element element, XYZ vector)
+        {
+            try
+            {
+                ICollection<ElementId> ids = ElementTransformUtils.CopyElement(element.Document, element.Id, vector);
+                return element.Document.GetElement(ids.First());
+            }
+            catch { }
+            return null;
+        }
+    }
+}

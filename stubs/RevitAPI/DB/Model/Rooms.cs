@@ -1,0 +1,84 @@
+// Stand-in for the Revit API (SpatialElement, Architecture.Room, Document.GetRoomAtPoint, FamilyInstance.Room):
+// a room is the prism over its boundary loop, from its level up to its height, in its phase.
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class SpatialElement : Element
+    {
+        public Level Level => Document?.GetElement(LevelId) as Level;
+    }
+
+    public partial class Document
+    {
+        // In the last phase of the project.
+        public Architecture.Room GetRoomAtPoint(XYZ point) => GetRoomAtPoint(point, elements.Values.OfType<Phase>().LastOrDefault());
+
+        public Architecture.Room GetRoomAtPoint(XYZ point, Phase phase) =>
+            elements.Values.OfType<Architecture.Room>().FirstOrDefault(r => r.InPhase(phase) && r.IsPointInRoom(point));
+    }
+
+    // The room at the instance's location point, or at the middle of its location curve.
+    public partial class FamilyInstance
+    {
+        public Architecture.Room Room => Document?.GetRoomAtPoint(RoomPoint());
+        public Architecture.Room get_Room(Phase phase) => Document?.GetRoomAtPoint(RoomPoint(), phase);
+
+        XYZ RoomPoint() => (Location as LocationPoint)?.Point ?? (Location as LocationCurve)?.Curve.Evaluate(0.5, true);
+    }
+}
+
+namespace Autodesk.Revit.DB.Architecture
+{
+    // The boundary is a closed loop in plan; the room starts at its level's elevation (else at the loop's height)
+    // and rises by its height (8 feet unless given). Its phase is its Phase parameter, else its phase created.
+    public class Room : SpatialElement
+    {
+        internal readonly List<Curve> boundary = new List<Curve>();
+        internal double height = 8;
+
+        internal Room() { categoryId = BuiltInCategory.OST_Rooms; }
+
+        public double UnboundedHeight => height;
+
+        public bool IsPointInRoom(XYZ point)
+        {
+            if (point == null || boundary.Count == 0) return false;
+            double z0 = Level?.Elevation ?? boundary[0].GetEndPoint(0).Z;
+            if (point.Z < z0 - GeometryTolerance.Vertex || point.Z > z0 + height + GeometryTolerance.Vertex) return false;
+            return SolidMath.Winding(boundary, XYZ.Zero, XYZ.BasisX, XYZ.BasisY, point) != 0;
+        }
+
+        internal bool InPhase(Phase phase)
+        {
+            var own = get_Parameter(BuiltInParameter.ROOM_PHASE)?.AsElementId() ?? ElementId.InvalidElementId;
+            if (own == ElementId.InvalidElementId) own = CreatedPhaseId;
+            return phase == null || own == ElementId.InvalidElementId || own == phase.Id;
+        }
+
+        internal override bool CanMove => true;
+
+        internal override void TransformBy(Transform transform)
+        {
+            Document?.CheckModifiable();
+            for (int i = 0; i < boundary.Count; i++) boundary[i] = boundary[i].CreateTransformed(transform);
+        }
+
+        internal override void Save(XElement x)
+        {
+            base.Save(x);
+            x.SetAttributeValue("height", height.ToString("R", CultureInfo.InvariantCulture));
+            x.Add(new XElement("Boundary", boundary.Select(ModelXml.WriteCurve)));
+        }
+
+        internal override void Load(XElement x)
+        {
+            base.Load(x);
+            height = (double?)x.Attribute("height") ?? 8;
+            boundary.AddRange(x.Element("Boundary")?.Elements("Curve").Select(ModelXml.ReadCurve) ?? Enumerable.Empty<Curve>());
+        }
+    }
+}
