@@ -21,6 +21,29 @@ namespace GalleTor.ElementUtils
             return null;
         }
 
+        public static List<Element> GetElementsOfCategory(Document document, BuiltInCategory category)
+        {
+            return new FilteredElementCollector(document).OfCategory(category).WhereElementIsNotElementType().ToElements().ToList();
+        }
+
+        public static List<Element> GetElementTypesOfCategory(Document document, BuiltInCategory category)
+        {
+            return new FilteredElementCollector(document).OfCategory(category).WhereElementIsElementType().ToElements().ToList();
+        }
+
+        public static List<Element> GetElementTypes(Document document, ElementFilter filter)
+        {
+            return new FilteredElementCollector(document).WherePasses(filter).WhereElementIsElementType().ToElements().ToList();
+        }
+
+        /// <summary>
+        /// The elements placed with this type.
+        /// </summary>
+        public static List<Element> GetAllModelElementsByElementType(ElementType elementType, Document document)
+        {
+            return new FilteredElementCollector(document).WhereElementIsNotElementType().Where(e => e.GetTypeId() == elementType.Id).ToList();
+        }
+
         public static List<Element> GetElementTypesOfClass(Document document, Type type)
         {
             return new FilteredElementCollector(document).OfClass(type).WhereElementIsElementType().ToElements().ToList();

@@ -46,6 +46,22 @@ namespace GalleTor.ElementUtils
 
     public static class TransformationUtils
     {
+        public static void MoveElement(this Element element, XYZ translation)
+        {
+            ElementTransformUtils.MoveElement(element.Document, element.Id, translation);
+        }
+
+        /// <summary>
+        /// Turns the element about the axis by the angle; with regenerate the document is
+        /// regenerated afterwards.
+        /// </summary>
+        public static void RotateElement(Document document, ElementId elementId, Line axis, double angle, bool regenerate)
+        {
+            ElementTransformUtils.RotateElement(document, elementId, axis, angle);
+            if (regenerate)
+                document.Regenerate();
+        }
+
         /// <summary>
         /// A copy of the element moved by the vector; null when it cannot be copied.
         /// </summary>

@@ -1,9 +1,35 @@
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
 
 namespace GalleTor.ElementUtils
 {
     public static class ElementInfoUtils
     {
+        public static ElementType GetObjectTypeAsElementType(this Element element)
+        {
+            return GetObjectTypeAsElement(element) as ElementType;
+        }
+
+        /// <summary>
+        /// An id for the element that is unique across the open documents.
+        /// </summary>
+        public static string GetElementUniqueSpecificId(this Element element)
+        {
+            return element.Document.Title + ":" + element.UniqueId;
+        }
+
+        /// <summary>
+        /// The material of the first pipe segment that the type's routing preferences use.
+        /// </summary>
+        public static Material GetPipeTypeMaterial(PipeType pipeType)
+        {
+            RoutingPreferenceManager manager = pipeType.RoutingPreferenceManager;
+            if (manager.GetNumberOfRules(RoutingPreferenceRuleGroupType.Segments) == 0)
+                return null;
+            Segment segment = pipeType.Document.GetElement(manager.GetRule(RoutingPreferenceRuleGroupType.Segments, 0).MEPPartId) as Segment;
+            return segment == null ? null : pipeType.Document.GetElement(segment.MaterialId) as Material;
+        }
+
         /// <summary>
         /// The element's type, looked up in document or else in the element's own document.
         /// </summary>

@@ -35,6 +35,67 @@ namespace GalleTor.ElementUtils
             return null;
         }
 
+        public static double GetParameterValueAsDoubleNotNullable(Parameter parameter)
+        {
+            return parameter == null ? 0 : parameter.AsDouble();
+        }
+
+        /// <summary>
+        /// Sets a number parameter of the element; false when it lacks the parameter or the
+        /// parameter is read-only.
+        /// </summary>
+        public static bool SetParameterValue(this Element element, BuiltInParameter parameterId, double value)
+        {
+            Parameter parameter = GetParameter(element, parameterId);
+            if (parameter == null || parameter.IsReadOnly)
+                return false;
+            return parameter.Set(value);
+        }
+
+        /// <summary>
+        /// The value as text: with api, numbers in internal units and ids as numbers; otherwise as
+        /// Revit shows them.
+        /// </summary>
+        public static string GetParameterValueString(Parameter parameter, bool api)
+        {
+            if (parameter == null)
+                return string.Empty;
+            switch (parameter.StorageType)
+            {
+                case StorageType.String:
+                    return parameter.AsString() ?? string.Empty;
+                case StorageType.Double:
+                    return api ? parameter.AsDouble().ToString(System.Globalization.CultureInfo.InvariantCulture) : parameter.AsValueString();
+                case StorageType.Integer:
+                    return api ? parameter.AsInteger().ToString(System.Globalization.CultureInfo.InvariantCulture) : parameter.AsValueString();
+                case StorageType.ElementId:
+                    return api ? parameter.AsElementId().IntegerValue.ToString(System.Globalization.CultureInfo.InvariantCulture) : parameter.AsValueString();
+            }
+            return string.Empty;
+        }
+
+        public static bool HasDisplayUnitType(ParameterType parameterType)
+        {
+            return HelpUtilsForTypeCatalog.HasDisplayUnitType(parameterType);
+        }
+
+        /// <summary>
+        /// A number parameter whose type is written with a unit.
+        /// </summary>
+        public static bool HasDisplayUnitType(Parameter parameter)
+        {
+            return parameter != null && parameter.StorageType == StorageType.Double && HasDisplayUnitType(parameter.Definition.ParameterType);
+        }
+
+        /// <summary>
+        /// A shared parameter made invisible in its definition file is hidden.
+        /// </summary>
+        public static bool IsParameterHidden(Definition definition)
+        {
+            ExternalDefinition externalDefinition = definition as ExternalDefinition;
+            return externalDefinition != null && !externalDefinition.Visible;
+        }
+
         public static ParameterSet ParametersSet(Element element)
         {
             return element == null ? null : element.Parameters;

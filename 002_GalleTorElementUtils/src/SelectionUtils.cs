@@ -18,6 +18,23 @@ namespace GalleTor.ElementUtils
         }
 
         /// <summary>
+        /// The reference the user picks in the document's view; cancelled tells of Escape.
+        /// </summary>
+        public static Reference PromptUserToSelectInModelReference(Document document, ObjectType objectType, ISelectionFilter filter, string prompt, ref bool cancelled)
+        {
+            try
+            {
+                cancelled = false;
+                return new UIDocument(document).Selection.PickObject(objectType, filter, prompt);
+            }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+                cancelled = true;
+            }
+            return null;
+        }
+
+        /// <summary>
         /// The element the user picks; null when the pick is cancelled and cancelling is allowed.
         /// </summary>
         public static Element PromptUserToSelectInModel(this UIDocument uiDocument, ObjectType objectType, ISelectionFilter filter, string prompt, bool allowCancel)

@@ -18,6 +18,11 @@ namespace GalleTor.Geometry
             return VectorUtils.GetVectorOfCurve(curve).AngleTo(direction);
         }
 
+        public static double GetRealAngle(XYZ vector1, XYZ vector2)
+        {
+            return vector1.AngleTo(vector2);
+        }
+
         /// <summary>
         /// How steeply the vector rises out of the horizontal plane, in [0, π/2].
         /// </summary>

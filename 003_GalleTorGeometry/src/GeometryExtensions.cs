@@ -23,6 +23,19 @@ namespace GalleTor.Geometry
         public static List<XYZ> GetDistinctPoints(this List<XYZ> points) => PointUtils.GetDistinctPoints(points);
         public static List<XYZ> GetPointsOfCurves(this List<Curve> curves, bool includeMidPointOfArc = false, bool distinct = false) => CurveUtils.GetPointsOfCurves(curves, includeMidPointOfArc, distinct);
         public static XYZ GetPointProjected(this Curve curve, XYZ point) => ProjectionUtils.GetPointProjected(curve, point);
+        public static bool IsOnCurve(this Curve curve, XYZ point) => CurveUtils.IsOnCurve(curve, point);
+
+        /// <summary>
+        /// The first point the curves share, where they cross or where one touches or overlaps the
+        /// other; null when they do not meet.
+        /// </summary>
+        public static XYZ GetIntersectPointFirst(this Curve curve, Curve other)
+        {
+            IntersectionResultArray results;
+            SetComparisonResult result = curve.Intersect(other, out results);
+            return result != SetComparisonResult.Disjoint && results != null && results.Size > 0 ? results.get_Item(0).XYZPoint : null;
+        }
+
         public static XYZ GetXYZWithZ(this XYZ point, double z) => PointUtils.GetXYZWithZ(point, z);
         public static List<Curve> GetConnectedCurvesOnEndsOfCurve(this List<Curve> curves, Curve curve) => CurveUtils.GetConnectedCurvesOnEndsOfCurve(curves, curve);
         public static Curve GetLocationCurveCurve(this Element element) => LocationUtils.GetLocationCurveCurve(element);

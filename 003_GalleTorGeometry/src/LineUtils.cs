@@ -88,6 +88,24 @@ namespace GalleTor.Geometry
         }
 
         /// <summary>
+        /// Revit cannot make lines shorter than its short-curve tolerance.
+        /// </summary>
+        public static bool IsLineLengthValid(Autodesk.Revit.ApplicationServices.Application application, double length)
+        {
+            return length > application.ShortCurveTolerance;
+        }
+
+        /// <summary>
+        /// The line laid flat at the height of its start point.
+        /// </summary>
+        public static Line GetHorizontalLineFromStartPoint(Line line)
+        {
+            XYZ start = GetEndPoint(line, 0);
+            XYZ end = GetEndPoint(line, 1);
+            return NewLineBound(start, new XYZ(end.X, end.Y, start.Z));
+        }
+
+        /// <summary>
         /// Same start and same end, within Revit's point tolerance.
         /// </summary>
         public static bool AreLinesEqual(Line line1, Line line2)

@@ -34,6 +34,30 @@ namespace GalleTor.Geometry
         }
 
         /// <summary>
+        /// True for vectors along one line, pointing either way.
+        /// </summary>
+        public static bool IsCollinearVectors(this XYZ vector1, XYZ vector2, double tolerance)
+        {
+            return vector1.Normalize().CrossProduct(vector2.Normalize()).GetLength() <= tolerance;
+        }
+
+        /// <summary>
+        /// The signed distance from p1 to p2 along the vector.
+        /// </summary>
+        public static double GetDistanceByVector(XYZ p1, XYZ p2, XYZ vector)
+        {
+            return PointUtils.GetDistance(p1, p2, vector);
+        }
+
+        /// <summary>
+        /// The instance's up direction, from its hand and facing orientations.
+        /// </summary>
+        public static XYZ GetFamilyInstanceCrossProduct(FamilyInstance familyInstance)
+        {
+            return familyInstance.HandOrientation.CrossProduct(familyInstance.FacingOrientation);
+        }
+
+        /// <summary>
         /// True when the vector has a positive component along side.
         /// </summary>
         public static bool IsVectorPointingToSide(this XYZ vector, XYZ side)

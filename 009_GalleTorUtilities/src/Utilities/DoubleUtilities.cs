@@ -6,7 +6,7 @@ namespace GalleTor.Utilities
     {
         public const double Tolerance = 1.0e-9;
 
-        public static bool IsDoublesEqual(double value1, double value2)
+        public static bool IsDoublesEqual(this double value1, double value2)
         {
             return IsDoublesEqual(value1, value2, Tolerance);
         }

@@ -104,6 +104,10 @@ namespace Autodesk.Revit.DB
         public Guid GUID => (Definition as ExternalDefinition)?.GUID ?? Guid.Empty;
         internal readonly List<Parameter> associated = new List<Parameter>();
         public ParameterSet AssociatedParameters => new ParameterSet(associated);
+        public string Formula { get; internal set; }
+        public bool IsDeterminedByFormula => !string.IsNullOrEmpty(Formula);
+        public DisplayUnitType DisplayUnitType => StorageType == StorageType.Double && Definition.DisplayUnits != DisplayUnitType.DUT_UNDEFINED
+            ? Definition.DisplayUnits : throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter has no display unit.");
     }
 
     public class FamilyParameterSet : IEnumerable<FamilyParameter>

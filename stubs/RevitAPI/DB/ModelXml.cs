@@ -45,6 +45,7 @@ namespace Autodesk.Revit.DB
                 doc.elements[e.Id.IntegerValue] = e;
                 doc.nextId = Math.Max(doc.nextId, e.Id.IntegerValue + 1);
             }
+            doc.ParameterBindings.Load(x.Element("Bindings"));
             var fm = x.Element("FamilyManager");
             if (fm != null && doc.FamilyManager != null)
             {
@@ -67,6 +68,8 @@ namespace Autodesk.Revit.DB
             }
             if (doc.FamilyManager != null)
                 x.Add(doc.FamilyManager.Save());
+            if (doc.ParameterBindings.Size > 0)
+                x.Add(doc.ParameterBindings.Save());
             return x;
         }
 

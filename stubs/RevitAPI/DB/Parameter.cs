@@ -12,6 +12,41 @@ namespace Autodesk.Revit.DB
         public string Name { get; internal set; }
         public ParameterType ParameterType { get; internal set; }
         public BuiltInParameterGroup ParameterGroup { get; internal set; } = BuiltInParameterGroup.INVALID;
+
+        /// <summary>The unit kind of the parameter type: lengths, areas, volumes, angles and pipe sizes have one.</summary>
+        public UnitType UnitType
+        {
+            get
+            {
+                switch (ParameterType)
+                {
+                    case ParameterType.Length: return UnitType.UT_Length;
+                    case ParameterType.Area: return UnitType.UT_Area;
+                    case ParameterType.Volume: return UnitType.UT_Volume;
+                    case ParameterType.Angle: return UnitType.UT_Angle;
+                    case ParameterType.PipeSize: return UnitType.UT_PipeSize;
+                    case ParameterType.Number: case ParameterType.Integer: return UnitType.UT_Number;
+                    default: return UnitType.UT_Undefined;
+                }
+            }
+        }
+
+        /// <summary>The unit values of this kind show in: millimetres, square and cubic metres, degrees.</summary>
+        internal DisplayUnitType DisplayUnits
+        {
+            get
+            {
+                switch (UnitType)
+                {
+                    case UnitType.UT_Length: case UnitType.UT_PipeSize: return DisplayUnitType.DUT_MILLIMETERS;
+                    case UnitType.UT_Area: return DisplayUnitType.DUT_SQUARE_METERS;
+                    case UnitType.UT_Volume: return DisplayUnitType.DUT_CUBIC_METERS;
+                    case UnitType.UT_Angle: return DisplayUnitType.DUT_DECIMAL_DEGREES;
+                    case UnitType.UT_Number: return DisplayUnitType.DUT_GENERAL;
+                    default: return DisplayUnitType.DUT_UNDEFINED;
+                }
+            }
+        }
     }
 
     public class InternalDefinition : Definition
@@ -38,6 +73,10 @@ namespace Autodesk.Revit.DB
         public bool IsShared => Definition is ExternalDefinition;
         public Guid GUID => (Definition as ExternalDefinition)?.GUID ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter is not shared.");
         public bool HasValue => value != null;
+
+        /// <summary>Throws for a parameter that has no display unit, as Revit does.</summary>
+        public DisplayUnitType DisplayUnitType => StorageType == StorageType.Double && Definition.DisplayUnits != DisplayUnitType.DUT_UNDEFINED
+            ? Definition.DisplayUnits : throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter has no display unit.");
         public ElementId Id => Definition is InternalDefinition d && d.BuiltInParameter != BuiltInParameter.INVALID
             ? new ElementId(d.BuiltInParameter) : new ElementId(Math.Abs(Definition.Name.GetHashCode() % 1000000) + 1000000);
 
@@ -49,9 +88,12 @@ namespace Autodesk.Revit.DB
         {
             switch (StorageType)
             {
-                case StorageType.Double: return AsDouble().ToString(CultureInfo.InvariantCulture);
-                case StorageType.Integer: return AsInteger().ToString(CultureInfo.InvariantCulture);
-                case StorageType.ElementId: return AsElementId().ToString();
+                case StorageType.Double:
+                    var unit = Definition.DisplayUnits;
+                    return (unit == DisplayUnitType.DUT_UNDEFINED ? AsDouble() : UnitUtils.ConvertFromInternalUnits(AsDouble(), unit)).ToString("0.###", CultureInfo.InvariantCulture);
+                case StorageType.Integer:
+                    return Definition.ParameterType == ParameterType.YesNo ? (AsInteger() != 0 ? "Yes" : "No") : AsInteger().ToString(CultureInfo.InvariantCulture);
+                case StorageType.ElementId: return Element?.Document?.GetElement(AsElementId())?.Name ?? "";
                 default: return AsString();
             }
         }

@@ -26,8 +26,12 @@ namespace Autodesk.Revit.UI
     public class UIApplication
     {
         internal readonly Queue<string> picks = new Queue<string>();
+        static readonly Dictionary<Autodesk.Revit.ApplicationServices.Application, UIApplication> sessions = new Dictionary<Autodesk.Revit.ApplicationServices.Application, UIApplication>();
 
-        public UIApplication(Autodesk.Revit.ApplicationServices.Application application) { Application = application; }
+        public UIApplication(Autodesk.Revit.ApplicationServices.Application application) { Application = application; sessions[application] = this; }
+
+        internal static UIApplication Of(Autodesk.Revit.ApplicationServices.Application application) =>
+            sessions.TryGetValue(application, out var session) ? session : new UIApplication(application);
         public Autodesk.Revit.ApplicationServices.Application Application { get; }
         public UIDocument ActiveUIDocument { get; internal set; }
 
@@ -43,6 +47,9 @@ namespace Autodesk.Revit.UI
 
     public class UIDocument
     {
+        /// <summary>A document's UI side in the running session, whose user makes the picks.</summary>
+        public UIDocument(Document document) : this(UIApplication.Of(document.Application), document) { }
+
         internal UIDocument(UIApplication application, Document document)
         {
             Application = application;

@@ -8,9 +8,10 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public abstract class ElementFilter
+    public abstract class ElementFilter : System.IDisposable
     {
         internal ElementFilter(bool inverted) { Inverted = inverted; }
+        public void Dispose() { }
 
         internal abstract bool Passes(Element element);
 
