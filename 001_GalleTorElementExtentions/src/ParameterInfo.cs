@@ -1039,9 +1039,7 @@ namespace GalleTor.ElementExtentions
                     {
                         try
                         {
-                            // This second lookup ignores SharedGUID, unlike the one above, so any
-                            // shared parameter with the same label can supply the id.
-                            sameParameter2 = allParameters.Find(x => GetParameterInfoName(x) == parInfo.Name && x.IsShared && parInfo.IsShared);
+                            sameParameter2 = allParameters.Find(x => GetParameterInfoName(x) == parInfo.Name && x.IsShared && parInfo.IsShared && x.SharedGUID == parInfo.SharedGUID);
                             if (sameParameter2 != null && sameParameter2.ParameterId != -1)
                             {
                                 selectedPId = new ElementId(sameParameter2.ParameterId);
@@ -1123,7 +1121,7 @@ namespace GalleTor.ElementExtentions
                     {
                         try
                         {
-                            sameParameter2 = allParameters.Find(x => GetParameterInfoName(x) == parInfo.Name && x.IsShared && parInfo.IsShared);
+                            sameParameter2 = allParameters.Find(x => GetParameterInfoName(x) == parInfo.Name && x.IsShared && parInfo.IsShared && x.SharedGUID == parInfo.SharedGUID);
                             if (sameParameter2 != null && sameParameter2.ParameterId != ElementId.InvalidElementId.IntegerValue)
                             {
                                 selectedPId = new ElementId(sameParameter2.ParameterId);

@@ -1163,6 +1163,10 @@ namespace GalleTor.MepUtils
                 {
                     pipe = document.GetElement(r) as Pipe;
                 }
+                if (pipe != null && !IsBidirectional(pipe))
+                {
+                    return null;
+                }
 
                 // This runs even when r or pipe is null, so any failure ends in the catch and the
                 // method returns null.
