@@ -652,7 +652,7 @@ namespace GalleTor.MepUtils
                                 var preasek2 = ssc[1].GetParameterValueAsDoubleNotNullable(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
                                 // Straight-in-line pipes whose diameters differ by more than 0.001
                                 // get a transition. Equal sizes and other angles get no fitting.
-                                if (Math.Abs(angle) < 0.001 && Math.Abs(preasek1 - preasek2) > 0.001)
+                                if ((angle < 0.001 || Math.PI - angle < 0.001) && Math.Abs(preasek1 - preasek2) > 0.001)
                                 {
                                     fi = NewTransitionFitting(_document, connectors[0], connectors[1]);
                                     DocumentRefreshUtils.RegenerateDocument(_document);

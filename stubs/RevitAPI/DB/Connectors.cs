@@ -41,7 +41,7 @@ namespace Autodesk.Revit.DB
 
         public static ConnectorElement CreateDuctConnector(Document document, DuctSystemType ductSystemType, ConnectorProfileType profileShape, Reference planarFace)
         {
-            var c = Create(document, Domain.DomainHvac, profileShape, planarFace, BuiltInCategory.OST_DuctConnector);
+            var c = Create(document, Domain.DomainHvac, profileShape, planarFace);
             c.AddBuiltIn(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM, "System Classification", StorageType.Integer, (int)ductSystemType);
             c.AddBuiltIn(BuiltInParameter.RBS_DUCT_FLOW_PARAM, "Flow", StorageType.Double, 0.0);
             c.AddBuiltIn(BuiltInParameter.RBS_DUCT_STATIC_PRESSURE_PARAM, "Pressure Drop", StorageType.Double, 0.0);
@@ -57,7 +57,7 @@ namespace Autodesk.Revit.DB
 
         public static ConnectorElement CreatePipeConnector(Document document, PipeSystemType pipeSystemType, Reference planarFace)
         {
-            var c = Create(document, Domain.DomainPiping, ConnectorProfileType.Round, planarFace, BuiltInCategory.OST_PipeConnections);
+            var c = Create(document, Domain.DomainPiping, ConnectorProfileType.Round, planarFace);
             c.AddBuiltIn(BuiltInParameter.RBS_PIPE_SYSTEM_TYPE_PARAM, "System Classification", StorageType.Integer, (int)pipeSystemType);
             c.AddBuiltIn(BuiltInParameter.RBS_PIPE_FLOW_DIRECTION_PARAM, "Flow Direction", StorageType.Integer, 0);
             c.AddBuiltIn(BuiltInParameter.RBS_PIPE_FLOW_PARAM, "Flow", StorageType.Double, 0.0);
@@ -65,7 +65,7 @@ namespace Autodesk.Revit.DB
             return c;
         }
 
-        static ConnectorElement Create(Document document, Domain domain, ConnectorProfileType shape, Reference reference, BuiltInCategory category)
+        static ConnectorElement Create(Document document, Domain domain, ConnectorProfileType shape, Reference reference)
         {
             if (!document.IsFamilyDocument)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("Connectors can only be created in a family document.");
@@ -73,7 +73,7 @@ namespace Autodesk.Revit.DB
                 throw new Autodesk.Revit.Exceptions.ArgumentException("The reference is not a planar reference of this document.");
             var c = document.Add(new ConnectorElement
             {
-                categoryId = category, Domain = domain, Shape = shape, HostId = plane.Id,
+                categoryId = BuiltInCategory.OST_ConnectorElem, Domain = domain, Shape = shape, HostId = plane.Id,
                 Origin = (plane.BubbleEnd + plane.FreeEnd) / 2, Direction = plane.Normal
             });
             c.AddBuiltIn(BuiltInParameter.RBS_ELEM_DESCRIPTION_PARAM, "Description", StorageType.String, "");

@@ -92,8 +92,7 @@ namespace Autodesk.Revit.DB
             { BuiltInCategory.OST_MechanicalEquipment, "Mechanical Equipment" },
             { BuiltInCategory.OST_ImportObjectStyles, "Imports in Families" },
             { BuiltInCategory.OST_CLines, "Reference Planes" },
-            { BuiltInCategory.OST_DuctConnector, "Duct Connectors" },
-            { BuiltInCategory.OST_PipeConnections, "Pipe Connectors" },
+            { BuiltInCategory.OST_ConnectorElem, "Connector Elements" },
         };
 
         Category(BuiltInCategory id) { Id = new ElementId(id); Name = names.TryGetValue(id, out var n) ? n : id.ToString().Replace("OST_", ""); }

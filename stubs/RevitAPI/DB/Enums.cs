@@ -12,8 +12,6 @@ namespace Autodesk.Revit.DB
         OST_MechanicalEquipment = -2001140,
         OST_ImportObjectStyles = -2000280,
         OST_CLines = -2000190,
-        OST_DuctConnector = -2001160,
-        OST_PipeConnections = -2001161,
         OST_Walls = -2000011,
         OST_Floors = -2000032,
         OST_CableTray = -2008130, OST_Ceilings = -2000038, OST_Columns = -2000100, OST_Conduit = -2008132,
