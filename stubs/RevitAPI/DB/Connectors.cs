@@ -107,10 +107,10 @@ namespace Autodesk.Revit.Creation
 {
     using Autodesk.Revit.DB;
 
-    public class FamilyItemFactory
+    public abstract class ItemFactoryBase
     {
-        readonly DB.Document document;
-        internal FamilyItemFactory(DB.Document document) { this.document = document; }
+        internal readonly DB.Document document;
+        internal ItemFactoryBase(DB.Document document) { this.document = document; }
 
         public ReferencePlane NewReferencePlane(XYZ bubbleEnd, XYZ freeEnd, XYZ cutVec, View pView)
         {
@@ -121,9 +121,13 @@ namespace Autodesk.Revit.Creation
         }
     }
 
-    public partial class Document
+    public class FamilyItemFactory : ItemFactoryBase
     {
-        internal readonly DB.Document document;
-        internal Document(DB.Document document) { this.document = document; }
+        internal FamilyItemFactory(DB.Document document) : base(document) { }
+    }
+
+    public partial class Document : ItemFactoryBase
+    {
+        internal Document(DB.Document document) : base(document) { }
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for the Revit API (SketchPlane; View's origin, direction and sketch plane; Creation.Document's
-// NewReferencePlane and NewFloor): work planes and the creation of reference planes and floors.
+// Stand-in for the Revit API (SketchPlane; View's origin, direction and sketch plane): work planes.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -58,43 +57,6 @@ namespace Autodesk.Revit.DB
             if (x.Element("Origin") != null) Origin = ModelXml.ReadXYZ(x.Element("Origin"));
             if (x.Element("ViewDirection") != null) ViewDirection = ModelXml.ReadXYZ(x.Element("ViewDirection"));
             sketchPlaneId = new ElementId((int?)x.Attribute("sketchPlane") ?? -1);
-        }
-    }
-}
-
-namespace Autodesk.Revit.Creation
-{
-    using Autodesk.Revit.DB;
-
-    public partial class Document
-    {
-        public ReferencePlane NewReferencePlane(XYZ bubbleEnd, XYZ freeEnd, XYZ cutVec, View pView)
-        {
-            var normal = (freeEnd - bubbleEnd).CrossProduct(cutVec);
-            if (normal.IsZeroLength())
-                throw new Autodesk.Revit.Exceptions.ArgumentException("The cut vector is parallel to the plane's direction.");
-            return document.Add(new ReferencePlane { categoryId = BuiltInCategory.OST_CLines, BubbleEnd = bubbleEnd, FreeEnd = freeEnd, Normal = normal.Normalize() });
-        }
-
-        // The curves, in order, form one or more closed loops; the floor takes its type's default thickness.
-        public Floor NewFloor(CurveArray profile, FloorType floorType, Level level, bool structural)
-        {
-            var loops = new List<List<Curve>>();
-            var open = new List<Curve>();
-            foreach (Curve c in profile)
-            {
-                if (open.Count > 0 && open.Last().GetEndPoint(1).DistanceTo(c.GetEndPoint(0)) > GeometryTolerance.Vertex)
-                    throw new Autodesk.Revit.Exceptions.ArgumentException("The profile curves must follow each other.");
-                open.Add(c.Clone());
-                if (open.Last().GetEndPoint(1).DistanceTo(open[0].GetEndPoint(0)) <= GeometryTolerance.Vertex) { loops.Add(open); open = new List<Curve>(); }
-            }
-            if (loops.Count == 0 || open.Count > 0) throw new Autodesk.Revit.Exceptions.ArgumentException("The profile must be closed.");
-            var floor = document.Add(new Floor { categoryId = BuiltInCategory.OST_Floors, typeId = floorType?.Id ?? ElementId.InvalidElementId, LevelId = level?.Id ?? ElementId.InvalidElementId });
-            floor.sketch.AddRange(loops);
-            if (floorType != null) floor.Name = floorType.Name;
-            var thickness = floorType?.get_Parameter(BuiltInParameter.FLOOR_ATTR_DEFAULT_THICKNESS_PARAM)?.AsDouble() ?? 0;
-            floor.AddBuiltIn(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM, "Thickness", StorageType.Double, thickness).IsReadOnly = true;
-            return floor;
         }
     }
 }
