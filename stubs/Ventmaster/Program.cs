@@ -1,8 +1,9 @@
 // Stand-in for the Ventmaster program, which the importer starts through the registry key
 // HKCR\VentmasterV5\shell\open\command. It takes the importer's arguments (-rvcmd="new|update",
 // -rvvmclientname, -rvvmfilename, -rvahutype), prints them and exits, leaving the .rv5 file as it
-// was last saved. "Ventmaster.exe --register" sets that key to this program (Mono keeps a
-// registry of its own under ~/.mono/registry), "--unregister" removes it.
+// was last saved. "Ventmaster.exe --register" sets that key to this program, "--unregister" removes it.
+// Mono keeps a registry of its own: HKCR is machine-wide (/etc/mono/registry) unless MONO_REGISTRY_PATH
+// names another folder, so the key then holds for every run on the machine, the tests too.
 using System;
 using System.Linq;
 using System.Reflection;

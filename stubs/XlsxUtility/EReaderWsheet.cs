@@ -13,7 +13,7 @@ namespace XlsxUtility
         internal EReaderWsheet(ExcelWorksheet ws)
         {
             this.ws = ws;
-            Cells = new EReaderCells(ws.Cells);
+            Cells = new EReaderCells(ws);
         }
 
         /// <summary>The used range (Start and End with Row and Column); null for an empty sheet.</summary>
@@ -35,22 +35,26 @@ namespace XlsxUtility
 
     public class EReaderCells
     {
-        readonly ExcelRange cells;
+        readonly ExcelWorksheet ws;
 
-        internal EReaderCells(ExcelRange cells) { this.cells = cells; }
+        internal EReaderCells(ExcelWorksheet ws) { this.ws = ws; }
 
-        public EReaderRange this[int row, int col] => new EReaderRange(cells[row, col]);
+        public EReaderRange this[int row, int col] => new EReaderRange(ws, ws.Cells[row, col].Address);
 
-        public EReaderRange this[string address] => new EReaderRange(cells[address]);
+        public EReaderRange this[string address] => new EReaderRange(ws, address);
     }
 
+    /// <summary>A range keeps its own address: EPPlus hands out one shared ExcelRange per sheet and re-points it
+    /// on every lookup, so each member asks for the range at this address again.</summary>
     public class EReaderRange
     {
-        readonly ExcelRange range;
+        readonly ExcelWorksheet ws;
 
-        internal EReaderRange(ExcelRange range) { this.range = range; }
+        internal EReaderRange(ExcelWorksheet ws, string address) { this.ws = ws; Address = address; }
 
-        public string Address => range.Address;
+        ExcelRange range => ws.Cells[Address];
+
+        public string Address { get; }
         public string Text => range.Text;
         public object Value => range.Value;
         public string Formula => range.Formula;

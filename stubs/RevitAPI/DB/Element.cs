@@ -63,7 +63,7 @@ namespace Autodesk.Revit.DB
             if (typeId != ElementId.InvalidElementId) x.SetAttributeValue("type", typeId.IntegerValue);
             if (LevelId != ElementId.InvalidElementId) x.SetAttributeValue("level", LevelId.IntegerValue);
             Location?.Save(x);
-            foreach (var p in parameters)
+            foreach (var p in parameters.Where(p => p.computed == null))
                 x.Add(ModelXml.SaveParameter(p));
             SaveModel(x);
         }

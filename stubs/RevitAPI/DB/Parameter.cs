@@ -57,7 +57,10 @@ namespace Autodesk.Revit.DB
 
     public class Parameter
     {
-        internal object value;
+        object stored;
+        /// <summary>For a read-only parameter that Revit computes from the model; not part of Revit's API.</summary>
+        internal Func<object> computed;
+        internal object value { get => computed != null ? computed() : stored; set => stored = value; }
 
         internal Parameter(Element element, Definition definition, StorageType storageType)
         {

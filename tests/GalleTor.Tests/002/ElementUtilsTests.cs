@@ -58,6 +58,8 @@ namespace GalleTor.Tests.ElementUtils
             var floor = (Floor)doc.GetElement(new ElementId(21));
             Assert.True(HostObjectUtilities.GetHostObjectNormal(floor).IsAlmostEqualTo(XYZ.BasisZ));
             Assert.Equal(10, HostObjectUtilities.GetHostObjectOrigin(floor).Z, 9);
+            // Its thickness comes from its type's layers, as Revit computes it.
+            Assert.Equal(1, HostObjectUtilities.GetThickness(floor), 9);
 
             // A ceiling type is measured by its layers, like floor and roof types.
             Assert.Equal(0.15, CompoundStructureLayerUtils.GetThickness((HostObjAttributes)doc.GetElement(new ElementId(30))), 9);

@@ -148,6 +148,9 @@ namespace GalleTor.Tests.MepUtils
             Assert.Equal(Ids(new[] { first, second }), Ids(DamperUtils.GetStartAndEndMepCurvesForElementWith2Connectors(elbow)));
             var firstEnd = ConnectorUtils.GetConnectorNearest(first, new XYZ(5, 20, 0));
             Assert.Equal(new[] { elbow.Id, second.Id }, DamperUtils.GetMepCurveAndIntermediateFittingForConnector(firstEnd).Select(e => e.Id));
+
+            // The elbow's geometry reaches its connectors, so the lookup at a joint finds it beside the pipe.
+            Assert.Equal(Ids(new Element[] { first, elbow }), Ids(ConnectorUtils.GetConnectorsAtPoint(doc, End(first, 1)).Select(c => c.Owner)));
         }
 
         [Fact]

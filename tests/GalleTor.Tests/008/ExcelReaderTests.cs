@@ -95,6 +95,19 @@ namespace GalleTor.Tests.ExcelReader
                     r[Constants.ColumnName_BStyleDD], r[Constants.ColumnName_BColorDD])));
         }
 
+        // Looking up the merged range must not re-point the cell being read (its text became "System.Object[,]").
+        [Fact]
+        public void MergedRangeIsMeasuredFromItsFirstCell()
+        {
+            var ep = Sheet(ws => { ws.Cells["B2:C3"].Merge = true; ws.Cells["A1:D4"].Style.Font.Bold = true; });
+
+            DataTable dt = Commands.GetAllFromExcelSheet(ep, "Sheet1");
+
+            var first = dt.Rows.Cast<DataRow>().Single(r => (string)r[Constants.ColumnName_MergedFirst] == Constants.Logic_Yes);
+            Assert.Equal("B2|2|2", string.Join("|", first[Constants.ColumnName_MergedFirstAddress],
+                first[Constants.ColumnName_MergedColumns], first[Constants.ColumnName_MergedRows]));
+        }
+
         [Theory]
         [InlineData("Plan.XLSX", "Plan.XLSm")]
         [InlineData("Plan.xlsm", "Plan.xlsm")]

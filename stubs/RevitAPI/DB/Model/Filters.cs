@@ -171,6 +171,15 @@ namespace Autodesk.Revit.DB
         {
             var boxes = Of(e).Select(s => s.Box()).Where(b => b != null).ToList();
             var points = boxes.SelectMany(b => new[] { b.MinimumPoint, b.MaximumPoint }).ToList();
+            // A family instance's geometry reaches its connectors, each as wide as its size.
+            if (e is IConnectorOwner o && e is FamilyInstance)
+                for (int i = 0; i < o.ConnectorCount; i++)
+                {
+                    double r = Math.Max(o.GetConnectorSize(i, 0), Math.Max(o.GetConnectorSize(i, 1), o.GetConnectorSize(i, 2)) / 2);
+                    var at = o.ConnectorFrame(i).Origin;
+                    points.Add(at - new XYZ(r, r, r));
+                    points.Add(at + new XYZ(r, r, r));
+                }
             if (points.Count == 0 && e.Location is LocationPoint lp) points.Add(lp.Point);
             if (points.Count == 0 && e.Location is LocationCurve lc) points.AddRange(SolidMath.Extremes(lc.Curve, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ));
             if (points.Count == 0) return null;

@@ -82,8 +82,8 @@ namespace Autodesk.Revit.DB
 
     public class FloorType : HostObjAttributes { }
 
-    // The sketch is the floor's top; the floor reaches down by its thickness (its own parameter, else the
-    // type's default thickness).
+    // The sketch is the floor's top; the floor reaches down by its thickness (its own parameter, else read-only
+    // from its type's layers or default thickness, as Revit computes it).
     public class Floor : CeilingAndFloor
     {
         internal readonly List<List<Curve>> sketch = new List<List<Curve>>();
@@ -92,8 +92,7 @@ namespace Autodesk.Revit.DB
 
         internal override List<GeometryObject> BuildGeometry(Options options)
         {
-            double t = (get_Parameter(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM)
-                ?? FloorType?.get_Parameter(BuiltInParameter.FLOOR_ATTR_DEFAULT_THICKNESS_PARAM))?.AsDouble() ?? 0;
+            double t = get_Parameter(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM)?.AsDouble() ?? 0;
             if (sketch.Count == 0 || !(t > 0)) return new List<GeometryObject>();
             var down = Transform.CreateTranslation(new XYZ(0, 0, -t));
             var loops = sketch.Select(l => CurveLoop.Create(l.Select(c => c.CreateTransformed(down)).ToList())).ToList();
@@ -109,6 +108,12 @@ namespace Autodesk.Revit.DB
         internal override void Load(XElement x)
         {
             base.Load(x);
+            if (get_Parameter(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM) == null)
+            {
+                var p = AddBuiltIn(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM, "Thickness", StorageType.Double);
+                p.IsReadOnly = true;
+                p.computed = () => FloorType?.Thickness;
+            }
             foreach (var lx in x.Element("Sketch")?.Elements("Loop") ?? Enumerable.Empty<XElement>())
                 sketch.Add(lx.Elements("Curve").Select(ModelXml.ReadCurve).ToList());
         }
