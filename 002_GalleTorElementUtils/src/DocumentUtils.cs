@@ -20,6 +20,26 @@ namespace GalleTor.ElementUtils
             return null;
         }
 
+        public static ICollection<ElementId> DeleteElement(Element element)
+        {
+            return DeleteElement(element.Document, element.Id);
+        }
+
+        /// <summary>
+        /// The document and the documents of its loaded Revit links, each once.
+        /// </summary>
+        public static List<Document> GetAllDocuments(Document document)
+        {
+            var documents = new List<Document> { document };
+            foreach (RevitLinkInstance link in new FilteredElementCollector(document).OfClass(typeof(RevitLinkInstance)))
+            {
+                Document linked = link.GetLinkDocument();
+                if (linked != null && !documents.Contains(linked))
+                    documents.Add(linked);
+            }
+            return documents;
+        }
+
         /// <summary>
         /// Deletes the elements with these unique ids; ids not in the document are skipped.
         /// </summary>

@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 
 namespace GalleTor.ElementUtils
@@ -28,6 +29,20 @@ namespace GalleTor.ElementUtils
                 return null;
             Segment segment = pipeType.Document.GetElement(manager.GetRule(RoutingPreferenceRuleGroupType.Segments, 0).MEPPartId) as Segment;
             return segment == null ? null : pipeType.Document.GetElement(segment.MaterialId) as Material;
+        }
+
+        /// <summary>
+        /// The names of the element's family and type, and the two as Revit shows them ("Family : Type"); an
+        /// element without a type gives empty names. With findSpace, a family instance's space is given too.
+        /// </summary>
+        public static void GetFamilyAndTypeInfo(Element element, ref string familyName, ref string familyType, ref string typeName, ref Space space, bool findSpace)
+        {
+            ElementType type = GetObjectTypeAsElementType(element);
+            familyName = type?.FamilyName ?? string.Empty;
+            familyType = type?.Name ?? string.Empty;
+            typeName = type == null ? string.Empty : familyName + " : " + familyType;
+            if (findSpace && element is FamilyInstance instance)
+                space = instance.Space;
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace GalleTor.ElementUtils
             return null;
         }
 
-        public static Parameter GetParameter(Element element, string parameterName)
+        public static Parameter GetParameter(this Element element, string parameterName)
         {
             try
             {
@@ -33,6 +33,22 @@ namespace GalleTor.ElementUtils
                 DebugUtils.WriteLine(" GetParameter(Element element, string parameterName) ", e);
             }
             return null;
+        }
+
+        /// <summary>
+        /// The element's parameter of this name, else its type's; isInstanceParameter tells which was found.
+        /// </summary>
+        public static Parameter GetParameter_InstanceOrType(this Element element, string parameterName, ref bool isInstanceParameter)
+        {
+            Parameter parameter = GetParameter(element, parameterName);
+            isInstanceParameter = parameter != null;
+            if (parameter == null)
+            {
+                Element type = element.Document.GetElement(element.GetTypeId());
+                if (type != null)
+                    parameter = GetParameter(type, parameterName);
+            }
+            return parameter;
         }
 
         public static double GetParameterValueAsDoubleNotNullable(Parameter parameter)

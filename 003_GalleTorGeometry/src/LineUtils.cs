@@ -1,6 +1,7 @@
 using Autodesk.Revit.DB;
 using GalleTor.DebugUtilities;
 using System;
+using System.Linq;
 
 namespace GalleTor.Geometry
 {
@@ -18,6 +19,26 @@ namespace GalleTor.Geometry
         /// <summary>
         /// Null when the points are too close for a line.
         /// </summary>
+        /// <summary>
+        /// The lines of the element's geometry, each with the transform of the instance it stands in (null for
+        /// lines in model space). fabricationTransform is the transform of a fabrication part, null otherwise.
+        /// </summary>
+        public static System.Collections.Generic.List<Tuple<Line, Transform>> GetLinesAntTransformsAll(Element element, out Transform fabricationTransform, bool includeNonVisibleObjects)
+        {
+            fabricationTransform = null;
+            var result = new System.Collections.Generic.List<Tuple<Line, Transform>>();
+            var options = new Options { ComputeReferences = true, IncludeNonVisibleObjects = includeNonVisibleObjects };
+            foreach (GeometryObject geometryObject in element.get_Geometry(options) ?? Enumerable.Empty<GeometryObject>())
+            {
+                if (geometryObject is Line line)
+                    result.Add(Tuple.Create(line, (Transform)null));
+                else if (geometryObject is GeometryInstance instance)
+                    foreach (Line symbolLine in instance.GetSymbolGeometry().OfType<Line>())
+                        result.Add(Tuple.Create(symbolLine, instance.Transform));
+            }
+            return result;
+        }
+
         public static Line NewLineBound(XYZ p1, XYZ p2)
         {
             try

@@ -1,3 +1,4 @@
+using System;
 using Autodesk.Revit.DB;
 
 namespace GalleTor.Geometry
@@ -31,6 +32,14 @@ namespace GalleTor.Geometry
         public static bool IsVectorsEqual(XYZ vector1, XYZ vector2, double tolerance)
         {
             return vector1.IsAlmostEqualTo(vector2, tolerance);
+        }
+
+        /// <summary>
+        /// True for vectors at right angles to each other.
+        /// </summary>
+        public static bool IsVectorsPerpendicular(XYZ vector1, XYZ vector2)
+        {
+            return Math.Abs(vector1.Normalize().DotProduct(vector2.Normalize())) < 1e-9;
         }
 
         /// <summary>

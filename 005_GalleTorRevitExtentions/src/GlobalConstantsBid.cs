@@ -4,16 +4,13 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.UI;
 using System.Reflection;
-using GalleTor.Entity;
 using GalleTor.ElementExtentions;
-using GalleTor.GlobalConstants;
 using GalleTor.Revit.Extentions;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using GalleTor.MepUtils;
 using GalleTor.DebugUtilities;
-using BIDToolsCadRevit;
 using GalleTor.Utilities;
 
 namespace GalleTor.Revit.Extentions

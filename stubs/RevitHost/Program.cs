@@ -1,6 +1,7 @@
 // The host example: plays Revit's part in starting one add-in command. It reads the add-in manifest,
 // opens a model through the Revit stand-in, sets the selection and the pick list, calls Execute,
-// prints the Result and message, runs the WinForms loop while a modeless form is open, and saves.
+// prints the Result and message, runs the WinForms loop while a modeless form is open or an external event
+// is queued, and saves.
 using System;
 using System.IO;
 using System.Linq;
@@ -49,8 +50,11 @@ namespace RevitHost
             var result = command.Execute(new ExternalCommandData(uiApplication), ref message, new ElementSet());
             Console.WriteLine("Result: " + result + (string.IsNullOrEmpty(message) ? "" : " (" + message + ")"));
 
-            while (System.Windows.Forms.Application.OpenForms.Count > 0)
-                System.Windows.Forms.Application.Run(System.Windows.Forms.Application.OpenForms[0]);
+            while (System.Windows.Forms.Application.OpenForms.Count > 0 || ExternalEvent.Queued > 0)
+                if (System.Windows.Forms.Application.OpenForms.Count > 0)
+                    System.Windows.Forms.Application.Run(System.Windows.Forms.Application.OpenForms[0]);
+                else
+                    System.Windows.Forms.Application.DoEvents();
 
             var save = Option("--save");
             if (save != null)

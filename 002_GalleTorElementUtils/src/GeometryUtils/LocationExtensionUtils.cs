@@ -6,14 +6,14 @@ using Line = Autodesk.Revit.DB.Line;
 
 namespace GalleTor.ElementUtils.GeometryUtils
 {
-    public class LocationExtensionUtils
+    public static class LocationExtensionUtils
     {
         /// <summary>
         /// Returns the location curve, adjusted for category. Generic models are lifted by their
         /// host offset, structural framing endpoints are recalculated by BeamUtils, and other
         /// categories are returned unchanged. Returns null when there is no category or on error.
         /// </summary>
-        public static Curve GetLocationCurveCurveRecalculated(Element element)
+        public static Curve GetLocationCurveCurveRecalculated(this Element element)
         {
             try
             {

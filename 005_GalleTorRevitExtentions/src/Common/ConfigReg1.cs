@@ -43,15 +43,14 @@ namespace GalleTor.Revit.Extentions.Common
         }
 
         /// <summary>
-        /// The key opened by OpenSubKey is read-only, so when it already exists SetValue throws and
-        /// the error is only logged; writing succeeds on the path that creates the key.
+        /// Opens the key for writing, or creates it; an error is only logged.
         /// </summary>
         public static void SetValue(string name, string value)
         {
             try
             {
                 string registryAddress = softwareName + @"\LastValues";
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(registryAddress);
+                RegistryKey key = Registry.CurrentUser.OpenSubKey(registryAddress, true);
                 if (key == null)
                 {
                     key = Registry.CurrentUser.CreateSubKey(registryAddress);

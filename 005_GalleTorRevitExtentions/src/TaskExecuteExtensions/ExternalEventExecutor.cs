@@ -57,7 +57,7 @@ namespace GalleTor.Revit.Extentions.TaskExecuteExtensions
                             {
                                 // A failing task shows its message and does not stop the tasks
                                 // after it.
-                                MessageBox.Show(er.Message);
+                                ShowTaskError(er.Message);
                             }
                         }
                     }
@@ -66,6 +66,14 @@ namespace GalleTor.Revit.Extentions.TaskExecuteExtensions
             catch
             {
             }
+        }
+
+        // WPF's message box, in a method of its own: where WPF is missing (Mono), only a failing task's message is
+        // lost, instead of the JIT refusing the whole queue.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static void ShowTaskError(string message)
+        {
+            MessageBox.Show(message);
         }
     }
 

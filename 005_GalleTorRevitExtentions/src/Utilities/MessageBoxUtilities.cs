@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using GalleTor.Revit.Extentions.Common;
-using GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers.ModifyModlessFormControls;
 using Ac.Gui.Forms;
 using Ac.Mui;
 using Autodesk.Revit.UI;

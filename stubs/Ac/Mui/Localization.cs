@@ -32,7 +32,27 @@ namespace Ac.Mui
         /// <summary>The text of the key; the key itself when no table has it.</summary>
         public static string GetString(string key) => GetString(key, key);
 
+        /// <summary>The text of the key with its {0}, {1}, … replaced by the arguments.</summary>
+        public static string GetString(string key, string[] args) => string.Format(GetString(key), args);
+
         public static string GetString(string key, string defaultValue) =>
             key != null && Strings.TryGetValue(key, out var text) ? text : defaultValue;
+
+        /// <summary>Sets the text of the control and of each control and menu item in it whose name is a key of the tables.</summary>
+        public static void SetControlsText(System.Windows.Forms.Control control)
+        {
+            if (!string.IsNullOrEmpty(control.Name) && Strings.TryGetValue(control.Name, out var text)) control.Text = text;
+            foreach (System.Windows.Forms.Control child in control.Controls) SetControlsText(child);
+            if (control is System.Windows.Forms.ToolStrip strip) SetItemsText(strip.Items);
+        }
+
+        static void SetItemsText(System.Windows.Forms.ToolStripItemCollection items)
+        {
+            foreach (System.Windows.Forms.ToolStripItem item in items)
+            {
+                if (!string.IsNullOrEmpty(item.Name) && Strings.TryGetValue(item.Name, out var text)) item.Text = text;
+                if (item is System.Windows.Forms.ToolStripDropDownItem drop) SetItemsText(drop.DropDownItems);
+            }
+        }
     }
 }

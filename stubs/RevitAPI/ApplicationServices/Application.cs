@@ -13,6 +13,7 @@ namespace Autodesk.Revit.ApplicationServices
         public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
         public string VersionNumber => "2020";
         public string VersionName => "Autodesk Revit 2020";
+        public ProductType Product => ProductType.Revit;
         public string Username { get; set; } = System.Environment.UserName;
         public string SharedParametersFilename { get; set; } = "";
         public double ShortCurveTolerance => 0.00256;
@@ -33,4 +34,7 @@ namespace Autodesk.Revit.ApplicationServices
 
         public DefinitionFile OpenSharedParameterFile() => DefinitionFile.Open(SharedParametersFilename);
     }
+
+    /// <summary>The stand-in runs as the full Revit product.</summary>
+    public enum ProductType { Unknown, Revit, MEP, Architecture, Structure, LT }
 }

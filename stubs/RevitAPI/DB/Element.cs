@@ -82,7 +82,16 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class ElementType : Element { }
+    // A system type's family name (such as "Basic Wall") is given in the model file; a family type's is its family's.
+    public class ElementType : Element
+    {
+        string familyName = "";
+
+        public virtual string FamilyName => familyName;
+
+        internal override void Save(XElement x) { base.Save(x); if (familyName != "") x.SetAttributeValue("familyName", familyName); }
+        internal override void Load(XElement x) { base.Load(x); familyName = (string)x.Attribute("familyName") ?? ""; }
+    }
 
     public class Category
     {

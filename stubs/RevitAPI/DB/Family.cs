@@ -62,7 +62,7 @@ namespace Autodesk.Revit.DB
     {
         internal ElementId familyId = ElementId.InvalidElementId;
         public Family Family => Document.GetElement(familyId) as Family;
-        public string FamilyName => Family?.Name;
+        public override string FamilyName => Family?.Name;
         public bool IsActive { get; private set; } = true;
         public void Activate() { IsActive = true; }
 

@@ -24,6 +24,9 @@ namespace Autodesk.Revit.DB
         public FilteredElementCollector OfClass(Type type) => Where(type.IsInstanceOfType);
         public FilteredElementCollector WhereElementIsElementType() => Where(e => e is ElementType);
         public FilteredElementCollector WhereElementIsNotElementType() => Where(e => !(e is ElementType));
+        // Elements that belong to no one view; the stand-in's view-specific elements are linked CAD files placed in a view.
+        public FilteredElementCollector WhereElementIsViewIndependent() =>
+            Where(e => !(e is ImportInstance i && i.OwnerViewId != ElementId.InvalidElementId));
         public FilteredElementCollector Excluding(ICollection<ElementId> ids) => Where(e => !ids.Contains(e.Id));
 
         public IList<Element> ToElements() => items.ToList();

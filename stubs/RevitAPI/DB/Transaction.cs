@@ -1,5 +1,5 @@
 // Stand-in for the Revit API (Transaction, SubTransaction, TransactionGroup): a rollback restores the
-// document as it was when the transaction started.
+// document as it was when the transaction started; a commit first runs the updaters its changes trigger.
 using System;
 using System.Xml.Linq;
 
@@ -39,6 +39,7 @@ namespace Autodesk.Revit.DB
         {
             if (status != TransactionStatus.Started)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has not been started.");
+            RunUpdaters();
             if (!ProcessFailures()) return RollBack();
             document.transaction = null;
             return status = TransactionStatus.Committed;

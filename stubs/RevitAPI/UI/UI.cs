@@ -23,12 +23,15 @@ namespace Autodesk.Revit.UI
         public IDictionary<string, string> JournalData { get; } = new Dictionary<string, string>();
     }
 
-    public class UIApplication
+    public partial class UIApplication
     {
         internal readonly Queue<string> picks = new Queue<string>();
         static readonly Dictionary<Autodesk.Revit.ApplicationServices.Application, UIApplication> sessions = new Dictionary<Autodesk.Revit.ApplicationServices.Application, UIApplication>();
 
-        public UIApplication(Autodesk.Revit.ApplicationServices.Application application) { Application = application; sessions[application] = this; }
+        public UIApplication(Autodesk.Revit.ApplicationServices.Application application) { Application = application; sessions[application] = this; Current = this; }
+
+        /// <summary>The running session: the UIApplication made last.</summary>
+        internal static UIApplication Current { get; private set; }
 
         internal static UIApplication Of(Autodesk.Revit.ApplicationServices.Application application) =>
             sessions.TryGetValue(application, out var session) ? session : new UIApplication(application);
@@ -61,6 +64,13 @@ namespace Autodesk.Revit.UI
         public Document Document { get; }
         public Selection.Selection Selection { get; }
 
+        /// <summary>Zooms the active view to the elements; the stand-in has no view to zoom, so it only checks them.</summary>
+        public void ShowElements(ICollection<ElementId> elementIds)
+        {
+            if (elementIds == null || !elementIds.Any(id => Document.GetElement(id) != null))
+                throw new Autodesk.Revit.Exceptions.ArgumentException("None of the elements can be shown.");
+        }
+
         /// <summary>Places one instance at each of the host's next pick points, in a transaction of its own.</summary>
         public void PromptForFamilyInstancePlacement(FamilySymbol familySymbol)
         {
@@ -88,7 +98,8 @@ namespace Autodesk.Revit.UI.Selection
     public class Selection
     {
         readonly UIDocument uiDocument;
-        ICollection<ElementId> selected = new List<ElementId>();
+        // Kept on the document, so that every UIDocument of it shares the one selection, as in Revit.
+        ICollection<ElementId> selected { get => uiDocument.Document.selection; set => uiDocument.Document.selection = value; }
 
         internal Selection(UIDocument uiDocument) { this.uiDocument = uiDocument; }
 

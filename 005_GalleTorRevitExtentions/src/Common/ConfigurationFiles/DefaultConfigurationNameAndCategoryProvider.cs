@@ -41,9 +41,8 @@ namespace GalleTor.Revit.Extentions.Common.ConfigurationFiles
         {
             try
             {
-                // Joins with a literal backslash, not Path.Combine as the loader does. Write
-                // failures are swallowed, so the caller gets no sign the file was not saved.
-                ApplicationData.SerializeXmlWithPath(this, path + "\\" + _fileName);
+                // Write failures are swallowed, so the caller gets no sign the file was not saved.
+                ApplicationData.SerializeXmlWithPath(this, Path.Combine(path, _fileName));
             }
             catch { }
         }

@@ -7,6 +7,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB;
 using GalleTor.DebugUtilities;
 using GalleTor.ElementUtils.ExtensibleStorageUtils;
+using ExtensibleStorageUtils = GalleTor.ElementUtils.ExtensibleStorageUtils;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.ElementUtils; 
 

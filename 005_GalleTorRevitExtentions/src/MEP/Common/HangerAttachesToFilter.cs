@@ -2,6 +2,7 @@ using System;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
 using GalleTor.ElementUtils.SelectionFilter;
+using ElementCategoryFilter = GalleTor.ElementUtils.SelectionFilter.ElementCategoryFilter;
 
 namespace GalleTor.Revit.Extentions.MEP.Common
 {

@@ -1,12 +1,9 @@
 using Autodesk.Revit.DB;
 using GalleTor.ElementUtils;
-using GalleTor.TreeListViewControl;
 using GalleTor.Revit.UnitUtilities;
 using GalleTor.Revit.ExcelReader;
-using GalleTor.GlobalConstants;
 using GalleTor.ElementExtentions;
 using GalleTor.MepUtils;
-using Ac.Products.Licence;
 
 using GalleTor.Revit.Extentions.MEP.Common;
 

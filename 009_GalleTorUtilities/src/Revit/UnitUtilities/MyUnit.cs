@@ -13,6 +13,29 @@ namespace GalleTor.Revit.UnitUtilities
             return UnitUtils.ConvertToInternalUnits(value, unit);
         }
 
+        /// <summary>A value in internal units in the document's display unit of its unit type.</summary>
+        public static double CovertFromAPI(Document document, UnitType unitType, double value)
+        {
+            return UnitUtils.ConvertFromInternalUnits(value, document.GetUnits().GetFormatOptions(unitType).DisplayUnits);
+        }
+
+        /// <summary>
+        /// A value in internal units in the given display unit, rounded to the accuracy that the document shows
+        /// its unit type with.
+        /// </summary>
+        public static double ConvertFromApiWithRounding(double value, DisplayUnitType unit, UnitType unitType, Document document, bool unused1, bool unused2)
+        {
+            double accuracy = document.GetUnits().GetFormatOptions(unitType).Accuracy;
+            double converted = UnitUtils.ConvertFromInternalUnits(value, unit);
+            return accuracy > 0 ? Math.Round(converted / accuracy) * accuracy : converted;
+        }
+
+        /// <summary>A length in metres in the user's units: feet for "Imperial", else metres.</summary>
+        public static double MetersToUserUnits(double meters, string unitSystem)
+        {
+            return unitSystem == "Imperial" ? UnitUtils.Convert(meters, DisplayUnitType.DUT_METERS, DisplayUnitType.DUT_DECIMAL_FEET) : meters;
+        }
+
         /// <summary>
         /// A length in feet as whole and fractional inches, to the nearest 1/2^precision of an inch,
         /// for example 1 1/2"; with inchMark the inch sign follows.

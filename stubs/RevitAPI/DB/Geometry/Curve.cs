@@ -9,6 +9,9 @@ namespace Autodesk.Revit.DB
 {
     public abstract partial class Curve : GeometryObject
     {
+        /// <summary>The reference of a curve of an element's geometry; null for a curve made in code.</summary>
+        public Reference Reference { get; internal set; }
+
         // The raw parameters of the ends. An unbound cyclic curve keeps one period here.
         internal double startParam, endParam;
         internal bool bound;

@@ -1,5 +1,6 @@
-// Stand-in for the Revit API (SpatialElement, Architecture.Room, Document.GetRoomAtPoint, FamilyInstance.Room):
-// a room is the prism over its boundary loop, from its level up to its height, in its phase.
+// Stand-in for the Revit API (SpatialElement, Architecture.Room, Mechanical.Space, Document.GetRoomAtPoint and
+// GetSpaceAtPoint, FamilyInstance.Room and Space): a room or space is the prism over its boundary loop, from its
+// level up to its height, in its phase.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -7,44 +8,18 @@ using System.Xml.Linq;
 
 namespace Autodesk.Revit.DB
 {
+    // The boundary is a closed loop in plan; the element starts at its level's elevation (else at the loop's
+    // height) and rises by its height (8 feet unless given). Its phase is its Phase parameter, else its phase created.
     public class SpatialElement : Element
-    {
-        public Level Level => Document?.GetElement(LevelId) as Level;
-    }
-
-    public partial class Document
-    {
-        // In the last phase of the project.
-        public Architecture.Room GetRoomAtPoint(XYZ point) => GetRoomAtPoint(point, elements.Values.OfType<Phase>().LastOrDefault());
-
-        public Architecture.Room GetRoomAtPoint(XYZ point, Phase phase) =>
-            elements.Values.OfType<Architecture.Room>().FirstOrDefault(r => r.InPhase(phase) && r.IsPointInRoom(point));
-    }
-
-    // The room at the instance's location point, or at the middle of its location curve.
-    public partial class FamilyInstance
-    {
-        public Architecture.Room Room => Document?.GetRoomAtPoint(RoomPoint());
-        public Architecture.Room get_Room(Phase phase) => Document?.GetRoomAtPoint(RoomPoint(), phase);
-
-        XYZ RoomPoint() => (Location as LocationPoint)?.Point ?? (Location as LocationCurve)?.Curve.Evaluate(0.5, true);
-    }
-}
-
-namespace Autodesk.Revit.DB.Architecture
-{
-    // The boundary is a closed loop in plan; the room starts at its level's elevation (else at the loop's height)
-    // and rises by its height (8 feet unless given). Its phase is its Phase parameter, else its phase created.
-    public class Room : SpatialElement
     {
         internal readonly List<Curve> boundary = new List<Curve>();
         internal double height = 8;
 
-        internal Room() { categoryId = BuiltInCategory.OST_Rooms; }
+        public Level Level => Document?.GetElement(LevelId) as Level;
 
         public double UnboundedHeight => height;
 
-        public bool IsPointInRoom(XYZ point)
+        internal bool Contains(XYZ point)
         {
             if (point == null || boundary.Count == 0) return false;
             double z0 = Level?.Elevation ?? boundary[0].GetEndPoint(0).Z;
@@ -80,5 +55,49 @@ namespace Autodesk.Revit.DB.Architecture
             height = (double?)x.Attribute("height") ?? 8;
             boundary.AddRange(x.Element("Boundary")?.Elements("Curve").Select(ModelXml.ReadCurve) ?? Enumerable.Empty<Curve>());
         }
+    }
+
+    public partial class Document
+    {
+        // In the last phase of the project.
+        public Architecture.Room GetRoomAtPoint(XYZ point) => GetRoomAtPoint(point, elements.Values.OfType<Phase>().LastOrDefault());
+
+        public Architecture.Room GetRoomAtPoint(XYZ point, Phase phase) =>
+            elements.Values.OfType<Architecture.Room>().FirstOrDefault(r => r.InPhase(phase) && r.IsPointInRoom(point));
+
+        public Mechanical.Space GetSpaceAtPoint(XYZ point) => GetSpaceAtPoint(point, elements.Values.OfType<Phase>().LastOrDefault());
+
+        public Mechanical.Space GetSpaceAtPoint(XYZ point, Phase phase) =>
+            elements.Values.OfType<Mechanical.Space>().FirstOrDefault(r => r.InPhase(phase) && r.IsPointInSpace(point));
+    }
+
+    // The room at the instance's location point, or at the middle of its location curve.
+    public partial class FamilyInstance
+    {
+        public Architecture.Room Room => Document?.GetRoomAtPoint(RoomPoint());
+        public Architecture.Room get_Room(Phase phase) => Document?.GetRoomAtPoint(RoomPoint(), phase);
+        public Mechanical.Space Space => Document?.GetSpaceAtPoint(RoomPoint());
+
+        XYZ RoomPoint() => (Location as LocationPoint)?.Point ?? (Location as LocationCurve)?.Curve.Evaluate(0.5, true);
+    }
+}
+
+namespace Autodesk.Revit.DB.Architecture
+{
+    public class Room : SpatialElement
+    {
+        internal Room() { categoryId = BuiltInCategory.OST_Rooms; }
+
+        public bool IsPointInRoom(XYZ point) => Contains(point);
+    }
+}
+
+namespace Autodesk.Revit.DB.Mechanical
+{
+    public class Space : SpatialElement
+    {
+        internal Space() { categoryId = BuiltInCategory.OST_MEPSpaces; }
+
+        public bool IsPointInSpace(XYZ point) => Contains(point);
     }
 }

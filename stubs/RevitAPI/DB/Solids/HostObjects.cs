@@ -80,7 +80,13 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class FloorType : HostObjAttributes { }
+    public class FloorType : HostObjAttributes
+    {
+        public bool IsFoundationSlab { get; internal set; }
+
+        internal override void Save(XElement x) { base.Save(x); if (IsFoundationSlab) x.SetAttributeValue("foundationSlab", true); }
+        internal override void Load(XElement x) { base.Load(x); IsFoundationSlab = (bool?)x.Attribute("foundationSlab") ?? false; }
+    }
 
     // The sketch is the floor's top; the floor reaches down by its thickness (its own parameter, else read-only
     // from its type's layers or default thickness, as Revit computes it).

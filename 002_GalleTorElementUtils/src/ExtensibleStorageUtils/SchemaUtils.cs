@@ -1,0 +1,44 @@
+using System;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace GalleTor.ElementUtils.ExtensibleStorageUtils
+{
+    /// <summary>
+    /// A schema of one text field, and its value on an element.
+    /// </summary>
+    public static class SchemaUtils
+    {
+        /// <summary>The schema with this guid; built with one public string field when it doesn't exist yet.</summary>
+        public static Schema GetOrCreateSchema(string schemaName, Guid schemaGuid, string fieldName, string documentation)
+        {
+            Schema schema = Schema.Lookup(schemaGuid);
+            if (schema != null)
+                return schema;
+            SchemaBuilder builder = new SchemaBuilder(schemaGuid);
+            builder.SetReadAccessLevel(AccessLevel.Public);
+            builder.SetWriteAccessLevel(AccessLevel.Public);
+            builder.SetSchemaName(schemaName);
+            builder.SetDocumentation(documentation);
+            builder.AddSimpleField(fieldName, typeof(string));
+            return builder.Finish();
+        }
+
+        /// <summary>The text the element holds in the field; null when the schema is null or the element has no entity of it.</summary>
+        public static string GetEntityValueString(Schema schema, Element element, string fieldName)
+        {
+            if (schema == null || element == null)
+                return null;
+            Entity entity = element.GetEntity(schema);
+            return entity != null && entity.IsValid() ? entity.Get<string>(fieldName) : null;
+        }
+
+        /// <summary>Stores the text in the element's entity of the schema; needs an open transaction.</summary>
+        public static void SetSchemaEntity(Schema schema, Element element, string fieldName, string value)
+        {
+            Entity entity = new Entity(schema);
+            entity.Set<string>(fieldName, value);
+            element.SetEntity(entity);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace GalleTor.Revit.Extentions.MEP.Common
+{
+    /// <summary>
+    /// The names of the parameters that the smart hanger families carry: the rotation of the connection, and the
+    /// distances to the wall and to the deck that they hang from.
+    /// </summary>
+    public static class HangersManager
+    {
+        public const string ConnectionRotated_ParameterName = "Connection Rotated";
+        public const string DistanceToWall_ParameterName = "Distance To Wall";
+        public const string DistanceToDeck_ParameterName = "Distance To Deck";
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+
+namespace GalleTor.Revit.Extentions.Utilities
+{
+    /// <summary>
+    /// The add-in's settings files: XML files in the user's application-data folder (GalleTor/Extentions), or
+    /// at a full path.
+    /// </summary>
+    public static class ApplicationData
+    {
+        public static string Folder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GalleTor", "Extentions");
+
+        /// <summary>The full path of a settings file; a name without an extension gets ".xml".</summary>
+        public static string GetFileName(string fileName)
+        {
+            return Path.Combine(Folder, Path.HasExtension(fileName) ? fileName : fileName + ".xml");
+        }
+
+        /// <summary>Writes the object to the settings file; an error is thrown to the caller.</summary>
+        public static void SerializeXml(object serializationObject, string fileName)
+        {
+            SerializeXmlWithPath(serializationObject, GetFileName(fileName));
+        }
+
+        public static void SerializeXmlWithPath(object serializationObject, string fullPath)
+        {
+            Serializer.SerializeXml(serializationObject, fullPath);
+        }
+
+        /// <summary>The object read from the file; null when the file is missing or unreadable.</summary>
+        public static object DeserializeXmlFromPath(Type type, string fullPath)
+        {
+            return File.Exists(fullPath) ? GalleTor.Utilities.SerializationUtils.Serializer.DeserializeXmlFromFile(type, fullPath) : null;
+        }
+
+        public static void DeleteFile(string fileName)
+        {
+            File.Delete(GetFileName(fileName));
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace GalleTor.Revit.Extentions.Utilities
+{
+    public static class TranslationUtilities
+    {
+        /// <summary>The text of a message code in the string tables; the code itself when none has it.</summary>
+        public static string GetMessageText(string code)
+        {
+            return Ac.Mui.Localization.GetString(code);
+        }
+    }
+}
