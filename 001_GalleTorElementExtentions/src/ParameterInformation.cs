@@ -42,12 +42,4 @@ namespace GalleTor.ElementExtentions
             }
         }
     }
-
-    /// <summary>
-    /// An element as the browsers list it.
-    /// </summary>
-    public class ElementInfoCS
-    {
-        public Element Element { get; set; }
-    }
 }

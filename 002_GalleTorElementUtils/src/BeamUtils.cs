@@ -7,6 +7,25 @@ namespace GalleTor.ElementUtils
     public static class BeamUtils
     {
         /// <summary>
+        /// The section's width b, height h and flange thickness tf, from the beam or its type, in feet.
+        /// </summary>
+        public static double GetB(Element beam) => ParameterUtils.GetParameterValueAsDoubleNotNullable(beam, "b");
+        public static double GetH(Element beam) => ParameterUtils.GetParameterValueAsDoubleNotNullable(beam, "h");
+        public static double GetTF(Element beam) => ParameterUtils.GetParameterValueAsDoubleNotNullable(beam, "tf");
+
+        /// <summary>
+        /// Sets the section's width b or height h on the beam or its type, whichever has it.
+        /// </summary>
+        public static void SetBeamB(Element beam, double value) => SetSize(beam, "b", value);
+        public static void SetBeamH(Element beam, double value) => SetSize(beam, "h", value);
+
+        static void SetSize(Element beam, string name, double value)
+        {
+            bool isInstanceParameter = false;
+            beam.GetParameter_InstanceOrType(name, ref isInstanceParameter)?.Set(value);
+        }
+
+        /// <summary>
         /// A point of the beam's location line raised by the beam's z offset.
         /// </summary>
         public static XYZ RecalculateBeamPoint(Element beam, XYZ point)

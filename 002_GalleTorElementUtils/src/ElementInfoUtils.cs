@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
@@ -43,6 +45,25 @@ namespace GalleTor.ElementUtils
             typeName = type == null ? string.Empty : familyName + " : " + familyType;
             if (findSpace && element is FamilyInstance instance)
                 space = instance.Space;
+        }
+
+        /// <summary>
+        /// The family's types.
+        /// </summary>
+        public static List<FamilySymbol> Symbols(Family family)
+        {
+            return family.GetFamilySymbolIds().Select(id => family.Document.GetElement(id)).OfType<FamilySymbol>().ToList();
+        }
+
+        /// <summary>
+        /// "Family : Type" of the element, as Revit shows it.
+        /// </summary>
+        public static string GetFamilyAndTypeName(Element element)
+        {
+            string familyName = null, familyType = null, typeName = null;
+            Space space = null;
+            GetFamilyAndTypeInfo(element, ref familyName, ref familyType, ref typeName, ref space, false);
+            return typeName;
         }
 
         /// <summary>

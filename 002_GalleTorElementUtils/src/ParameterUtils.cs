@@ -120,6 +120,23 @@ namespace GalleTor.ElementUtils
         /// <summary>
         /// The parameter's number, or 0 when the element has no such parameter.
         /// </summary>
+        /// <summary>
+        /// The number of the element's parameter of this name, else its type's; 0 when neither has it.
+        /// </summary>
+        public static double GetParameterValueAsDoubleNotNullable(Element element, string parameterName)
+        {
+            bool isInstanceParameter = false;
+            return GetParameterValueAsDoubleNotNullable(GetParameter_InstanceOrType(element, parameterName, ref isInstanceParameter));
+        }
+
+        /// <summary>
+        /// The element's Mark; null when it has none.
+        /// </summary>
+        public static string GetMark(Element element)
+        {
+            return GetParameter(element, BuiltInParameter.ALL_MODEL_MARK)?.AsString();
+        }
+
         public static double GetParameterValueAsDoubleNotNullable(this Element element, BuiltInParameter parameterId)
         {
             Parameter parameter = GetParameter(element, parameterId);

@@ -11,16 +11,32 @@ namespace GalleTor.Revit.Extentions.Utilities
     {
         public static string Folder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GalleTor", "Extentions");
 
-        /// <summary>The full path of a settings file; a name without an extension gets ".xml".</summary>
-        public static string GetFileName(string fileName)
+        /// <summary>
+        /// The full path of a settings file; a name without an extension gets ".xml". With deleteIfExist an
+        /// existing file is deleted first.
+        /// </summary>
+        public static string GetFileName(string fileName, bool deleteIfExist)
         {
-            return Path.Combine(Folder, Path.HasExtension(fileName) ? fileName : fileName + ".xml");
+            string path = Path.Combine(Folder, Path.HasExtension(fileName) ? fileName : fileName + ".xml");
+            if (deleteIfExist && File.Exists(path))
+                File.Delete(path);
+            return path;
+        }
+
+        /// <summary>A file in the folder that all of GalleTor's tools share (GalleTor/Tools); with deleteIfExist an existing file is deleted first.</summary>
+        public static string GetFileNameInToolsFolder(string fileName, bool deleteIfExist)
+        {
+            string path = Path.Combine(Path.GetDirectoryName(Folder), "Tools", fileName);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            if (deleteIfExist && File.Exists(path))
+                File.Delete(path);
+            return path;
         }
 
         /// <summary>Writes the object to the settings file; an error is thrown to the caller.</summary>
         public static void SerializeXml(object serializationObject, string fileName)
         {
-            SerializeXmlWithPath(serializationObject, GetFileName(fileName));
+            SerializeXmlWithPath(serializationObject, GetFileName(fileName, false));
         }
 
         public static void SerializeXmlWithPath(object serializationObject, string fullPath)
@@ -34,9 +50,15 @@ namespace GalleTor.Revit.Extentions.Utilities
             return File.Exists(fullPath) ? GalleTor.Utilities.SerializationUtils.Serializer.DeserializeXmlFromFile(type, fullPath) : null;
         }
 
+        /// <summary>The object read from the settings file; null when it is missing or unreadable.</summary>
+        public static object DeserializeXml(Type type, string fileName)
+        {
+            return DeserializeXmlFromPath(type, GetFileName(fileName, false));
+        }
+
         public static void DeleteFile(string fileName)
         {
-            File.Delete(GetFileName(fileName));
+            File.Delete(GetFileName(fileName, false));
         }
     }
 }

@@ -18,9 +18,7 @@ using Line = Autodesk.Revit.DB.Line;
 
 using Ac.Mui;
 using Ac.Gui.Forms;
-using Ac.Products.Licence;
 
-using GalleTor.Common;
 
 namespace GalleTor.Revit.Extentions.Utilities
 {

@@ -6,7 +6,6 @@ using System.IO;
 using System.Text;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.ApplicationServices;
-using GalleTor.GlobalConstants;
 using GalleTor.ElementUtils;
 using System.Linq;
 using Ac.Mui;

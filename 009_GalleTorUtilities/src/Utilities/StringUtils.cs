@@ -19,5 +19,11 @@ namespace GalleTor.Utilities
         {
             return !string.IsNullOrEmpty(path) && System.IO.File.Exists(path);
         }
+
+        /// <summary>The file name with its extension; an empty path gives an empty name.</summary>
+        public static string GetFileName(string path)
+        {
+            return string.IsNullOrEmpty(path) ? string.Empty : System.IO.Path.GetFileName(path.Replace('\\', '/'));
+        }
     }
 }

@@ -89,6 +89,20 @@ namespace Autodesk.Revit.DB
 
         public virtual string FamilyName => familyName;
 
+        /// <summary>A copy of the type, with its parameters, under a new name; the name must be free in the type's family.</summary>
+        public virtual ElementType Duplicate(string name)
+        {
+            if (Document.elements.Values.OfType<ElementType>().Any(t => t != this && t.GetType() == GetType() && t.FamilyName == FamilyName && t.Name == name))
+                throw new Autodesk.Revit.Exceptions.ArgumentException("The name " + name + " is already in use.");
+            var x = new XElement("Element");
+            Save(x);
+            var copy = (ElementType)Activator.CreateInstance(GetType(), true);
+            copy.Document = Document;
+            copy.Load(x);
+            Document.Add(copy).Name = name;
+            return copy;
+        }
+
         internal override void Save(XElement x) { base.Save(x); if (familyName != "") x.SetAttributeValue("familyName", familyName); }
         internal override void Load(XElement x) { base.Load(x); familyName = (string)x.Attribute("familyName") ?? ""; }
     }

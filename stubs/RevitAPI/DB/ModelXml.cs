@@ -31,6 +31,8 @@ namespace Autodesk.Revit.DB
 
         internal static void LoadInto(Document doc, XElement x)
         {
+            if (x.Attribute("units") != null)
+                doc.DisplayUnitSystem = (DisplayUnit)Enum.Parse(typeof(DisplayUnit), (string)x.Attribute("units"));
             if (x.Attribute("category") != null)
                 doc.familyCategory = (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), (string)x.Attribute("category"));
             var types = typeof(Element).Assembly.GetTypes().Where(t => typeof(Element).IsAssignableFrom(t)).ToDictionary(t => t.Name);
@@ -60,6 +62,8 @@ namespace Autodesk.Revit.DB
             var x = new XElement("Document", new XAttribute("kind", doc.IsFamilyDocument ? "Family" : "Project"));
             if (doc.IsFamilyDocument)
                 x.SetAttributeValue("category", doc.familyCategory);
+            if (doc.DisplayUnitSystem != DisplayUnit.METRIC)
+                x.SetAttributeValue("units", doc.DisplayUnitSystem);
             foreach (var e in doc.elements.Values)
             {
                 var ex = new XElement("Element");

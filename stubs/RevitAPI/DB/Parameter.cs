@@ -53,6 +53,16 @@ namespace Autodesk.Revit.DB
     {
         internal InternalDefinition(string name, BuiltInParameter bip) { Name = name; BuiltInParameter = bip; }
         public BuiltInParameter BuiltInParameter { get; }
+
+        /// <summary>Whether the values may differ between group instances; set in the document's transaction.</summary>
+        public bool VariesAcrossGroups { get; private set; }
+
+        public ICollection<ElementId> SetAllowVaryBetweenGroups(Document document, bool allowVaryBetweenGroups)
+        {
+            document.CheckModifiable();
+            VariesAcrossGroups = allowVaryBetweenGroups;
+            return new List<ElementId>();
+        }
     }
 
     public class Parameter

@@ -28,6 +28,7 @@ namespace Autodesk.Revit.DB
         public ParameterType Type { get; set; }
         public Guid GUID { get; set; } = Guid.Empty;
         public bool Visible { get; set; } = true;
+        public bool UserModifiable { get; set; } = true;
         public string Description { get; set; } = "";
     }
 

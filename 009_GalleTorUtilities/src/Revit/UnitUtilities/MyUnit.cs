@@ -23,11 +23,18 @@ namespace GalleTor.Revit.UnitUtilities
         /// A value in internal units in the given display unit, rounded to the accuracy that the document shows
         /// its unit type with.
         /// </summary>
-        public static double ConvertFromApiWithRounding(double value, DisplayUnitType unit, UnitType unitType, Document document, bool unused1, bool unused2)
+        public static double ConvertFromApiWithRounding(double value, DisplayUnitType unit, UnitType unitType, Document document, bool unused1 = false, bool unused2 = false)
         {
             double accuracy = document.GetUnits().GetFormatOptions(unitType).Accuracy;
             double converted = UnitUtils.ConvertFromInternalUnits(value, unit);
             return accuracy > 0 ? Math.Round(converted / accuracy) * accuracy : converted;
+        }
+
+        /// <summary>The decimal places that the document shows the unit type with, for example 2 for an accuracy of 0.01.</summary>
+        public static int GetDispalyUnitRounding(DisplayUnitType unit, UnitType unitType, Document document)
+        {
+            double accuracy = document.GetUnits().GetFormatOptions(unitType).Accuracy;
+            return accuracy > 0 && accuracy < 1 ? (int)Math.Ceiling(-Math.Log10(accuracy) - 1e-9) : 0;
         }
 
         /// <summary>A length in metres in the user's units: feet for "Imperial", else metres.</summary>
@@ -40,7 +47,7 @@ namespace GalleTor.Revit.UnitUtilities
         /// A length in feet as whole and fractional inches, to the nearest 1/2^precision of an inch,
         /// for example 1 1/2"; with inchMark the inch sign follows.
         /// </summary>
-        public static string CovertFromAPI_Fractional(Document document, UnitType unitType, double value, bool inchMark, int precision)
+        public static string CovertFromAPI_Fractional(Document document, UnitType unitType, double value, bool inchMark = true, int precision = 8)
         {
             int denominator = 1 << precision;
             long units = (long)Math.Round(value * 12 * denominator);

@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace GalleTor.ElementExtentions
+namespace GalleTor.ElementUtils
 {
     /// <summary>
     /// A parameter definition bound in the document, with the categories it is bound to.

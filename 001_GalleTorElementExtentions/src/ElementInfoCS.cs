@@ -1,0 +1,144 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.UI;
+using GalleTor.ElementUtils;
+
+namespace GalleTor.ElementExtentions
+{
+    /// <summary>
+    /// An element as the browsers list it: the texts it is grouped and filtered by (document, phase, level, room,
+    /// space, category, family, type, host, system and marks). Each text is read from the model by its Set method,
+    /// all at once when the element is given with initialize set; a text that doesn't apply stays empty.
+    /// </summary>
+    public class ElementInfoCS
+    {
+        public Element Element { get; set; }
+        public int Id => Element?.Id.IntegerValue ?? -1;
+
+        public string Document { get; set; }
+        public string Phase { get; set; }
+        public string Level { get; set; }
+        public string Department { get; set; }
+        public string RoomName { get; set; }
+        public string RoomNumber { get; set; }
+        public string Category { get; set; }
+        public string Family { get; set; }
+        public string Type { get; set; }
+        public string SpaceName { get; set; }
+        public string SpaceNumber { get; set; }
+        public string ZoneName { get; set; }
+        public string Functionality { get; set; }
+        public string HostID { get; set; }
+        public string HostFamily { get; set; }
+        public string HostType { get; set; }
+        public string HostMark { get; set; }
+        public string Mark { get; set; }
+        public string SystemType { get; set; }
+        public string SystemName { get; set; }
+        public string BID_Keynote { get; set; }
+        public string BID_Phase { get; set; }
+
+        public Element HostElement { get; private set; }
+        public Space Space { get; private set; }
+
+        public ElementInfoCS()
+        {
+        }
+
+        public ElementInfoCS(Element element, bool initialize)
+        {
+            Element = element;
+            if (initialize)
+            {
+                SetDocument(); SetPhase(); SetLevel(); SetRoom(); SetCategory(); SetFamily(); SetSpace(); SetFuncionality();
+                SetHostInfo(); SetMark(); SetSystemType(); SetSystemName(); SetBid_KeyNote(); SetBid_Phase();
+            }
+        }
+
+        /// <summary>The file name of the element's document.</summary>
+        public void SetDocument() => Document = GalleTor.Utilities.InputOutputUtilities.GetFileName(Element.Document.PathName);
+
+        public void SetPhase() => Phase = PhaseUtils.GetPhase(Element)?.Name;
+
+        public void SetLevel() => Level = LevelUtils.GetLevel(Element)?.Name;
+
+        public void SetCategory() => Category = Element.Category?.Name;
+
+        /// <summary>The room at the element: its name, number and department.</summary>
+        public void SetRoom()
+        {
+            Room room = Element is FamilyInstance instance ? instance.Room : Element.Document.GetRoomAtPoint(LocationPoint(Element));
+            RoomName = room?.get_Parameter(BuiltInParameter.ROOM_NAME)?.AsString() ?? room?.Name;
+            RoomNumber = room?.get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString();
+            Department = room?.get_Parameter(BuiltInParameter.ROOM_DEPARTMENT)?.AsString();
+        }
+
+        /// <summary>The space at the element: its name, number and zone.</summary>
+        public void SetSpace()
+        {
+            Space = Element is FamilyInstance instance ? instance.Space : Element.Document.GetSpaceAtPoint(LocationPoint(Element));
+            SpaceName = Space?.get_Parameter(BuiltInParameter.ROOM_NAME)?.AsString() ?? Space?.Name;
+            SpaceNumber = Space?.get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString();
+            ZoneName = Space?.get_Parameter(BuiltInParameter.SPACE_ZONE_NAME)?.AsString();
+        }
+
+        public void SetFamily()
+        {
+            string family = null, familyType = null, typeName = null;
+            Space space = null;
+            ElementInfoUtils.GetFamilyAndTypeInfo(Element, ref family, ref familyType, ref typeName, ref space, false);
+            Family = family;
+            Type = familyType;
+        }
+
+        public void SetFuncionality() => Functionality = Text(Element, "Functionality");
+
+        /// <summary>The host of a hosted instance: its id, family, type and mark.</summary>
+        public void SetHostInfo()
+        {
+            HostElement = (Element as FamilyInstance)?.Host;
+            if (HostElement == null)
+                return;
+            HostID = HostElement.Id.IntegerValue.ToString();
+            string family = null, familyType = null, typeName = null;
+            Space space = null;
+            ElementInfoUtils.GetFamilyAndTypeInfo(HostElement, ref family, ref familyType, ref typeName, ref space, false);
+            HostFamily = family;
+            HostType = familyType;
+            HostMark = HostElement.get_Parameter(BuiltInParameter.ALL_MODEL_MARK)?.AsString();
+        }
+
+        public void SetMark() => Mark = Element.get_Parameter(BuiltInParameter.ALL_MODEL_MARK)?.AsString();
+
+        /// <summary>The name of the piping or duct system type.</summary>
+        public void SetSystemType() =>
+            SystemType = (Element.get_Parameter(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM) ?? Element.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM))?.AsValueString();
+
+        public void SetSystemName() => SystemName = Element.get_Parameter(BuiltInParameter.RBS_SYSTEM_NAME_PARAM)?.AsString();
+
+        public void SetBid_KeyNote() => BID_Keynote = Text(Element, "BID_Keynote");
+
+        public void SetBid_Phase() => BID_Phase = Text(Element, "BID_Phase");
+
+        /// <summary>Selects the elements of the document among the given ones, and with showElements shows them.</summary>
+        public static void SelectElements(UIDocument uiDocument, IEnumerable<ElementInfoCS> elements, bool showElements)
+        {
+            List<ElementId> ids = elements.Where(e => e.Element?.Document == uiDocument.Document).Select(e => e.Element.Id).ToList();
+            uiDocument.Selection.SetElementIds(ids);
+            if (showElements && ids.Count > 0)
+                uiDocument.ShowElements(ids);
+        }
+
+        static string Text(Element element, string parameterName)
+        {
+            Parameter parameter = element.LookupParameter(parameterName);
+            return parameter == null ? null : parameter.StorageType == StorageType.String ? parameter.AsString() : parameter.AsValueString();
+        }
+
+        static XYZ LocationPoint(Element element) =>
+            (element.Location as LocationPoint)?.Point ?? (element.Location as LocationCurve)?.Curve.Evaluate(0.5, true);
+    }
+}
