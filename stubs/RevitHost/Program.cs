@@ -1,7 +1,7 @@
 // The host example: plays Revit's part in starting one add-in command. It reads the add-in manifest,
 // opens a model through the Revit stand-in, sets the selection and the pick list, calls Execute,
 // prints the Result and message, runs the WinForms loop while a modeless form is open or an external event
-// is queued, and saves.
+// is queued, prints the selection, and saves.
 using System;
 using System.IO;
 using System.Linq;
@@ -55,6 +55,10 @@ namespace RevitHost
                     System.Windows.Forms.Application.Run(System.Windows.Forms.Application.OpenForms[0]);
                 else
                     System.Windows.Forms.Application.DoEvents();
+
+            var selected = uiApplication.ActiveUIDocument.Selection.GetElementIds();
+            if (selected.Count > 0)
+                Console.WriteLine("Selected: " + string.Join(",", selected.Select(id => id.IntegerValue)));
 
             var save = Option("--save");
             if (save != null)

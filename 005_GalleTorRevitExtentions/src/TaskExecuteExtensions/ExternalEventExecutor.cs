@@ -57,7 +57,13 @@ namespace GalleTor.Revit.Extentions.TaskExecuteExtensions
                             {
                                 // A failing task shows its message and does not stop the tasks
                                 // after it.
-                                ShowTaskError(er.Message);
+                                try
+                                {
+                                    ShowTaskError(er.Message);
+                                }
+                                catch
+                                {
+                                }
                             }
                         }
                     }

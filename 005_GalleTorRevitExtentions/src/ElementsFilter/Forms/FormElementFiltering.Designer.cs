@@ -56,7 +56,7 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
             // splitContainer
             this.splitContainer.Name = "splitContainer";
             this.splitContainer.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.splitContainer.SplitterDistance = 220;
+            this.splitContainer.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
             this.splitContainer.Panel1.Controls.Add(this.checkedListBoxCategories);
             this.splitContainer.Panel1.Controls.Add(this.elementFilterControl);
             this.splitContainer.Panel2.Controls.Add(this.treeViewGroups);
@@ -64,6 +64,7 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
             this.ClientSize = new System.Drawing.Size(620, 640);
             this.Controls.Add(this.splitContainer);
             this.Controls.Add(this.flowLayoutPanelFile);
+            this.splitContainer.SplitterDistance = 240;
             this.Name = "FormElementFiltering";
             this.Text = "Element Filter";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;

@@ -27,6 +27,7 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
 
         readonly List<ElementInfoCS> elements;
         readonly List<ElementFilterInfo> baseFilters;
+        readonly List<string> fixedLevels;
         ElementFilterFormSettings settings;
 
         public FormElementFiltering(UIApplication uiApp, IEnumerable<ElementInfoCS> elements, List<ElementFilterInfo> baseFilters,
@@ -40,8 +41,8 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
             this.baseFilters = baseFilters;
             rootNode.Text = document.Title;
             checkedListBoxCategories.Items.AddRange(this.elements.Select(e => e.Category).Distinct().OrderBy(c => c).ToArray());
-            if (fixLevels)
-                elementFilterControl.FixCategories(fixedLevels);
+            this.fixedLevels = fixLevels ? fixedLevels : null;
+            elementFilterControl.FixCategories(this.fixedLevels);
         }
 
         public ElementFilterFormSettings Settings
@@ -54,6 +55,7 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
                 for (int i = 0; i < checkedListBoxCategories.Items.Count; i++)
                     checkedListBoxCategories.SetItemChecked(i, categories.Contains(checkedListBoxCategories.Items[i]));
                 elementFilterControl.SetSelectedLevels(value.FilterSettings.FilteringFields.Select(f => f.FieldName).ToList());
+                elementFilterControl.FixCategories(fixedLevels);
                 BuildTree();
             }
         }
@@ -101,7 +103,12 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
 
         void elementFilterControl_SelectionChanged(object sender, System.EventArgs e) => BuildTree();
 
-        void checkedListBoxCategories_ItemCheck(object sender, ItemCheckEventArgs e) => BeginInvoke((MethodInvoker)BuildTree);
+        // The item is checked after this event; the tree is rebuilt once it is.
+        void checkedListBoxCategories_ItemCheck(object sender, ItemCheckEventArgs e)
+        {
+            if (IsHandleCreated)
+                BeginInvoke((MethodInvoker)BuildTree);
+        }
 
         void elementFilterControl_OkClicked(object sender, System.EventArgs e)
         {
