@@ -2,7 +2,7 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
 {
     partial class FormElementFiltering
     {
-        System.Windows.Forms.SplitContainer splitContainer;
+        System.Windows.Forms.Panel panelLeft;
         System.Windows.Forms.CheckedListBox checkedListBoxCategories;
         Forms.ElementFilterControl elementFilterControl;
         System.Windows.Forms.TreeView treeViewGroups;
@@ -13,7 +13,7 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
 
         void InitializeComponent()
         {
-            this.splitContainer = new System.Windows.Forms.SplitContainer();
+            this.panelLeft = new System.Windows.Forms.Panel();
             this.checkedListBoxCategories = new System.Windows.Forms.CheckedListBox();
             this.elementFilterControl = new Forms.ElementFilterControl();
             this.treeViewGroups = new System.Windows.Forms.TreeView();
@@ -21,9 +21,6 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
             this.flowLayoutPanelFile = new System.Windows.Forms.FlowLayoutPanel();
             this.buttonSaveFile = new System.Windows.Forms.Button();
             this.buttonLoadFile = new System.Windows.Forms.Button();
-            this.splitContainer.Panel1.SuspendLayout();
-            this.splitContainer.Panel2.SuspendLayout();
-            this.splitContainer.SuspendLayout();
             this.SuspendLayout();
             // checkedListBoxCategories
             this.checkedListBoxCategories.Name = "checkedListBoxCategories";
@@ -53,24 +50,20 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
             this.flowLayoutPanelFile.AutoSize = true;
             this.flowLayoutPanelFile.Controls.Add(this.buttonSaveFile);
             this.flowLayoutPanelFile.Controls.Add(this.buttonLoadFile);
-            // splitContainer
-            this.splitContainer.Name = "splitContainer";
-            this.splitContainer.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.splitContainer.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
-            this.splitContainer.Panel1.Controls.Add(this.checkedListBoxCategories);
-            this.splitContainer.Panel1.Controls.Add(this.elementFilterControl);
-            this.splitContainer.Panel2.Controls.Add(this.treeViewGroups);
+            // panelLeft
+            this.panelLeft.Name = "panelLeft";
+            this.panelLeft.Dock = System.Windows.Forms.DockStyle.Left;
+            this.panelLeft.Width = 240;
+            this.panelLeft.Controls.Add(this.checkedListBoxCategories);
+            this.panelLeft.Controls.Add(this.elementFilterControl);
             // FormElementFiltering
             this.ClientSize = new System.Drawing.Size(620, 640);
-            this.Controls.Add(this.splitContainer);
+            this.Controls.Add(this.treeViewGroups);
+            this.Controls.Add(this.panelLeft);
             this.Controls.Add(this.flowLayoutPanelFile);
-            this.splitContainer.SplitterDistance = 240;
             this.Name = "FormElementFiltering";
             this.Text = "Element Filter";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-            this.splitContainer.Panel1.ResumeLayout(false);
-            this.splitContainer.Panel2.ResumeLayout(false);
-            this.splitContainer.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

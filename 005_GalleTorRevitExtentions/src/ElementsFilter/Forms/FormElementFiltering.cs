@@ -37,7 +37,7 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
             Ac.Mui.Localization.SetControlsText(this);
             Document document = uiApp.ActiveUIDocument.Document;
             this.elements = (elements ?? new FilteredElementCollector(document).WhereElementIsNotElementType()
-                .Where(e => e.Category != null).Select(e => new ElementInfoCS(e, true))).ToList();
+                .Where(e => e.Category != null && !(e is Family)).Select(e => new ElementInfoCS(e, true))).ToList();
             this.baseFilters = baseFilters;
             rootNode.Text = document.Title;
             checkedListBoxCategories.Items.AddRange(this.elements.Select(e => e.Category).Distinct().OrderBy(c => c).ToArray());
@@ -89,7 +89,7 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
         void BuildTree()
         {
             ElementFilter.FormFilterTree(rootNode, ElementFilter.FormFilterList(elementFilterControl.SelectedFilter), ChosenCategoryElements(), new HashSet<ElementFilterInfo>(baseFilters ?? new List<ElementFilterInfo>()));
-            rootNode.Expand();
+            rootNode.ExpandAll();
             treeViewGroups.SelectedNode = rootNode;
         }
 
