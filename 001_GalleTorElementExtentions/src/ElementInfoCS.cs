@@ -5,6 +5,7 @@ using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using GalleTor.ElementUtils;
+using GalleTor.Geometry;
 
 namespace GalleTor.ElementExtentions
 {
@@ -70,7 +71,7 @@ namespace GalleTor.ElementExtentions
         /// <summary>The room at the element: its name, number and department.</summary>
         public void SetRoom()
         {
-            Room room = Element is FamilyInstance instance ? instance.Room : Element.Document.GetRoomAtPoint(LocationPoint(Element));
+            Room room = Element is FamilyInstance instance ? instance.Room : Element.Document.GetRoomAtPoint(LocationUtils.GelLocationMiddlePoint(Element));
             RoomName = room?.get_Parameter(BuiltInParameter.ROOM_NAME)?.AsString() ?? room?.Name;
             RoomNumber = room?.get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString();
             Department = room?.get_Parameter(BuiltInParameter.ROOM_DEPARTMENT)?.AsString();
@@ -79,7 +80,7 @@ namespace GalleTor.ElementExtentions
         /// <summary>The space at the element: its name, number and zone.</summary>
         public void SetSpace()
         {
-            Space = Element is FamilyInstance instance ? instance.Space : Element.Document.GetSpaceAtPoint(LocationPoint(Element));
+            Space = Element is FamilyInstance instance ? instance.Space : Element.Document.GetSpaceAtPoint(LocationUtils.GelLocationMiddlePoint(Element));
             SpaceName = Space?.get_Parameter(BuiltInParameter.ROOM_NAME)?.AsString() ?? Space?.Name;
             SpaceNumber = Space?.get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString();
             ZoneName = Space?.get_Parameter(BuiltInParameter.SPACE_ZONE_NAME)?.AsString();
@@ -137,8 +138,5 @@ namespace GalleTor.ElementExtentions
             Parameter parameter = element.LookupParameter(parameterName);
             return parameter == null ? null : parameter.StorageType == StorageType.String ? parameter.AsString() : parameter.AsValueString();
         }
-
-        static XYZ LocationPoint(Element element) =>
-            (element.Location as LocationPoint)?.Point ?? (element.Location as LocationCurve)?.Curve.Evaluate(0.5, true);
     }
 }
