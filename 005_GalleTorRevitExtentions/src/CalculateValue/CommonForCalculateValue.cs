@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
-using GalleTor.TreeListViewControl;
 using GalleTor.Utilities;
 using GalleTor.ElementUtils;
 using GalleTor.ElementExtentions;

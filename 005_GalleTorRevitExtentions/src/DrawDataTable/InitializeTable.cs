@@ -7,7 +7,6 @@ namespace GalleTor.Revit.Extentions.DrawDataTable
 	using GalleTor.ElementUtils;
 	using GalleTor.Revit.Extentions.Common;
 	using GalleTor.Geometry;
-	using GalleTor.GlobalConstants;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;

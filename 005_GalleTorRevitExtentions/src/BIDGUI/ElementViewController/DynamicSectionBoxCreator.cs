@@ -16,7 +16,6 @@ using GalleTor.Revit.Extentions.Common;
 using GalleTor.ElementUtils;
 using GalleTor.ElementExtentions;
 using GalleTor.Utilities;
-using GalleTor.Revit.Extentions.UserControls;
 using GalleTor.MepUtils;
 using GalleTor.Revit.Extentions.BIDGUI.UserControls;
 using GalleTor.Revit.Extentions.BIDGUI.Utils;

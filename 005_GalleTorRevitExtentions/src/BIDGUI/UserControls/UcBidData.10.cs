@@ -19,12 +19,8 @@ using GalleTor.ElementUtils;
 using GalleTor.ElementExtentions;
 using GalleTor.ElementExtentions.StorageClasses;
 using GalleTor.Revit.ExcelReader;
-using GalleTor.Revit.Extentions.Common.ExcelReader;
-using GalleTor.Revit.Extentions.Common.Bids;
 using GalleTor.Revit.Extentions.Common.Controls;
-using GalleTor.Revit.Extentions.Common.Utilities;
 
-using GalleTor.Revit.Extentions.Controllers;
 using GalleTor.Revit.Extentions.BIDGUI;
 using GalleTor.Revit.Extentions.BIDGUI.UserControls;
 using GalleTor.Revit.Extentions.Utilities;
@@ -35,7 +31,6 @@ using GalleTor.Revit.Extentions.BIDGUI.CommandsController;
 using GalleTor.Revit.Extentions.BIDGUI.Utils;
 using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 using GalleTor.Revit.Extentions.BIDGUI.BidDataFormMultiConfiguration;
-using GalleTor.Revit.Extentions.BIDGUI.FormLoadColumnsFromExcel;
 
 namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 {

@@ -10,7 +10,6 @@ using Autodesk.Revit.DB;
 using GalleTor.ElementUtils;
 using GalleTor.ElementUtils.StorageClasses;
 using GalleTor.ElementExtentions;
-using GalleTor.GlobalConstants;
 using GalleTor.Utilities;
 using GalleTor.DebugUtilities;
 

@@ -12,8 +12,6 @@ using GalleTor.Revit.Extentions.UniformatClasificationReader;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.DebugUtilities;
 using GalleTor.Utilities;
-using GalleTor.Revit.Extentions.ScheduleParameters;
-using GalleTor.GlobalConstants;
 using GalleTor.Revit.Extentions.Common;
 using GalleTor.Revit.Extentions.TaskExecuteExtensions;
 using GalleTor.Revit.Extentions.BIDGUI.Utils;

@@ -9,17 +9,12 @@ using Autodesk.Revit.DB;
 
 using Ac;
 using Ac.Gui;
-using Ac.Gui.Controls.TreeListView;
 
-using GalleTor.MepUtils.CableTrayElements;
 using GalleTor.Utilities;
 using GalleTor.DebugUtilities;
 using GalleTor.ElementUtils;
-using GalleTor.GlobalConstants;
 using GalleTor.MepUtils;
-using GalleTor.TreeListViewControl;
 using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
-using GalleTor.Revit.Extentions.BIDGUI.BidDataFormNicknames;
 using GalleTor.Revit.Extentions.BIDGUI.BidDataFormMultiConfiguration;
 using GalleTor.Revit.Extentions.BIDGUI.ElementViewController;
 using GalleTor.Revit.Extentions.BIDGUI.CommandsController;
@@ -27,8 +22,6 @@ using GalleTor.Revit.Extentions.BIDGUI.Forms;
 using GalleTor.Revit.Extentions.Common;
 using GalleTor.Revit.Extentions.Common.Controls;
 using GalleTor.Revit.Extentions.Utilities;
-using GalleTor.Utilities.Controls;
-using GalleTor.Geometry.GeomUtils;
 
 using GalleTor.ElementExtentions;
 
@@ -38,8 +31,6 @@ using GalleTor.Revit.Extentions.BIDGUI.Utils;
 using GalleTor.Revit.Extentions.Common.Controls.SortGrids;
 using GalleTor.Revit.Extentions.Common.Controls.SortMark;
 using GalleTor.Revit.Extentions.TaskExecuteExtensions;
-using GalleTor.Revit.Extentions.BIDGUI.Forms.ModifyCategoryColumn;
-using GalleTor.GlobalConstants.RevitRelease;
 
 
 

@@ -14,8 +14,6 @@ using GalleTor.ElementUtils;
 using GalleTor.ElementUtils.StorageClasses;
 using GalleTor.Revit.Extentions.Forms;
 using GalleTor.Revit.Extentions.Common;
-using GalleTor.Revit.Extentions.Integration.PropertiesPane.Services;
-using GalleTor.Utilities.File;
 using Ac.Gui;
 using GalleTor.Revit.Extentions.Common.Forms;
 using GalleTor.Revit.Extentions.BIDGUI.Forms;
@@ -30,7 +28,6 @@ using GalleTor.Revit.Extentions.BIDGUI.Forms.NamingConfiguration;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Web;
-using GalleTor.Revit.ApplicationFramework;
 
 
 namespace GalleTor.Revit.Extentions.BIDGUI.UserControls

@@ -20,18 +20,14 @@ using GalleTor.Revit.Extentions.BIDGUI.BidDataFormMultiConfiguration;
 using GalleTor.Revit.Extentions.Common.Controls;
 using GalleTor.Revit.Extentions.Common.Controls.Modify2MenuCommands;
 using Ac.Mui;
-using GalleTor.Revit.Extentions.Common.ExternalCommands;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.Attributes;
 using GalleTor.Revit.Extentions.TaskExecuteExtensions;
 using GalleTor.Utilities;
 using GalleTor.DebugUtilities;
-using GalleTor.Revit.Extentions.Utilities.StatusBar;
 using GalleTor.Revit.Extentions.Common;
 using GalleTor.Revit.Extentions.BIDGUI.BidDataTableBuilder;
 using GalleTor.Revit.Extentions.BIDGUI;
-using GalleTor.Revit.Extentions.Utilities.PullReleaseInfoViaWeb;
-using GalleTor.Revit.Extentions.StringUtilities;
 namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 {
     public partial class UcBidData : System.Windows.Forms.UserControl

@@ -1,7 +1,6 @@
 using Ac.Mui;
 using GalleTor.ElementExtentions;
 using GalleTor.ElementUtils;
-using GalleTor.GlobalConstants;
 using GalleTor.Revit.Extentions.Common.Controls.SortMark.Config;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;

@@ -8,7 +8,6 @@ using Autodesk.Revit.DB.Architecture;
 using GalleTor.Revit.Extentions.Common.Controls.SortMark.Config;
 using GalleTor.ElementUtils;
 using GalleTor.MepUtils;
-using GalleTor.GlobalConstants;
 using GalleTor.ElementExtentions;
 using GalleTor.Geometry;
 using GalleTor.Revit.UnitUtilities;
