@@ -125,6 +125,10 @@ namespace Autodesk.Revit.DB
         public static Category Get(BuiltInCategory id) => new Category(id);
         public override bool Equals(object obj) => obj is Category c && c.Id == Id;
         public override int GetHashCode() => Id.GetHashCode();
+
+        // Project parameters bind to every category but imports, reference planes and family connectors.
+        public bool AllowsBoundParameters =>
+            !new[] { BuiltInCategory.OST_ImportObjectStyles, BuiltInCategory.OST_CLines, BuiltInCategory.OST_ConnectorElem }.Any(c => Id.IntegerValue == (int)c);
     }
 
     public class Categories

@@ -11,7 +11,7 @@ namespace Autodesk.Revit.DB
         IEnumerable<Element> items;
 
         public FilteredElementCollector(Document document) { items = document.elements.Values.ToList(); }
-        public FilteredElementCollector(Document document, ElementId viewId) : this(document) { }
+        public FilteredElementCollector(Document document, ElementId viewId) { items = ShownIn(document, viewId); }
         public FilteredElementCollector(Document document, ICollection<ElementId> elementIds)
         {
             items = elementIds.Select(document.GetElement).Where(e => e != null).ToList();

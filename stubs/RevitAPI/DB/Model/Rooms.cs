@@ -94,7 +94,7 @@ namespace Autodesk.Revit.DB.Architecture
 
 namespace Autodesk.Revit.DB.Mechanical
 {
-    public class Space : SpatialElement
+    public partial class Space : SpatialElement
     {
         internal Space() { categoryId = BuiltInCategory.OST_MEPSpaces; }
 
