@@ -48,5 +48,9 @@ namespace GalleTor.Geometry
         /// </summary>
         public static List<Curve> GetEdgesAsCurves(this Element element) =>
             EdgeUtils.GetEdgesAsCurves(SolidUtilities.GetSolids(element).SelectMany(s => s.Edges.Cast<Edge>()).ToList());
+
+        public static XYZ GetXYZMax(this XYZ point1, XYZ point2) => PointUtils.GetXYZMax(point1, point2);
+        public static XYZ GetXYZMinFromMany(this XYZ[] points) => PointUtils.GetXYZMinFromMany(points);
+        public static XYZ GetXYZMaxFromMany(this XYZ[] points) => PointUtils.GetXYZMaxFromMany(points);
     }
 }
