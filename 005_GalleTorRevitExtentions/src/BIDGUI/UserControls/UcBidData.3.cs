@@ -29,12 +29,9 @@ using Binding = System.Windows.Data.Binding;
 using DataTable = System.Data.DataTable;
 using Key = System.Windows.Input.Key;
 using Parameter = Autodesk.Revit.DB.Parameter;
-using ScheduleField = Autodesk.Revit.DB.ScheduleField;
 using Selection = Autodesk.Revit.UI.Selection.Selection;
 using Architecture = Autodesk.Revit.DB.Architecture;
 using DataTableReader = System.Data.DataTableReader;
-
-using Autodesk.Revit.DB.Events;
 
 using Ac.Mui;
 
