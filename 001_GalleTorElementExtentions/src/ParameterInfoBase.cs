@@ -31,5 +31,11 @@ namespace GalleTor.ElementExtentions
         {
             get { return BuiltinParam != BuiltInParameter.INVALID; }
         }
+
+        /// <summary>The element's parameter as ParameterInfo.GetParameter finds it; null when there is none.</summary>
+        public static Parameter GetParameter(Element element, ParameterInfoBase parameterInfo)
+        {
+            return ParameterInfo.GetParameter(element, parameterInfo as ParameterInfo ?? new ParameterInfo(parameterInfo));
+        }
     }
 }

@@ -48,7 +48,7 @@ namespace Autodesk.Revit.UI
         internal static bool IsPoint(string pick) => pick.Contains(':');
     }
 
-    public class UIDocument
+    public partial class UIDocument
     {
         /// <summary>A document's UI side in the running session, whose user makes the picks.</summary>
         public UIDocument(Document document) : this(UIApplication.Of(document.Application), document) { }
