@@ -12,7 +12,8 @@ namespace GalleTor.Revit.Extentions.BIDGUI.Utils
 {
     /// <summary>
     /// Reads the elements behind the rows of the BID data grid and its tables. A row's element is in the hidden
-    /// column "ZALTEZAElementHid", as an ElementInfoCS (or a bare Element); rows without one are passed over.
+    /// column "ZALTEZAElementHid", as an ElementInfoCS (the element lists also take a bare Element there); rows
+    /// without one are passed over.
     /// The selected rows are the rows selected or holding a selected cell, in grid order.
     /// </summary>
     public static class BidDataUtils
