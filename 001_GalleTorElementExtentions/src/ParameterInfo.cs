@@ -199,6 +199,13 @@ namespace GalleTor.ElementExtentions
             }
         }
 
+        /// <summary>The model parameter this was read from, as P.</summary>
+        [XmlIgnore]
+        public Parameter Parameter
+        {
+            get { return p; }
+        }
+
         [XmlIgnore]
         public ParameterInfo MappedToParameterInfo { get; set; }
 

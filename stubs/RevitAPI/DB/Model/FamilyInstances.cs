@@ -80,6 +80,7 @@ namespace Autodesk.Revit.DB
             if (hostFace != null) x.SetAttributeValue("hostFace", hostFace);
             if (superId != ElementId.InvalidElementId) x.SetAttributeValue("super", superId.IntegerValue);
             if (viewId != ElementId.InvalidElementId) x.SetAttributeValue("view", viewId.IntegerValue);
+            if (handFlipped || facingFlipped) { x.SetAttributeValue("handFlipped", handFlipped); x.SetAttributeValue("facingFlipped", facingFlipped); }
         }
 
         internal override void LoadModel(XElement x)
@@ -89,6 +90,7 @@ namespace Autodesk.Revit.DB
             hostFace = (string)x.Attribute("hostFace");
             superId = new ElementId((int?)x.Attribute("super") ?? -1);
             viewId = new ElementId((int?)x.Attribute("view") ?? -1);
+            handFlipped = (bool?)x.Attribute("handFlipped") ?? false; facingFlipped = (bool?)x.Attribute("facingFlipped") ?? false;
         }
     }
 }

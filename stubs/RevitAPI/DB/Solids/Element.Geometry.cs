@@ -43,7 +43,7 @@ namespace Autodesk.Revit.DB
         {
             if (Location is LocationCurve lc) return CurveFrame(lc.Curve);
             if (!(Location is LocationPoint lp)) return Transform.Identity;
-            var t = Transform.CreateRotation(XYZ.BasisZ, lp.Rotation) * (tilt ?? Transform.Identity);
+            var t = Transform.CreateRotation(XYZ.BasisZ, lp.Rotation) * (tilt ?? Transform.Identity) * Flips;
             t.Origin = lp.Point;
             return t;
         }
