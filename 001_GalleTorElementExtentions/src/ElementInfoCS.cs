@@ -53,10 +53,49 @@ namespace GalleTor.ElementExtentions
         {
             Element = element;
             if (initialize)
+                Initialize();
+        }
+
+        /// <summary>An element the grid may not change, such as one of a linked document.</summary>
+        public bool ReadOnly { get; set; }
+
+        /// <summary>Reads every text again from the model.</summary>
+        public void Initialize()
+        {
+            SetDocument(); SetPhase(); SetLevel(); SetRoom(); SetCategory(); SetFamily(); SetSpace(); SetFuncionality();
+            SetHostInfo(); SetMark(); SetSystemType(); SetSystemName(); SetBid_KeyNote(); SetBid_Phase();
+        }
+
+        /// <summary>
+        /// The text of a key: one of the texts above, named as a property or as a column ("Room Name" for RoomName),
+        /// else the value of the element's parameter of that name (its type's when the element has none); null when
+        /// neither exists.
+        /// </summary>
+        public static string GetValueString(ElementInfoCS elementInfo, string key, Document document)
+        {
+            if (elementInfo == null || string.IsNullOrEmpty(key)) return null;
+            string name = key.Replace(" ", "");
+            System.Reflection.PropertyInfo property = typeof(ElementInfoCS).GetProperties()
+                .FirstOrDefault(p => string.Equals(p.Name, name, System.StringComparison.OrdinalIgnoreCase));
+            if (property != null && (property.PropertyType == typeof(string) || property.PropertyType == typeof(int)))
+                return property.GetValue(elementInfo)?.ToString() ?? "";
+            Element element = elementInfo.Element;
+            if (element == null) return null;
+            Parameter parameter = element.LookupParameter(key);
+            if (parameter == null)
             {
-                SetDocument(); SetPhase(); SetLevel(); SetRoom(); SetCategory(); SetFamily(); SetSpace(); SetFuncionality();
-                SetHostInfo(); SetMark(); SetSystemType(); SetSystemName(); SetBid_KeyNote(); SetBid_Phase();
+                Element type = element.Document.GetElement(element.GetTypeId());
+                parameter = type?.LookupParameter(key);
             }
+            if (parameter == null) return null;
+            return parameter.StorageType == StorageType.String ? parameter.AsString() ?? "" : parameter.AsValueString() ?? "";
+        }
+
+        /// <summary>The infos of the elements that the filter lets in (all without a filter), read at once with initialize.</summary>
+        public static List<ElementInfoCS> ConvertElementsToElementInfoCSList(Document document, List<Element> elements, bool initialize, System.Func<Element, bool> filter)
+        {
+            return elements.Where(e => filter == null || filter(e))
+                .Select(e => new ElementInfoCS(e, initialize) { ReadOnly = e.Document.IsLinked }).ToList();
         }
 
         /// <summary>The file name of the element's document.</summary>

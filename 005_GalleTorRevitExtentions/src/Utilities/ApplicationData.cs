@@ -23,6 +23,34 @@ namespace GalleTor.Revit.Extentions.Utilities
             return path;
         }
 
+        /// <summary>What GetFileName does with a file that is already there.</summary>
+        public enum FileExistsAction { None, Delete }
+
+        /// <summary>
+        /// The full path of a settings file, also in a sub-folder (created when missing); with Delete an
+        /// existing file is deleted first.
+        /// </summary>
+        public static string GetFileName(string fileName, FileExistsAction action)
+        {
+            string path = GetFileName(fileName, action == FileExistsAction.Delete);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            return path;
+        }
+
+        public static string GetFilePath(string fileName)
+        {
+            return GetFileName(fileName, FileExistsAction.None);
+        }
+
+        /// <summary>Renames a file given by full path; a file already at the new path is replaced.</summary>
+        public static void RenameFile(string oldPath, string newPath)
+        {
+            if (!File.Exists(oldPath)) return;
+            if (File.Exists(newPath))
+                File.Delete(newPath);
+            File.Move(oldPath, newPath);
+        }
+
         /// <summary>A file in the folder that all of GalleTor's tools share (GalleTor/Tools); with deleteIfExist an existing file is deleted first.</summary>
         public static string GetFileNameInToolsFolder(string fileName, bool deleteIfExist)
         {

@@ -1,4 +1,8 @@
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
+using GalleTor.ElementExtentions.StorageClasses;
+using GalleTor.Revit.Extentions.Common.Controls;
 
 namespace GalleTor.Revit.Extentions.Utilities
 {
@@ -14,6 +18,18 @@ namespace GalleTor.Revit.Extentions.Utilities
         public static DataView GetDataView(DataTable table, string fieldName, object value)
         {
             return new DataView(table, GetString4RowFilter(fieldName, value), "", DataViewRowState.CurrentRows);
+        }
+
+        /// <summary>A DataView sort over the fields in their order, for example [Level] ASC, [Mark] ASC.</summary>
+        public static string GetSortString4DataView(List<string> fields)
+        {
+            return string.Join(", ", fields.Select(f => "[" + f.Replace("]", "\\]") + "] ASC"));
+        }
+
+        /// <summary>A row filter with the field and value of each tree tag; a null value matches the empty text.</summary>
+        public static List<KeyValue> GetKeyValueList4RowFilter(List<BidBrowserTreeViewTag> tags)
+        {
+            return tags.Where(t => t != null).Select(t => new KeyValue(t.FieldName, t.FieldValue == null ? "" : t.FieldValue.ToString())).ToList();
         }
     }
 }

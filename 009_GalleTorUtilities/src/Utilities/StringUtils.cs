@@ -25,5 +25,14 @@ namespace GalleTor.Utilities
         {
             return string.IsNullOrEmpty(path) ? string.Empty : System.IO.Path.GetFileName(path.Replace('\\', '/'));
         }
+
+        /// <summary>Copies a file over the target (its folder is created); false when the source is missing.</summary>
+        public static bool CopyFile(string source, string target)
+        {
+            if (!FileExists(source)) return false;
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
+            System.IO.File.Copy(source, target, true);
+            return true;
+        }
     }
 }

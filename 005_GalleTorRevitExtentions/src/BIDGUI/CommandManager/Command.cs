@@ -84,7 +84,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.CommandManager
         /// Either handler may be null. Adding null leaves the event with no subscribers, and
         /// Execute or ProcessUpdates then do nothing.
         /// </summary>
-        public Command(string tag, ExecuteHandler handlerExecute, UpdateHandler handlerUpdate)
+        public Command(string tag, ExecuteHandler handlerExecute, UpdateHandler handlerUpdate = null)
         {
             _commandUIInstances = new CommandUIInstances(this);
 

@@ -302,7 +302,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.ElementViewController
         {
             if (FormDialogType == FormDialogType.ModelessType)
             {
-                _docHolder.StartTransaction(Localization.GetString("menuItemUnhideHiddenElements"));
+                _docHolder.StartTransaction(Localization.GetString("checkBoxDynamicSectionBox"));
             }
             try
             {
@@ -466,7 +466,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.ElementViewController
         {
             if (FormDialogType == FormDialogType.ModelessType)
             {
-                _docHolder.StartTransaction(Localization.GetString("menuItemUnhideHiddenElements"));
+                _docHolder.StartTransaction(Localization.GetString("checkBoxDynamicSectionBox"));
             }
             try
             {
@@ -614,7 +614,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.ElementViewController
         {
             if (FormDialogType == FormDialogType.ModelessType)
             {
-                _docHolder.StartTransaction(Localization.GetString("menuItemUnhideHiddenElements"));
+                _docHolder.StartTransaction(Localization.GetString("checkBoxDynamicSectionBox"));
             }
             try
             {
@@ -650,13 +650,13 @@ namespace GalleTor.Revit.Extentions.BIDGUI.ElementViewController
                     XYZ min = point + (XYZ.BasisX.Negate() * 3) + (XYZ.BasisY.Negate() * 3);
 
                     // The Z values are swapped on purpose: the max corner takes the lower value
-                    // and the min corner the upper one. GetXYZMax is meant to sort out the corners
-                    // before the box is used.
+                    // and the min corner the upper one. GetXYZMin and GetXYZMax sort out the
+                    // corners before the box is used.
                     max = max.GetXYZWithZ(minSelected);
                     min = min.GetXYZWithZ(minToNextLevel);
                     var currentBox = new BoundingBoxXYZ()
                     {
-                        Min = max.GetXYZMax(min),
+                        Min = PointUtils.GetXYZMin(max, min),
                         Max = max.GetXYZMax(min),
                         Enabled = true,
                     };
@@ -697,7 +697,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.ElementViewController
                 {
                     if (FormDialogType == FormDialogType.ModelessType)
                     {
-                        _docHolder.StartTransaction(Localization.GetString("menuItemUnhideHiddenElements"));
+                        _docHolder.StartTransaction(Localization.GetString("checkBoxDynamicSectionBox"));
                     }
                     _docHolder.StartSubTransaction();
 

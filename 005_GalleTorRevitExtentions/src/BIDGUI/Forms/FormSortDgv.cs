@@ -2,24 +2,29 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 
 namespace GalleTor.Revit.Extentions.BIDGUI.Forms
 {
     /// <summary>
-    /// Picks the fields the grid is sorted by, and their order: the checked fields, from the top down. On OK
-    /// the list of selected field names given is rewritten with them.
+    /// Picks fields of the filter and their order (the grid's sort or grouping): the checked fields, from the
+    /// top down. On OK they are the selection's fields, saved through the filter.
     /// </summary>
     public partial class FormSortDgv : Form
     {
-        readonly List<string> _selectedFields;
+        readonly ElementFilter _filter;
+        readonly ElementFilterSelected _selected;
 
-        /// <summary>fields: the caption of each field by its name; selectedFields: the names sorted by now.</summary>
-        public FormSortDgv(Dictionary<string, string> fields, List<string> selectedFields, string caption)
+        public FormSortDgv(ElementFilter filter, ElementFilterSelected selected, string caption)
         {
             InitializeComponent();
             Ac.Mui.Localization.SetControlsText(this);
             Text = caption;
-            _selectedFields = selectedFields;
+            _filter = filter;
+            _selected = selected ?? new ElementFilterSelected();
+            List<string> selectedFields = _selected.Fields ?? new List<string>();
+            Dictionary<string, string> fields = filter.Fields.GroupBy(f => f.Name).ToDictionary(g => g.Key,
+                g => string.IsNullOrEmpty(g.First().mlCode) ? g.Key : Ac.Mui.Localization.GetString(g.First().mlCode));
 
             foreach (string name in selectedFields.Where(fields.ContainsKey))
                 checkedListBoxFields.Items.Add(new FieldItem(name, fields[name]), true);
@@ -61,8 +66,8 @@ namespace GalleTor.Revit.Extentions.BIDGUI.Forms
 
         void buttonOK_Click(object sender, EventArgs e)
         {
-            _selectedFields.Clear();
-            _selectedFields.AddRange(checkedListBoxFields.CheckedItems.Cast<FieldItem>().Select(f => f.Name));
+            _selected.Fields = checkedListBoxFields.CheckedItems.Cast<FieldItem>().Select(f => f.Name).ToList();
+            _filter.SerializeSelected(_selected);
             DialogResult = DialogResult.OK;
             Close();
         }

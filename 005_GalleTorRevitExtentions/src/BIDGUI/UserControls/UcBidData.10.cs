@@ -513,9 +513,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
             // trigger another model write.
             if (e.Cancel == false)
             {
-                if (afd != null)
+                if (CellBeginEdit != null)
                 {
-                    afd(sender, e);
+                    CellBeginEdit(sender, e);
                 }
                 
                 AllowCellValueChanged = true;

@@ -57,14 +57,12 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
         public event EventHandler DataSourceChanged;
         public event EventHandler TreeAfterSelect;
         public string TreeViewRootName { get; set; }
-        private Dictionary<TreeNode, List<System.Data.DataRow>> _treeRows;
         public Dictionary<TreeNode, List<System.Data.DataRow>> TreeRows
         {
             get { return _treeRows; }
             set { _treeRows = value; }
         }
 
-        private List<string> _groupFields;
         public List<string> GroupFields
         {
             get { return _groupFields; }
@@ -118,8 +116,6 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
             }
         }
-        private bool _allowMultiCategory;
-        private bool _workOnlyWithSelectedElements;
 
         /// <summary>
         /// Relies on the control being placed on a form; FindForm returns null otherwise.
@@ -299,7 +295,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
             // Initializeng controller preview
             _elementViewControl =
-                new ElementViewControl(this, defaultWindowDomainName: "ZALTEZAElementHid", docHolder: _docHolder);
+                new ElementViewControl(this, elementObjectColumnName: "ZALTEZAElementHid", docHolder: _docHolder);
             // Initialize controller
             _elementViewControl.InitializeConroller();
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Ac;
 using Ac.Mui;
@@ -408,11 +407,11 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
             }
 
             //Invoke DataGridViewDataFinished event.
-            if (this.afb != null)
+            if (this.DataSourceChanged != null)
             {
                 // Listeners run before coloring, so any columns they add or change still get
                 // coloured.
-                this.afb(this.dataGridView, new EventArgs());
+                this.DataSourceChanged(this.dataGridView, new EventArgs());
             }
 
             ColorCells();
@@ -423,9 +422,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
         public virtual void buttonSelectCategories_Click(object sender, EventArgs e)
         {
-            if (this.aeu != null)
+            if (this.SelectCategoriesClick != null)
             {
-                this.aeu(sender, e);
+                this.SelectCategoriesClick(sender, e);
                 return;
             }
 
@@ -476,8 +475,8 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                 this.BidDataHolder.AllElements = allDocsElementInfosCs;
 
                 //Controllers data initialization.
-                this.InitializeContentControllers(performColoring: !(this.BidDataHolder.ScheduleColorController == null),
-                    performSorterogupingConfiguration: !(FormMultiConfigurationController == null || FormMultiConfigurationController._formulasController == null));
+                this.InitializeContentControllers(initCheckForScheduleColumns: !(this.BidDataHolder.ScheduleColorController == null),
+                    initFormulaRecalculateCheckBox: !(FormMultiConfigurationController == null || FormMultiConfigurationController._formulasController == null));
 
                 //Build datatable.
                 this.BidDataHolder.BuildTable();
@@ -524,9 +523,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
         private void buttonSelectParameters_Click(object sender, EventArgs e)
         {
-            if (aev != null)
+            if (SelectParametersClick != null)
             {
-                aev(sender, e);
+                SelectParametersClick(sender, e);
                 return;
             }
 
@@ -545,9 +544,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
                 // When a handler is attached it takes over the refresh, and the local tree rebuild
                 // is skipped.
-                if (this.aez != null)
+                if (this.AfterSelectParameters != null)
                 {
-                    this.aez(null, null);
+                    this.AfterSelectParameters(null, null);
                     return;
                 }
 
@@ -594,9 +593,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
         private void buttonDrawTable_Click(object sender, EventArgs e)
         {
-            if (aew != null)
+            if (DrawTableClick != null)
             {
-                aew(sender, e);
+                DrawTableClick(sender, e);
                 return;
             }
 
@@ -623,9 +622,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
         public virtual void buttonExport2Excel_Click(object sender, EventArgs e)
         {
-            if (this.aex != null)
+            if (this.Export2ExcelClick != null)
             {
-                this.aex(sender, e);
+                this.Export2ExcelClick(sender, e);
                 return;
             }
 
@@ -637,9 +636,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
         public virtual void buttonConfigureGrouping_Click(object sender, EventArgs e)
         {
-            if (this.aey != null)
+            if (this.ConfigureGroupingClick != null)
             {
-                this.aey(sender, e);
+                this.ConfigureGroupingClick(sender, e);
                 return;
             }
 
@@ -674,20 +673,20 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
         public void buttonOK_Click(object sender, EventArgs e)
         {
-            if (aer != null)
-                aer(sender, e);
+            if (OKClick != null)
+                OKClick(sender, e);
         }
 
         public void buttonRefreshClick(object sender, EventArgs e)
         {
-            if (aes != null)
-                aes(sender, e);
+            if (RefreshClick != null)
+                RefreshClick(sender, e);
         }
 
         private void buttonCancel_Click(object sender, EventArgs e)
         {
-            if (aet != null)
-                aet(sender, e);
+            if (CancelClick != null)
+                CancelClick(sender, e);
         }
 
         private void dataGridView_RowsAdded(object sender, DataGridViewRowsAddedEventArgs e)
@@ -702,9 +701,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
         private void dgvRowsChanged(object sender, EventArgs e)
         {
-            if (afa != null)
+            if (RowCountChanged != null)
             {
-                afa(sender, e);
+                RowCountChanged(sender, e);
             }
 
             if (dataGridView.Rows != null)

@@ -255,7 +255,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                     int count = dataRows.Count; // number of rows to be deleted - same as number of selected rows
                     for (int i = 0; i < dataRows.Count; i++)
                     {
-                        Ac.Gui.Forms.Progress.SetComment(string.Format(Ac.Mui.Localization.GetString("messageDeletingElement"), countR.ToString(), count));
+                        Ac.Gui.Forms.Progress.SetComment(string.Format(Ac.Mui.Localization.GetString("messageDeletingElement"), (i + 1).ToString(), count));
                         // Every selected row must have a source row in _newOldRows. A missing key
                         // throws, and the catch below ends the whole pass, so no model elements
                         // are deleted.
@@ -267,12 +267,6 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                         // dropped first so it never points at a deleted row.
                         dataRowInSource.Delete();
                         dataRows[i].Delete();
-                        // check if it is the last row that is being deleted in the current set of rows and if so execute the AfterDelete event
-                        if ((countR - 1) == i)
-                        {
-                            if (this.AfterDelete != null && this.AfterDelete != null)
-                                this.AfterDelete(sender, e);
-                        }
                     }
 
                     // Model elements are deleted only after all grid rows are gone, and inside the
