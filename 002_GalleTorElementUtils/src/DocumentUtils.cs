@@ -25,6 +25,11 @@ namespace GalleTor.ElementUtils
             return DeleteElement(element.Document, element.Id);
         }
 
+        public static ICollection<ElementId> DeleteElement(Document document, Element element)
+        {
+            return DeleteElement(document, element.Id);
+        }
+
         /// <summary>
         /// The document and the documents of its loaded Revit links, each once.
         /// </summary>
@@ -94,6 +99,22 @@ namespace GalleTor.ElementUtils
             }
             catch { }
             return null;
+        }
+
+        /// <summary>
+        /// count - 1 free copies of the element in a row along the translation, which leads to the
+        /// second member (moveToSecond) or to the last one; the copies in order, empty on failure.
+        /// </summary>
+        public static List<Element> ArrayWithoutAssociate(Element element, Document document, View view, bool moveToSecond, XYZ translation, int count)
+        {
+            try
+            {
+                ICollection<ElementId> ids = LinearArray.ArrayWithoutAssociate(document, view, element.Id, count, translation,
+                    moveToSecond ? ArrayAnchorMember.Second : ArrayAnchorMember.Last);
+                return ids.Select(id => document.GetElement(id)).Where(e => e != null).ToList();
+            }
+            catch { }
+            return new List<Element>();
         }
     }
 }

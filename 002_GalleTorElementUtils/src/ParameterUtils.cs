@@ -151,5 +151,79 @@ namespace GalleTor.ElementUtils
             Parameter parameter = GetParameter(element, parameterId);
             return parameter != null && parameter.AsInteger() != 0;
         }
+
+        /// <summary>
+        /// Sets the value by the parameter's storage: numbers in internal units (text is read as a
+        /// number), text, or an id; false when the parameter is missing, read-only or refuses it.
+        /// </summary>
+        public static bool SetParameterValue(Parameter parameter, object value)
+        {
+            if (parameter == null || parameter.IsReadOnly)
+                return false;
+            try
+            {
+                var culture = System.Globalization.CultureInfo.InvariantCulture;
+                switch (parameter.StorageType)
+                {
+                    case StorageType.Double:
+                        return parameter.Set(value is string text ? double.Parse(text, culture) : Convert.ToDouble(value, culture));
+                    case StorageType.Integer:
+                        return parameter.Set(value is string number ? int.Parse(number, culture) : (int)Math.Round(Convert.ToDouble(value, culture)));
+                    case StorageType.String:
+                        return parameter.Set(value == null ? null : Convert.ToString(value, culture));
+                    case StorageType.ElementId:
+                        return value is ElementId id && parameter.Set(id);
+                }
+            }
+            catch (Exception e)
+            {
+                DebugUtils.WriteLine(" SetParameterValue(Parameter parameter, object value) ", e);
+            }
+            return false;
+        }
+
+        public static FamilyParameter GetParameter(FamilyManager familyManager, string parameterName)
+        {
+            return familyManager.get_Parameter(parameterName);
+        }
+
+        /// <summary>
+        /// A new family parameter; null when the family already has one of that name or refuses it.
+        /// </summary>
+        public static FamilyParameter AddParameter(FamilyManager familyManager, string parameterName, BuiltInParameterGroup parameterGroup, ParameterType parameterType, bool isInstance)
+        {
+            try
+            {
+                return familyManager.AddParameter(parameterName, parameterGroup, parameterType, isInstance);
+            }
+            catch (Exception e)
+            {
+                DebugUtils.WriteLine(" AddParameter(FamilyManager familyManager, string parameterName, ...) ", e);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Sets a number of the current family type; an integer parameter takes it rounded.
+        /// </summary>
+        public static void Set(FamilyManager familyManager, FamilyParameter familyParameter, double value)
+        {
+            if (familyParameter.StorageType == StorageType.Integer)
+                familyManager.Set(familyParameter, (int)Math.Round(value));
+            else
+                familyManager.Set(familyParameter, value);
+        }
+
+        /// <summary>
+        /// Sets the value of the current family type from its text: a text parameter takes it as it
+        /// is, a number is read in its display unit.
+        /// </summary>
+        public static void SetValueString(FamilyManager familyManager, FamilyParameter familyParameter, string value)
+        {
+            if (familyParameter.StorageType == StorageType.String)
+                familyManager.Set(familyParameter, value);
+            else
+                familyManager.SetValueString(familyParameter, value);
+        }
     }
 }

@@ -49,8 +49,8 @@ namespace GalleTor.Revit.Extentions.DrawDataTable
 				
 			try
 			{
-				FormProgressThread.Start(Localization.GetString("messageBoxCaptionDrawingTable"));
-				FormProgressThread.ProgressStatus(Localization.GetString("messageProcessingData"));
+				FormProgressThread.Start(Ac.Mui.Localization.GetString("messageBoxCaptionDrawingTable"));
+				FormProgressThread.ProgressStatus(Ac.Mui.Localization.GetString("messageProcessingData"));
 
 				ElementSet _ElementSet = new ElementSet();
 				TextNoteType _textNoteType = null;
@@ -430,7 +430,7 @@ namespace GalleTor.Revit.Extentions.DrawDataTable
 					group.GroupType.Name = view.Name;
 				}
 				FormProgressThread.Finish();
-				System.Windows.Forms.MessageBox.Show(Localization.GetString("messageTableSuccess"), ConfigAppDomain.GetComponentName(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+				System.Windows.Forms.MessageBox.Show(Ac.Mui.Localization.GetString("messageTableSuccess"), ConfigAppDomain.GetComponentName(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
 
 				// A transaction is only committed here when this method started it, for modeless
 				// use. Otherwise the caller owns the transaction.

@@ -11,6 +11,8 @@ namespace GalleTor.Revit.Extentions.Utilities
     {
         public static string Folder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GalleTor", "Extentions");
 
+        public enum FileExistsAction { None, Delete }
+
         /// <summary>
         /// The full path of a settings file; a name without an extension gets ".xml". With deleteIfExist an
         /// existing file is deleted first.
@@ -21,6 +23,11 @@ namespace GalleTor.Revit.Extentions.Utilities
             if (deleteIfExist && File.Exists(path))
                 File.Delete(path);
             return path;
+        }
+
+        public static string GetFileName(string fileName, FileExistsAction fileExistsAction)
+        {
+            return GetFileName(fileName, fileExistsAction == FileExistsAction.Delete);
         }
 
         /// <summary>A file in the folder that all of GalleTor's tools share (GalleTor/Tools); with deleteIfExist an existing file is deleted first.</summary>

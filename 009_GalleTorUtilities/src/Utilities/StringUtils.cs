@@ -11,6 +11,15 @@ namespace GalleTor.Utilities
         {
             return text != null && start != null && text.StartsWith(start, StringComparison.Ordinal);
         }
+
+        /// <summary>
+        /// Reads a number written in the user's culture or with a decimal point.
+        /// </summary>
+        public static bool TryParse(this string text, out double value)
+        {
+            return double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out value)
+                || double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
+        }
     }
 
     public static class InputOutputUtilities
@@ -24,6 +33,26 @@ namespace GalleTor.Utilities
         public static string GetFileName(string path)
         {
             return string.IsNullOrEmpty(path) ? string.Empty : System.IO.Path.GetFileName(path.Replace('\\', '/'));
+        }
+
+        /// <summary>
+        /// Copies the file over any file at the destination, making its folder; false when the
+        /// source is missing or the copy fails.
+        /// </summary>
+        public static bool CopyFile(string source, string destination)
+        {
+            try
+            {
+                if (!System.IO.File.Exists(source))
+                    return false;
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(destination)));
+                System.IO.File.Copy(source, destination, true);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
         }
     }
 }

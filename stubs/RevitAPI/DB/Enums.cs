@@ -25,6 +25,7 @@ namespace Autodesk.Revit.DB
         OST_StructuralTruss = -2001336, OST_Sweeps = -2000996, OST_Windows = -2000014,
         OST_PipeFitting = -2008049, OST_DuctFitting = -2008010, OST_CableTrayFitting = -2008126, OST_ConduitFitting = -2008128,
         OST_PlaceHolderPipes = -2008160,
+        OST_Lines = -2000051, OST_TextNotes = -2000300, OST_IOSModelGroups = -2000095, OST_IOSDetailGroups = -2000096,
     }
 
     public enum BuiltInParameter
@@ -76,6 +77,7 @@ namespace Autodesk.Revit.DB
         WALL_STRUCTURAL_SIGNIFICANT = -1900056, ZONE_NAME = -1900057,
         ROOM_DEPARTMENT = -1900058, RBS_SYSTEM_NAME_PARAM = -1900059,
         RBS_PIPING_SYSTEM_TYPE_PARAM = -1140350, FAMILY_CONTENT_PART_TYPE = -1002140,
+        VIEW_SCALE = -1900060, TEXT_SIZE = -1900061, TEXT_FONT = -1900062, LEADER_OFFSET_SHEET = -1900063,
     }
 
     public enum BuiltInParameterGroup

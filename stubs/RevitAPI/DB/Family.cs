@@ -120,7 +120,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
 
-    public class FamilyType
+    public partial class FamilyType
     {
         readonly FamilyManager manager;
         internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -145,7 +145,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
 
-    public class FamilyManager
+    public partial class FamilyManager
     {
         readonly Document document;
         internal readonly List<FamilyParameter> parameters = new List<FamilyParameter>();
@@ -218,6 +218,7 @@ namespace Autodesk.Revit.DB
             CurrentType.values[fp.Definition.Name] = value;
             foreach (var p in fp.associated)
                 p.value = value;
+            Recalculate(CurrentType);
         }
 
         public void AssociateElementParameterToFamilyParameter(Parameter elementParameter, FamilyParameter familyParameter)
@@ -245,6 +246,7 @@ namespace Autodesk.Revit.DB
                 var px = new XElement("FamilyParameter", new XAttribute("name", fp.Definition.Name), new XAttribute("type", fp.Definition.ParameterType),
                     new XAttribute("group", fp.Definition.ParameterGroup), new XAttribute("instance", fp.IsInstance));
                 if (fp.IsShared) px.SetAttributeValue("guid", fp.GUID);
+                if (fp.IsDeterminedByFormula) px.SetAttributeValue("formula", fp.Formula);
                 foreach (var p in fp.associated)
                     px.Add(new XElement("Associated", new XAttribute("element", p.Element.Id.IntegerValue), new XAttribute("parameter", p.Definition.Name)));
                 x.Add(px);
@@ -266,7 +268,7 @@ namespace Autodesk.Revit.DB
                     ? new ExternalDefinition(name, type, Guid.Parse((string)px.Attribute("guid")), null)
                     : (Definition)new InternalDefinition(name, BuiltInParameter.INVALID) { ParameterType = type };
                 def.ParameterGroup = (BuiltInParameterGroup)Enum.Parse(typeof(BuiltInParameterGroup), (string)px.Attribute("group") ?? "INVALID");
-                var fp = new FamilyParameter(def, StorageOf(type), (bool?)px.Attribute("instance") ?? false);
+                var fp = new FamilyParameter(def, StorageOf(type), (bool?)px.Attribute("instance") ?? false) { Formula = (string)px.Attribute("formula") };
                 foreach (var a in px.Elements("Associated"))
                 {
                     var p = document.GetElement(new ElementId((int)a.Attribute("element")))?.LookupParameter((string)a.Attribute("parameter"));

@@ -13,6 +13,11 @@ namespace GalleTor.Revit.UnitUtilities
             return UnitUtils.ConvertToInternalUnits(value, unit);
         }
 
+        public static double CovertFromAPI(DisplayUnitType unit, double value)
+        {
+            return UnitUtils.ConvertFromInternalUnits(value, unit);
+        }
+
         /// <summary>A value in internal units in the document's display unit of its unit type.</summary>
         public static double CovertFromAPI(Document document, UnitType unitType, double value)
         {
