@@ -457,13 +457,13 @@ namespace GalleTor.Revit.Extentions.CalculateValue
                catch(Autodesk.Revit.Exceptions.InvalidOperationException ex)
                {
                   ProgressUtilities.Hide();
-                  System.Windows.MessageBox.Show(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), this.formulaTXT, ex.Message), GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                  ShowFormulaMessage(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), this.formulaTXT, ex.Message));
                   ret = false;
                }
                catch (Exception ex)
                {
                   ProgressUtilities.Hide();
-                  System.Windows.MessageBox.Show(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), this.formulaTXT, ex.Message), GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                  ShowFormulaMessage(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), this.formulaTXT, ex.Message));
                   ret = false;
                }
 
@@ -571,13 +571,13 @@ namespace GalleTor.Revit.Extentions.CalculateValue
                catch (Autodesk.Revit.Exceptions.InvalidOperationException ex)
                {
                   ProgressUtilities.Hide();
-                  System.Windows.MessageBox.Show(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), this.formulaTXT, ex.Message), GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                  ShowFormulaMessage(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), this.formulaTXT, ex.Message));
                   ret = false;
                }
                catch (Exception ex)
                {
                   ProgressUtilities.Hide();
-                  System.Windows.MessageBox.Show(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), this.formulaTXT, ex.Message), GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                  ShowFormulaMessage(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), this.formulaTXT, ex.Message));
                   ret = false;
                }
 
@@ -684,8 +684,8 @@ namespace GalleTor.Revit.Extentions.CalculateValue
                               badFormulaParameterForType = true;
 
                               ProgressUtilities.Hide();
-                              System.Windows.MessageBox.Show(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), formulaForCheck.formulaTXT,
-                                 string.Format(Ac.Mui.Localization.GetString("messageInstanceInvalidForTypeFormula", "Instance parameter {0} can't be used in Type parameter formula."), pr.Name)), GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                              ShowFormulaMessage(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), formulaForCheck.formulaTXT,
+                                 string.Format(Ac.Mui.Localization.GetString("messageInstanceInvalidForTypeFormula", "Instance parameter {0} can't be used in Type parameter formula."), pr.Name)));
 
                               break;
                            }
@@ -737,12 +737,12 @@ namespace GalleTor.Revit.Extentions.CalculateValue
                      catch (Autodesk.Revit.Exceptions.InvalidOperationException ex)
                      {
                         ProgressUtilities.Hide();
-                        System.Windows.MessageBox.Show(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), formulaForCheck.formulaTXT, ex.Message), GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                        ShowFormulaMessage(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), formulaForCheck.formulaTXT, ex.Message));
                      }
                      catch (Exception ex)
                      {
                         ProgressUtilities.Hide();
-                        System.Windows.MessageBox.Show(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), formulaForCheck.formulaTXT, ex.Message), GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                        ShowFormulaMessage(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), formulaForCheck.formulaTXT, ex.Message));
                      }
                   }
                   
@@ -938,7 +938,7 @@ namespace GalleTor.Revit.Extentions.CalculateValue
                catch (Exception ex)
                {
                   ProgressUtilities.Hide();
-                  System.Windows.MessageBox.Show(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), this.formulaTXT, ex.Message), GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                  ShowFormulaMessage(string.Format(Ac.Mui.Localization.GetString("messageFormulaHasInvalidMembers"), this.formulaTXT, ex.Message));
                   ret = false;
                }
 
@@ -1154,6 +1154,25 @@ namespace GalleTor.Revit.Extentions.CalculateValue
                }
             }
          }
+      }
+
+      // WPF's message box, in a method of its own: where WPF is missing (Mono), only the message is lost, instead of
+      // the JIT refusing the whole calculation.
+      static void ShowFormulaMessage(string message)
+      {
+         try
+         {
+            ShowWpfMessage(message);
+         }
+         catch
+         {
+         }
+      }
+
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      static void ShowWpfMessage(string message)
+      {
+         System.Windows.MessageBox.Show(message, GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButton.OK, MessageBoxImage.Warning);
       }
 
       internal static Formula CreateFormula(ParameterInfo selectedParameter, string txtFormula, Dictionary<string, ParameterInfo> parameters)

@@ -204,7 +204,12 @@ namespace Autodesk.Revit.DB
         }
 
         public void Set(FamilyParameter familyParameter, double value) => SetValue(familyParameter, StorageType.Double, value);
-        public void Set(FamilyParameter familyParameter, int value) => SetValue(familyParameter, StorageType.Integer, value);
+        // A number parameter takes a whole number too, as Parameter.Set(int) does.
+        public void Set(FamilyParameter familyParameter, int value)
+        {
+            if (familyParameter.StorageType == StorageType.Double) SetValue(familyParameter, StorageType.Double, (double)value);
+            else SetValue(familyParameter, StorageType.Integer, value);
+        }
         public void Set(FamilyParameter familyParameter, string value) => SetValue(familyParameter, StorageType.String, value);
         public void Set(FamilyParameter familyParameter, ElementId value) => SetValue(familyParameter, StorageType.ElementId, value);
 

@@ -64,13 +64,15 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class DetailCurve : CurveElement
+    public class DetailCurve : CurveElement, IGroupMember
     {
         public ElementId OwnerViewId { get; internal set; } = ElementId.InvalidElementId;
+        public ElementId GroupId { get; internal set; } = ElementId.InvalidElementId;
+        ElementId IGroupMember.GroupId { get => GroupId; set => GroupId = value; }
 
-        internal override bool DependsOn(ElementId id) => Group.Holds(Document, id, Id);
-        internal override void Save(XElement x) { base.Save(x); Drafting.SaveView(x, OwnerViewId); }
-        internal override void Load(XElement x) { base.Load(x); OwnerViewId = Drafting.LoadView(x); }
+        internal override bool DependsOn(ElementId id) => id == GroupId;
+        internal override void Save(XElement x) { base.Save(x); Drafting.Save(x, OwnerViewId, GroupId); }
+        internal override void Load(XElement x) { base.Load(x); OwnerViewId = Drafting.LoadView(x); GroupId = Drafting.LoadGroup(x); }
     }
 
     public class DetailLine : DetailCurve { }
@@ -78,12 +80,14 @@ namespace Autodesk.Revit.DB
     public class TextNoteType : ElementType { }
 
     // A note's position is its location point: the top of its text box, at the side or middle that its alignment says.
-    public class TextNote : Element
+    public class TextNote : Element, IGroupMember
     {
         string text = "";
         double width;
 
         public ElementId OwnerViewId { get; internal set; } = ElementId.InvalidElementId;
+        public ElementId GroupId { get; internal set; } = ElementId.InvalidElementId;
+        ElementId IGroupMember.GroupId { get => GroupId; set => GroupId = value; }
         public XYZ Coord => (Location as LocationPoint)?.Point;
         public TextNoteType TextNoteType => Document?.GetElement(GetTypeId()) as TextNoteType;
 
@@ -120,12 +124,12 @@ namespace Autodesk.Revit.DB
             return note;
         }
 
-        internal override bool DependsOn(ElementId id) => Group.Holds(Document, id, Id);
+        internal override bool DependsOn(ElementId id) => id == GroupId;
 
         internal override void Save(XElement x)
         {
             base.Save(x);
-            Drafting.SaveView(x, OwnerViewId);
+            Drafting.Save(x, OwnerViewId, GroupId);
             x.SetAttributeValue("text", text);
             x.SetAttributeValue("width", width.ToString("R", CultureInfo.InvariantCulture));
         }
@@ -134,6 +138,7 @@ namespace Autodesk.Revit.DB
         {
             base.Load(x);
             OwnerViewId = Drafting.LoadView(x);
+            GroupId = Drafting.LoadGroup(x);
             text = (string)x.Attribute("text") ?? "";
             width = (double?)x.Attribute("width") ?? 0;
         }
@@ -142,11 +147,9 @@ namespace Autodesk.Revit.DB
     public class GroupType : ElementType { }
 
     // The members belong to the group: deleting or moving the group deletes or moves them. The group's location is
-    // the middle of its members' extents.
+    // the middle of its members' extents. The stand-in groups detail curves and text notes.
     public class Group : Element
     {
-        internal readonly List<ElementId> members = new List<ElementId>();
-
         public ElementId OwnerViewId { get; internal set; } = ElementId.InvalidElementId;
         public GroupType GroupType => Document?.GetElement(GetTypeId()) as GroupType;
 
@@ -156,24 +159,16 @@ namespace Autodesk.Revit.DB
             set => base.Name = value;
         }
 
-        public IList<ElementId> GetMemberIds() => members.ToList();
+        public IList<ElementId> GetMemberIds() => Document.elements.Values.OfType<IGroupMember>().Where(m => m.GroupId == Id).Select(m => ((Element)m).Id).ToList();
 
-        internal static bool Holds(Document document, ElementId groupId, ElementId memberId) =>
-            document?.GetElement(groupId) is Group g && g.members.Contains(memberId);
+        internal override void Save(XElement x) { base.Save(x); Drafting.Save(x, OwnerViewId, ElementId.InvalidElementId); }
+        internal override void Load(XElement x) { base.Load(x); OwnerViewId = Drafting.LoadView(x); }
+    }
 
-        internal override void Save(XElement x)
-        {
-            base.Save(x);
-            Drafting.SaveView(x, OwnerViewId);
-            x.SetAttributeValue("members", string.Join(",", members.Select(m => m.IntegerValue)));
-        }
-
-        internal override void Load(XElement x)
-        {
-            base.Load(x);
-            OwnerViewId = Drafting.LoadView(x);
-            members.AddRange(((string)x.Attribute("members") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => new ElementId(int.Parse(s, CultureInfo.InvariantCulture))));
-        }
+    // An element that can belong to a group; not part of Revit's API.
+    internal interface IGroupMember
+    {
+        ElementId GroupId { get; set; }
     }
 
     public static class LinearArray
@@ -206,12 +201,14 @@ namespace Autodesk.Revit.DB
         internal static ElementId OwnerView(Element e) =>
             e is ImportInstance i ? i.OwnerViewId : e is DetailCurve d ? d.OwnerViewId : e is TextNote t ? t.OwnerViewId : e is Group g ? g.OwnerViewId : ElementId.InvalidElementId;
 
-        internal static void SaveView(XElement x, ElementId view)
+        internal static void Save(XElement x, ElementId view, ElementId group)
         {
             if (view != ElementId.InvalidElementId) x.SetAttributeValue("view", view.IntegerValue);
+            if (group != ElementId.InvalidElementId) x.SetAttributeValue("group", group.IntegerValue);
         }
 
         internal static ElementId LoadView(XElement x) => new ElementId((int?)x.Attribute("view") ?? -1);
+        internal static ElementId LoadGroup(XElement x) => new ElementId((int?)x.Attribute("group") ?? -1);
 
         internal static IEnumerable<XYZ> Points(Element e) =>
             e.Location is LocationPoint p ? new[] { p.Point } : e.Location is LocationCurve c ? new[] { c.Curve.GetEndPoint(0), c.Curve.GetEndPoint(1) } : new XYZ[0];
@@ -247,8 +244,8 @@ namespace Autodesk.Revit.Creation
             var items = (elementIds ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("elementIds")).Distinct()
                 .Select(id => document.GetElement(id) ?? throw new Autodesk.Revit.Exceptions.ArgumentException("The element " + id + " is not in the document.")).ToList();
             if (items.Count == 0) throw new Autodesk.Revit.Exceptions.ArgumentException("There are no elements to group.");
-            if (items.Any(e => document.elements.Values.OfType<Group>().Any(g => g.members.Contains(e.Id))))
-                throw new Autodesk.Revit.Exceptions.ArgumentException("An element is already in a group.");
+            if (items.Any(e => !(e is IGroupMember member) || member.GroupId != ElementId.InvalidElementId))
+                throw new Autodesk.Revit.Exceptions.ArgumentException("An element is already in a group, or can't be grouped.");
             var views = items.Select(Drafting.OwnerView).Distinct().ToList();
             if (views.Count > 1)
                 throw new Autodesk.Revit.Exceptions.ArgumentException("Elements of different views, or view-specific and model elements, can't be grouped together.");
@@ -259,7 +256,8 @@ namespace Autodesk.Revit.Creation
             var type = document.Add(new GroupType { categoryId = detail ? BuiltInCategory.OST_IOSDetailGroups : BuiltInCategory.OST_IOSModelGroups });
             type.Name = stem + n;
             var group = document.Add(new Group { categoryId = type.categoryId, typeId = type.Id, OwnerViewId = views[0] });
-            group.members.AddRange(items.Select(e => e.Id));
+            foreach (IGroupMember member in items)
+                member.GroupId = group.Id;
             var points = items.SelectMany(Drafting.Points).ToList();
             group.Location = new LocationPoint(points.Count == 0 ? XYZ.Zero : new XYZ(
                 (points.Min(p => p.X) + points.Max(p => p.X)) / 2, (points.Min(p => p.Y) + points.Max(p => p.Y)) / 2, (points.Min(p => p.Z) + points.Max(p => p.Z)) / 2), 0);
