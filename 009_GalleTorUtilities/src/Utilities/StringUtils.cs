@@ -11,6 +11,15 @@ namespace GalleTor.Utilities
         {
             return text != null && start != null && text.StartsWith(start, StringComparison.Ordinal);
         }
+
+        /// <summary>
+        /// Reads a number written in the user's culture or with a decimal point.
+        /// </summary>
+        public static bool TryParse(this string text, out double value)
+        {
+            return double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out value)
+                || double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
+        }
     }
 
     public static class InputOutputUtilities

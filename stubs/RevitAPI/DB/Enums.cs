@@ -25,6 +25,7 @@ namespace Autodesk.Revit.DB
         OST_StructuralTruss = -2001336, OST_Sweeps = -2000996, OST_Windows = -2000014,
         OST_PipeFitting = -2008049, OST_DuctFitting = -2008010, OST_CableTrayFitting = -2008126, OST_ConduitFitting = -2008128,
         OST_PlaceHolderPipes = -2008160,
+        OST_Lines = -2000051, OST_TextNotes = -2000300, OST_IOSModelGroups = -2000095, OST_IOSDetailGroups = -2000096,
     }
 
     public enum BuiltInParameter
@@ -77,6 +78,7 @@ namespace Autodesk.Revit.DB
         ROOM_DEPARTMENT = -1900058, RBS_SYSTEM_NAME_PARAM = -1900059,
         RBS_PIPING_SYSTEM_TYPE_PARAM = -1140350, FAMILY_CONTENT_PART_TYPE = -1002140,
         ROOM_FINISH_BASE = -1900060, ROOM_FINISH_CEILING = -1900061, ROOM_FINISH_FLOOR = -1900062, ROOM_FINISH_WALL = -1900063,
+        VIEW_SCALE = -1900070, TEXT_SIZE = -1900071, TEXT_FONT = -1900072, LEADER_OFFSET_SHEET = -1900073,
     }
 
     public enum BuiltInParameterGroup

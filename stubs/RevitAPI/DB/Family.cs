@@ -120,7 +120,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
 
-    public class FamilyType
+    public partial class FamilyType
     {
         readonly FamilyManager manager;
         internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -145,7 +145,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
 
-    public class FamilyManager
+    public partial class FamilyManager
     {
         readonly Document document;
         internal readonly List<FamilyParameter> parameters = new List<FamilyParameter>();
@@ -204,7 +204,12 @@ namespace Autodesk.Revit.DB
         }
 
         public void Set(FamilyParameter familyParameter, double value) => SetValue(familyParameter, StorageType.Double, value);
-        public void Set(FamilyParameter familyParameter, int value) => SetValue(familyParameter, StorageType.Integer, value);
+        // A number parameter takes a whole number too, as Parameter.Set(int) does.
+        public void Set(FamilyParameter familyParameter, int value)
+        {
+            if (familyParameter.StorageType == StorageType.Double) SetValue(familyParameter, StorageType.Double, (double)value);
+            else SetValue(familyParameter, StorageType.Integer, value);
+        }
         public void Set(FamilyParameter familyParameter, string value) => SetValue(familyParameter, StorageType.String, value);
         public void Set(FamilyParameter familyParameter, ElementId value) => SetValue(familyParameter, StorageType.ElementId, value);
 
@@ -218,6 +223,7 @@ namespace Autodesk.Revit.DB
             CurrentType.values[fp.Definition.Name] = value;
             foreach (var p in fp.associated)
                 p.value = value;
+            Recalculate(CurrentType);
         }
 
         public void AssociateElementParameterToFamilyParameter(Parameter elementParameter, FamilyParameter familyParameter)
@@ -245,6 +251,7 @@ namespace Autodesk.Revit.DB
                 var px = new XElement("FamilyParameter", new XAttribute("name", fp.Definition.Name), new XAttribute("type", fp.Definition.ParameterType),
                     new XAttribute("group", fp.Definition.ParameterGroup), new XAttribute("instance", fp.IsInstance));
                 if (fp.IsShared) px.SetAttributeValue("guid", fp.GUID);
+                if (fp.IsDeterminedByFormula) px.SetAttributeValue("formula", fp.Formula);
                 foreach (var p in fp.associated)
                     px.Add(new XElement("Associated", new XAttribute("element", p.Element.Id.IntegerValue), new XAttribute("parameter", p.Definition.Name)));
                 x.Add(px);
@@ -266,7 +273,7 @@ namespace Autodesk.Revit.DB
                     ? new ExternalDefinition(name, type, Guid.Parse((string)px.Attribute("guid")), null)
                     : (Definition)new InternalDefinition(name, BuiltInParameter.INVALID) { ParameterType = type };
                 def.ParameterGroup = (BuiltInParameterGroup)Enum.Parse(typeof(BuiltInParameterGroup), (string)px.Attribute("group") ?? "INVALID");
-                var fp = new FamilyParameter(def, StorageOf(type), (bool?)px.Attribute("instance") ?? false);
+                var fp = new FamilyParameter(def, StorageOf(type), (bool?)px.Attribute("instance") ?? false) { Formula = (string)px.Attribute("formula") };
                 foreach (var a in px.Elements("Associated"))
                 {
                     var p = document.GetElement(new ElementId((int)a.Attribute("element")))?.LookupParameter((string)a.Attribute("parameter"));
