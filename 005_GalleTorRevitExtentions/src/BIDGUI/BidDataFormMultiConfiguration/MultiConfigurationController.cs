@@ -3,7 +3,6 @@ using GalleTor.DebugUtilities;
 using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 using GalleTor.Revit.Extentions.BIDGUI.UserControls;
 using GalleTor.Revit.Extentions.Common.Controls;
-using GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers;
 using GalleTor.Revit.Extentions.Common.Forms;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.Utilities;

@@ -10,7 +10,6 @@ using Autodesk.Revit.UI;
 using System.Windows;
 using System.Windows.Controls;
 
-using GalleTor.Revit.Extentions.Common.Utils;
 using GalleTor.Revit.Extentions.BIDGUI.UserControls;
 using GalleTor.Revit.Extentions.BIDGUI.Interfaces;
 using GalleTor.Revit.Extentions.Common.Controls;

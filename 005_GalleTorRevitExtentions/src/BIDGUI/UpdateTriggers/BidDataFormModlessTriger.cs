@@ -11,7 +11,6 @@ using GalleTor.ElementExtentions;
 using GalleTor.DebugUtilities;
 using GalleTor.Revit.Extentions.BIDGUI.Forms;
 using GalleTor.Revit.Extentions.Utilities;
-using GalleTor.Revit.Extentions.Common.Utils;
 using GalleTor.ElementUtils;
 
 namespace GalleTor.Revit.Extentions.BIDGUI.UpdateTriggers

@@ -5,7 +5,6 @@ using GalleTor.Revit.Extentions.Common.Controls;
 using GalleTor.Revit.Extentions.Common.Controls.RoomData.HellperClasses;
 using GalleTor.Revit.Extentions.Common.Controls.SortMark;
 using GalleTor.Revit.Extentions.Common.Forms;
-using GalleTor.Revit.Extentions.Common.Utils;
 using GalleTor.Revit.Extentions.CalculateValue;
 using GalleTor.Revit.Extentions.TaskExecuteExtensions;
 using GalleTor.Revit.Extentions.Utilities;
