@@ -44,6 +44,7 @@ namespace GalleTor.ElementExtentions
 
         public Element HostElement { get; private set; }
         public Space Space { get; private set; }
+        public Room Room { get; private set; }
 
         public ElementInfoCS()
         {
@@ -91,11 +92,18 @@ namespace GalleTor.ElementExtentions
             return parameter.StorageType == StorageType.String ? parameter.AsString() ?? "" : parameter.AsValueString() ?? "";
         }
 
-        /// <summary>The infos of the elements that the filter lets in (all without a filter), read at once with initialize.</summary>
-        public static List<ElementInfoCS> ConvertElementsToElementInfoCSList(Document document, List<Element> elements, bool initialize, System.Func<Element, bool> filter)
+        /// <summary>
+        /// The infos of the elements that the filter lets in (all without a filter), read at once with initialize, each
+        /// then handed to collectAdditionalInfo.
+        /// </summary>
+        public static List<ElementInfoCS> ConvertElementsToElementInfoCSList(Document document, List<Element> elements, bool initialize, System.Func<Element, bool> filter,
+            System.Action<ElementInfoCS> collectAdditionalInfo = null)
         {
-            return elements.Where(e => filter == null || filter(e))
+            List<ElementInfoCS> infos = elements.Where(e => filter == null || filter(e))
                 .Select(e => new ElementInfoCS(e, initialize) { ReadOnly = e.Document.IsLinked }).ToList();
+            if (collectAdditionalInfo != null)
+                infos.ForEach(collectAdditionalInfo);
+            return infos;
         }
 
         /// <summary>The file name of the element's document.</summary>
@@ -111,6 +119,7 @@ namespace GalleTor.ElementExtentions
         public void SetRoom()
         {
             Room room = Element is FamilyInstance instance ? instance.Room : Element.Document.GetRoomAtPoint(LocationUtils.GelLocationMiddlePoint(Element));
+            Room = room;
             RoomName = room?.get_Parameter(BuiltInParameter.ROOM_NAME)?.AsString() ?? room?.Name;
             RoomNumber = room?.get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString();
             Department = room?.get_Parameter(BuiltInParameter.ROOM_DEPARTMENT)?.AsString();

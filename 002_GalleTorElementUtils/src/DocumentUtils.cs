@@ -67,6 +67,12 @@ namespace GalleTor.ElementUtils
         {
             document.Regenerate();
         }
+
+        public static void RegenerateWithRefreshActiveView(this Autodesk.Revit.UI.UIDocument uiDocument)
+        {
+            uiDocument.Document.Regenerate();
+            uiDocument.RefreshActiveView();
+        }
     }
 
     public static class TransformationUtils

@@ -40,6 +40,7 @@ namespace RevitHost
             var document = application.OpenDocumentFile(args[1]);
             var uiApplication = new UIApplication(application);
             uiApplication.ActiveUIDocument = new UIDocument(uiApplication, document);
+            if (addIn.Element("AddInId") != null) uiApplication.ActiveAddInId = new AddInId(new Guid((string)addIn.Element("AddInId")));
             var select = Option("--select");
             if (select != null)
                 uiApplication.ActiveUIDocument.Selection.SetElementIds(select.Split(',').Select(s => new ElementId(int.Parse(s))).ToList());

@@ -127,9 +127,15 @@ namespace Autodesk.Revit.DB
         public override int GetHashCode() => Id.GetHashCode();
 
         // Project parameters bind to every category but imports, reference planes and family connectors.
+        public CategoryType CategoryType =>
+            new[] { BuiltInCategory.OST_Levels, BuiltInCategory.OST_Grids, BuiltInCategory.OST_TextNotes }.Any(c => Id.IntegerValue == (int)c)
+                ? CategoryType.Annotation : CategoryType.Model;
+
         public bool AllowsBoundParameters =>
             !new[] { BuiltInCategory.OST_ImportObjectStyles, BuiltInCategory.OST_CLines, BuiltInCategory.OST_ConnectorElem }.Any(c => Id.IntegerValue == (int)c);
     }
+
+    public enum CategoryType { Invalid, Model, Annotation, Internal, AnalyticalModel }
 
     public class Categories
     {

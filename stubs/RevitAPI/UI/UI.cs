@@ -37,6 +37,8 @@ namespace Autodesk.Revit.UI
             sessions.TryGetValue(application, out var session) ? session : new UIApplication(application);
         public Autodesk.Revit.ApplicationServices.Application Application { get; }
         public UIDocument ActiveUIDocument { get; internal set; }
+        /// <summary>The add-in of the running command, from the manifest.</summary>
+        public AddInId ActiveAddInId { get; internal set; }
 
         internal string NextPick(Func<string, bool> fits)
         {

@@ -5,6 +5,7 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using GalleTor.ElementExtentions;
 using GalleTor.Global;
+using GalleTor.Revit.Extentions.CalculateValue;
 using GalleTor.Revit.Extentions.Migrate2013.Schedules;
 using GalleTor.Revit.Extentions.BIDGUI.BidDataTableBuilder;
 
@@ -370,6 +371,40 @@ namespace GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance
                     DT.Rows.Remove(row);
             }
             AllElements.RemoveAll(e => !e.ReadOnly && deletedIds.Contains(e.Id));
+        }
+
+        #endregion
+
+        #region formulas
+
+        private FormulasForParameters _formulas;
+        private string _formulaCheckFamily;
+        private bool _formulasModeless;
+
+        /// <summary>
+        /// Takes the formulas to calculate and the check family that suits the document's units
+        /// (imperial unless metric).
+        /// </summary>
+        public void RefillAllFormulas(DocumentContainer documentHolder, string libraryLocation, Dictionary<DataRow, DataRow> newOldRows, FormulasForParameters formulas, bool isModeless)
+        {
+            _formulas = formulas;
+            _formulasModeless = isModeless;
+            _formulaCheckFamily = System.IO.Path.Combine(libraryLocation, documentHolder.DisplayUnitSystem != DisplayUnit.METRIC ? "I_FormulaCheckFamily.rfa" : "M_FormulaCheckFamily.rfa");
+        }
+
+        /// <summary>Writes each formula's values into all elements, then rereads those parameters.</summary>
+        public void CalculatFormulas()
+        {
+            if (_formulas == null || _formulas.Formulas == null) return;
+            List<string> names = new List<string>();
+            foreach (ParameterFormulas pf in _formulas.Formulas)
+            {
+                if (pf == null || pf.CurrentFormula == null || pf.Parameter == null || string.IsNullOrWhiteSpace(pf.CurrentFormula.formulaTXT))
+                    continue;
+                pf.CurrentFormula.CalculateFormulaForElements(DocumentHolder.CurrentProjectDocument, AllElementsAsElements, pf.Parameter, _formulaCheckFamily, _formulasModeless);
+                names.Add(pf.Parameter.Name);
+            }
+            RefillAllElementsValues(names);
         }
 
         #endregion

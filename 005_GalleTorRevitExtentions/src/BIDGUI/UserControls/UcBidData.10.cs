@@ -111,7 +111,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
         /// </summary>
         /// <param name="proceedElements">Stored information was changed for proceedElements</param>
         /// <param name="proceedParameterNames">Stored informaition is changed for proceedParameterNames</param>
-        public void RefreshDataLIGHT(List<Element> proceedElements, List<string> proceedParameterNames , bool addedNewParameter)
+        public void RefreshDataLIGHT(List<Element> proceedElements, List<string> proceedParameterNames , bool addedNewParameter = false)
         {
             performColoring = false;
             try

@@ -86,14 +86,14 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
             }
             if (affectedElements != null && affectedElements.Count > 0)
             {
-                EndTransaction(withMessageBox: false, withRefresh: false);
+                EndTransaction(rollback: false, dispose: false);
                 RefreshDataLIGHT(affectedElements, new List<string> { parameterName });
             }
             else
             {
                 // Nothing was written, so the transaction is ended with a message box and the grid
                 // is not refreshed.
-                EndTransaction(withMessageBox: true, withRefresh: false);
+                EndTransaction(rollback: true, dispose: false);
             }
         }
         
@@ -177,7 +177,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                             // AddSpaces is tried.
                             if (processedElements != null && processedElements.Count > 0)
                             {
-                                EndTransaction(withMessageBox: false, withRefresh: false);
+                                EndTransaction(rollback: false, dispose: false);
 
                                 // "Zone" is the fallback column label when the built-in label
                                 // lookup throws or returns blank text.
@@ -212,7 +212,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
             {
                 // This runs on every path, including cancel, an empty selection, a swallowed
                 // exception and after the EndTransaction above.
-                this.EndTransaction(withMessageBox: true, withRefresh: false);
+                this.EndTransaction(rollback: true, dispose: false);
             }
 
             // The inner catch swallows every exception, so ExecuteUpdater is always set back to
@@ -476,7 +476,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                         {
                             CalculateElevations.CalculateElevationss(code, collection, parameter, DocumentHolder.UiApp, true);
 
-                            EndTransaction(withMessageBox: false, withRefresh: false);
+                            EndTransaction(rollback: false, dispose: false);
                             // The whole collection is refreshed, whether or not each element
                             // received a value.
                             var added = AddToSelectedAndAllParametersIfNotExist(parameter, collection);
@@ -490,7 +490,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                 {
                     // Runs on every path, including after the EndTransaction above. The catch
                     // swallows all exceptions, so ExecuteUpdater is always reset below.
-                    this.EndTransaction(withMessageBox: true, withRefresh: false);
+                    this.EndTransaction(rollback: true, dispose: false);
                 }
             }
 
@@ -630,7 +630,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                             // finally block, with a message box.
                             if (processedElements != null && processedElements.Count > 0)
                             {
-                                EndTransaction(withMessageBox: false, withRefresh: false);
+                                EndTransaction(rollback: false, dispose: false);
                                 var added = AddToSelectedAndAllParametersIfNotExist(parameter, processedElements);
                                 RefreshDataLIGHT(processedElements, new List<string> { parameter }, added);
                             }
@@ -644,7 +644,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                 {
                     // Runs on every path, including after the EndTransaction above, so an empty
                     // run ends the transaction here.
-                    this.EndTransaction(withMessageBox: true, withRefresh: false);
+                    this.EndTransaction(rollback: true, dispose: false);
                 }
             }
 

@@ -805,7 +805,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
         public void menuItemReplaceElementWithMapping_Click(object sender, EventArgs e)
         {
-            TaskExecutor.ExecuteTaskModalOrModless(() => this.menuItemReplaceElementWithMapping_Click_Task(sender, e),
+            TaskExecutor.ExecuteTaskModalOrModless(() => this.menuItemReplaceElementWithMapping_ClickTask(sender, e),
                                                     ModelessDomainName);
         }
     }

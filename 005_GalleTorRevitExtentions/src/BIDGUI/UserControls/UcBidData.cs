@@ -146,7 +146,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
         /// <summary>
         /// DOES NOTHING IF FORM IS IN MODAL MODE
         /// </summary>
-        public void EndTransaction(bool rollback, bool dispose = false)
+        public void EndTransaction(bool rollback = false, bool dispose = false)
         {
             // Commits or rolls back only in modeless mode; in modal mode the call does nothing.
             if (IsModeless)
@@ -166,7 +166,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
         /// <summary>
         /// works regardles of the type of form
         /// </summary>
-        public void EndSubTransaction(bool rollback, bool dispose = false)
+        public void EndSubTransaction(bool rollback = false, bool dispose = false)
         {
             DocumentHolder.CommitSubTransaction(rollback, dispose);
         }

@@ -513,12 +513,12 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
         public void menuItemCunecoCCSSpaceFunctionClassification_Click (object sender, EventArgs e)
         {
-            TaskExecutor.ExecuteTaskModalOrModless(() => this.menuItemCunecoCCSSpaceFunctionClassification_ClickTask(sender, e), this.ModelessDomainName);
+            TaskExecutor.ExecuteTaskModalOrModless(() => this.InvokeCCSSpaceFunctionClassification(true), this.ModelessDomainName);
         }
 
         public void menuItemCCSSpaceFunctionClassification_Click (object sender, EventArgs e)
         {
-            TaskExecutor.ExecuteTaskModalOrModless(() => this.menuItemCCSSpaceFunctionClassification_ClickTask(sender, e), this.ModelessDomainName);
+            TaskExecutor.ExecuteTaskModalOrModless(() => this.InvokeCCSSpaceFunctionClassification(false), this.ModelessDomainName);
         }
 
         public void InvokeCCSSpaceFunctionClassification(bool fromWeb)
