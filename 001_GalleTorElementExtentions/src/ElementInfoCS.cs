@@ -163,6 +163,30 @@ namespace GalleTor.ElementExtentions
 
         public void SetBid_Phase() => BID_Phase = Text(Element, "BID_Phase");
 
+        /// <summary>The element's host data (HostElement, HostID, host family, type and mark) only.</summary>
+        public static ElementInfoCS GetHostData(Element element)
+        {
+            ElementInfoCS info = new ElementInfoCS(element, false);
+            info.SetHostInfo();
+            return info;
+        }
+
+        /// <summary>The host of a hosted instance; null for other elements.</summary>
+        public static Element GetHostElement(Element element) => (element as FamilyInstance)?.Host;
+
+        /// <summary>
+        /// The room at the element: in its own document (unless linkedOnly), else in the first linked document
+        /// that has one at the element's point.
+        /// </summary>
+        public static Room GetRoom(Element element, List<Document> linkedDocuments, bool linkedOnly)
+        {
+            Room room = linkedOnly ? null : SpatialElementUtils.GetRoom(element, false, false);
+            XYZ point = LocationUtils.GelLocationMiddlePoint(element);
+            if (room == null && point != null && linkedDocuments != null)
+                room = linkedDocuments.Select(d => d.GetRoomAtPoint(point)).FirstOrDefault(r => r != null);
+            return room;
+        }
+
         /// <summary>Selects the elements of the document among the given ones, and with showElements shows them.</summary>
         public static void SelectElements(UIDocument uiDocument, IEnumerable<ElementInfoCS> elements, bool showElements)
         {

@@ -46,6 +46,14 @@ namespace GalleTor.ElementUtils
         }
 
         /// <summary>
+        /// The documents of the document's loaded Revit links, each once.
+        /// </summary>
+        public static List<Document> GetLinkedDocuments(Document document)
+        {
+            return GetAllDocuments(document).Where(d => d != document).ToList();
+        }
+
+        /// <summary>
         /// Deletes the elements with these unique ids; ids not in the document are skipped.
         /// </summary>
         public static void DeleteElements(Document document, List<string> uniqueIds)

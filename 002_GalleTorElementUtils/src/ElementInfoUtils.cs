@@ -69,7 +69,7 @@ namespace GalleTor.ElementUtils
         /// <summary>
         /// The element's type, looked up in document or else in the element's own document.
         /// </summary>
-        public static Element GetObjectTypeAsElement(Element element, Document document = null)
+        public static Element GetObjectTypeAsElement(this Element element, Document document = null)
         {
             if (element == null)
                 return null;

@@ -9,7 +9,7 @@ namespace GalleTor.ElementUtils
         /// <summary>
         /// Null when the element lacks the parameter or on failure.
         /// </summary>
-        public static Parameter GetParameter(Element element, BuiltInParameter parameterId)
+        public static Parameter GetParameter(this Element element, BuiltInParameter parameterId)
         {
             try
             {

@@ -27,6 +27,17 @@ namespace GalleTor.Revit.Extentions.Utilities
             return false;
         }
 
+        /// <summary>Places the form with its top middle at the mouse, kept on the screen the mouse is on.</summary>
+        public static void SetFormLocationByMouse(Form form)
+        {
+            System.Drawing.Point mouse = Cursor.Position;
+            System.Drawing.Rectangle screen = Screen.FromPoint(mouse).WorkingArea;
+            int x = System.Math.Max(screen.Left, System.Math.Min(mouse.X - form.Width / 2, screen.Right - form.Width));
+            int y = System.Math.Max(screen.Top, System.Math.Min(mouse.Y - 10, screen.Bottom - form.Height));
+            form.StartPosition = FormStartPosition.Manual;
+            form.Location = new System.Drawing.Point(x, y);
+        }
+
         /// <summary>Makes the box read-only (greyed) or editable.</summary>
         public static void ReadOnlyField(ref TextBox control, bool readOnly)
         {

@@ -29,6 +29,13 @@ namespace GalleTor.Utilities
             return !string.IsNullOrEmpty(path) && System.IO.File.Exists(path);
         }
 
+        /// <summary>True when the name can stand as a file name on Windows: not blank, none of \ / : * ? " &lt; &gt; |.</summary>
+        public static bool ValidateFileName(string name)
+        {
+            return !string.IsNullOrWhiteSpace(name) && name.IndexOfAny("\\/:*?\"<>|".ToCharArray()) < 0
+                && name.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0;
+        }
+
         /// <summary>The file name with its extension; an empty path gives an empty name.</summary>
         public static string GetFileName(string path)
         {

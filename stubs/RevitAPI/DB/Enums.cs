@@ -17,7 +17,7 @@ namespace Autodesk.Revit.DB
         OST_CableTray = -2008130, OST_Ceilings = -2000038, OST_Columns = -2000100, OST_Conduit = -2008132,
         OST_ConnectorElem = -2000072, OST_Doors = -2000023, OST_DuctAccessory = -2008016, OST_DuctCurves = -2008000,
         OST_DuctInsulations = -2008123, OST_DuctLinings = -2008179, OST_DuctTerminal = -2008013,
-        OST_FlexDuctCurves = -2008020, OST_Grids = -2000220, OST_MEPSpaces = -2003600, OST_Parts = -2002000,
+        OST_FlexDuctCurves = -2008020, OST_Grids = -2000220, OST_MEPSpaces = -2003600, OST_Areas = -2003200, OST_Parts = -2002000,
         OST_PipeCurves = -2008044, OST_PipeInsulations = -2008122, OST_PipingSystem = -2008043, OST_Rebar = -2009000,
         OST_Roofs = -2000035, OST_Rooms = -2000160, OST_RvtLinks = -2001352, OST_SWallRectOpening = -2000999,
         OST_Sprinklers = -2008099, OST_StackedWalls = -2000124, OST_StructConnections = -2009030,
@@ -79,6 +79,7 @@ namespace Autodesk.Revit.DB
         RBS_PIPING_SYSTEM_TYPE_PARAM = -1140350, FAMILY_CONTENT_PART_TYPE = -1002140,
         ROOM_FINISH_BASE = -1900060, ROOM_FINISH_CEILING = -1900061, ROOM_FINISH_FLOOR = -1900062, ROOM_FINISH_WALL = -1900063,
         VIEW_SCALE = -1900070, TEXT_SIZE = -1900071, TEXT_FONT = -1900072, LEADER_OFFSET_SHEET = -1900073,
+        INSTANCE_STRUCT_USAGE_PARAM = -1900080, FAMILY_STRUCT_MATERIAL_TYPE = -1900081,
     }
 
     public enum BuiltInParameterGroup

@@ -25,6 +25,17 @@ namespace GalleTor.Revit.UnitUtilities
         }
 
         /// <summary>
+        /// The parameter's value in its display unit; with round, rounded to the accuracy that its document shows
+        /// its unit type with.
+        /// </summary>
+        public static double CovertFromApiWithRounding(Parameter parameter, bool round)
+        {
+            if (!round)
+                return CovertFromAPI(parameter.DisplayUnitType, parameter.AsDouble());
+            return ConvertFromApiWithRounding(parameter.AsDouble(), parameter.DisplayUnitType, parameter.Definition.UnitType, parameter.Element.Document);
+        }
+
+        /// <summary>
         /// A value in internal units in the given display unit, rounded to the accuracy that the document shows
         /// its unit type with.
         /// </summary>

@@ -1,6 +1,6 @@
-// Stand-in for the Revit API (SpatialElement, Architecture.Room, Mechanical.Space, Document.GetRoomAtPoint and
-// GetSpaceAtPoint, FamilyInstance.Room and Space): a room or space is the prism over its boundary loop, from its
-// level up to its height, in its phase.
+// Stand-in for the Revit API (SpatialElement, Architecture.Room, Mechanical.Space, Area, Document.GetRoomAtPoint and
+// GetSpaceAtPoint, FamilyInstance.Room, Space, FromRoom and ToRoom, Space.Room): a room or space is the prism over
+// its boundary loop, from its level up to its height, in its phase.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -78,7 +78,26 @@ namespace Autodesk.Revit.DB
         public Architecture.Room get_Room(Phase phase) => Document?.GetRoomAtPoint(RoomPoint(), phase);
         public Mechanical.Space Space => Document?.GetSpaceAtPoint(RoomPoint());
 
+        // The rooms on either side of a door or window: ToRoom where it faces, FromRoom behind it, just past its
+        // host wall's faces.
+        public Architecture.Room get_FromRoom(Phase phase) => SideRoom(-1, phase);
+        public Architecture.Room get_ToRoom(Phase phase) => SideRoom(1, phase);
+
+        Architecture.Room SideRoom(int side, Phase phase)
+        {
+            var point = RoomPoint();
+            if (point == null) return null;
+            double offset = ((Host as Wall)?.Width ?? 0) / 2 + 0.5;
+            return Document?.GetRoomAtPoint(point + FacingOrientation * (side * offset), phase);
+        }
+
         XYZ RoomPoint() => (Location as LocationPoint)?.Point ?? (Location as LocationCurve)?.Curve.Evaluate(0.5, true);
+    }
+
+    // An area of an area plan; the stand-in keeps it as a spatial element with a point.
+    public class Area : SpatialElement
+    {
+        internal Area() { categoryId = BuiltInCategory.OST_Areas; }
     }
 }
 
@@ -99,5 +118,9 @@ namespace Autodesk.Revit.DB.Mechanical
         internal Space() { categoryId = BuiltInCategory.OST_MEPSpaces; }
 
         public bool IsPointInSpace(XYZ point) => Contains(point);
+
+        // The room at the space's location point, in the space's phase.
+        public Architecture.Room Room =>
+            Location is LocationPoint lp ? Document?.GetRoomAtPoint(lp.Point, Document.GetElement(CreatedPhaseId) as Phase) : null;
     }
 }

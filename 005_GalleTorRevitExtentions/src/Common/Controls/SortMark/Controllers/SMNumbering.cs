@@ -282,7 +282,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers
                         // Letter form of the number, e.g. 3 becomes "C".
                         value = NumberToLetter(Convert.ToInt32(value));
                     }
-                    if (markPart.Parameter.DisplayType == SMParameter.ParameterStorageType.Integer & markPart.Spaces > 0)
+                    if (markPart.Parameter.DisplayType == SMParameter.ParameterStorageType.Integer & markPart.Letters == false & markPart.Spaces > 0)
                     {
                         int intValue = DBValueToInteger(row[markPart.Parameter.ID().Value]);
                         // Stored numbers start at 1, so StartNr shifts them: number 1 with StartNr

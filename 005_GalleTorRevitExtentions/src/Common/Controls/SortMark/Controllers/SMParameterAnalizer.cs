@@ -171,7 +171,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers {
                         case SMParameter.ParameterSource.Family:
                             smParameter.DisplayName = string.Format("{0}: {1}", prefixFamily, publicParameter.Definition.Name);
                             break;
-                        case SMParameter.ParameterSource.HostInstance:
+                        case SMParameter.ParameterSource.Host:
                             smParameter.DisplayName = string.Format("{0}: {1} - {2}", prefixInstance, prefixHost, publicParameter.Definition.Name);
                             break;
                         case SMParameter.ParameterSource.HostType:
@@ -184,7 +184,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers {
                             smParameter.DisplayName = string.Format("{0}: {1} - {2}", prefixInstance, prefixSpace, publicParameter.Definition.Name);
                             break;
                     }
-                    smParameter.StorageType = publicParameter.StorageType;
+                    smParameter.StorageType = (SMParameter.ParameterStorageType)publicParameter.StorageType;
                     // Element-id values are shown as strings. The other storage types are cast
                     // directly, which assumes the two enums share numeric values for Double,
                     // Integer and String.
@@ -225,7 +225,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers {
                             }
                         }
                         break;
-                    case SMParameter.ParameterSource.HostInstance:                        
+                    case SMParameter.ParameterSource.Host:                        
                         ElementInfoCS hostData = ElementInfoCS.GetHostData(element);
                         elementSource = hostData.HostElement;                                                                     
                         break;
@@ -262,7 +262,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers {
                     // A parameter with the same name but a different storage type does not count
                     // as found. This keeps the stored StorageType consistent with the actual
                     // values.
-                    if (foundParameter != null && foundParameter.StorageType == parameter.StorageType) {
+                    if (foundParameter != null && (SMParameter.ParameterStorageType)foundParameter.StorageType == parameter.StorageType) {
                         switch (parameter.Source) {
                             case SMParameter.ParameterSource.Instance:
                                 // Labels that were not default names are left as configured. Only
@@ -287,7 +287,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers {
                                     //nothing to do
                                 }
                                 break;
-                            case SMParameter.ParameterSource.HostInstance:
+                            case SMParameter.ParameterSource.Host:
                                 if (parameter.UseDefaultName) {
                                     parameter.DisplayName = string.Format("{0}: {1} - {2}", prefixInstance, prefixHost, foundParameter.Definition.Name);
                                 } else {

@@ -94,15 +94,15 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers
             {
                 switch (param.Type)
                 {
-                    case SMParameter.ParameterType.Shared:
-                    case SMParameter.ParameterType.DataBaseDependent:
+                    case SMParameter.ParameterType.Parameter:
+                    case SMParameter.ParameterType.BuildInParameter:
                         Parameter tempParam = null;
                         switch (param.Type)
                         {
-                            case SMParameter.ParameterType.Shared:
+                            case SMParameter.ParameterType.Parameter:
                                 tempParam = valueSource.GetParameter(param.InternalName);
                                 break;
-                            case SMParameter.ParameterType.DataBaseDependent:
+                            case SMParameter.ParameterType.BuildInParameter:
                                 // InternalName must spell a BuiltInParameter member exactly;
                                 // Enum.Parse throws on an unknown name.
                                 BuiltInParameter builtInParameter = (BuiltInParameter)System.Enum.Parse(typeof(BuiltInParameter), (string)param.InternalName);
@@ -130,15 +130,15 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers
             {
                 switch (param.Type)
                 {
-                    case SMParameter.ParameterType.Shared:
-                    case SMParameter.ParameterType.DataBaseDependent:
+                    case SMParameter.ParameterType.Parameter:
+                    case SMParameter.ParameterType.BuildInParameter:
                         Parameter getParam = null;
                         switch (param.Type)
                         {
-                            case SMParameter.ParameterType.Shared:
+                            case SMParameter.ParameterType.Parameter:
                                 getParam = valueSource.GetParameter(param.InternalName);
                                 break;
-                            case SMParameter.ParameterType.DataBaseDependent:
+                            case SMParameter.ParameterType.BuildInParameter:
                                 var builtInParameter = (BuiltInParameter)System.Enum.Parse(typeof(BuiltInParameter), (string)param.InternalName);
                                 getParam = ParameterUtils.GetParameter(valueSource, builtInParameter);
                                 break;
@@ -171,7 +171,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers
 
                             case SMParameter.ParameterStorageType.String:
                                 return getParam.AsString();
-                            case SMParameter.ParameterStorageType.ElemID:
+                            case SMParameter.ParameterStorageType.ElementId:
                                 // Element ids are shown either as the raw integer or as the
                                 // referenced element's name. The name is looked up in the
                                 // element's own document, and a missing element gives "".
@@ -191,7 +191,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers
                                 break;
                         }
                         break;
-                    case SMParameter.ParameterType.Predefined:
+                    case SMParameter.ParameterType.Calculated:
                         #region Position X,Y,Z,-X,-Y,-Z
                         // Positions come from the location point, or the start of the location
                         // curve. They are rounded to 5 decimals in internal units, and the minus
@@ -341,7 +341,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers
 
                                 if (element is Area && element.Location is LocationPoint)
                                 {
-                                    Phase phase = element.GetPhase();
+                                    Phase phase = PhaseUtils.GetPhase(element);
                                     if (phase != null)
                                         space = element.Document.GetSpaceAtPoint(((LocationPoint)element.Location).Point, phase);
                                     else
@@ -415,7 +415,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controllers
                                 {
                                     FamilyInstance fittingElement = element as FamilyInstance;
                                     Room room = null;
-                                    Phase phase = fittingElement.GetPhase();
+                                    Phase phase = PhaseUtils.GetPhase(fittingElement);
                                     if (param == config.PredefinedParameters.ParameterFromRoomNumber ||
                                         param == config.PredefinedParameters.ParameterFromRoomName)
                                         room = fittingElement.get_FromRoom(phase);

@@ -172,7 +172,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controls
             this.LabelEnumMarks.Text = Localization.GetString("SMEnumsConfigurator_LabelEnumMarks");
 
             this.DataGridViewTextBoxColumnEnumName.HeaderText = Localization.GetString("SMEnumsConfigurator_DataGridViewTextBoxColumnEnumName");
-            this.DataGridViewTextBoxColumnEnumName.HeaderText = Localization.GetString("SMEnumsConfigurator_DataGridViewTextBoxColumnEnumName");
+            this.DataGridViewTextBoxColumnEnumMark.HeaderText = Localization.GetString("SMEnumsConfigurator_DataGridViewTextBoxColumnEnumMark");
         }
     }
 }

@@ -12,6 +12,7 @@ using GalleTor.Revit.Extentions.Common.Controls.SortMark.Config;
 using GalleTor.Revit.Extentions.Common.Controls.SortMark.Controls;
 using GalleTor.Revit.Extentions.Common.Controls.SortMark.HellperClasses;
 using GalleTor.Revit.Extentions.Common.FormSettings;
+using GalleTor.Revit.Extentions.Utilities;
 using Ac.Mui;
 
 using Autodesk.Revit.UI;
