@@ -1222,7 +1222,7 @@ namespace GalleTor.ElementExtentions
         /// unique specific id, so passing the same element twice reads it once. Null elements are
         /// skipped and an empty or null list yields an empty result.
         /// </summary>
-        public static List<ParameterInfo> ExtractParametersFromElements(List<Element> elements, bool includeTypeParameters, bool forCloud)
+        public static List<ParameterInfo> ExtractParametersFromElements(List<Element> elements, bool includeTypeParameters, bool forCloud = false)
         {
             // This sets a static flag that every ParameterInfo built afterwards reads in its
             // constructor, so the choice stays in force for later calls until another extraction
@@ -1278,7 +1278,7 @@ namespace GalleTor.ElementExtentions
         /// type only when the ParameterInfo is not an instance parameter, type parameters count as
         /// common only when every element's type carries them.
         /// </summary>
-        public static List<ParameterInfo> ExtractCommonParametersFromElements(List<Element> elements, bool includeTypeParameters, bool forcloud)
+        public static List<ParameterInfo> ExtractCommonParametersFromElements(List<Element> elements, bool includeTypeParameters, bool forcloud = false)
         {
             _valuesForCloud = forcloud;
             List<ParameterInfo> commonParameters = new List<ParameterInfo>();

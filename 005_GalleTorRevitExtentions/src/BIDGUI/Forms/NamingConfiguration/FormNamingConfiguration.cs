@@ -249,7 +249,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.Forms.NamingConfiguration
 
         private void FormNamingConfiguration_Load(object sender, EventArgs e)
         {
-            MyGUI.SetFormLocationByMouse(this);
+            GalleTor.Revit.Extentions.Utilities.MyGUI.SetFormLocationByMouse(this);
 
             // Add is enabled only while the list box has a selection. FillAllParametersListBox
             // preselects the first item.
