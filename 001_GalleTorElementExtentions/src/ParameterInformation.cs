@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
 namespace GalleTor.ElementExtentions
@@ -11,8 +12,12 @@ namespace GalleTor.ElementExtentions
         private readonly object _value;
         private readonly string _valueString;
 
+        /// <summary>The name of the parameter the value was read from.</summary>
+        public string Name { get; }
+
         public ParameterInformation(Parameter parameter)
         {
+            Name = parameter.Definition.Name;
             _storageType = parameter.StorageType;
             _valueString = parameter.StorageType == StorageType.String ? parameter.AsString() : parameter.AsValueString();
             switch (_storageType)
@@ -39,6 +44,34 @@ namespace GalleTor.ElementExtentions
                     case StorageType.Integer: parameter.Set((int)_value); break;
                     case StorageType.ElementId: parameter.Set((ElementId)_value); break;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The values of the element's own writable parameters of these names; names it lacks are skipped.
+        /// </summary>
+        public static List<ParameterInformation> SaveParameters(Element element, List<string> parameterNames)
+        {
+            var result = new List<ParameterInformation>();
+            foreach (string name in parameterNames ?? new List<string>())
+            {
+                Parameter parameter = element.LookupParameter(name);
+                if (parameter != null && !parameter.IsReadOnly)
+                    result.Add(new ParameterInformation(parameter));
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Writes the kept values back into the element's writable parameters of the same names.
+        /// </summary>
+        public static void RestoreParameterByName(Element element, List<ParameterInformation> parameters)
+        {
+            foreach (ParameterInformation information in parameters ?? new List<ParameterInformation>())
+            {
+                Parameter parameter = element.LookupParameter(information.Name);
+                if (parameter != null && !parameter.IsReadOnly)
+                    information.RestoreParameter(element, parameter);
             }
         }
     }

@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,6 +48,29 @@ namespace GalleTor.ElementUtils
         public static List<Element> GetElementTypesOfClass(Document document, Type type)
         {
             return new FilteredElementCollector(document).OfClass(type).WhereElementIsElementType().ToElements().ToList();
+        }
+
+        public static List<Element> GetElementsOfCategory(Document document, Category category)
+        {
+            return new FilteredElementCollector(document).OfCategoryId(category.Id).WhereElementIsNotElementType().ToElements().ToList();
+        }
+
+        /// <summary>
+        /// Drops from the list the elements that were deleted from their document since they were read
+        /// (and nulls); a null list stays null.
+        /// </summary>
+        public static void CheckElementListForDestroyesElements(ref List<Element> elements)
+        {
+            if (elements != null)
+                elements.RemoveAll(e => e == null || !e.IsValidObject);
+        }
+
+        /// <summary>
+        /// The document's HVAC zones, the default zones among them.
+        /// </summary>
+        public static List<Zone> GetZones(Document document)
+        {
+            return new FilteredElementCollector(document).OfClass(typeof(Zone)).Cast<Zone>().ToList();
         }
     }
 }

@@ -25,9 +25,23 @@ namespace GalleTor.ElementUtils
             return DeleteElement(element.Document, element.Id);
         }
 
-        public static ICollection<ElementId> DeleteElement(Document document, Element element)
+        public static ICollection<ElementId> DeleteElement(this Document document, Element element)
         {
             return DeleteElement(document, element.Id);
+        }
+
+        /// <summary>
+        /// Deletes the elements of the set and what depends on them; returns all deleted ids, or null when
+        /// they could not be deleted.
+        /// </summary>
+        public static ICollection<ElementId> DeleteElement(Document document, ElementSet elements)
+        {
+            try
+            {
+                return document.Delete(elements.Cast<Element>().Select(e => e.Id).ToList());
+            }
+            catch { }
+            return null;
         }
 
         /// <summary>
@@ -53,6 +67,14 @@ namespace GalleTor.ElementUtils
             List<ElementId> ids = uniqueIds.Select(id => document.GetElement(id)).Where(e => e != null).Select(e => e.Id).ToList();
             if (ids.Count > 0)
                 document.Delete(ids);
+        }
+
+        /// <summary>
+        /// True for an element of another document than the project's, as the elements of its Revit links are.
+        /// </summary>
+        public static bool IsElementLinked(Element element, Document projectDocument)
+        {
+            return !element.Document.Equals(projectDocument);
         }
     }
 

@@ -75,5 +75,45 @@ namespace GalleTor.ElementUtils
                 return null;
             return CollectorUtils.GetElement(document ?? element.Document, element.GetTypeId());
         }
+
+        /// <summary>
+        /// True when every element is a family instance, all of one category, so that one type of
+        /// that category can be chosen for them all.
+        /// </summary>
+        public static bool CheckIfChangeTypeIsAvailable(List<Element> elements)
+        {
+            List<Element> invalid = new List<Element>();
+            List<Element> valid = CheckIfChangeTypeIsAvailable(elements, ref invalid);
+            return invalid.Count == 0 && valid.Select(e => e.Category.Id.IntegerValue).Distinct().Count() == 1;
+        }
+
+        /// <summary>
+        /// The elements that can take another type, family instances with a type; the others are added
+        /// to invalidElements.
+        /// </summary>
+        public static List<Element> CheckIfChangeTypeIsAvailable(List<Element> elements, ref List<Element> invalidElements)
+        {
+            List<Element> valid = new List<Element>();
+            foreach (Element element in elements)
+            {
+                if (element is FamilyInstance instance && instance.Symbol != null && element.Category != null)
+                    valid.Add(element);
+                else
+                    invalidElements.Add(element);
+            }
+            return valid;
+        }
+
+        /// <summary>
+        /// True when every element is a family instance of one family, which is given back.
+        /// </summary>
+        public static bool CheckIfChangeTypeIsAvailable(List<Element> elements, out Family family)
+        {
+            List<Element> invalid = new List<Element>();
+            List<Family> families = CheckIfChangeTypeIsAvailable(elements, ref invalid)
+                .Select(e => ((FamilyInstance)e).Symbol.Family).Where(f => f != null).GroupBy(f => f.Id.IntegerValue).Select(g => g.First()).ToList();
+            family = invalid.Count == 0 && families.Count == 1 ? families[0] : null;
+            return family != null;
+        }
     }
 }

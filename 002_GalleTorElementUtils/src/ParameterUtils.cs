@@ -1,6 +1,9 @@
 using Autodesk.Revit.DB;
 using GalleTor.DebugUtilities;
+using GalleTor.Utilities;
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 
 namespace GalleTor.ElementUtils
 {
@@ -156,7 +159,7 @@ namespace GalleTor.ElementUtils
         /// Sets the value by the parameter's storage: numbers in internal units (text is read as a
         /// number), text, or an id; false when the parameter is missing, read-only or refuses it.
         /// </summary>
-        public static bool SetParameterValue(Parameter parameter, object value)
+        public static bool SetParameterValue(this Parameter parameter, object value)
         {
             if (parameter == null || parameter.IsReadOnly)
                 return false;
@@ -224,6 +227,129 @@ namespace GalleTor.ElementUtils
                 familyManager.Set(familyParameter, value);
             else
                 familyManager.SetValueString(familyParameter, value);
+        }
+
+        public static Parameter GetParameter_InstanceOrType(this Element element, string parameterName)
+        {
+            bool isInstanceParameter = false;
+            return GetParameter_InstanceOrType(element, parameterName, ref isInstanceParameter);
+        }
+
+        /// <summary>
+        /// Sets the element's parameter of this name as SetParameterValue(Parameter, object) does.
+        /// </summary>
+        public static bool SetParameterValue(this Element element, string parameterName, object value)
+        {
+            return SetParameterValue(GetParameter(element, parameterName), value);
+        }
+
+        /// <summary>
+        /// Sets a yes/no parameter of the element; false when it lacks the parameter or the
+        /// parameter is read-only.
+        /// </summary>
+        public static bool SetParameterValue(this Element element, BuiltInParameter parameterId, bool value)
+        {
+            Parameter parameter = GetParameter(element, parameterId);
+            if (parameter == null || parameter.IsReadOnly)
+                return false;
+            return parameter.Set(value ? 1 : 0);
+        }
+
+        public static bool IsParameterValid(Parameter parameter)
+        {
+            return parameter != null && parameter.Definition != null;
+        }
+
+        /// <summary>
+        /// True when one of the names is, for one of the elements, a parameter of its type rather than
+        /// of the element itself.
+        /// </summary>
+        public static bool ContainsTypeParameter(List<string> parameterNames, List<Element> elements)
+        {
+            foreach (Element element in elements)
+            {
+                foreach (string parameterName in parameterNames)
+                {
+                    bool isInstanceParameter = false;
+                    if (GetParameter_InstanceOrType(element, parameterName, ref isInstanceParameter) != null && !isInstanceParameter)
+                        return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Sets the value as the user writes it: a number in the project's display units, optionally
+        /// with a unit symbol (for example 1200 or 1.2 m), a yes/no as true, false, yes, no, 1 or 0, text as
+        /// it is. False when the parameter is missing, read-only, an id, or the value cannot be read.
+        /// </summary>
+        public static bool SetParameterValueNonApi(Document document, Parameter parameter, object value)
+        {
+            if (parameter == null || parameter.IsReadOnly)
+                return false;
+            string text = value == null || value is DBNull ? string.Empty : Convert.ToString(value, CultureInfo.CurrentCulture).Trim();
+            switch (parameter.StorageType)
+            {
+                case StorageType.String:
+                    return parameter.Set(text);
+                case StorageType.Double:
+                    double number;
+                    UnitType unitType = parameter.Definition.UnitType;
+                    if (!UnitFormatUtils.TryParse(document.GetUnits(), unitType, text, out number))
+                    {
+                        if (!text.TryParse(out number))
+                            return false;
+                        number = UnitUtils.ConvertToInternalUnits(number, document.GetUnits().GetFormatOptions(unitType).DisplayUnits);
+                    }
+                    return parameter.Set(number);
+                case StorageType.Integer:
+                    int integer;
+                    if (value is bool yes)
+                        integer = yes ? 1 : 0;
+                    else if (text.Equals(bool.TrueString, StringComparison.OrdinalIgnoreCase) || text.Equals("Yes", StringComparison.OrdinalIgnoreCase))
+                        integer = 1;
+                    else if (text.Equals(bool.FalseString, StringComparison.OrdinalIgnoreCase) || text.Equals("No", StringComparison.OrdinalIgnoreCase))
+                        integer = 0;
+                    else if (!int.TryParse(text, NumberStyles.Integer, CultureInfo.CurrentCulture, out integer))
+                        return false;
+                    return parameter.Set(integer);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Copies the value of the source element's parameter (its own, else its type's) into the
+        /// element's parameter of parameterName (its own, else its type's). The same storage copies the
+        /// value as it is, another storage takes the source's value as Revit shows it. False when
+        /// either parameter is missing or the target does not take the value.
+        /// </summary>
+        public static bool CopyParameterInstanceOrType(Element element, string parameterName, Element sourceElement, string sourceParameterName)
+        {
+            Parameter target = GetParameter_InstanceOrType(element, parameterName);
+            Parameter source = GetParameter_InstanceOrType(sourceElement, sourceParameterName);
+            if (target == null || source == null || target.IsReadOnly)
+                return false;
+            if (target.StorageType != source.StorageType)
+                return SetParameterValueNonApi(element.Document, target, GetParameterValueString(source, false));
+            switch (source.StorageType)
+            {
+                case StorageType.Double:
+                    return target.Set(source.AsDouble());
+                case StorageType.Integer:
+                    return target.Set(source.AsInteger());
+                case StorageType.ElementId:
+                    return target.Set(source.AsElementId());
+                default:
+                    return target.Set(source.AsString());
+            }
+        }
+
+        /// <summary>
+        /// Copies, on the one element, the value of sourceParameterName into parameterName.
+        /// </summary>
+        public static bool CopyParameterInstanceOrType(Element element, string sourceParameterName, string parameterName)
+        {
+            return CopyParameterInstanceOrType(element, parameterName, element, sourceParameterName);
         }
     }
 }

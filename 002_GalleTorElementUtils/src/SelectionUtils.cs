@@ -51,5 +51,31 @@ namespace GalleTor.ElementUtils
             }
             return null;
         }
+
+        /// <summary>
+        /// Makes the elements of the UI document among the given ones its selection; with showElements they are
+        /// shown in the active view too.
+        /// </summary>
+        public static void SelectElements(UIDocument uiDocument, List<Element> elements, bool showElements)
+        {
+            List<ElementId> ids = elements.Where(e => e != null && e.Document == uiDocument.Document).Select(e => e.Id).ToList();
+            uiDocument.Selection.SetElementIds(ids);
+            if (showElements && ids.Count > 0)
+                uiDocument.ShowElements(ids);
+        }
+
+        /// <summary>
+        /// True when every element of the ids is a window whose family has the window style 4, a skylight.
+        /// </summary>
+        public static bool isAllSelectedSkylights(List<int> elementIds, UIApplication uiApp)
+        {
+            Document document = uiApp.ActiveUIDocument.Document;
+            return elementIds.Count > 0 && elementIds.All(id =>
+            {
+                Family family = (document.GetElement(new ElementId(id)) as FamilyInstance)?.Symbol?.Family;
+                Parameter windowStyle = family?.get_Parameter((BuiltInParameter)(-1012843));
+                return windowStyle != null && windowStyle.AsInteger() == 4;
+            });
+        }
     }
 }

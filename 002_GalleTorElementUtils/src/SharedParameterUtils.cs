@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Autodesk.Revit.DB;
 using GalleTor.ElementUtils.StorageClasses;
 
@@ -43,6 +44,19 @@ namespace GalleTor.ElementUtils
             foreach (Category category in categories)
                 set.Insert(category);
             return set;
+        }
+
+        public static List<ElementId> ConvertToListOfIds(IEnumerable<Element> elements)
+        {
+            return elements.Select(e => e.Id).ToList();
+        }
+
+        /// <summary>
+        /// The elements' ids as numbers.
+        /// </summary>
+        public static List<int> GetElementIds(IEnumerable<Element> elements)
+        {
+            return elements.Select(e => e.Id.IntegerValue).ToList();
         }
     }
 }

@@ -1,5 +1,8 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Mechanical;
+using System.Collections.Generic;
+using System.Linq;
 using GalleTor.Geometry;
 
 namespace GalleTor.ElementUtils
@@ -27,6 +30,14 @@ namespace GalleTor.ElementUtils
             }
             catch { }
             return null;
+        }
+
+        /// <summary>
+        /// The spaces among the elements.
+        /// </summary>
+        public static List<Space> ConvertToSpaces(List<Element> elements)
+        {
+            return elements == null ? new List<Space>() : elements.OfType<Space>().ToList();
         }
     }
 }

@@ -31,5 +31,13 @@ namespace GalleTor.Revit.Extentions.Utilities
         {
             return tags.Where(t => t != null).Select(t => new KeyValue(t.FieldName, t.FieldValue == null ? "" : t.FieldValue.ToString())).ToList();
         }
+
+        /// <summary>The field's value as a yes/no; false when the row lacks the field or holds no value there.</summary>
+        public static bool GetValueBool(DataRow row, string fieldName)
+        {
+            if (!row.Table.Columns.Contains(fieldName) || row.IsNull(fieldName))
+                return false;
+            return System.Convert.ToBoolean(row[fieldName]);
+        }
     }
 }

@@ -1,5 +1,8 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 
 namespace GalleTor.Utilities
 {
@@ -26,9 +29,23 @@ namespace GalleTor.Utilities
             return IsNullOrEmpty(collection);
         }
 
-        public static bool IsNullOrEmpty<T>(ICollection<T> collection)
+        public static bool IsNullOrEmpty<T>(this ICollection<T> collection)
         {
             return collection == null || collection.Count == 0;
+        }
+
+        public static bool IsEmpty<T>(ICollection<T> collection)
+        {
+            return IsNullOrEmpty(collection);
+        }
+
+        /// <summary>
+        /// Whether the table has a column of this name, compared without regard to case when ignoreCase is set.
+        /// </summary>
+        public static bool Contains(this DataColumnCollection columns, string name, bool ignoreCase)
+        {
+            StringComparison comparison = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+            return columns.Cast<DataColumn>().Any(c => string.Equals(c.ColumnName, name, comparison));
         }
     }
 }

@@ -15,5 +15,13 @@ namespace GalleTor.Utilities
         {
             return Math.Abs(value1 - value2) <= tolerance;
         }
+
+        /// <summary>
+        /// Reads a number written in the user's culture or with a decimal point.
+        /// </summary>
+        public static bool TryParse(string text, out double value)
+        {
+            return StringUtils.TryParse(text, out value);
+        }
     }
 }

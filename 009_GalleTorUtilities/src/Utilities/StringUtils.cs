@@ -43,5 +43,12 @@ namespace GalleTor.Utilities
             System.IO.File.Copy(source, target, true);
             return true;
         }
+
+        /// <summary>Deletes the file when it is there.</summary>
+        public static void DeleteFile(string path)
+        {
+            if (FileExists(path))
+                System.IO.File.Delete(path);
+        }
     }
 }

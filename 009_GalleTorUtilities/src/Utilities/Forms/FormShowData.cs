@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace GalleTor.Utilities
@@ -22,7 +23,60 @@ namespace GalleTor.Utilities
             this.visibleColumns = visibleColumns;
         }
 
+        /// <summary>
+        /// A read-only list to choose from: the columns can be hidden, given widths and header texts one by
+        /// one (in column order, each array may be shorter or null), and the column of index fillColumn
+        /// takes the grid's width that is left (none when it is outside the columns).
+        /// </summary>
+        public FormShowData(DataView data, string caption, DataGridViewSelectionMode selectionMode, bool[] visibleColumns, int[] columnWidths, string[] headers, double fillColumn = -1)
+            : this(data, caption, selectionMode, true, visibleColumns)
+        {
+            this.columnWidths = columnWidths;
+            this.headers = headers;
+            this.fillColumn = (int)fillColumn;
+            dataGrid.CellDoubleClick += (sender, e) => ShowDataCellDoubleClick?.Invoke(this, e);
+            SetColumns();
+        }
+
         readonly bool[] visibleColumns;
+        readonly int[] columnWidths;
+        readonly string[] headers;
+        readonly int fillColumn = -1;
+        string selectColumn;
+        object selectValue;
+
+        /// <summary>A cell of the grid was double-clicked; the sender is the form.</summary>
+        public event DataGridViewCellEventHandler ShowDataCellDoubleClick;
+
+        /// <summary>
+        /// Selects the first row whose cell in the column holds the value (compared as text), now or once the
+        /// grid is filled.
+        /// </summary>
+        public void SetSelectedRow(string columnName, object value)
+        {
+            selectColumn = columnName;
+            selectValue = value;
+            SelectRow();
+        }
+
+        void SelectRow()
+        {
+            if (selectColumn == null || !dataGrid.Columns.Contains(selectColumn))
+                return;
+            string text = System.Convert.ToString(selectValue);
+            foreach (DataGridViewRow row in dataGrid.Rows)
+            {
+                if (System.Convert.ToString(row.Cells[selectColumn].Value) == text)
+                {
+                    dataGrid.ClearSelection();
+                    row.Selected = true;
+                    DataGridViewCell cell = row.Cells.Cast<DataGridViewCell>().FirstOrDefault(c => c.Visible);
+                    if (cell != null)
+                        dataGrid.CurrentCell = cell;
+                    return;
+                }
+            }
+        }
 
         /// <summary>Hides the message line above the grid.</summary>
         public bool HideMessage
@@ -42,8 +96,20 @@ namespace GalleTor.Utilities
 
         void dataGrid_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
         {
+            SetColumns();
+        }
+
+        void SetColumns()
+        {
             for (int i = 0; visibleColumns != null && i < visibleColumns.Length && i < dataGrid.Columns.Count; i++)
                 dataGrid.Columns[i].Visible = visibleColumns[i];
+            for (int i = 0; columnWidths != null && i < columnWidths.Length && i < dataGrid.Columns.Count; i++)
+                dataGrid.Columns[i].Width = columnWidths[i];
+            for (int i = 0; headers != null && i < headers.Length && i < dataGrid.Columns.Count; i++)
+                dataGrid.Columns[i].HeaderText = headers[i];
+            if (fillColumn >= 0 && fillColumn < dataGrid.Columns.Count)
+                dataGrid.Columns[fillColumn].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+            SelectRow();
         }
     }
 }
