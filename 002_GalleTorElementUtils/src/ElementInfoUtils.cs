@@ -8,6 +8,24 @@ namespace GalleTor.ElementUtils
 {
     public static class ElementInfoUtils
     {
+        public static ElementId GetElementTypeId(Element element)
+        {
+            return element == null ? ElementId.InvalidElementId : element.GetTypeId();
+        }
+
+        public static ElementType GetElementType(Element element)
+        {
+            ElementId typeId = GetElementTypeId(element);
+            return typeId == ElementId.InvalidElementId ? null : element.Document.GetElement(typeId) as ElementType;
+        }
+
+        /// <summary>The family name of the type, or of the element's type; empty when there is none.</summary>
+        public static string GetFamilyName(this Element element)
+        {
+            ElementType type = element as ElementType ?? GetElementType(element);
+            return type == null ? string.Empty : type.FamilyName ?? string.Empty;
+        }
+
         public static ElementType GetObjectTypeAsElementType(this Element element)
         {
             return GetObjectTypeAsElement(element) as ElementType;

@@ -75,7 +75,7 @@ namespace GalleTor.ElementUtils
         /// The value as text: with api, numbers in internal units and ids as numbers; otherwise as
         /// Revit shows them.
         /// </summary>
-        public static string GetParameterValueString(Parameter parameter, bool api)
+        public static string GetParameterValueString(Parameter parameter, bool api = false)
         {
             if (parameter == null)
                 return string.Empty;

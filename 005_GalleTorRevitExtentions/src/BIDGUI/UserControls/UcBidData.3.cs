@@ -346,7 +346,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                     phaseID = ParameterUtils.GetParameter(existingSpace, BuiltInParameter.ROOM_PHASE_ID).AsElementId();
                     var phase = CollectorUtils.GetElement(DocumentHolder.CurrentProjectDocument, phaseID) as Phase;
 
-                    var zone = DocumentHolder.CurrentProjectDocument.Create.NewZone(existingSpace.Level(), phase);
+                    var zone = DocumentHolder.CurrentProjectDocument.Create.NewZone(existingSpace.Level, phase);
                     zone.Name = newZoneName;
                     // zones gains the new zone only when no listed zone already has this name. A
                     // duplicate name still creates and fills the zone.

@@ -48,6 +48,12 @@ namespace GalleTor.Utilities
         /// <summary>A cell of the grid was double-clicked; the sender is the form.</summary>
         public event DataGridViewCellEventHandler ShowDataCellDoubleClick;
 
+        /// <summary>A double-click on a row chooses it: the form closes with OK.</summary>
+        public void EnableDoubleClick()
+        {
+            dataGrid.CellDoubleClick += (sender, e) => { if (e.RowIndex >= 0) { DialogResult = DialogResult.OK; Close(); } };
+        }
+
         /// <summary>
         /// Selects the first row whose cell in the column holds the value (compared as text), now or once the
         /// grid is filled.
