@@ -25,6 +25,7 @@ namespace Autodesk.Revit.DB
         OST_StructuralTruss = -2001336, OST_Sweeps = -2000996, OST_Windows = -2000014,
         OST_PipeFitting = -2008049, OST_DuctFitting = -2008010, OST_CableTrayFitting = -2008126, OST_ConduitFitting = -2008128,
         OST_PlaceHolderPipes = -2008160,
+        OST_AreaSchemeLines = -2000079, OST_Lines = -2000051,
     }
 
     public enum BuiltInParameter

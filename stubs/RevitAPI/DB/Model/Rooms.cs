@@ -55,6 +55,8 @@ namespace Autodesk.Revit.DB
             height = (double?)x.Attribute("height") ?? 8;
             boundary.AddRange(x.Element("Boundary")?.Elements("Curve").Select(ModelXml.ReadCurve) ?? Enumerable.Empty<Curve>());
         }
+
+        public IList<IList<BoundarySegment>> GetBoundarySegments(SpatialElementBoundaryOptions options) => BoundarySegment.Of(this);
     }
 
     public partial class Document
