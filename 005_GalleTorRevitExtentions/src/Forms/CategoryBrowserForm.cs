@@ -44,13 +44,16 @@ namespace GalleTor.Revit.Extentions.Forms
             checkBoxKeepOldDimensions.CheckedChanged += handler;
         }
 
-        /// <summary>The types of the category's families; the type of the first element is selected.</summary>
+        /// <summary>The types of the category's families; the type of the first element is selected. The owner owns the dialog when it is shown.</summary>
         public void Initialize(UIApplication uiApp, ElementId categoryId, List<int> elementIds, Form owner, CategoryBrowserController controller)
         {
             _uiApp = uiApp;
             _categoryId = categoryId;
             _controller = controller;
-            Owner = owner;
+            if (owner != null && owner.Visible)
+            {
+                Owner = owner;
+            }
             NewTypeNaming naming = ApplicationData.DeserializeXml(typeof(NewTypeNaming), TypeNamingFile) as NewTypeNaming;
             if (naming != null)
             {
