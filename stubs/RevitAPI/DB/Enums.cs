@@ -26,6 +26,7 @@ namespace Autodesk.Revit.DB
         OST_PipeFitting = -2008049, OST_DuctFitting = -2008010, OST_CableTrayFitting = -2008126, OST_ConduitFitting = -2008128,
         OST_PlaceHolderPipes = -2008160,
         OST_Lines = -2000051, OST_TextNotes = -2000300, OST_IOSModelGroups = -2000095, OST_IOSDetailGroups = -2000096,
+        OST_AreaSchemeLines = -2000079,
     }
 
     public enum BuiltInParameter
