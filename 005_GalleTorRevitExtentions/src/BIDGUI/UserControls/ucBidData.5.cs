@@ -327,7 +327,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
             
             try {
                 var _ParameterTypesByUnitGroup = Common.Controls.DataReader.UnitTypeEnumerator.GetGroupedParameterTypesByUnitGroup(this.DocumentHolder.CurrentProjectDocument);
-                var _ExisytingSharedParameters = SharedParameterInfo.GetExistingSharedParameters(this.DocumentHolder.CurrentProjectDocument, false);
+                var _ExisytingSharedParameters = SharedParameterInfo.GetSharedParameterInfoDefinitions(this.DocumentHolder.CurrentProjectDocument, false);
                 Forms.FormAddSharedParameter ParameterForm = new Forms.FormAddSharedParameter(this.DocumentHolder.CurrentProjectDocument, _ExisytingSharedParameters, _ParameterTypesByUnitGroup);
                 if ((ParameterForm.ShowDialog() != DialogResult.OK) || ParameterForm.ParameterForCreation == null) {
                     return;
@@ -513,12 +513,12 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
         public void menuItemCunecoCCSSpaceFunctionClassification_Click (object sender, EventArgs e)
         {
-            TaskExecutor.ExecuteTaskModalOrModless(() => this.menuItemCunecoCCSSpaceFunctionClassification_ClickTask(sender, e), this.ModelessDomainName);
+            TaskExecutor.ExecuteTaskModalOrModless(() => this.InvokeCCSSpaceFunctionClassification(true), this.ModelessDomainName);
         }
 
         public void menuItemCCSSpaceFunctionClassification_Click (object sender, EventArgs e)
         {
-            TaskExecutor.ExecuteTaskModalOrModless(() => this.menuItemCCSSpaceFunctionClassification_ClickTask(sender, e), this.ModelessDomainName);
+            TaskExecutor.ExecuteTaskModalOrModless(() => this.InvokeCCSSpaceFunctionClassification(false), this.ModelessDomainName);
         }
 
         public void InvokeCCSSpaceFunctionClassification(bool fromWeb)
