@@ -327,7 +327,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
             
             try {
                 var _ParameterTypesByUnitGroup = Common.Controls.DataReader.UnitTypeEnumerator.GetGroupedParameterTypesByUnitGroup(this.DocumentHolder.CurrentProjectDocument);
-                var _ExisytingSharedParameters = SharedParameterInfo.GetExistingSharedParameters(this.DocumentHolder.CurrentProjectDocument, false);
+                var _ExisytingSharedParameters = SharedParameterInfo.GetSharedParameterInfoDefinitions(this.DocumentHolder.CurrentProjectDocument, false);
                 Forms.FormAddSharedParameter ParameterForm = new Forms.FormAddSharedParameter(this.DocumentHolder.CurrentProjectDocument, _ExisytingSharedParameters, _ParameterTypesByUnitGroup);
                 if ((ParameterForm.ShowDialog() != DialogResult.OK) || ParameterForm.ParameterForCreation == null) {
                     return;
