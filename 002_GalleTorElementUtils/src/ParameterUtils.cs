@@ -229,6 +229,18 @@ namespace GalleTor.ElementUtils
                 familyManager.SetValueString(familyParameter, value);
         }
 
+        /// <summary>The built-in parameter of the element, else of its type; null when neither has it.</summary>
+        public static Parameter GetParameter_InstanceOrType(this Element element, BuiltInParameter builtInParameter)
+        {
+            Parameter parameter = element.get_Parameter(builtInParameter);
+            if (parameter == null)
+            {
+                Element type = element.Document.GetElement(element.GetTypeId());
+                parameter = type?.get_Parameter(builtInParameter);
+            }
+            return parameter;
+        }
+
         public static Parameter GetParameter_InstanceOrType(this Element element, string parameterName)
         {
             bool isInstanceParameter = false;

@@ -7,5 +7,11 @@ namespace GalleTor.Revit.Extentions.Utilities
         {
             return Ac.Mui.Localization.GetString(code);
         }
+
+        /// <summary>The text of the message code, as GetMessageText.</summary>
+        public static string GetString(this string code)
+        {
+            return GetMessageText(code);
+        }
     }
 }

@@ -282,6 +282,17 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
             ExecuteUpdater = true;
         }
 
+        /// <summary>
+        /// The parameter of the column in the current row's element (instance, else type); null
+        /// when the element has none.
+        /// </summary>
+        private Parameter SelectedRow(int columnIndex)
+        {
+            if (dataGridView.CurrentRow == null) return null;
+            Element element = BidDataUtils.GetElementFromDataGridRow(dataGridView.CurrentRow, DocumentHolder.CurrentProjectDocument, false);
+            return element == null ? null : ParameterUtils.GetParameter_InstanceOrType(element, dataGridView.Columns[columnIndex].Name);
+        }
+
 
         /// <summary>
         /// Menus the item update value of row_ click.

@@ -48,6 +48,12 @@ namespace GalleTor.Utilities
                 .Concat(dgv.SelectedRows.Cast<DataGridViewRow>()).Distinct().OrderBy(r => r.Index).ToList();
         }
 
+        /// <summary>The columns that hold a selected cell, in column order.</summary>
+        public static List<DataGridViewColumn> GetSelectedColumns(DataGridView dgv)
+        {
+            return dgv.SelectedCells.Cast<DataGridViewCell>().Select(c => c.OwningColumn).Distinct().OrderBy(c => c.Index).ToList();
+        }
+
         /// <summary>The names of the columns that hold a selected cell, in column order.</summary>
         public static List<string> GetSelectedColumnsNames(DataGridView dgv)
         {
