@@ -17,7 +17,8 @@ namespace Autodesk.Revit.DB
         public Document Document { get; internal set; }
         public ElementId Id { get; internal set; } = ElementId.InvalidElementId;
         public bool IsValidObject => Document != null && Document.GetElement(Id) == this;
-        public Category Category => categoryId == BuiltInCategory.INVALID ? null : Category.Get(categoryId);
+        // A family has no category of its own, as in Revit; its FamilyCategory is the one of its instances.
+        public Category Category => categoryId == BuiltInCategory.INVALID || this is Family ? null : Category.Get(categoryId);
         public ElementId LevelId { get; internal set; } = ElementId.InvalidElementId;
         Location location;
 

@@ -14,7 +14,7 @@ namespace Autodesk.Revit.DB
         internal string name;
 
         public override string Name { get => name ?? base.Name; set { base.Name = value; name = value; } }
-        public Category FamilyCategory => Category;
+        public Category FamilyCategory => categoryId == BuiltInCategory.INVALID ? null : Category.Get(categoryId);
         public ISet<ElementId> GetFamilySymbolIds() =>
             new SortedSet<ElementId>(Document.elements.Values.OfType<FamilySymbol>().Where(s => s.familyId == Id).Select(s => s.Id));
 
