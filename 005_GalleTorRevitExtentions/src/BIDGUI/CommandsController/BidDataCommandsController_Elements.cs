@@ -110,6 +110,21 @@ namespace GalleTor.Revit.Extentions.BIDGUI.CommandsController
         }
 
         /// <summary>
+        /// The side menu's items: a copy of each context menu item, with an arrow and the copied
+        /// dropdown where the item has variants.
+        /// </summary>
+        public override void CreateMenuStripItemsFromContexMenuItems()
+        {
+            base.CreateMenuStripItemsFromContexMenuItems();
+            foreach (var contextMenuItem in _contextMenuItems)
+            {
+                ToolStripMenuItem menuItem = contextMenuItem.Value as ToolStripMenuItem;
+                if (menuItem != null)
+                    _menuStripItems.Add(contextMenuItem.Key, CreatMenuStripItemFromToolStripItem(menuItem, menuItem.DropDownItems.Count > 0));
+            }
+        }
+
+        /// <summary>
         /// A menu item for each command in the element order that has one registered, or that
         /// holds registered variants, with the variants as its dropdown items.
         /// </summary>
