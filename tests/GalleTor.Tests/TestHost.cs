@@ -19,6 +19,8 @@ namespace GalleTor.Tests
         readonly Timer timer = new Timer { Interval = 100 };
         public readonly List<string> Captions = new List<string>();
         public string FileToOpen;
+        /// <summary>Fills a dialog (types the user's answer) before its OK is clicked.</summary>
+        public Action<Form> Fill;
         public UIApplication UiApp { get; }
         public Document Document => UiApp.ActiveUIDocument.Document;
 
@@ -51,6 +53,7 @@ namespace GalleTor.Tests
                 }
                 else if (buttons.Any(b => b.Text == "OK"))
                 {
+                    Fill?.Invoke(form);
                     Captions.Add(form.Text);
                     buttons.First(b => b.Text == "OK").PerformClick();
                 }
