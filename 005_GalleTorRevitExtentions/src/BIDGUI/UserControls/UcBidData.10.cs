@@ -704,10 +704,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
                         if (oldDataRow != null)
                         {
-                            // The copy row kept in _newOldRows gets the same value so both stay in
-                            // step. This indexes the copy row with the grid column index, so it
-                            // relies on both having the same column order.
-                            oldDataRow[e.ColumnIndex] = cellValue;
+                            // The source row kept in _newOldRows gets the same value so both stay in
+                            // step; its table orders its columns otherwise, so it is written by name.
+                            oldDataRow[dataGridView.Columns[e.ColumnIndex].DataPropertyName] = cellValue;
                         }
                     }
                 }

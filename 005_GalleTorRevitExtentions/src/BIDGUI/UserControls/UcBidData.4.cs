@@ -360,8 +360,6 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                             GalleTor.Revit.Extentions.BID.ModifyElementsMenuItems.CalculateAreas calculateAreasEngine =
                                 new GalleTor.Revit.Extentions.BID.ModifyElementsMenuItems.CalculateAreas(DocumentHolder.UiApp);
 
-                            SubTransaction sub1 = new SubTransaction(DocumentHolder.CurrentProjectDocument);
-                            sub1.Start();
                             StartSubTransaction();
                             // Calculate runs between StartSubTransaction and EndSubTransaction,
                             // separate from the parameter writes that follow.

@@ -323,12 +323,12 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                         if (elementInfos.Count == 1)
                             elementInfos = BidDataUtils.GetGridViewRowsElementInfos(dataGridView);
 
-                        // Only elements that have a host contribute candidate source parameters.
-                        // The per-element check below still repeats the host test.
-                        var Elements = elementInfos.Where(e0 => e0.HostElement != null).Select(eh => eh.Element);
+                        // The hosts give the parameters to copy from. The per-element check below
+                        // still repeats the host test.
+                        var Elements = elementInfos.Where(HostElementIsNotNull).Select(SelectHostElement);
                         if (Elements != null && Elements.Count() > 0)
                         {
-                            // Lists the visible parameters on those elements whose storage type
+                            // Lists the visible parameters on those hosts whose storage type
                             // matches the target parameter, so only compatible sources are
                             // offered.
                             Dictionary<string, ParameterInfo> parameters = InstaceTextParametersGetter.GetAllVisibleParametersInfoForCalculateValue(Elements.ToList(), parameterSample.StorageType, true);
@@ -438,8 +438,8 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                         if (elementInfos.Count == 1)
                             elementInfos = BidDataUtils.GetGridViewRowsElementInfos(dataGridView);
 
-                        // Only elements with a room contribute candidate source parameters.
-                        var Elements = elementInfos.Where(e2 => e2.Room != null).Select(er => er.Element);
+                        // The rooms give the parameters to copy from.
+                        var Elements = elementInfos.Where(RoomIsNotNull).Select(SelectRoom);
                         if (Elements != null && Elements.Count() > 0)
                         {
                             Dictionary<string, ParameterInfo> parameters = InstaceTextParametersGetter.GetAllVisibleParametersInfoForCalculateValue(Elements.ToList(), parameterSample.StorageType, true);

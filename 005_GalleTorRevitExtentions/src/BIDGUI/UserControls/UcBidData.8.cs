@@ -371,9 +371,10 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                         if (elementInfos.Count == 1)
                             elementInfos = BidDataUtils.GetGridViewRowsElementInfos(dataGridView);
 
+                        // The spaces give the parameters to copy from.
                         IEnumerable<Element> elements = elementInfos
-                            .Where(info => info != null && info.Element != null)
-                            .Select(info => info.Element);
+                            .Where(SpaceIsNotNull)
+                            .Select(SelectSpace);
 
                         if (elements != null && elements.Count() > 0)
                         {
