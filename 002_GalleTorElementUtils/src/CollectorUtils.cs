@@ -72,5 +72,19 @@ namespace GalleTor.ElementUtils
         {
             return new FilteredElementCollector(document).OfClass(typeof(Zone)).Cast<Zone>().ToList();
         }
+
+        /// <summary>
+        /// The element with the unique id; null when there is none.
+        /// </summary>
+        public static Element GetElement(Document document, string uniqueId)
+        {
+            try
+            {
+                if (document != null && !string.IsNullOrEmpty(uniqueId))
+                    return document.GetElement(uniqueId);
+            }
+            catch { }
+            return null;
+        }
     }
 }

@@ -77,5 +77,26 @@ namespace GalleTor.Geometry
             }
             return points;
         }
+
+        /// <summary>
+        /// Where the two lines, taken as endless, cross; null when they run parallel or pass each other
+        /// without meeting.
+        /// </summary>
+        public static XYZ GetLinesIntersectionPoint(Line line1, Line line2)
+        {
+            if (line1 == null || line2 == null)
+                return null;
+            XYZ p1 = line1.IsBound ? line1.GetEndPoint(0) : line1.Origin;
+            XYZ p2 = line2.IsBound ? line2.GetEndPoint(0) : line2.Origin;
+            XYZ d1 = line1.Direction, d2 = line2.Direction;
+            XYZ cross = d1.CrossProduct(d2);
+            double denominator = cross.DotProduct(cross);
+            if (denominator < 1.0e-12)
+                return null;
+            XYZ w = p2 - p1;
+            XYZ point1 = p1 + d1 * (w.CrossProduct(d2).DotProduct(cross) / denominator);
+            XYZ point2 = p2 + d2 * (w.CrossProduct(d1).DotProduct(cross) / denominator);
+            return point1.IsAlmostEqualTo(point2) ? point1 : null;
+        }
     }
 }

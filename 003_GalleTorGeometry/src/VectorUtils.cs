@@ -73,5 +73,13 @@ namespace GalleTor.Geometry
         {
             return vector.DotProduct(side) > 0;
         }
+
+        /// <summary>
+        /// The distance from p1 to p2 along the vector; defaultValue when it can't be measured.
+        /// </summary>
+        public static double GetDistanceByVector(XYZ p1, XYZ p2, XYZ vector, double defaultValue)
+        {
+            return PointUtils.GetDistance(p1, p2, vector, defaultValue);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 
@@ -39,6 +40,25 @@ namespace GalleTor.ElementUtils.ExtensibleStorageUtils
             Entity entity = new Entity(schema);
             entity.Set<string>(fieldName, value);
             element.SetEntity(entity);
+        }
+
+        /// <summary>The schema of this name of which one of the elements holds a valid entity; null when none does.</summary>
+        public static Schema GetSchemaByNameAndValidEntityByElements(string schemaName, List<Element> elements)
+        {
+            foreach (Schema schema in Schema.ListSchemas())
+            {
+                if (schema.SchemaName != schemaName)
+                    continue;
+                foreach (Element element in elements)
+                {
+                    if (element == null)
+                        continue;
+                    Entity entity = element.GetEntity(schema);
+                    if (entity != null && entity.IsValid())
+                        return schema;
+                }
+            }
+            return null;
         }
     }
 }

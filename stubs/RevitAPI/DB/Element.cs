@@ -162,6 +162,16 @@ namespace Autodesk.Revit.DB
             var c = x.Element("Curve");
             return c != null ? new LocationCurve(ModelXml.ReadCurve(c)) : null;
         }
+
+        // Moves the point or the curve by the translation; needs an open transaction.
+        public bool Move(XYZ translation)
+        {
+            if (translation == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("translation");
+            var move = Transform.CreateTranslation(translation);
+            if (this is LocationPoint point) point.Point = move.OfPoint(point.Point);
+            else if (this is LocationCurve curve) curve.Curve = curve.Curve.CreateTransformed(move);
+            return true;
+        }
     }
 
     public class LocationPoint : Location
@@ -195,5 +205,8 @@ namespace Autodesk.Revit.DB
             set { owner?.Document?.CheckModifiable(); curve = value; }
         }
         internal override void Save(XElement x) => x.Add(ModelXml.WriteCurve(Curve));
+
+        // The walls joined at the end (0 or 1) of a wall's location line (DB/Model/WallJoins.cs).
+        public ElementArray get_ElementsAtJoin(int end) => WallUtils.ElementsAtJoin(this, end);
     }
 }

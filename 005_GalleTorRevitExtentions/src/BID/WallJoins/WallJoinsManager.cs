@@ -10,6 +10,7 @@ using GalleTor.Revit.Extentions.BID.WallJoins;
 using GalleTor.Revit.Extentions.BID.WallJoins.Enums;
 using GalleTor.Revit.Extentions.BID.WallJoins.AutoClick;
 using GalleTor.Revit.Extentions.Common.Controls;
+using Modify2MenuCommands = GalleTor.Revit.Extentions.Common.Controls.Modify2MenuCommands;
 
 using GalleTor.Geometry;
 
@@ -1164,16 +1165,12 @@ namespace GalleTor.Revit.Extentions.BID.WallJoins
             }
 
 
-            // The stem record is added and saved once here, then the joining wall and record are
-            // added again and saved a second time below. Any change to this sequence affects what
-            // WallEnds ends up holding.
             wallNewTWall0EndInfo.AddJoiningWall(new IdWallEndType(wtc.Wall1.Id, wtc.Wall1EndType));
 
             wallEndsOfT.AddWallEndInformation(wallNewTWall0EndInfo);
 
             Modify2MenuCommands.WallJoinsPersistance.SetWallJoinInformation(wtc.TTypeJoiner, wallEndsOfT);
 
-            wallNewTWall0EndInfo.AddJoiningWall(new IdWallEndType(wtc.Wall1.Id, wtc.Wall1EndType));
             wallNewTypeTWall1EndInfo.AddJoiningWall(new IdWallEndType(wtc.Wall0.Id, wtc.Wall0EndType));
 
             wallEndsOfT.AddWallEndInformation(wallNewTWall0EndInfo);

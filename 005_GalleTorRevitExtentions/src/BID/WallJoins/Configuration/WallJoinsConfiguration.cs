@@ -7,7 +7,6 @@ using System.Data;
 using Ac.Mui;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using GalleTor.StringExtensions;
 using GalleTor.Revit.Extentions.Common;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.Revit.UnitUtilities;
@@ -45,7 +44,7 @@ namespace GalleTor.Revit.Extentions.BID.WallJoins.Configuration
         {
             // Falls back to the defaults when the file is missing or cannot be read.
             WallJoinsConfiguration settings 
-                = ApplicationData.DeserializeXml(typeof(WallJoinsConfiguration), XmlFileName, true) as WallJoinsConfiguration;
+                = ApplicationData.DeserializeXml(typeof(WallJoinsConfiguration), XmlFileName) as WallJoinsConfiguration;
             if (settings == null)
             {
                 settings = new WallJoinsConfiguration();
@@ -75,7 +74,7 @@ namespace GalleTor.Revit.Extentions.BID.WallJoins.Configuration
 
             f.labelValueSelectComboBox.Text = "";
 
-            WallJoinsConfiguration settings = ApplicationData.DeserializeXml(typeof(WallJoinsConfiguration), XmlFileName, true) as WallJoinsConfiguration;
+            WallJoinsConfiguration settings = ApplicationData.DeserializeXml(typeof(WallJoinsConfiguration), XmlFileName) as WallJoinsConfiguration;
 
             // The gap is kept in feet, the API unit, and is shown and entered in the document's
             // length display units.
