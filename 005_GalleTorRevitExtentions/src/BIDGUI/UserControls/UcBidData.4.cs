@@ -209,7 +209,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
             if (selection != null && selection.Count > 0)
             {
                 // Remove from the seletion elements which are not DoorsFraming
-                selection.RemoveAll(element => (element as FamilyInstance).Category.Id.IntegerValue != -2000023);
+                selection.RemoveAll(element => element.Category.Id.IntegerValue != -2000023);
 
                 if (selection != null && selection.Count > 0)
                 {

@@ -56,9 +56,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                 if (categorySet != null && categorySet.Size > 0)
                 {
 
-                    // The work below runs only while the form with this name is open. If it is not
-                    // open, the method returns silently.
-                    var currentForm = GalleTor.Utilities.FormUtilities.GetFormOpen("MODIFY2_TEST");
+                    // The work below runs only while the grid sits on a form. If it does not, the
+                    // method returns silently.
+                    var currentForm = FindForm();
                     if (currentForm != null)
                     {
                         Transaction tr = null;
@@ -132,8 +132,8 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                             var message = string.Empty;
                             var first = false;
                             // When nothing new was created, first is set. This skips the
-                            // confirmation dialog, and the flow goes straight on to commit and
-                            // write values.
+                            // confirmation dialog, and the flow goes straight on to write values
+                            // and commit.
                             if (string.IsNullOrEmpty(created))
                             {
                                 created = created + " - \n";
@@ -172,11 +172,6 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
                             // The sub-transaction commits before the values below are written.
                             subtransaction.Commit();
-                            if (!currentForm.Modal)
-                            {
-                                if (tr != null && tr.GetStatus() == TransactionStatus.Started)
-                                    tr.Commit();
-                            }
 
                             // Collects every non-ID column name once. RefreshDataLIGHT receives
                             // this list whether or not a matching parameter was found on the
@@ -214,6 +209,11 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                                         catch { }
                                     }
                                 }
+                            }
+                            if (!currentForm.Modal)
+                            {
+                                if (tr != null && tr.GetStatus() == TransactionStatus.Started)
+                                    tr.Commit();
                             }
 
                             // Refresh felds

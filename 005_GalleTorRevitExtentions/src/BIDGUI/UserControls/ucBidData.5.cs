@@ -39,7 +39,6 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
         /// </summary>
         public void menuItemCreateSchedule_ClickTask (object sender, EventArgs e)
         {
-            this.ExecuteUpdater = false;
             List<Element> SelectedElements = GalleTor.Revit.Extentions.BIDGUI.Utils.BidDataUtils.GetSelectedElements(this.dataGridView);
             if (((SelectedElements == null) 
                         || (SelectedElements.Count <= 0))) {
@@ -97,6 +96,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                     return;
                 }
                 
+                this.ExecuteUpdater = false;
                 ViewSchedule _ExistingSchedule = null;
                 if (!String.IsNullOrWhiteSpace(_ConfigurationName)) {
                     // The existing schedule is found by the configuration UID stored on it, not by
@@ -149,7 +149,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                 }
             }
             
-            this.ExecuteUpdater = false;
+            this.ExecuteUpdater = true;
         }
         
         /// <summary>
@@ -309,7 +309,6 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
         
         public virtual void menuItemCreateSharedParameters_Click_Task (object sender, EventArgs e)
         {
-            this.ExecuteUpdater = false;
             List<Element> SelectedElements = BidDataUtils.GetSelectedElements(this.dataGridView);
             if (((SelectedElements == null) 
                         || (SelectedElements.Count <= 0))) {
@@ -333,6 +332,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                     return;
                 }
                 
+                this.ExecuteUpdater = false;
                 this.StartTransaction(sender.ToString());
                 
                 // The defaults are the add-in's own shared parameter file and a group named after
@@ -407,8 +407,6 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                 this.EndTransaction(true);
             }
             
-            // The updater is only switched back on here, not on the early returns above, which
-            // leave it false.
             this.ExecuteUpdater = true;
         }
         

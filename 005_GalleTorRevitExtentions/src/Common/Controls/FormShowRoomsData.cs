@@ -62,9 +62,13 @@ namespace GalleTor.Revit.Extentions.Common.Controls
             return data;
         }
 
+        // A list column gets no grid column (as in .NET's DataGridView); hidden where one is made.
         void dataGrid_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
         {
-            dataGrid.Columns["Curves"].Visible = false;
+            if (dataGrid.Columns.Contains("Curves"))
+            {
+                dataGrid.Columns["Curves"].Visible = false;
+            }
         }
 
         void buttonDrawCurves_Click(object sender, EventArgs e)

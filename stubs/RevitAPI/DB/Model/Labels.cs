@@ -22,7 +22,7 @@ namespace Autodesk.Revit.DB
             { BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM, "Thickness" }, { BuiltInParameter.FLOOR_ATTR_DEFAULT_THICKNESS_PARAM, "Default Thickness" },
             { BuiltInParameter.FLOOR_PARAM_IS_STRUCTURAL, "Structural" }, { BuiltInParameter.ROOF_ATTR_THICKNESS_PARAM, "Thickness" },
             { BuiltInParameter.ROOM_NAME, "Name" }, { BuiltInParameter.ROOM_NUMBER, "Number" }, { BuiltInParameter.ROOM_DEPARTMENT, "Department" },
-            { BuiltInParameter.RBS_SYSTEM_NAME_PARAM, "System Name" }, { BuiltInParameter.ROOM_PHASE, "Phase" },
+            { BuiltInParameter.RBS_SYSTEM_NAME_PARAM, "System Name" }, { BuiltInParameter.ROOM_PHASE, "Phase" }, { BuiltInParameter.SPACE_ZONE_NAME, "Zone" },
             { BuiltInParameter.VIEW_PHASE, "Phase" }, { BuiltInParameter.HOST_VOLUME_COMPUTED, "Volume" }, { BuiltInParameter.IFC_GUID, "IfcGUID" },
             { BuiltInParameter.CASEWORK_WIDTH, "Width" }, { BuiltInParameter.CASEWORK_HEIGHT, "Height" }, { BuiltInParameter.ELEM_ROTATION_PARAM, "Rotation" },
             { BuiltInParameter.RBS_ELEM_DESCRIPTION_PARAM, "Description" }, { BuiltInParameter.RBS_CONNECTOR_DIAMETER_PARAM, "Diameter" },
