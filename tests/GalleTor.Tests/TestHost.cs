@@ -46,7 +46,7 @@ namespace GalleTor.Tests
             {
                 var buttons = All<Button>(form).ToList();
                 var name = All<ComboBox>(form).FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
-                if (name != null)
+                if (name != null && buttons.Any(b => b.Text.Replace("&", "") == "Open"))
                 {
                     name.Text = FileToOpen;
                     buttons.First(b => b.Text.Replace("&", "") == "Open").PerformClick();
