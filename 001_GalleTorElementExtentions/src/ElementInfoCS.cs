@@ -92,6 +92,24 @@ namespace GalleTor.ElementExtentions
             return parameter.StorageType == StorageType.String ? parameter.AsString() ?? "" : parameter.AsValueString() ?? "";
         }
 
+        /// <summary>The text of a key of this element, as GetValueString(elementInfo, key, document).</summary>
+        public string GetValueString(string key, Document document)
+        {
+            return GetValueString(this, key, document);
+        }
+
+        /// <summary>
+        /// The space the element is in, else its room (with roomFirst the room before the space); null when it
+        /// is in neither.
+        /// </summary>
+        public static SpatialElement GetSpatialElement(Element element, bool roomFirst)
+        {
+            ElementInfoCS info = new ElementInfoCS(element, false);
+            info.SetSpace();
+            info.SetRoom();
+            return roomFirst ? (SpatialElement)info.Room ?? info.Space : (SpatialElement)info.Space ?? info.Room;
+        }
+
         /// <summary>
         /// The infos of the elements that the filter lets in (all without a filter), read at once with initialize, each
         /// then handed to collectAdditionalInfo.

@@ -22,6 +22,12 @@ namespace GalleTor.ElementUtils
             return null;
         }
 
+        /// <summary>The element of the integer id, as GetElement(document, ElementId).</summary>
+        public static Element GetElement(Document document, int elementId)
+        {
+            return GetElement(document, new ElementId(elementId));
+        }
+
         public static List<Element> GetElementsOfCategory(Document document, BuiltInCategory category)
         {
             return new FilteredElementCollector(document).OfCategory(category).WhereElementIsNotElementType().ToElements().ToList();

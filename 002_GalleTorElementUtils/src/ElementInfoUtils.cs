@@ -65,6 +65,12 @@ namespace GalleTor.ElementUtils
                 space = instance.Space;
         }
 
+        /// <summary>As above, without the space.</summary>
+        public static void GetFamilyAndTypeInfo(Element element, ref string familyName, ref string familyType, ref string typeName, ref Space space)
+        {
+            GetFamilyAndTypeInfo(element, ref familyName, ref familyType, ref typeName, ref space, false);
+        }
+
         /// <summary>
         /// The family's types.
         /// </summary>

@@ -38,6 +38,17 @@ namespace GalleTor.ElementUtils
             return null;
         }
 
+        /// <summary>The element's parameter of the definition; null when it has none.</summary>
+        public static Parameter GetParameter(this Element element, Definition definition)
+        {
+            foreach (Parameter parameter in element.Parameters)
+            {
+                if (parameter.Definition != null && parameter.Definition.Name == definition.Name)
+                    return parameter;
+            }
+            return null;
+        }
+
         /// <summary>
         /// The element's parameter of this name, else its type's; isInstanceParameter tells which was found.
         /// </summary>
@@ -115,7 +126,7 @@ namespace GalleTor.ElementUtils
             return externalDefinition != null && !externalDefinition.Visible;
         }
 
-        public static ParameterSet ParametersSet(Element element)
+        public static ParameterSet ParametersSet(this Element element)
         {
             return element == null ? null : element.Parameters;
         }

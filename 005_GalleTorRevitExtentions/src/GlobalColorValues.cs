@@ -18,5 +18,11 @@ namespace GalleTor.Revit.Extentions
         public static readonly Color Color_NotSchedulableField = Color.FromArgb(250, 214, 214);
         /// <summary>A schedule shows the parameter but cannot filter by it.</summary>
         public static readonly Color NotFilterableSchedulaleFieldColor = Color.FromArgb(250, 230, 200);
+        /// <summary>The rows of the openings' grids by their change: deleted, unchanged, new, moved, resized.</summary>
+        public static readonly Color Red = Color.FromArgb(250, 200, 200);
+        public static readonly Color ResultColor = Color.White;
+        public static readonly Color VirtualRowColor = Color.FromArgb(214, 240, 214);
+        public static readonly Color Changed = Color.FromArgb(255, 230, 180);
+        public static readonly Color SoftBlue = Color.FromArgb(214, 228, 250);
     }
 }

@@ -63,6 +63,18 @@ namespace GalleTor.Tests
         static IEnumerable<T> All<T>(Control c) where T : Control =>
             c.Controls.Cast<Control>().SelectMany(k => (k is T t ? new[] { t } : new T[0]).Concat(All<T>(k)));
 
+        /// <summary>Runs the WinForms loop, where the host's queued tasks run, until the condition holds (5 s at most).</summary>
+        public static void Pump(Func<bool> done)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 5000)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            Application.DoEvents();
+        }
+
         public static string Data(string name) => Path.Combine(Path.GetDirectoryName(typeof(TestHost).Assembly.Location), "data", name);
 
         public static string TempFolder()

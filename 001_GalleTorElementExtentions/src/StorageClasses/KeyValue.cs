@@ -16,6 +16,16 @@ namespace GalleTor.ElementExtentions.StorageClasses
 
         public string Key { get; set; }
         public string Value { get; set; }
+
+        /// <summary>A copy of the list with copies of its pairs; an empty one for null.</summary>
+        public static System.Collections.Generic.List<KeyValue> Clone(System.Collections.Generic.List<KeyValue> list)
+        {
+            var copy = new System.Collections.Generic.List<KeyValue>();
+            if (list != null)
+                foreach (KeyValue keyValue in list)
+                    copy.Add(new KeyValue(keyValue.Key, keyValue.Value));
+            return copy;
+        }
     }
 
     /// <summary>

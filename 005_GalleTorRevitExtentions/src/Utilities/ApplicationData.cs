@@ -42,9 +42,14 @@ namespace GalleTor.Revit.Extentions.Utilities
             return GetFileName(fileName, FileExistsAction.None);
         }
 
-        /// <summary>Renames a file given by full path; a file already at the new path is replaced.</summary>
+        /// <summary>
+        /// Renames a file given by full path or as a settings file (a relative path); a file already at the new
+        /// path is replaced.
+        /// </summary>
         public static void RenameFile(string oldPath, string newPath)
         {
+            if (!Path.IsPathRooted(oldPath)) oldPath = GetFileName(oldPath, false);
+            if (!Path.IsPathRooted(newPath)) newPath = GetFileName(newPath, FileExistsAction.None);
             if (!File.Exists(oldPath)) return;
             if (File.Exists(newPath))
                 File.Delete(newPath);

@@ -32,6 +32,12 @@ namespace GalleTor.Revit.Extentions.Utilities
             return tags.Where(t => t != null).Select(t => new KeyValue(t.FieldName, t.FieldValue == null ? "" : t.FieldValue.ToString())).ToList();
         }
 
+        /// <summary>A row filter with the field and value of each tag of the openings' trees.</summary>
+        public static List<KeyValue> GetKeyValueList4RowFilter(List<Common.Controls.Modify3.Classes.TreeViewTag> tags)
+        {
+            return GetKeyValueList4RowFilter(tags.Cast<BidBrowserTreeViewTag>().ToList());
+        }
+
         /// <summary>The field's value as a yes/no; false when the row lacks the field or holds no value there.</summary>
         public static bool GetValueBool(DataRow row, string fieldName)
         {

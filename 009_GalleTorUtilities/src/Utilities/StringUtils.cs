@@ -12,6 +12,12 @@ namespace GalleTor.Utilities
             return text != null && start != null && text.StartsWith(start, StringComparison.Ordinal);
         }
 
+        /// <summary>A copy of the list; an empty one for null.</summary>
+        public static System.Collections.Generic.List<string> Clone(System.Collections.Generic.List<string> list)
+        {
+            return list == null ? new System.Collections.Generic.List<string>() : new System.Collections.Generic.List<string>(list);
+        }
+
         /// <summary>
         /// Reads a number written in the user's culture or with a decimal point.
         /// </summary>

@@ -140,7 +140,10 @@ namespace Autodesk.Revit.DB
 
     public class Categories
     {
+        // The callers use both get_Item and the indexer, so the indexer has another metadata name.
+        [System.Runtime.CompilerServices.IndexerName("Items")]
         public Category this[BuiltInCategory categoryId] => Category.Get(categoryId);
+        public Category get_Item(BuiltInCategory categoryId) => Category.Get(categoryId);
     }
 
     public class Settings

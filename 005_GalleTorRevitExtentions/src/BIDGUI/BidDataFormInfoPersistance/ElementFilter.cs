@@ -10,6 +10,8 @@ namespace GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance
     public class ElementFilter
     {
         public List<Field> Fields { get; set; } = new List<Field>();
+        /// <summary>The groups the fields belong to (Field.GroupCollection names them).</summary>
+        public List<Group> Groups { get; set; } = new List<Group>();
         public string SerializationName { get; set; }
 
         /// <summary>The choice kept in the settings file; null when none is kept.</summary>
@@ -29,5 +31,13 @@ namespace GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance
     {
         public string Name { get; set; }
         public string mlCode { get; set; }
+        /// <summary>The names of the groups the field belongs to.</summary>
+        public List<string> GroupCollection { get; set; } = new List<string>();
+    }
+
+    /// <summary>A group of fields, by its name.</summary>
+    public class Group
+    {
+        public string Name { get; set; }
     }
 }

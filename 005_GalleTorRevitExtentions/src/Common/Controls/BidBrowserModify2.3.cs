@@ -36,7 +36,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
         {
             try
             {
-                string componentName = GalleTor.Revit.Extentions.ConfigAppDomain.GetComponentName();
+                string componentName = GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentName();
 
                 if (SelectedClashDepenedence.ContainsKey(componentName))
                 {
@@ -59,7 +59,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
         {
             try
             {
-                string componentName = GalleTor.Revit.Extentions.ConfigAppDomain.GetComponentName();
+                string componentName = GalleTor.Revit.Extentions.Common.ConfigAppDomain.GetComponentName();
 
                 // Update-or-add keeps exactly one entry per component name. A plain Add would
                 // throw on the second save.
@@ -420,7 +420,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                         string family = string.Empty;
                         string type = string.Empty;
                         Autodesk.Revit.DB.Mechanical.Space space = null;
-                        GalleTor.ElementUtils.ElementInfoUtils.GetFamilyAndTypeInfo(elementsPair.Key, out category, out family, out type, out space, false);
+                        GalleTor.ElementUtils.ElementInfoUtils.GetFamilyAndTypeInfo(elementsPair.Key, ref category, ref family, ref type, ref space, false);
                         System.Windows.Forms.TreeNode elementRow1 = treeView.Nodes.Add(type + ";  ID : " + elementsPair.Key.Id.IntegerValue);
 
                         if (!_treeRows.ContainsKey(elementRow1))
@@ -447,7 +447,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                                         string family1 = string.Empty;
                                         string type1 = string.Empty;
                                         Autodesk.Revit.DB.Mechanical.Space space1 = null;
-                                        GalleTor.ElementUtils.ElementInfoUtils.GetFamilyAndTypeInfo(elem, out category1, out family1, out type1, out space1, false);
+                                        GalleTor.ElementUtils.ElementInfoUtils.GetFamilyAndTypeInfo(elem, ref category1, ref family1, ref type1, ref space1, false);
                                         System.Windows.Forms.TreeNode elementRow2 = new TreeNode(type1 + ";  ID : " + elem.Id.IntegerValue);
                                         elementRow1.Nodes.Add(elementRow2);
 
@@ -553,7 +553,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                                         string _family = string.Empty;
                                         string _type = string.Empty;
                                         Autodesk.Revit.DB.Mechanical.Space _space = null;
-                                        GalleTor.ElementUtils.ElementInfoUtils.GetFamilyAndTypeInfo(elementsPair.Key, out _category, out _family, out _type, out _space, false);
+                                        GalleTor.ElementUtils.ElementInfoUtils.GetFamilyAndTypeInfo(elementsPair.Key, ref _category, ref _family, ref _type, ref _space, false);
                                         // Label format is type, then id. For example, type T and
                                         // id 4521 give "T;  ID : 4521".
                                         System.Windows.Forms.TreeNode elementRow1 = new TreeNode(_type + ";  ID : " + elementsPair.Key.Id.IntegerValue);
@@ -584,7 +584,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                                                         string __family = string.Empty;
                                                         string __type = string.Empty;
                                                         Autodesk.Revit.DB.Mechanical.Space __space = null;
-                                                        GalleTor.ElementUtils.ElementInfoUtils.GetFamilyAndTypeInfo(elem, out __category, out __family, out __type, out __space, false);
+                                                        GalleTor.ElementUtils.ElementInfoUtils.GetFamilyAndTypeInfo(elem, ref __category, ref __family, ref __type, ref __space, false);
                                                         System.Windows.Forms.TreeNode elementRow2 = new TreeNode(__type + ";  ID : " + elem.Id.IntegerValue);
                                                         elementRow1.Nodes.Add(elementRow2);
 
@@ -603,7 +603,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                             }
 
 
-                            if (haveCategories)
+                            if (haveCategories && categoryTreeNode.Nodes.Count > 0)
                             {
                                 spaceTreeNode.Nodes.Add(categoryTreeNode);
                             }
@@ -646,25 +646,10 @@ namespace GalleTor.Revit.Extentions.Common.Controls
 
         }
 
-        /// <summary>
-        /// Add and remove go straight to a private delegate field.
-        /// </summary>
-        public event EventHandler DataSourceChanged
-        {
-            add { bef += value; }
-            remove { bef -= value; }
-        }
+        public event EventHandler DataSourceChanged;
 
-        public event EventHandler TreeAfterSelect
-        {
-            add { beg += value; }
-            remove { beg -= value; }
-        }
+        public event EventHandler TreeAfterSelect;
 
-        public event EventHandler DataUpdate
-        {
-            add { beh += value; }
-            remove { beh -= value; }
-        }
+        public event EventHandler DataUpdate;
     }
 }

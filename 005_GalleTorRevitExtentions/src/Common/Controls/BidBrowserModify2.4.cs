@@ -13,13 +13,13 @@ using GalleTor.Utilities;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using GalleTor.Revit.Extentions.Forms;
-using GalleTor.Revit.Extentions.Common.Controls.DataSerializations;
+using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 using GalleTor.Revit.Extentions.UniformatClasificationReader;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.Revit.Extentions.Common.Openings;
 using GalleTor.Revit.Extentions.Export;
 using Ac.Mui;
-using ElementFilter = GalleTor.Revit.Extentions.Common.Controls.DataSerializations.ElementFilter;
+using ElementFilter = GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.ElementFilter;
 using ParameterInfo = GalleTor.ElementExtentions.ParameterInfo;
 
 #endregion
@@ -92,59 +92,21 @@ namespace GalleTor.Revit.Extentions.Common.Controls
 
         // Events
 
-        public event DataRowChangeEventHandler RowDeleted
-        {
-            add { bei += value; }
-            remove { bei -= value; }
-        }
+        public event EventHandler BeforeSelectColumns;
 
-        public event EventHandler BeforeSelectColumns
-        {
-            add { bej += value; }
-            remove { bej -= value; }
-        }
+        public event EventHandler AfterSelectColumns;
 
-        public event EventHandler AfterSelectColumns
-        {
-            add { bek += value; }
-            remove { bek -= value; }
-        }
+        public event EventHandler RowCountChanged;
 
-        public event EventHandler RowCountChanged
-        {
-            add { bel += value; }
-            remove { bel -= value; }
-        }
+        public event EventHandler AfterDeletedAllOfSelected;
 
-        public event EventHandler AfterDeletedAllOfSelected
-        {
-            add { bem += value; }
-            remove { bem -= value; }
-        }
+        public event EventHandler BeforeDelete;
 
-        public event EventHandler BeforeDelete
-        {
-            add { ben += value; }
-            remove { ben -= value; }
-        }
+        public event EventHandler AfterDelete;
 
-        public event EventHandler AfterDelete
-        {
-            add { beo += value; }
-            remove { beo -= value; }
-        }
+        public event EventHandler<Common.EventHandlers.ListOfObjectsEventArgs> SetRowFilterEvent;
 
-        public event ListOfObjectsEventHandler SetRowFilterEvent
-        {
-            add { bep += value; }
-            remove { bep -= value; }
-        }
-
-        public event SortDataEventHandler SortDataEvent
-        {
-            add { beq += value; }
-            remove { beq -= value; }
-        }
+        public event EventHandler<Common.EventHandlers.BidBrowserSortDataEventArgs> SortDataEvent;
 
 
         /// <summary>
@@ -198,7 +160,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                          BidBrowserControler controler, List<ElementInfoCS> elements,
                          Dictionary<Element, List<Element>> elementsDictionary,
                          List<Document> allDocuments, Dictionary<int, int> elementSpaceDictionary,
-                         InterferenceCheckInterferenceRun.I_InterferenceRun InterferenceRunManager)
+                         Common.InterferenceCheck.WithTable.I_InterferenceRun InterferenceRunManager)
         {
             _allDocuments = allDocuments;
             _elements = elements;
@@ -335,9 +297,9 @@ namespace GalleTor.Revit.Extentions.Common.Controls
         {
             // The Before and After events wrap the selection change so subscribers can suspend and
             // resume work driven by selection.
-            if (bej != null)
+            if (BeforeSelectColumns != null)
             {
-                bej(sender, e);
+                BeforeSelectColumns(sender, e);
             }
 
             // Only the first distinct column among the selected cells is used.
@@ -357,9 +319,9 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                     row.Cells[column.Index].Selected = true;    
                 }
             }
-            if (bek != null)
+            if (AfterSelectColumns != null)
             {
-                bek(sender, e);
+                AfterSelectColumns(sender, e);
             }
         }
 
@@ -383,10 +345,10 @@ namespace GalleTor.Revit.Extentions.Common.Controls
             _resetRowFilterGrid = true;
             treeView_AfterSelect(sender, args);
 
-            if (bel != null)
+            if (RowCountChanged != null)
             {
                 // Subscribers receive the row count boxed as the sender, with null event args.
-                bel(dataGridView.Rows.Count, null);
+                RowCountChanged(dataGridView.Rows.Count, null);
             }
         }
 
@@ -527,7 +489,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
             // the dialog is cancelled.
             ConfigureGroupingOK = false;
             _controler.GetFilter(out _filter, out _filterSelected);
-            var frm = new FormConfgirueFilterModify2(_filter, _filterSelected, ((Button) sender).Text);
+            var frm = new BIDGUI.Forms.FormSortDgv(_filter, _filterSelected, ((Button) sender).Text);
             frm.ShowDialog();
             if (frm.DialogResult == DialogResult.OK)
             {

@@ -167,7 +167,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                     }
                     else
                     {
-                        treeView.SelectedNode.Expand();
+                        treeView.SelectedNode?.Expand();
                     }
                     if (SortTreeView)
                     {
@@ -245,14 +245,14 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                 }
                 ViewGridRows(tmpTable, e.Node);
                 ShowTmpTable(tmpTable);
-                if (beg != null)
+                if (TreeAfterSelect != null)
                 {
-                    beg.Invoke(sender, e);
+                    TreeAfterSelect.Invoke(sender, e);
                 }
-                if (bel != null)
+                if (RowCountChanged != null)
                 {
                     // The row count is passed in the sender argument.
-                    bel.Invoke(dataGridView.Rows.Count, null);
+                    RowCountChanged.Invoke(dataGridView.Rows.Count, null);
                     
                 }
                 if (SelectAllRowsAfterTreeViewSelectionChanged &&
@@ -301,7 +301,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
 
                 try
                 {
-                    foreach (DataGridViewRow row in this.dataGridView.Rows)
+                    foreach (DataGridViewRow row in new System.Collections.ArrayList(this.dataGridView.Rows))
                     {
                         HashSet<DataGridViewRow>
                             dataGridRowsForRemove = new HashSet<DataGridViewRow>();
@@ -468,9 +468,9 @@ namespace GalleTor.Revit.Extentions.Common.Controls
             }
             RowFilterGrid = this.GetDictionary(this.selected);
             this.FilterByCells(RowFilterGrid);
-            if (bel != null)
+            if (RowCountChanged != null)
             {
-                bel.Invoke(dataGridView.Rows.Count, null);
+                RowCountChanged.Invoke(dataGridView.Rows.Count, null);
             }
         }
         #region List<KeyValue> GetDictionary(List<DataGridViewCell> cells)
@@ -684,15 +684,15 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                     }
                 }
                 //2017.03.16
-                if (this.bef != null)
+                if (this.DataSourceChanged != null)
                 {
-                    this.bef.Invoke(this.dataGridView, new EventArgs());
+                    this.DataSourceChanged.Invoke(this.dataGridView, new EventArgs());
                 }
             }
             else
             {
                 _displayDTController.ShowTmpTable(t, RefreshDataNeeded, dataGridView, _groupFields,
-                    _dataTable, ParameterData, bef, _columnsWidths);
+                    _dataTable, ParameterData, DataSourceChanged, _columnsWidths);
             }
             // Runs on both paths, so column widths are set after any binding.
             DgvUtils.SetAutoColumnWidths(dataGridView, null, 25, true);
@@ -746,18 +746,18 @@ namespace GalleTor.Revit.Extentions.Common.Controls
             {
                 try
                 {
-                    if (bej != null)
+                    if (BeforeSelectColumns != null)
                     {
-                        bej(sender, e);
+                        BeforeSelectColumns(sender, e);
                     }
                     // SelectingAllRows is true only while SelectAll runs, letting selection
-                    // handlers tell a bulk selection apart. bej runs before it and bek after it.
+                    // handlers tell a bulk selection apart. BeforeSelectColumns runs before it and AfterSelectColumns after it.
                     SelectingAllRows = true;
                     dataGridView.SelectAll();
                     SelectingAllRows = false;
-                    if (bek != null)
+                    if (AfterSelectColumns != null)
                     {
-                        bek(sender, e);
+                        AfterSelectColumns(sender, e);
                     }
                 }
                 catch

@@ -10,14 +10,12 @@ using System.Drawing;
 using Ac;
 using GalleTor.ElementExtentions;
 using GalleTor.ElementExtentions.StorageClasses;
-using GalleTor.Revit.Extentions.Common.Controls.Sort_Filter_WinForms;
 using GalleTor.Revit.Extentions.Utilities;
+using GalleTor.Utilities;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using GalleTor.Revit.Extentions.Common.Controls.DataSerializations;
-using GalleTor.Revit.Extentions.Common.Controls.TreeDistinctValues;
+using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 using GalleTor.Revit.Extentions.Forms;
-using DataGridViewCheckBoxHeaderCell = Ac.Mui.DataGridViewCheckBoxHeaderCell;
 
 namespace GalleTor.Revit.Extentions.Common.Controls
 {
@@ -117,9 +115,9 @@ namespace GalleTor.Revit.Extentions.Common.Controls
             }
 
             // Reports the row count even when the dialog was cancelled.
-            if (bel != null)
+            if (RowCountChanged != null)
             {
-                bel(dataGridView.Rows.Count, null);
+                RowCountChanged(dataGridView.Rows.Count, null);
             }
         }
 
@@ -277,9 +275,9 @@ namespace GalleTor.Revit.Extentions.Common.Controls
         {
 
 
-            var sortControler = new BidBrowserSortControler(dataGridView);
+            var sortControler = new BidDataSortControler(dataGridView);
 
-            DataSerializations.ElementFilter elementFilter = null;
+            BIDGUI.BidDataFormInfoPersistance.ElementFilter elementFilter = null;
             ElementFilterSelected elementFilterSelected = null;
 
             sortControler.GetFilter(out elementFilter, out elementFilterSelected);
@@ -298,7 +296,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                 RowIndex = -1;
             }
             
-            FormConfgirueFilter frm = new FormConfgirueFilter(elementFilter, elementFilterSelected, Ac.Mui.Localization.GetString("message052"));
+            BIDGUI.Forms.FormSortDgv frm = new BIDGUI.Forms.FormSortDgv(elementFilter, elementFilterSelected, Ac.Mui.Localization.GetString("message052"));
             
             frm.ShowDialog();
             if (frm.DialogResult == System.Windows.Forms.DialogResult.OK)
@@ -343,6 +341,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                 DataTable dt = dataGridView.DataSource as DataTable;
                 // Cleared before any path so no mapping from a previous sort survives, even when
                 // the data source is not a DataTable.
+                Dictionary<DataRow, DataRow> oldRows = new Dictionary<DataRow, DataRow>(_newOldRows);
                 _newOldRows.Clear();
                 if (dt != null)
                 {
@@ -350,10 +349,10 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                     // because it is posible to back to the real data
                     DataTable tmpTable = GetTmpTable();
 
-                    // Without a beq handler, the rows are copied in the order of the source
+                    // Without a SortDataEvent handler, the rows are copied in the order of the source
                     // table's default view. Only columns that the temporary table also has are
-                    // copied. Each row maps to itself in _newOldRows.
-                    if (beq == null)
+                    // copied. Each new row maps to the source row of the row it copies.
+                    if (SortDataEvent == null)
                     {
                         // Setting Sort here changes the DefaultView of the bound table itself.
                         var dataView = dt.DefaultView;
@@ -375,14 +374,14 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                                 }
                             }
                             tmpTable.Rows.Add(drNew);
-                            _newOldRows.Add(drNew, drNew);
+                            _newOldRows.Add(drNew, oldRows.ContainsKey(drv.Row) ? oldRows[drv.Row] : drv.Row);
 
                         }
                     }
                     else
                     {
                         BidBrowserSortDataEventArgs e = new BidBrowserSortDataEventArgs(dt, tmpTable, fields, _newOldRows);
-                        beq(this, e);
+                        SortDataEvent(this, e);
                     }
                     ShowTmpTable(tmpTable);
                 }
@@ -473,7 +472,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
 
         /// <summary>
         /// The first available handler wins: the form's IBidBrowserForm, then its sort-filter
-        /// controller, then the bep event. With none of these, RowFilter is just cleared.
+        /// controller, then the SetRowFilterEvent event. With none of these, RowFilter is just cleared.
         /// </summary>
         private void SetRowFilter(TreeNode node)
         {
@@ -487,12 +486,12 @@ namespace GalleTor.Revit.Extentions.Common.Controls
             {
                 ((IBidBrowserSortFilter2)form).SortFilterController.SetRowFilter(this, node);
             }
-            else if (bep != null)
+            else if (SetRowFilterEvent != null)
             {
                 List<object> objs = new List<object>();
                 objs.Add(node);
                 ListOfObjectsEventArgs e = new ListOfObjectsEventArgs(objs);
-                bep(this, e);
+                SetRowFilterEvent(this, e);
             }
             else
             {
@@ -534,14 +533,14 @@ namespace GalleTor.Revit.Extentions.Common.Controls
         {
             // Acts only after dataGridView_Sorted has set the flag, and clears it at the end, so
             // each grid sort is handled once. Sort is replaced by the single clicked column.
-            // Without beq, only Sort and the current cell change.
+            // Without SortDataEvent, only Sort and the current cell change.
             if (sorted)
             {
                 Sort = new List<string>();
                 try
                 {
                     Sort.Add(dataGridView.Columns[e.ColumnIndex].Name);
-                    if (beq != null)
+                    if (SortDataEvent != null)
                     {
                         DataTable dt = dataGridView.DataSource as DataTable;
                         _newOldRows.Clear();
@@ -551,7 +550,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                             // because it is posible to back to the real data
                             DataTable tmpTable = GetTmpTable();
                             BidBrowserSortDataEventArgs eSort = new BidBrowserSortDataEventArgs(dt, tmpTable, Sort, _newOldRows);
-                            beq(this, eSort);
+                            SortDataEvent(this, eSort);
                             ShowTmpTable(eSort.Temporary);                            
                         }
                     }

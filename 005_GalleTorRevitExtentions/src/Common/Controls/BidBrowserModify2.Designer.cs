@@ -12,7 +12,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
 using Ac;
-using Ac.Gui.CommandBars;
 using Ac.Mui;
 
 
@@ -20,15 +19,10 @@ using GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers;
 using GalleTor.ElementExtentions;
 using GalleTor.ElementExtentions.StorageClasses;
 using GalleTor.Utilities;
-using ExcelReader;
-using GalleTor.Revit.Extentions.DgvFilterPopup;
 using GalleTor.ElementUtils;
 using GalleTor.Revit.UnitUtilities;
 using GalleTor.DebugUtilities;
-using GalleTor.GlobalConstants;
-using TreeListViewControl;
 
-using GalleTor.Geometry.XYZ;
 using GalleTor.Geometry;
 using GalleTor.Revit.Extentions.CalculateValue;
 
@@ -586,6 +580,297 @@ namespace GalleTor.Revit.Extentions.Common.Controls
         }
          
 
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
+            this.splitContainer1 = new System.Windows.Forms.SplitContainer();
+            this.tableLayoutPanelLeftSide = new System.Windows.Forms.TableLayoutPanel();
+            this.treeView = new System.Windows.Forms.TreeView();
+            this.imageList = new System.Windows.Forms.ImageList(this.components);
+            this.tableLayoutPanelGrouping = new System.Windows.Forms.TableLayoutPanel();
+            this.buttonConfigureGrouping = new System.Windows.Forms.Button();
+            this.dataGridView = new System.Windows.Forms.DataGridView();
+            this.cmGrid = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.menuItemCopyToClipboard = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemSelectColumn = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemFilterBySelectedData = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemDistinctValues = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemRemoveFilter = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
+            this.menuItemSort = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemChangeValue = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
+            this.menuItemDeleteRows = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
+            this.menuItemCreateAssembly = new System.Windows.Forms.ToolStripMenuItem();
+            this.tableLayoutPanelButtons = new System.Windows.Forms.TableLayoutPanel();
+            this.buttonExport2Excel = new System.Windows.Forms.Button();
+            this.buttonDrawTable = new System.Windows.Forms.Button();
+            this.btGeneric = new System.Windows.Forms.Button();
+            this.btGeneric1 = new System.Windows.Forms.Button();
+            this.tableLayoutPanel1.SuspendLayout();
+            this.splitContainer1.Panel1.SuspendLayout();
+            this.splitContainer1.Panel2.SuspendLayout();
+            this.splitContainer1.SuspendLayout();
+            this.tableLayoutPanelLeftSide.SuspendLayout();
+            this.tableLayoutPanelGrouping.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dataGridView)).BeginInit();
+            this.cmGrid.SuspendLayout();
+            this.tableLayoutPanelButtons.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // tableLayoutPanel1
+            // 
+            this.tableLayoutPanel1.ColumnCount = 1;
+            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanel1.Controls.Add(this.splitContainer1, 0, 0);
+            this.tableLayoutPanel1.Controls.Add(this.tableLayoutPanelButtons, 0, 1);
+            this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tableLayoutPanel1.Name = "tableLayoutPanel1";
+            this.tableLayoutPanel1.RowCount = 2;
+            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle());
+            this.tableLayoutPanel1.TabIndex = 0;
+            // 
+            // splitContainer1
+            // 
+            this.splitContainer1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.splitContainer1.Name = "splitContainer1";
+            this.splitContainer1.Panel1.Controls.Add(this.tableLayoutPanelLeftSide);
+            this.splitContainer1.Panel2.Controls.Add(this.dataGridView);
+            this.splitContainer1.Size = new System.Drawing.Size(800, 450);
+            this.splitContainer1.SplitterDistance = 250;
+            this.splitContainer1.TabIndex = 0;
+            // 
+            // tableLayoutPanelLeftSide
+            // 
+            this.tableLayoutPanelLeftSide.ColumnCount = 1;
+            this.tableLayoutPanelLeftSide.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanelLeftSide.Controls.Add(this.treeView, 0, 0);
+            this.tableLayoutPanelLeftSide.Controls.Add(this.tableLayoutPanelGrouping, 0, 1);
+            this.tableLayoutPanelLeftSide.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tableLayoutPanelLeftSide.Margin = new System.Windows.Forms.Padding(0);
+            this.tableLayoutPanelLeftSide.Name = "tableLayoutPanelLeftSide";
+            this.tableLayoutPanelLeftSide.RowCount = 2;
+            this.tableLayoutPanelLeftSide.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanelLeftSide.RowStyles.Add(new System.Windows.Forms.RowStyle());
+            this.tableLayoutPanelLeftSide.TabIndex = 0;
+            // 
+            // treeView
+            // 
+            this.treeView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.treeView.HideSelection = false;
+            this.treeView.ImageList = this.imageList;
+            this.treeView.Name = "treeView";
+            this.treeView.TabIndex = 0;
+            this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView_AfterSelect);
+            this.treeView.MouseClick += new System.Windows.Forms.MouseEventHandler(this.treeView_MouseClick);
+            // 
+            // imageList
+            // 
+            this.imageList.ColorDepth = System.Windows.Forms.ColorDepth.Depth32Bit;
+            this.imageList.ImageSize = new System.Drawing.Size(16, 16);
+            // 
+            // tableLayoutPanelGrouping
+            // 
+            this.tableLayoutPanelGrouping.AutoSize = true;
+            this.tableLayoutPanelGrouping.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            this.tableLayoutPanelGrouping.ColumnCount = 1;
+            this.tableLayoutPanelGrouping.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.tableLayoutPanelGrouping.Controls.Add(this.buttonConfigureGrouping, 0, 0);
+            this.tableLayoutPanelGrouping.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tableLayoutPanelGrouping.Name = "tableLayoutPanelGrouping";
+            this.tableLayoutPanelGrouping.RowCount = 1;
+            this.tableLayoutPanelGrouping.RowStyles.Add(new System.Windows.Forms.RowStyle());
+            this.tableLayoutPanelGrouping.TabIndex = 1;
+            // 
+            // buttonConfigureGrouping
+            // 
+            this.buttonConfigureGrouping.AutoSize = true;
+            this.buttonConfigureGrouping.Name = "buttonConfigureGrouping";
+            this.buttonConfigureGrouping.TabIndex = 0;
+            this.buttonConfigureGrouping.Text = "Configure Grouping";
+            this.buttonConfigureGrouping.UseVisualStyleBackColor = true;
+            this.buttonConfigureGrouping.Click += new System.EventHandler(this.buttonConfigureGrouping_Click);
+            // 
+            // dataGridView
+            // 
+            this.dataGridView.AllowUserToAddRows = false;
+            this.dataGridView.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.dataGridView.ContextMenuStrip = this.cmGrid;
+            this.dataGridView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.dataGridView.Name = "dataGridView";
+            this.dataGridView.TabIndex = 0;
+            this.dataGridView.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView_CellValueChanged);
+            this.dataGridView.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dataGridView_ColumnHeaderMouseClick);
+            this.dataGridView.ColumnWidthChanged += new System.Windows.Forms.DataGridViewColumnEventHandler(this.dataGridView_ColumnWidthChanged);
+            this.dataGridView.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.dataGridView_DataError);
+            this.dataGridView.Sorted += new System.EventHandler(this.dataGridView_Sorted);
+            this.dataGridView.UserDeletingRow += new System.Windows.Forms.DataGridViewRowCancelEventHandler(this.dataGridView_UserDeletingRow);
+            // 
+            // cmGrid
+            // 
+            this.cmGrid.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.menuItemCopyToClipboard,
+            this.menuItemSelectColumn,
+            this.menuItemFilterBySelectedData,
+            this.menuItemDistinctValues,
+            this.menuItemRemoveFilter,
+            this.toolStripSeparator1,
+            this.menuItemSort,
+            this.menuItemChangeValue,
+            this.toolStripSeparator2,
+            this.menuItemDeleteRows,
+            this.toolStripSeparator3,
+            this.menuItemCreateAssembly});
+            this.cmGrid.Name = "cmGrid";
+            this.cmGrid.Opening += new System.ComponentModel.CancelEventHandler(this.cmGrid_Opening);
+            // 
+            // menuItemCopyToClipboard
+            // 
+            this.menuItemCopyToClipboard.Name = "menuItemCopyToClipboard";
+            this.menuItemCopyToClipboard.Text = "Copy";
+            this.menuItemCopyToClipboard.Click += new System.EventHandler(this.miCopyToClipboard_Click);
+            // 
+            // menuItemSelectColumn
+            // 
+            this.menuItemSelectColumn.Name = "menuItemSelectColumn";
+            this.menuItemSelectColumn.Text = "Select Column";
+            this.menuItemSelectColumn.Click += new System.EventHandler(this.miSelectColumn_Click);
+            // 
+            // menuItemFilterBySelectedData
+            // 
+            this.menuItemFilterBySelectedData.Name = "menuItemFilterBySelectedData";
+            this.menuItemFilterBySelectedData.Text = "Filter by Selected Data";
+            this.menuItemFilterBySelectedData.Click += new System.EventHandler(this.miFilterBySelectedData_Click);
+            // 
+            // menuItemDistinctValues
+            // 
+            this.menuItemDistinctValues.Name = "menuItemDistinctValues";
+            this.menuItemDistinctValues.Text = "Distinct Values";
+            this.menuItemDistinctValues.Click += new System.EventHandler(this.miDistinctValues_Click);
+            // 
+            // menuItemRemoveFilter
+            // 
+            this.menuItemRemoveFilter.Name = "menuItemRemoveFilter";
+            this.menuItemRemoveFilter.Text = "Remove Filter";
+            this.menuItemRemoveFilter.Click += new System.EventHandler(this.miRemoveFilter_Click);
+            // 
+            // toolStripSeparator1
+            // 
+            this.toolStripSeparator1.Name = "toolStripSeparator1";
+            // 
+            // menuItemSort
+            // 
+            this.menuItemSort.Name = "menuItemSort";
+            this.menuItemSort.Text = "Sort";
+            this.menuItemSort.Click += new System.EventHandler(this.miSort_Click);
+            // 
+            // menuItemChangeValue
+            // 
+            this.menuItemChangeValue.Name = "menuItemChangeValue";
+            this.menuItemChangeValue.Text = "Change Value";
+            this.menuItemChangeValue.Click += new System.EventHandler(this.miChangeValue_Click);
+            // 
+            // toolStripSeparator2
+            // 
+            this.toolStripSeparator2.Name = "toolStripSeparator2";
+            // 
+            // menuItemDeleteRows
+            // 
+            this.menuItemDeleteRows.Name = "menuItemDeleteRows";
+            this.menuItemDeleteRows.Text = "Delete Rows";
+            this.menuItemDeleteRows.Click += new System.EventHandler(this.miDeleteRows_Click);
+            // 
+            // toolStripSeparator3
+            // 
+            this.toolStripSeparator3.Name = "toolStripSeparator3";
+            // 
+            // menuItemCreateAssembly
+            // 
+            this.menuItemCreateAssembly.Name = "menuItemCreateAssembly";
+            this.menuItemCreateAssembly.Text = "Create Assemblies";
+            this.menuItemCreateAssembly.Click += new System.EventHandler(this.menuItemCreateAssembly_Click);
+            // 
+            // tableLayoutPanelButtons
+            // 
+            this.tableLayoutPanelButtons.AutoSize = true;
+            this.tableLayoutPanelButtons.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            this.tableLayoutPanelButtons.ColumnCount = 5;
+            this.tableLayoutPanelButtons.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.tableLayoutPanelButtons.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.tableLayoutPanelButtons.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.tableLayoutPanelButtons.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.tableLayoutPanelButtons.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanelButtons.Controls.Add(this.buttonExport2Excel, 0, 0);
+            this.tableLayoutPanelButtons.Controls.Add(this.buttonDrawTable, 1, 0);
+            this.tableLayoutPanelButtons.Controls.Add(this.btGeneric, 2, 0);
+            this.tableLayoutPanelButtons.Controls.Add(this.btGeneric1, 3, 0);
+            this.tableLayoutPanelButtons.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tableLayoutPanelButtons.Name = "tableLayoutPanelButtons";
+            this.tableLayoutPanelButtons.RowCount = 1;
+            this.tableLayoutPanelButtons.RowStyles.Add(new System.Windows.Forms.RowStyle());
+            this.tableLayoutPanelButtons.TabIndex = 1;
+            // 
+            // buttonExport2Excel
+            // 
+            this.buttonExport2Excel.AutoSize = true;
+            this.buttonExport2Excel.Name = "buttonExport2Excel";
+            this.buttonExport2Excel.TabIndex = 0;
+            this.buttonExport2Excel.Text = "Export to Excel";
+            this.buttonExport2Excel.UseVisualStyleBackColor = true;
+            this.buttonExport2Excel.Click += new System.EventHandler(this.buttonExport2Excel_Click);
+            // 
+            // buttonDrawTable
+            // 
+            this.buttonDrawTable.AutoSize = true;
+            this.buttonDrawTable.Name = "buttonDrawTable";
+            this.buttonDrawTable.TabIndex = 1;
+            this.buttonDrawTable.Text = "Draw Table";
+            this.buttonDrawTable.UseVisualStyleBackColor = true;
+            this.buttonDrawTable.Click += new System.EventHandler(this.buttonDrawTable_Click);
+            // 
+            // btGeneric
+            // 
+            this.btGeneric.AutoSize = true;
+            this.btGeneric.Name = "btGeneric";
+            this.btGeneric.TabIndex = 2;
+            this.btGeneric.UseVisualStyleBackColor = true;
+            this.btGeneric.Visible = false;
+            // 
+            // btGeneric1
+            // 
+            this.btGeneric1.AutoSize = true;
+            this.btGeneric1.Name = "btGeneric1";
+            this.btGeneric1.TabIndex = 3;
+            this.btGeneric1.UseVisualStyleBackColor = true;
+            this.btGeneric1.Visible = false;
+            // 
+            // BidBrowserModify2
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.tableLayoutPanel1);
+            this.Name = "BidBrowserModify2";
+            this.Size = new System.Drawing.Size(800, 500);
+            this.Load += new System.EventHandler(this.BidBrowser_Load);
+            this.tableLayoutPanel1.ResumeLayout(false);
+            this.tableLayoutPanel1.PerformLayout();
+            this.splitContainer1.Panel1.ResumeLayout(false);
+            this.splitContainer1.Panel2.ResumeLayout(false);
+            this.splitContainer1.ResumeLayout(false);
+            this.tableLayoutPanelLeftSide.ResumeLayout(false);
+            this.tableLayoutPanelLeftSide.PerformLayout();
+            this.tableLayoutPanelGrouping.ResumeLayout(false);
+            this.tableLayoutPanelGrouping.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dataGridView)).EndInit();
+            this.cmGrid.ResumeLayout(false);
+            this.tableLayoutPanelButtons.ResumeLayout(false);
+            this.tableLayoutPanelButtons.PerformLayout();
+            this.ResumeLayout(false);
+        }
 
         protected override void Dispose(bool disposing)
         {

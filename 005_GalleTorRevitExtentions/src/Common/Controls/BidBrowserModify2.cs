@@ -16,15 +16,12 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Ac.Gui.Forms;
 using Ac.Mui;
-using GalleTor.Revit.Extentions.Common.Controls.DataSerializations;
+using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 using GalleTor.Revit.Extentions.Common.InterferenceCheck.WithTable;
-using GalleTor.Revit.Extentions.Utilities.InterferenceCheckInterferenceRun;
 using GalleTor.Revit.Extentions.UniformatClasificationReader;
-using GalleTor.Revit.Extentions.UniformatClasificationReader.Controls;
 using GalleTor.ElementExtentions;
 using GalleTor.ElementUtils;
 using GalleTor.Geometry;
-using GalleTor.Revit.Extentions.TaskManager;
 using GalleTor.Utilities;
 #endregion
 namespace GalleTor.Revit.Extentions.Common.Controls
@@ -49,7 +46,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
     public List<ParameterInfo> _selectedParameter = null;
     public Dictionary<Element, List<Element>> ElementsDictionary = null;
     public Dictionary<int, int> elementSpaceDictionary = null;
-    public GalleTor.Revit.Extentions.Utilities.InterferenceCheckInterferenceRun.I_InterferenceRun InterferenceRunManager = null;
+    public GalleTor.Revit.Extentions.Common.InterferenceCheck.WithTable.I_InterferenceRun InterferenceRunManager = null;
     public GalleTor.Revit.Extentions.Common.InterferenceCheck.WithTable.I_InterferenceRun InterferenceRunManagerTable = null;
     public ParameterDataManager ParameterData;
     public DataTable _dataTable = null;
@@ -101,16 +98,16 @@ namespace GalleTor.Revit.Extentions.Common.Controls
 
     #region Sort data in Datagridview and in DataTable Events and custom declarations
     public delegate void SortDataEventHandler(object sender, EventArgs e, string columnName);
-    private SortDataEventHandler SortDataEvent;
+    private SortDataEventHandler sortDataChanged;
     public event SortDataEventHandler SortDataChanged
     {
       add
       {
-        SortDataEvent = (SortDataEventHandler)System.Delegate.Combine(this.SortDataEvent, value);
+        sortDataChanged = (SortDataEventHandler)System.Delegate.Combine(this.sortDataChanged, value);
       }
       remove
       {
-        SortDataEvent = (SortDataEventHandler)System.Delegate.Remove(this.SortDataEvent, value);
+        sortDataChanged = (SortDataEventHandler)System.Delegate.Remove(this.sortDataChanged, value);
       }
     }
 
@@ -119,7 +116,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
     #region Assembly extensions
     public bool UniformatReader = false;
     public List<UniformatEntry> UniformatEntries = null;
-    public List<CCSSEntry> CCSSEntries = null;
+    public List<UniformatEntry> CCSSEntries = null;
     #endregion Assembly Extensions
 
     #region Constructors utilities
@@ -135,7 +132,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
     // this is used for additional backup selecting that is not natively supported in the
     // tree view object
     public Dictionary<TreeNode, List<DataRow>> _treeRows = null;
-    public DataSerializations.ElementFilter _filter = null;
+    public BIDGUI.BidDataFormInfoPersistance.ElementFilter _filter = null;
     public ElementFilterSelected _filterSelected = null;
     public List<string> _groupFields = null;
     private Dictionary<DataRow, DataRow> _newOldRows = null;
@@ -332,7 +329,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
           // here and the whole deletion goes to the catch block.
           for (int i = 0; i < toDelete.Count; i++)
           {
-            Progress.SetComment(string.Format(Localization.GetString("messageDeletingElement"), count.ToString(), totalCount));
+            Progress.SetComment(string.Format(Localization.GetString("messageDeletingElement"), (i + 1).ToString(), totalCount));
             var drGrid = this._newOldRows[toDelete[i]];
             _newOldRows.Remove(toDelete[i]);
             drGrid.Delete();

@@ -1,19 +1,13 @@
-using GalleTor.Revit.Extentions.Common.WF;
 using System.Collections.Generic;
-using GalleTor.Utilities.ElementUtils;
 using Ac.Gui;
 using Ac.Mui;
 using Ac.Products;
 using GalleTor.DebugUtilities;
 using GalleTor.ElementExtentions;
-using GalleTor.GlobalConstants;
 using GalleTor.Revit.Extentions.Common;
 using GalleTor.Revit.Extentions.Common.Controls;
-using GalleTor.Revit.Extentions.Common.Controls.Binders;
 using GalleTor.Revit.Extentions.Common.Controls.DataReader;
-using GalleTor.Revit.Extentions.Common.Controls.DataSerializations;
-using GalleTor.Revit.Extentions.Common.Controls.Internals;
-using GalleTor.Revit.Extentions.Common.General;
+using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 using GalleTor.Utilities;
 
 
@@ -69,15 +63,15 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                 {
 
                     ElementFilter filterWithProps = new ElementFilter();
-                    filterWithProps.Fields = new List<GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Field>();
-                    filterWithProps.Groups = new List<GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Group>();
+                    filterWithProps.Fields = new List<GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Field>();
+                    filterWithProps.Groups = new List<GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Group>();
                     filterWithProps.SerializationName = GlobalParametersDataReader.XML_ReadDataConfigureFilter_DataFile;
 
                     if (!InsertToConfigureOnlyYellowFields)
                     {
                         foreach (string propItem in _controlerFields)
                         {
-                            GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Field field = new GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Field();
+                            GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Field field = new GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Field();
                             field.Name = propItem;
                             field.mlCode = propItem;
 
@@ -93,7 +87,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                         {
                             foreach (string propItem in _controlerFields)
                             {
-                                GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Field field = new GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Field();
+                                GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Field field = new GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Field();
                                 field.Name = propItem;
                                 field.mlCode = propItem;
 
@@ -108,7 +102,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                             // the field list stays empty.
                             for (int i = 0; i < (_controlerFields.Count - _fieldsNumberNotInGroup); i++)
                             {
-                                GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Field field = new GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Field();
+                                GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Field field = new GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Field();
                                 field.Name = _controlerFields[i];
                                 field.mlCode = _controlerFields[i];
 
@@ -168,11 +162,11 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                 try
                 {
                     ElementFilter filterWithProps = new ElementFilter();
-                    filterWithProps.Fields = new List<GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Field>();
-                    filterWithProps.Groups = new List<GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Group>();
+                    filterWithProps.Fields = new List<GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Field>();
+                    filterWithProps.Groups = new List<GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Group>();
                     filterWithProps.SerializationName = GlobalParametersDataReader.XML_ReadDataConfigureFilter_DataFile;
 
-                    GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Field fieldType = new GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Field();
+                    GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Field fieldType = new GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Field();
                     fieldType.Name = DataReaderGlobalParameters.columnName_Type;
                     fieldType.mlCode = "globalCaptionType";
                     filterWithProps.Fields.Add(fieldType);

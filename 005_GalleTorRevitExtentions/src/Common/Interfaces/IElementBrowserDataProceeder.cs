@@ -11,14 +11,14 @@ namespace GalleTor.Revit.Extentions.Common.Interfaces
      {
          bool InitElementBrowserData(Form form, UIApplication uiApp,
              List<Document> allDocuments, List<ElementInfoCS> elements,
-             HashSet<ElementInfoCS> selectedElements, ref ElementBrowser elementBrowser);
+             HashSet<ElementInfoCS> selectedElements, ref ElementBrowserModify2 elementBrowser);
      }
 
     public interface IElementBrowserDataProceederCompact
     {
         bool InitElementBrowserData(Form form, UIApplication uiApp,
             List<Document> allDocuments, List<ElementInfoCS> elements,
-            HashSet<ElementInfoCS> selectedElements, ref ElementBrowserCompact elementBrowser);
+            HashSet<ElementInfoCS> selectedElements, ref ElementBrowserModify2 elementBrowser);
     }
 
 }

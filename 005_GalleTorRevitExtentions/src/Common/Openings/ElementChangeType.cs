@@ -27,7 +27,15 @@ namespace GalleTor.Revit.Extentions.Common.Openings
         NotFoundInReadFile,
         DeletedLinkedWindow,
         DeletedLinkedFileInstance,
-        ChangedConnectedElements
+        ChangedConnectedElements,
+        New,
+        CreateElement,
+        UpdateElement,
+        DeleteElement,
+        NoChangeElement,
+        OrdinaryWall,
+        OrdinaryRoof,
+        OrdinaryFloor
     }
 
     /// <summary>

@@ -117,7 +117,7 @@ namespace GalleTor.Revit.Extentions.Common.Openings
                 case ElementChangeType.InvalidChangeType: return Localization.GetString("globalCaptionInvalidChangeType");
                 // This is the only lookup here that passes a fallback text, used when the caption
                 // key is missing.
-                case ElementChangeType.ChangedConnectedMEPCurves: return Localization.GetString("globalCaptionChangedConnectedMEPCurves", "Changed MEP curves");
+                case ElementChangeType.ChangedConnectedElements: return Localization.GetString("globalCaptionChangedConnectedMEPCurves", "Changed MEP curves");
                 case ElementChangeType.NotFoundStructuralHost: return Localization.GetString("globalCaptionNotFoundHost");
                 default:
                     return GetName(changeType);

@@ -38,6 +38,13 @@ namespace GalleTor.Utilities
             SetColumns();
         }
 
+        /// <summary>The list to choose from, in a form of the given size.</summary>
+        public FormShowData(DataView data, string caption, DataGridViewSelectionMode selectionMode, bool[] visibleColumns, int[] columnWidths, string[] headers, double fillColumn, System.Drawing.Size size)
+            : this(data, caption, selectionMode, visibleColumns, columnWidths, headers, fillColumn)
+        {
+            Size = size;
+        }
+
         readonly bool[] visibleColumns;
         readonly int[] columnWidths;
         readonly string[] headers;

@@ -11,6 +11,17 @@ namespace GalleTor.Utilities
             return control.Controls.Find(name, true).FirstOrDefault();
         }
 
+        /// <summary>The index of the first separator among the items; -1 when there is none.</summary>
+        public static int GetFirstMenuSeparatorIndex(ToolStripItemCollection items)
+        {
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (items[i] is ToolStripSeparator)
+                    return i;
+            }
+            return -1;
+        }
+
         public static void UnhideSeparators(ToolStripItemCollection items)
         {
             foreach (ToolStripSeparator separator in items.OfType<ToolStripSeparator>())

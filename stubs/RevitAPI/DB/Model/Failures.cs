@@ -9,6 +9,8 @@ namespace Autodesk.Revit.DB
 {
     public enum FailureProcessingResult { Continue, ProceedWithRollBack }
 
+    public enum FailureSeverity { None, Warning, Error, DocumentCorruption }
+
     public class FailureDefinitionId
     {
         internal FailureDefinitionId(Guid guid) { Guid = guid; }
@@ -44,6 +46,7 @@ namespace Autodesk.Revit.DB
         public FailureDefinitionId GetFailureDefinitionId() => failure.id;
         public string GetDescriptionText() => failure.text;
         public ICollection<ElementId> GetFailingElementIds() => failure.elements.ToList();
+        public FailureSeverity GetSeverity() => failure.warning ? FailureSeverity.Warning : FailureSeverity.Error;
     }
 
     public class FailuresAccessor
@@ -71,10 +74,13 @@ namespace Autodesk.Revit.DB
     {
         internal IFailuresPreprocessor preprocessor;
         internal FailureHandlingOptions() { }
-        internal FailureHandlingOptions Copy() => new FailureHandlingOptions { preprocessor = preprocessor };
+        internal bool clearAfterRollback;
+        internal FailureHandlingOptions Copy() => new FailureHandlingOptions { preprocessor = preprocessor, clearAfterRollback = clearAfterRollback };
 
         public FailureHandlingOptions SetFailuresPreprocessor(IFailuresPreprocessor failuresPreprocessor) { preprocessor = failuresPreprocessor; return this; }
         public IFailuresPreprocessor GetFailuresPreprocessor() => preprocessor;
+        public FailureHandlingOptions SetClearAfterRollback(bool clearAfterRollback) { this.clearAfterRollback = clearAfterRollback; return this; }
+        public bool GetClearAfterRollback() => clearAfterRollback;
     }
 
     public partial class Document

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.IO;
-using System.ServiceModel;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Threading;
@@ -11,22 +10,19 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using Ac.Products;
-using Revit.Extentions;
-using GalleTor.Revit.Extentions.Common.Controls.DataSerializations;
+using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 using GalleTor.Revit.Extentions.Utilities;
 using Ac.Mui;
 using Ac.Gui;
 
 using GalleTor.DebugUtilities;
 using GalleTor.ElementUtils;
-using GalleTor.GlobalConstants;
-using GalleTor.TreeListViewControl;
 using GalleTor.Utilities;
 using GalleTor.Geometry;
 using GalleTor.ElementExtentions;
 
-using Group = GalleTor.Revit.Extentions.Common.Controls.DataSerializations.Group;
-using ElementFilter = GalleTor.Revit.Extentions.Common.Controls.DataSerializations.ElementFilter;
+using Group = GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.Group;
+using ElementFilter = GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.ElementFilter;
 
 namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
 {

@@ -8,11 +8,9 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
     using Ac.Mui;
     using GalleTor.ElementExtentions;
     using GalleTor.Revit.Extentions;
-    using GalleTor.Revit.Extentions.Commands.General.Openings.Modify.Interfaces;
     using GalleTor.Revit.Extentions.Common.Controls.Modify3;
     using GalleTor.Revit.Extentions.Common.Controls.Modify3.Classes;
     using GalleTor.Revit.Extentions.Common.Controls.Modify3.Interfaces;
-    using GalleTor.Revit.Extentions.Services;
     using GalleTor.Revit.Extentions.Utilities;
     using GalleTor.Revit.Extentions.Common.Controls.Modify2;
     /// <summary>
@@ -29,8 +27,6 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
             // by node objects and the old nodes stop existing once the tree is rebuilt.
             this.bidBrowser._treeRows.Clear();
             this.bidBrowser.treeView.Nodes.Clear();
-            // BeginUpdate is called after clearing, and no matching EndUpdate call follows in this
-            // method.
             this.bidBrowser.treeView.BeginUpdate();
             TreeNode item = null;
             // The project name is used as the root caption only when the document and its project
@@ -96,6 +92,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
                     }
                 }
             }
+            this.bidBrowser.treeView.EndUpdate();
             item.Expand();
             // When there is only one top-level group, it is expanded as well, which saves a click.
             if (item.Nodes.Count == 1)

@@ -2,10 +2,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
 {
     using System.Windows.Forms;
     using Ac.Mui;
-    using GalleTor.Revit.BimElements;
     using GalleTor.Revit.Extentions;
-    using GalleTor.Revit.Extentions.Commands.GeneralCommon.Export;
-    using GalleTor.Revit.Extentions.Common.Controls.ElementBrowser.DataModels;
     using GalleTor.Revit.Extentions.Utilities;
     using Autodesk.Revit.DB;
     using GalleTor.Revit.Extentions.Common.Controls.Modify2;

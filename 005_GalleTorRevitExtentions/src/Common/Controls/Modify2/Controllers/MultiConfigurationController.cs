@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using Ac.Gui;
 using Ac.Mui;
-using Ac.Products.FormBase;
 using GalleTor.DebugUtilities;
 using GalleTor.Revit.Extentions.Common.Forms;
 using GalleTor.Revit.Extentions.Common.Interfaces;
@@ -31,7 +30,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
 
         private string selectedParametersFileName;
         private string groupingFileName;
-        private ElementBrowser _elementBrowser;
+        private ElementBrowserModify2 _elementBrowser;
         private UIApplication _uiApp;
         private Document _document;
 
@@ -44,7 +43,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
         /// Does nothing unless the browser's controller is ElementInfoControlerModify2; otherwise
         /// no menu items are added and both file names stay null.
         /// </summary>
-        public void InitController(ref ElementBrowser elementBrowser)
+        public void InitController(ref ElementBrowserModify2 elementBrowser)
         {
             _elementBrowser = elementBrowser;
             if (_elementBrowser.controler is ElementInfoControlerModify2 controler)

@@ -7,7 +7,6 @@ using GalleTor.Revit.Extentions.Common.Openings;
 using Ac.Mui;
 using Ac.Products;
 using System.Windows.Forms;
-using GalleTor.Revit.Extentions.Common.Windows;
 using System.Data;
 using GalleTor.Revit.Extentions.Common.Controls.Modify3.Classes;
 using GalleTor.ElementUtils;
@@ -65,7 +64,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
             }
             else
             {
-                root = bidBrowser.treeView.Nodes.Add(Localization.GetString("globalCaptionDocument"));
+                root = bidBrowser.treeView.Nodes.Add(Ac.Mui.Localization.GetString("globalCaptionDocument"));
             }
 
             TreeNode parent = root;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.IO;
-using System.ServiceModel;
 using System.Xml.Serialization;
 
 using Ac.Products;
@@ -14,7 +13,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB.ExtensibleStorage;
-using Autodesk.Revit.DB.Analysis;
 using Autodesk.Revit.Exceptions;
 
 using GalleTor.DebugUtilities;
@@ -22,8 +20,6 @@ using GalleTor.Utilities;
 using GalleTor.ElementUtils;
 using GalleTor.ElementExtentions;
 
-using Revit.Extentions;
-using Revit.Extentions.EventHandlers;
 using GalleTor.Revit.Extentions.Common.EventHandlers;
 using GalleTor.Revit.Extentions.Utilities;
 

@@ -17,7 +17,6 @@ using GalleTor.Revit.Extentions.Common.Controls.Modify3.Interfaces;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.Revit.Extentions.Common.EventHandlers;
 using System.Windows.Forms;
-using GalleTor.Revit.Extentions.Common.Windows;
 using Ac.Mui;
 using Autodesk.Revit.UI;
 using System.IO;

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
-using Revit.Extentions.EventHandlers;
-using Revit.Extentions;
 
 using GalleTor.DebugUtilities;
 using GalleTor.ElementUtils;

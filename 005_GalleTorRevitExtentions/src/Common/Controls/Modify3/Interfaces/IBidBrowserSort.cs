@@ -1,5 +1,4 @@
 using GalleTor.ElementExtentions.StorageClasses;
-using GalleTor.Revit.Extentions.Common.Controls.Modify3.Controllers;
 using System.Collections.Generic;
 
 namespace GalleTor.Revit.Extentions.Common.Controls.Modify3.Interfaces

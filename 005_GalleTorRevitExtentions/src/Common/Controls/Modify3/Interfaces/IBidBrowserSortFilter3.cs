@@ -1,9 +1,9 @@
-using GalleTor.Revit.Extentions.Common.Controls.Modify3.Controllers;
+using GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers;
 
 namespace GalleTor.Revit.Extentions.Common.Controls.Modify3.Interfaces
 {
     public interface IBidBrowserSortFilter3
     {
-        SortFilterController3 SortFilterController { get; set; }
+        SortFilterControllerOpenings SortFilterController { get; set; }
     }
 }

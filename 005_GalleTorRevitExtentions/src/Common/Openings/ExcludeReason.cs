@@ -1,0 +1,40 @@
+namespace GalleTor.Revit.Extentions.Common.Openings
+{
+    /// <summary>Why a cut-opening pair is left out; GlobalParametersOpenings.GetExcludeReasonMessage gives the message of each.</summary>
+    public enum ExcludeReason
+    {
+        None,
+        NotExcluded,
+        Unknown,
+        NotSupportedLin,
+        NotSupportedHost,
+        NotSupportedCuttingElement,
+        NotSupportedOpeningCuttingElement,
+        LinledCuttingElementNotSupported,
+        IntersectionNotFoundForLocationLine,
+        IntersectingCylindrical,
+        IntersectingRuledFace,
+        IntersectingCutElement_IntersectingRuledFace,
+        IntersectingHorizontalHostNotVertical,
+        IntersectingHorizontalHost_NotVertical,
+        IntersectingHorizontalHost_NoOpeningDetected,
+        ParallelToLocationLine,
+        HostIsWallFace,
+        HostIsFaceWall,
+        OpeeningIsToSmallByConfiguration,
+        CutElementOffsetConfigNotFound,
+        DoesNotMeetInterferenceRequirements,
+        OffsetInterferenceJoinOpeningsSettingsNotFound,
+        NoInterferenceSettings,
+        NoMappingInfo,
+        ElementNotFound,
+        HostElementNotFound,
+        CuttingElementNotFound,
+        HostElementNotSupportedInHtmlRead,
+        CuttingElementNotSupportedInHtmlRead,
+        NoGeometry,
+        Insulation_not_supported,
+        Opening_border_have_been_used_in_place_of_intersection_of_opening_with_duct,
+        UnexpectedException
+    }
+}
