@@ -177,6 +177,8 @@ namespace GalleTor.Tests.Extentions
                 var browser = form.elementBrowser.bidBrowser;
                 try
                 {
+                    // on sorted rows too, each shown row stands for its row of the browser's table
+                    browser.SortDataGridView(new List<string> { "Mark" });
                     browser.dataGridView.ClearSelection();
                     Row(browser, "D12").Selected = true;
                     Click(browser, "menuItemDeleteRows");
