@@ -27,11 +27,13 @@ namespace GalleTor.Revit.Extentions.Utilities
         public enum FileExistsAction { None, Delete }
 
         /// <summary>
-        /// The full path of a settings file, also in a sub-folder (created when missing); with Delete an
-        /// existing file is deleted first.
+        /// The full path of a settings file, also in a sub-folder (created when missing), or of a settings
+        /// sub-folder that is there; with Delete an existing file is deleted first.
         /// </summary>
         public static string GetFileName(string fileName, FileExistsAction action)
         {
+            if (!Path.HasExtension(fileName) && Directory.Exists(Path.Combine(Folder, fileName)))
+                return Path.Combine(Folder, fileName);
             string path = GetFileName(fileName, action == FileExistsAction.Delete);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             return path;

@@ -279,6 +279,36 @@ namespace GalleTor.Tests.Extentions
         }
 
         [Fact]
+        public void TheGridMenusOpenPicksASavedPairAndTheWindowReloadsIt()
+        {
+            Reset("Walls");
+            string folder = Path.Combine(ApplicationData.Folder, "MC", "Walls");
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+            ApplicationData.SerializeXmlWithPath(new List<ParameterInfo> { new ParameterInfo("Mark", StorageType.String) }, Path.Combine(folder, "sp_By type.xml"));
+            ApplicationData.SerializeXmlWithPath(new ElementFilterSelected { Fields = { "Type" }, Groups = { "Common" }, ConfigurationName = "By type" }, Path.Combine(folder, "sg_By type.xml"));
+            using (var host = new TestHost(TestHost.Data("browser.xml")))
+            {
+                var form = Open(host, 101);
+                var elementBrowser = form.elementBrowser;
+                try
+                {
+                    new GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers.MultiConfigurationController().InitController(ref elementBrowser);
+                    var items = elementBrowser.bidBrowser.GridContextMenu.Items;
+                    Assert.Equal(new[] { "miSave", "miOpen", "miSeparatorMultiConfiguration" }, new[] { items[6].Name, items[7].Name, items[8].Name });
+
+                    host.Fill = f => ((GalleTor.Utilities.FormShowData)f).dataGrid.Rows[0].Selected = true;
+                    items["miOpen"].PerformClick();
+                    Assert.Equal(new[] { "Generic 200" }, elementBrowser.bidBrowser.treeView.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal(new[] { "Type", "Mark" }, elementBrowser.bidBrowser.dataGridView.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name));
+                    Assert.Equal(new[] { "W1", "W2" }, Column(elementBrowser.bidBrowser, "Mark"));
+                }
+                finally { form.Close(); }
+            }
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void TheLibraryDefaultsRestoreAWorkingFileAndAreListed()
         {
             string library = Path.Combine(Path.GetDirectoryName(typeof(ElementBrowserCommand).Assembly.Location), "library");
