@@ -27,11 +27,13 @@ namespace GalleTor.Revit.Extentions.Utilities
         public enum FileExistsAction { None, Delete }
 
         /// <summary>
-        /// The full path of a settings file, also in a sub-folder (created when missing); with Delete an
-        /// existing file is deleted first.
+        /// The full path of a settings file, also in a sub-folder (created when missing), or of a settings
+        /// sub-folder that is there; with Delete an existing file is deleted first.
         /// </summary>
         public static string GetFileName(string fileName, FileExistsAction action)
         {
+            if (!Path.HasExtension(fileName) && Directory.Exists(Path.Combine(Folder, fileName)))
+                return Path.Combine(Folder, fileName);
             string path = GetFileName(fileName, action == FileExistsAction.Delete);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             return path;
@@ -42,9 +44,14 @@ namespace GalleTor.Revit.Extentions.Utilities
             return GetFileName(fileName, FileExistsAction.None);
         }
 
-        /// <summary>Renames a file given by full path; a file already at the new path is replaced.</summary>
+        /// <summary>
+        /// Renames a file given by full path or as a settings file (a relative path); a file already at the new
+        /// path is replaced.
+        /// </summary>
         public static void RenameFile(string oldPath, string newPath)
         {
+            if (!Path.IsPathRooted(oldPath)) oldPath = GetFileName(oldPath, false);
+            if (!Path.IsPathRooted(newPath)) newPath = GetFileName(newPath, FileExistsAction.None);
             if (!File.Exists(oldPath)) return;
             if (File.Exists(newPath))
                 File.Delete(newPath);
