@@ -83,6 +83,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.CommandsController
             Add(GlobalConstants.menuItemSetFramingLocationMarkLocation, b.menuItemSetFramingLocationMark_Click);
             Add(GlobalConstants.menuItemSetFramingLocationMarkEnd, b.menuItemSetFramingLocationMarkEnd_Click);
             Add(GlobalConstants.menuItemSortMark, b.menuItemSortMark_Click);
+            Add(GlobalConstants.menuItemCalculateValue, b.menuItemCalculateValue_Click_WithFormulasPersistance);
             Add(GlobalConstants.menuItemCalculateElevationsProjectTop, b.menuItemCalculateElevationsProjectTop_Click);
             Add(GlobalConstants.menuItemCalculateElevationsProjectBottom, b.menuItemCalculateElevationsProjectBottom_Click);
             Add(GlobalConstants.menuItemCalculateElevationsSharedTop, b.menuItemCalculateElevationsSharedTop_Click);

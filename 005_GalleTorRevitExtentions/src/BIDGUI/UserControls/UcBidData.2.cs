@@ -609,7 +609,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                         Action a = null;
                         bool hasType = true; 
                         Parameter selectedParameter = ParameterSelectionUtils.GetParameter(this.dataGridView, parameterName, ref elements, ref hasType);
-                        ParameterInfo selectedParameterInfo = new ParameterInfo(selectedParameter, hasType);
+                        ParameterInfo selectedParameterInfo = new ParameterInfo(selectedParameter, !hasType);
                         if(selectedParameter != null)
                         { 
                             // When the host form is modal, the form runs directly. When it is
