@@ -24,11 +24,17 @@ namespace GalleTor.Tests.Extentions
     /// </summary>
     public class GridJobs14Tests
     {
+        /// <summary>The grid's working files for doors, its columns, grouping and formulas.</summary>
+        static void ResetWorkingFiles()
+        {
+            foreach (string name in new[] { "sp_Doors.xml", "grouping_sp_Doors.xml", "formulas_sp_Doors.xml" })
+                File.Delete(ApplicationData.GetFileName(name, false));
+        }
+
         /// <summary>Opens the grid on the doors (with the working columns given, else the library's) showing all rows.</summary>
         static UcBidData Open(TestHost host, params string[] columns)
         {
-            foreach (string name in new[] { "sp_Doors.xml", "grouping_sp_Doors.xml" })
-                File.Delete(ApplicationData.GetFileName(name, false));
+            ResetWorkingFiles();
             if (columns.Length > 0)
                 ApplicationData.SerializeXml(columns.Select(c => new GalleTor.ElementExtentions.ParameterInfo(host.Document.GetElement(new ElementId(105)).LookupParameter(c), true)).ToList(), "sp_Doors.xml");
             host.UiApp.ActiveAddInId = new AddInId(new Guid("5b1f0c2e-8a1d-4a47-9a53-0c6f1e2a0005"));
@@ -215,7 +221,11 @@ namespace GalleTor.Tests.Extentions
                     Assert.Equal(new[] { "D11 door", "D12 door", "D23 door" }, new[] { 105, 106, 114 }.Select(id => saved.GetElement(new ElementId(id)).LookupParameter("Comments").AsString()));
                     Assert.Contains("D12 door", grid.dataGridView.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["Comments"].Value));
                 }
-                finally { grid.FindForm().Close(); }
+                finally
+                {
+                    grid.FindForm().Close();
+                    ResetWorkingFiles();
+                }
             }
         }
 
