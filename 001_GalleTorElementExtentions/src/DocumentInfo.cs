@@ -43,6 +43,12 @@ namespace GalleTor.ElementExtentions
             return infos;
         }
 
+        /// <summary>The entries of the loaded Revit links of the document that place one of the given documents.</summary>
+        public static List<DocumentInfo> GetLinkedDocumentsInformation(Document document, List<Document> documents)
+        {
+            return GetLinkedDocumentsInformation(document, true).Where(i => documents.Contains(i.document)).ToList();
+        }
+
         /// <summary>The entry of the element's document; null when none holds it.</summary>
         public static DocumentInfo GetLinkedDocument(List<DocumentInfo> documents, Element element)
         {

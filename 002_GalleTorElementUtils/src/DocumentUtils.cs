@@ -20,7 +20,7 @@ namespace GalleTor.ElementUtils
             return null;
         }
 
-        public static ICollection<ElementId> DeleteElement(Element element)
+        public static ICollection<ElementId> DeleteElement(this Element element)
         {
             return DeleteElement(element.Document, element.Id);
         }
@@ -83,6 +83,31 @@ namespace GalleTor.ElementUtils
         public static bool IsElementLinked(Element element, Document projectDocument)
         {
             return !element.Document.Equals(projectDocument);
+        }
+
+        /// <summary>The element of the id; null when there is none.</summary>
+        public static Element GetElement(this Document document, int id)
+        {
+            return document.GetElement(new ElementId(id));
+        }
+
+        /// <summary>The Revit link instances of the document.</summary>
+        public static List<RevitLinkInstance> GetLinkedDocumentsInstances(Document document)
+        {
+            return new FilteredElementCollector(document).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>().ToList();
+        }
+
+        /// <summary>The loaded documents of the link instances, each once.</summary>
+        public static List<Document> GetLinkedDocumentsFromLinkElements(List<RevitLinkInstance> instances, Document document)
+        {
+            List<Document> documents = new List<Document>();
+            foreach (RevitLinkInstance instance in instances)
+            {
+                Document linked = instance.GetLinkDocument();
+                if (linked != null && linked != document && !documents.Contains(linked))
+                    documents.Add(linked);
+            }
+            return documents;
         }
     }
 
@@ -151,6 +176,14 @@ namespace GalleTor.ElementUtils
             }
             catch { }
             return new List<Element>();
+        }
+
+        /// <summary>Moves the element; with regenerate the document is regenerated after.</summary>
+        public static void MoveElement(this Element element, XYZ translation, bool regenerate)
+        {
+            element.MoveElement(translation);
+            if (regenerate)
+                element.Document.Regenerate();
         }
     }
 }

@@ -14,6 +14,18 @@ namespace GalleTor.ElementUtils
             XYZ half = new XYZ(size, size, size);
             return new FilteredElementCollector(document).WherePasses(new BoundingBoxIntersectsFilter(new Outline(point - half, point + half)));
         }
+
+        /// <summary>
+        /// The elements whose bounding box meets the vertical line from the point up by the distance (down when
+        /// it is negative).
+        /// </summary>
+        public static FilteredElementCollector GetFilteredElementCollectorByPoint(Document document, XYZ point, double upDistance)
+        {
+            XYZ other = point + XYZ.BasisZ * upDistance;
+            XYZ min = new XYZ(point.X, point.Y, System.Math.Min(point.Z, other.Z));
+            XYZ max = new XYZ(point.X, point.Y, System.Math.Max(point.Z, other.Z));
+            return new FilteredElementCollector(document).WherePasses(new BoundingBoxIntersectsFilter(new Outline(min, max)));
+        }
     }
 
     public static class ElementFilterUtils

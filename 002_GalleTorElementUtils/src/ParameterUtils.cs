@@ -363,5 +363,17 @@ namespace GalleTor.ElementUtils
         {
             return CopyParameterInstanceOrType(element, parameterName, element, sourceParameterName);
         }
+
+        /// <summary>
+        /// The integer value of the built-in parameter; the default when the element lacks it or it holds no
+        /// integer.
+        /// </summary>
+        public static int GetParameterValueAsInteger(this Element element, BuiltInParameter builtInParameter, int defaultValue)
+        {
+            Parameter parameter = element != null ? element.get_Parameter(builtInParameter) : null;
+            if (parameter == null || parameter.StorageType != StorageType.Integer)
+                return defaultValue;
+            return parameter.AsInteger();
+        }
     }
 }

@@ -77,5 +77,44 @@ namespace GalleTor.ElementUtils
                 return windowStyle != null && windowStyle.AsInteger() == 4;
             });
         }
+
+        /// <summary>The selected elements of the document in its UI.</summary>
+        public static List<Element> GetElementsSelected(Document document)
+        {
+            UIDocument uiDocument = new UIDocument(document);
+            return uiDocument.Selection.GetElementIds().Select(id => document.GetElement(id)).Where(e => e != null).ToList();
+        }
+
+        public static void ClearSelection(this UIDocument uiDocument)
+        {
+            uiDocument.Selection.SetElementIds(new List<ElementId>());
+        }
+
+        /// <summary>Makes the instances the selection.</summary>
+        public static void SelectElements(this UIDocument uiDocument, List<FamilyInstance> elements)
+        {
+            uiDocument.Selection.SetElementIds(elements.Where(e => e != null).Select(e => e.Id).ToList());
+        }
+
+        /// <summary>
+        /// The element the user picks and the point picked on it; null when the pick is cancelled and
+        /// cancelling is allowed.
+        /// </summary>
+        public static Element PromptUserToSelectInModel(this UIDocument uiDocument, ObjectType objectType, ISelectionFilter filter, string prompt, out XYZ pickedPoint, bool allowCancel)
+        {
+            pickedPoint = null;
+            try
+            {
+                Reference reference = uiDocument.Selection.PickObject(objectType, filter, prompt);
+                pickedPoint = reference.GlobalPoint;
+                return uiDocument.Document.GetElement(reference);
+            }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+                if (!allowCancel)
+                    throw;
+            }
+            return null;
+        }
     }
 }

@@ -52,5 +52,7 @@ namespace GalleTor.Geometry
         public static XYZ GetXYZMax(this XYZ point1, XYZ point2) => PointUtils.GetXYZMax(point1, point2);
         public static XYZ GetXYZMinFromMany(this XYZ[] points) => PointUtils.GetXYZMinFromMany(points);
         public static XYZ GetXYZMaxFromMany(this XYZ[] points) => PointUtils.GetXYZMaxFromMany(points);
+
+        public static XYZ GetLocationPointPoint(this Element element) => LocationUtils.GetLocationPointPoint(element);
     }
 }

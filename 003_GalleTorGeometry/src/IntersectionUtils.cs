@@ -98,5 +98,14 @@ namespace GalleTor.Geometry
             XYZ point2 = p2 + d2 * (w.CrossProduct(d1).DotProduct(cross) / denominator);
             return point1.IsAlmostEqualTo(point2) ? point1 : null;
         }
+
+        /// <summary>
+        /// The points where the curve crosses the faces of the element.
+        /// </summary>
+        public static List<XYZ> FindIntersectionsMethod(Curve curve, Element element)
+        {
+            List<Face> faces = null;
+            return FindIntersectionsMethod(curve, element, ref faces, element.Document.Application);
+        }
     }
 }

@@ -63,7 +63,7 @@ namespace GalleTor.ElementUtils.CreateElementUtils
            Autodesk.Revit.DB.XYZ location,
            Autodesk.Revit.DB.FamilySymbol symbol,
            Autodesk.Revit.DB.Level level,
-           Autodesk.Revit.DB.Structure.StructuralType structuralType)
+           Autodesk.Revit.DB.Structure.StructuralType structuralType = Autodesk.Revit.DB.Structure.StructuralType.NonStructural)
         {
 
             FamilyInstance fi = null;
@@ -91,7 +91,7 @@ namespace GalleTor.ElementUtils.CreateElementUtils
            Autodesk.Revit.DB.FamilySymbol symbol,
            Autodesk.Revit.DB.Element host,
            Autodesk.Revit.DB.Level level,
-           Autodesk.Revit.DB.Structure.StructuralType structuralType)
+           Autodesk.Revit.DB.Structure.StructuralType structuralType = Autodesk.Revit.DB.Structure.StructuralType.NonStructural)
         {
 
             FamilyInstance fi = null;
@@ -325,7 +325,7 @@ namespace GalleTor.ElementUtils.CreateElementUtils
                 XYZ location,
                 FamilySymbol symbol,
                 Element host,
-                StructuralType structuralType)
+                StructuralType structuralType = StructuralType.NonStructural)
         {
 
             FamilyInstance fi = null;

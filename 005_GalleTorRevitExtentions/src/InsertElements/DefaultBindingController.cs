@@ -7,7 +7,6 @@ using System.Linq;
 using GalleTor.Revit.Extentions.InsertElements.VirtualGrid;
 using GalleTor.Revit.NetworkLicense;
 using GalleTor.Revit.Extentions.InsertElements.VirtualGrid.Schemas;
-using GalleTor.Revit.Schemas;
 using GalleTor.Revit.Extentions.InsertElements;
 
 using GalleTor.ElementExtentions;

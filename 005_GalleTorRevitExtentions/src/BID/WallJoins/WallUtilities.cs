@@ -43,7 +43,7 @@ namespace GalleTor.Revit.Extentions.BID.WallJoins
         /// <summary>
         /// Picks the end nearer to the point; on an exact tie Start is returned.
         /// </summary>
-        public static WallEndType GetWallEndFromClickedPoint(Wall wall, XYZ point)
+        public static WallEndType GetWallEndFromClickedPoint(this Wall wall, XYZ point)
         {
             Curve curve = LocationUtils.GetLocationCurveCurve(wall);
             

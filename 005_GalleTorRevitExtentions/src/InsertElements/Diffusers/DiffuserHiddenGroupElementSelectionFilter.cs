@@ -10,17 +10,13 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 using Microsoft.Win32;
 using Autodesk.Revit.UI.Events;
 
-using Res = GalleTor.Revit.Extentions.Resources.Localization.Strings;
 using System.Windows.Forms;
 using GalleTor.ElementUtils;
 using GalleTor.Revit.Extentions.InsertElements.VirtualGrid;
 using GalleTor.Revit.Extentions.InsertElements.Grouping;
 
-using Ac.Products.Licence;
 using Ac.Mui;
 
-using GalleTor.Revit.Extentions.Resources.Localization;
-using GalleTor.Revit.Extentions.InsertElements.ByCategory.Rules;
 
 namespace GalleTor.Revit.Extentions.InsertElements.Diffusers
 {

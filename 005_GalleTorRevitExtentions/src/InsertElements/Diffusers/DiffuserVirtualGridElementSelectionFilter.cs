@@ -12,15 +12,12 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 using Microsoft.Win32;
 using Autodesk.Revit.UI.Events;
 
-using Res = GalleTor.Revit.Extentions.Resources.Localization.Strings;
 using System.Windows.Forms;
 using GalleTor.ElementUtils;
 using GalleTor.Revit.Extentions.InsertElements.VirtualGrid;
 
-using Ac.Products.Licence;
 using Ac.Mui;
 
-using GalleTor.Revit.Extentions.Resources.Localization;
 
 namespace GalleTor.Revit.Extentions.InsertElements.Diffusers
 {

@@ -8,7 +8,6 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Structure;
 
-using Autodesk.Revit.DB.Analysis;
 using Autodesk.Revit.UI;
 
 using GalleTor.ElementUtils;

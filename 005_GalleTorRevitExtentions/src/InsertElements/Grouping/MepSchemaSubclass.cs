@@ -10,19 +10,12 @@ using GalleTor.ElementExtentions;
 
 
 using GalleTor.Revit.Extentions.InsertElements.VirtualGrid;
-using GalleTor.Revit.Extentions.InsertElements.VirtualGrid.Lines;
 using GalleTor.Utilities;
-using GalleTor.GlobalConstants;
 
-using GalleTor.Revit.Schemas;
-using GalleTor.Revit.Schemas.VirtualGridSchemas;
 using GalleTor.Revit.Extentions.InsertElements.VirtualGrid.Schemas;
-using GalleTor.Revit.Extentions.InsertElements.VirtualGrid.UI;
 using GalleTor.Revit.Extentions.InsertElements.VirtualGrid.Binding;
 
-using GalleTor.Revit.Extentions.InsertElements.VirtualGrid.UI.SpaceSetup;
 
-using GalleTor.Utilities.Params;
 
 using Autodesk.Revit.DB.ExtensibleStorage;
 using GalleTor.Revit.UnitUtilities;

@@ -4,7 +4,6 @@ using System.Text;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB;
-using Ac.Products.Licence;
 using Ac.Mui;
 using GalleTor.ElementUtils;
 

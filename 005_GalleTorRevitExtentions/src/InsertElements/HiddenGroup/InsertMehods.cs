@@ -70,7 +70,6 @@ namespace GalleTor.Revit.Extentions.InsertElements.HiddenGroup {
 		        }
 
 		        String grLibraryLocation = LibraryUtilities.GetLibraryLocation(doc.DisplayUnitSystem, libraryPath, true);
-                grLibraryLocation = libraryPath;
 		
 		        bool overrideParams = false;
 		        LoadFamilyResult loadFamilyResult = LoadFamilyResult.NotLoaded;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
 
-using GalleTor.GlobalConstants;
 using GalleTor.ElementUtils;
 using GalleTor.ElementUtils.SelectionFilter;
 using GalleTor.ElementExtentions;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalleTor.Revit.Extentions.Utilities.DialogUtils;
 using GalleTor.Revit.UnitUtilities;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.ElementUtils;
@@ -9,15 +8,10 @@ using GalleTor.Utilities;
 using Autodesk.Revit.DB;
 using GalleTor.MepUtils;
 using GalleTor.ElementUtils.CreateElementUtils;
-using GalleTor.GlobalConstants;
 using GalleTor.DebugUtilities;
-using GalleTor.GlobalConstants.Constants;
-using GalleTor.Revit.Extentions.InsertElements.GridForms;
 using GalleTor.Geometry;
 using GalleTor.ElementExtentions;
 using Autodesk.Revit.DB.Structure;
-using GalleTor.Revit.Extentions.Utilities.ExportToExcel;
-using GalleTor.Revit.Extentions.SelectionFilters;
 
 namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
 {
@@ -140,7 +134,7 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
                 switch (fhb)
                 {
                     case FamilyHostingBehavior.Ceiling:
-                        if (l != null)
+                        if (l == null)
                         {
                             fi = CreateFamilyInstanceUtils.NewFamilyInstance(document, pInsert, fs, host);
                         }
@@ -151,7 +145,7 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
                         }
                         break;
                     case FamilyHostingBehavior.Floor:
-                        if (l != null)
+                        if (l == null)
                         {
                             fi = CreateFamilyInstanceUtils.NewFamilyInstance(document, pInsert, fs, host);
                         }
@@ -161,7 +155,7 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
                         }
                         break;
                     case FamilyHostingBehavior.Roof:
-                        if (l != null)
+                        if (l == null)
                         {
                             fi = CreateFamilyInstanceUtils.NewFamilyInstance(document, pInsert, fs, host);
                         }

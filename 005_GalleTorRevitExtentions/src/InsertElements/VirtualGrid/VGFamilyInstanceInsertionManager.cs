@@ -16,7 +16,6 @@ using Ac.Mui;
 using GalleTor.ElementUtils;
 using GalleTor.ElementUtils.SelectionFilter;
 using GalleTor.Revit.Extentions.Revit2016Extentions;
-using GalleTor.Utilities.Misc;
 
 namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
 {

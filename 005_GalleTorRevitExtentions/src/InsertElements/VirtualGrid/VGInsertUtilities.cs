@@ -1,4 +1,3 @@
-using GalleTor.GlobalConstants;
 using GalleTor.Geometry;
 using GalleTor.Revit.Extentions.BID.WallJoins;
 using GalleTor.Revit.Extentions.ExplodeWall;

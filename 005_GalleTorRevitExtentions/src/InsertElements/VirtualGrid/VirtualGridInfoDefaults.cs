@@ -1,4 +1,3 @@
-using GalleTor.Revit.Extentions.InsertElements.Grid;
 using Autodesk.Revit.DB;
 
 namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
@@ -19,7 +18,7 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
         {
             if (doc != null)
             {
-                if (doc.DisplayUnitSystem == DisplayUnit.IMPERIAL)
+                if (doc.DisplayUnitSystem == DisplayUnit.METRIC)
                 {
                     // Space and wall layouts share the rounding step but differ in spacing, and
                     // wall-based grids always get elevation 0.
@@ -42,7 +41,7 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
                         Diffuser_Elevation = 0;
                     }
                 }
-                else if (doc.DisplayUnitSystem == DisplayUnit.METRIC)
+                else if (doc.DisplayUnitSystem == DisplayUnit.IMPERIAL)
                 {
                     if (!wallBased)
                     {

@@ -14,5 +14,10 @@ namespace Autodesk.Revit.DB
         }
 
         internal override bool Passes(Element element) => categoryIds.Any(id => id.IntegerValue == (int)element.categoryId);
+
+        public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories) : this(categories, false) { }
+
+        public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories, bool inverted)
+            : this((categories ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("categories")).Select(c => new ElementId(c)).ToList(), inverted) { }
     }
 }

@@ -50,5 +50,10 @@ namespace Autodesk.Revit.DB
         // The same subobject seen through an instance: "0:INSTANCE:symbolId:index:KIND" on the instance.
         internal Reference ThroughInstance(ElementId instanceId) =>
             new Reference(instanceId, "0:INSTANCE:" + ElementId.IntegerValue + ":" + path, ElementReferenceType);
+
+        // The same subobject of a linked document seen from the host: "linkId:0:RVTLINK/elementId:path".
+        public Reference CreateLinkReference(RevitLinkInstance linkInstance) =>
+            new Reference((linkInstance ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("linkInstance")).Id,
+                "0:RVTLINK/" + ElementId.IntegerValue + (path == null ? "" : ":" + path), ElementReferenceType);
     }
 }

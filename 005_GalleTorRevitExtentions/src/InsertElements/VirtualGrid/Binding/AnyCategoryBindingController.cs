@@ -4,7 +4,6 @@ using GalleTor.Revit.Extentions.InsertElements.Grouping;
 using GalleTor.Revit.Extentions.InsertElements.VirtualGrid;
 using GalleTor.Revit.NetworkLicense;
 using GalleTor.Revit.Extentions.InsertElements.VirtualGrid.Schemas;
-using GalleTor.Revit.Schemas;
 using GalleTor.Revit.Extentions.InsertElements;
 
 using GalleTor.ElementExtentions;
