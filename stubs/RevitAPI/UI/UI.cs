@@ -47,7 +47,7 @@ namespace Autodesk.Revit.UI
             return picks.Dequeue();
         }
 
-        internal static bool IsPoint(string pick) => pick.Contains(':');
+        internal static bool IsPoint(string pick) => pick.Contains(':') && !pick.Contains('@');
     }
 
     public partial class UIDocument
@@ -117,11 +117,13 @@ namespace Autodesk.Revit.UI.Selection
         {
             while (true)
             {
-                var pick = uiDocument.Application.NextPick(p => !UIApplication.IsPoint(p));
-                var element = uiDocument.Document.GetElement(new ElementId(int.Parse(pick, CultureInfo.InvariantCulture)))
-                    ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The picked element " + pick + " is not in the document.");
+                var pick = uiDocument.Application.NextPick(p => !UIApplication.IsPoint(p)).Split('@');
+                var element = uiDocument.Document.GetElement(new ElementId(int.Parse(pick[0], CultureInfo.InvariantCulture)))
+                    ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The picked element " + pick[0] + " is not in the document.");
+                // "id@x:y:z": the element clicked at that point, its GlobalPoint.
+                var clicked = pick.Length > 1 ? pick[1].Split(':').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray() : null;
                 if (selectionFilter == null || selectionFilter.AllowElement(element))
-                    return new Reference(element);
+                    return new Reference(element) { point = clicked == null ? null : new XYZ(clicked[0], clicked[1], clicked[2]) };
             }
         }
 

@@ -154,6 +154,47 @@ namespace GalleTor.Tests.Extentions
         }
 
         [Fact]
+        public void InsertToVirtualGridSprinklerPlacesFaceBasedSprinklersUnderTheCeiling()
+        {
+            using (var host = Host("120", "101"))
+            {
+                Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Run(new LoadUnloadedFamiliesCommand()));
+                host.Fill = form =>
+                {
+                    var list = form.Controls.OfType<ListBox>().FirstOrDefault();
+                    if (list != null && form.Text == "Select family type")
+                        list.SelectedIndex = list.Items.Cast<string>().ToList().FindIndex(s => s.StartsWith("M_Planning_Origin : Sprinkler"));
+                };
+                Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Run(new InsertHiddenGroupCommand()));
+                var mark = new FilteredElementCollector(host.Document).OfClass(typeof(FamilyInstance)).OfCategory(BuiltInCategory.OST_GenericModel).First();
+
+                host.Fill = null;
+                host.UiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { mark.Id });
+                Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Run(new InsertToVirtualGridSprinklerCommand()));
+                var sprinklers = new FilteredElementCollector(host.Document).OfClass(typeof(FamilyInstance)).OfCategory(BuiltInCategory.OST_Sprinklers).Cast<FamilyInstance>().ToList();
+                AssertOnGrid(sprinklers, Xs, Ys);
+                Assert.All(sprinklers, s => Assert.Equal(110, s.Host.Id.IntegerValue));
+            }
+        }
+
+        [Fact]
+        public void InsertOnWallPlacesTheTypeOnTheWallFaceTowardsTheSpace()
+        {
+            // Clicked near the start of wall 101 (0,0)-(40,0): 13 columns of 3.08 ft from x = 1.48 (9 steps of
+            // 0.164 ft) on the face at y = 0.33. The elevation then follows the first radiator (1.31 ft), which
+            // leaves three rows of 2.9 ft below the top of the 10 ft wall.
+            using (var host = Host("120", "101@15:0:0"))
+            {
+                Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Run(new InsertVirtualGroupOnWallCommand()));
+                var radiators = new FilteredElementCollector(host.Document).OfClass(typeof(FamilyInstance)).OfCategory(BuiltInCategory.OST_MechanicalEquipment).Cast<FamilyInstance>().ToList();
+                Assert.Equal(39, radiators.Count);
+                Assert.All(radiators, r => Assert.Equal(101, r.Host.Id.IntegerValue));
+                Assert.All(radiators, r => Assert.Equal(0.33, Point(r).Y, 9));
+                Assert.Equal(9 * 0.1640419947505, radiators.Min(r => Point(r).X), 9);
+            }
+        }
+
+        [Fact]
         public void GroupIdsAreStoredInTheProjectAndReadBackAfterSaving()
         {
             using (var host = new TestHost(TestHost.Data("virtualgrid.xml")))
