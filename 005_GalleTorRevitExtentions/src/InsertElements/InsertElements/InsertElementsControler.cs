@@ -230,9 +230,7 @@ namespace GalleTor.Revit.Extentions.InsertElements.InsertElements
                 // stored for that component.
                 _dataGridViewRules.CurrentCell = _dataGridViewRules.Rows[0].Cells["Name"];
                 var firstRuleGuid = (Guid)this._dataGridViewRules.CurrentCell.OwningRow.Cells["Id"].Value;
-                // Add throws if the key already exists, which happens when a stored Guid was not
-                // found above; the exception is only logged.
-                RulesSelection.Add(id, firstRuleGuid);
+                RulesSelection[id] = firstRuleGuid;
             }
             catch (Exception ex)
             {
