@@ -52,5 +52,12 @@ namespace GalleTor.Geometry
         public static XYZ GetXYZMax(this XYZ point1, XYZ point2) => PointUtils.GetXYZMax(point1, point2);
         public static XYZ GetXYZMinFromMany(this XYZ[] points) => PointUtils.GetXYZMinFromMany(points);
         public static XYZ GetXYZMaxFromMany(this XYZ[] points) => PointUtils.GetXYZMaxFromMany(points);
+
+        public static XYZ GetMiddlePoint(this XYZ point1, XYZ point2) => PointUtils.GetMiddlePoint(point1, point2);
+        public static XYZ GetArcTangetVectorAtPoint(this Arc hostArc, XYZ pointOnArc) => CurveUtils.GetArcTangetVectorAtPoint(hostArc, pointOnArc);
+        public static bool IsCurvesEqual(this Curve curve, Curve curve2) => CurveUtils.IsCurvesEqual(curve, curve2);
+        public static XYZ GetVector(this XYZ p1, XYZ p2) => VectorUtils.GetVector(p1, p2);
+        public static List<XYZ> GetAllPoints(this List<Curve> curves, bool distinct = false, bool includeArcMidle = false) => CurveArrayUtils.GetAllPoints(curves, distinct, includeArcMidle);
+        public static List<Curve> ToList(this CurveArray curveArray) => CurveArrayUtils.ToList(curveArray);
     }
 }

@@ -98,5 +98,20 @@ namespace GalleTor.Geometry
             XYZ point2 = p2 + d2 * (w.CrossProduct(d1).DotProduct(cross) / denominator);
             return point1.IsAlmostEqualTo(point2) ? point1 : null;
         }
+
+        /// <summary>
+        /// The points where the curve meets the face; empty when they do not meet.
+        /// </summary>
+        public static List<XYZ> GetIntersections(Curve curve, Face face)
+        {
+            List<XYZ> points = new List<XYZ>();
+            IntersectionResultArray results;
+            if (face.Intersect(curve, out results) == SetComparisonResult.Overlap && results != null)
+            {
+                foreach (IntersectionResult result in results)
+                    points.Add(result.XYZPoint);
+            }
+            return points;
+        }
     }
 }

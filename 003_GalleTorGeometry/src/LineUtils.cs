@@ -133,5 +133,13 @@ namespace GalleTor.Geometry
         {
             return line1 != null && line2 != null && CurveUtils.IsCurvesEqual(line1, line2);
         }
+
+        /// <summary>
+        /// The bound line moved by the vector.
+        /// </summary>
+        public static Line MoveLine(Line line, XYZ vector)
+        {
+            return NewLineBound(GetEndPoint(line, 0) + vector, GetEndPoint(line, 1) + vector);
+        }
     }
 }

@@ -81,5 +81,21 @@ namespace GalleTor.Geometry
         {
             return PointUtils.GetDistance(p1, p2, vector, defaultValue);
         }
+
+        /// <summary>
+        /// True for equal vectors or vectors pointing opposite ways.
+        /// </summary>
+        public static bool IsVectorsEqualAnySide(this XYZ vector1, XYZ vector2)
+        {
+            return vector1.IsAlmostEqualTo(vector2) || vector1.IsAlmostEqualTo(vector2.Negate());
+        }
+
+        /// <summary>
+        /// True when the vector's component along side is above the tolerance.
+        /// </summary>
+        public static bool IsVectorPointingToSide(this XYZ vector, XYZ side, double tolerance)
+        {
+            return vector.DotProduct(side) > tolerance;
+        }
     }
 }

@@ -5,7 +5,6 @@ using Autodesk.Revit.DB;
 using GalleTor.Geometry;
 using GalleTor.Geometry.Comparers;
 using System.Xml.Serialization;
-using System.ServiceModel;
 using GalleTor.ElementUtils;
 
 namespace GalleTor.Revit.Extentions.Utilities

@@ -23,5 +23,13 @@ namespace GalleTor.Utilities
         {
             return StringUtils.TryParse(text, out value);
         }
+
+        /// <summary>
+        /// The value rounded to the nearest multiple of interval (152.4 to 150 for 10).
+        /// </summary>
+        public static double RoundOff(double value, int interval)
+        {
+            return Math.Round(value / interval) * interval;
+        }
     }
 }

@@ -6,7 +6,6 @@ using Autodesk.Revit.DB;
 using GalleTor.ElementUtils.GeometryUtils;
 using System.Windows.Documents;
 using System.Linq;
-using PdfSharp;
 
 namespace GalleTor.Revit.Extentions.Calculate.Profile
 {
@@ -535,7 +534,7 @@ namespace GalleTor.Revit.Extentions.Calculate.Profile
 
                             foreach (Part part in parts)
                             {
-                                List<Curve> edgeCurves = part.GetEdgesAsCurves();
+                                List<Curve> edgeCurves = part.GetEdgesAsCurves().ToList();
                                 foreach (Curve edgeCurve in edgeCurves)
                                 {
                                     List<XYZ> iPoints = IntersectionUtils.GetIntersections(edgeCurve, face);

@@ -30,7 +30,7 @@ namespace Autodesk.Revit.DB
     }
 
     // The layers go from the exterior (a wall's Orientation side) to the interior, or from top to bottom.
-    public class CompoundStructure
+    public partial class CompoundStructure
     {
         readonly List<CompoundStructureLayer> layers;
         internal CompoundStructure(IEnumerable<CompoundStructureLayer> layers) { this.layers = layers.Select((l, i) => l.Copy(i)).ToList(); }

@@ -9,7 +9,7 @@ namespace Autodesk.Revit.DB
 {
     public enum WallKind { Unknown = -1, Basic = 0, Curtain = 1, Stacked = 2 }
 
-    public class HostObject : Element { }
+    public partial class HostObject : Element { }
     public partial class HostObjAttributes : ElementType { }
     public class CeilingAndFloor : HostObject { }
 
@@ -62,7 +62,8 @@ namespace Autodesk.Revit.DB
             var curve = (Location as LocationCurve)?.Curve;
             double height = get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM)?.AsDouble() ?? 0, width = Width;
             if (curve == null || !(height > 0) || !(width > 0)) return new List<GeometryObject>();
-            return GeometryOf(options, Solid.Extrude(new[] { CurveLoop.CreateViaThicken(curve, width, XYZ.BasisZ) }, XYZ.BasisZ, height));
+            return GeometryOf(options, (curve is Line line ? SolidWithInserts(line, height, width) : null)
+                ?? Solid.Extrude(new[] { CurveLoop.CreateViaThicken(curve, width, XYZ.BasisZ) }, XYZ.BasisZ, height));
         }
 
         internal override void Save(XElement x)
@@ -90,7 +91,7 @@ namespace Autodesk.Revit.DB
 
     // The sketch is the floor's top; the floor reaches down by its thickness (its own parameter, else read-only
     // from its type's layers or default thickness, as Revit computes it).
-    public class Floor : CeilingAndFloor
+    public partial class Floor : CeilingAndFloor
     {
         internal readonly List<List<Curve>> sketch = new List<List<Curve>>();
 
@@ -102,6 +103,7 @@ namespace Autodesk.Revit.DB
             if (sketch.Count == 0 || !(t > 0)) return new List<GeometryObject>();
             var down = Transform.CreateTranslation(new XYZ(0, 0, -t));
             var loops = sketch.Select(l => CurveLoop.Create(l.Select(c => c.CreateTransformed(down)).ToList())).ToList();
+            loops.AddRange(InsertLoops(sketch[0][0].GetEndPoint(0).Z - t));
             return GeometryOf(options, Solid.Extrude(loops, XYZ.BasisZ, t));
         }
 

@@ -1,0 +1,63 @@
+using System.Linq;
+using Autodesk.Revit.DB;
+using GalleTor.Revit.Extentions.Calculate.Profile;
+using GalleTor.Revit.Extentions.Utilities;
+using GalleTor.Revit.Extentions.Calculate.Intersections;
+using Xunit;
+
+namespace GalleTor.Tests.Extentions
+{
+    public class IfcAndProfilesTests
+    {
+        static Document Model(string name) => new Autodesk.Revit.ApplicationServices.Application().OpenDocumentFile(TestHost.Data(name));
+
+        static bool Runs(Curve c, XYZ a, XYZ b) =>
+            c.GetEndPoint(0).IsAlmostEqualTo(a) && c.GetEndPoint(1).IsAlmostEqualTo(b) || c.GetEndPoint(0).IsAlmostEqualTo(b) && c.GetEndPoint(1).IsAlmostEqualTo(a);
+
+        // U4: the wall of profiles.xml, (0,0)-(12,0), 0.5 ft wide, z -0.5 to 10, with a door 3 × 7 at x 3 and a window
+        // 4 × 4 at x 8, z 3. Its exterior face (y 0.25) has an inner loop per opening. With the inserts deleted in a
+        // sub-transaction the face has none, and the outer profile is its rectangle; the rollback brings them back.
+        // Seen from the exterior (+Y), x 12 is on the left; the model is sorted along -X, as the code expects.
+        [Fact]
+        public void OpeningOutlinesAndOuterProfileOfWall()
+        {
+            var doc = Model("profiles.xml");
+            var wall = (Wall)doc.GetElement(new ElementId(11));
+            var t = new Transaction(doc, "test");
+            t.Start();
+            var openings = OpeningProfilesUtilities.GetAllWallOpeningsOutlinesAndEdges(wall).OrderBy(o => o.Item1.MinimumPoint.X).ToList();
+            Assert.Equal(2, openings.Count);
+            Assert.True(openings[0].Item1.MinimumPoint.IsAlmostEqualTo(new XYZ(1.5, 0.25, 0)) && openings[0].Item1.MaximumPoint.IsAlmostEqualTo(new XYZ(4.5, 0.25, 7)));
+            Assert.True(openings[1].Item1.MinimumPoint.IsAlmostEqualTo(new XYZ(6, 0.25, 3)) && openings[1].Item1.MaximumPoint.IsAlmostEqualTo(new XYZ(10, 0.25, 7)));
+            Assert.Equal(4, openings[1].Item2.Size);
+
+            Assert.Empty(OpeningProfilesUtilities.GetWallOpeningsOutlines(wall));
+            var profile = BaseProfileManager.CalculateProfile(wall);
+            Assert.Equal(4, profile.Size);
+            Assert.Equal(2, wall.FindInserts(true, true, true, true).Count);
+            Assert.Equal(2, OpeningProfilesUtilities.GetAllWallOpeningsOutlinesAndEdges(wall).Count);
+
+            var model = BaseProfileManager.GetProfileCurveModel(profile, XYZ.BasisX.Negate(), XYZ.BasisZ);
+            Curve top = model.TopCurves.Single(), bottom = model.BottomCurves.Single(), left = model.LeftSideCurves.Single(), right = model.RightSideCurves.Single();
+            Assert.True(Runs(top, new XYZ(0, 0.25, 10), new XYZ(12, 0.25, 10)) && Runs(bottom, new XYZ(0, 0.25, -0.5), new XYZ(12, 0.25, -0.5)));
+            Assert.True(Runs(left, new XYZ(12, 0.25, -0.5), new XYZ(12, 0.25, 10)) && Runs(right, new XYZ(0, 0.25, -0.5), new XYZ(0, 0.25, 10)));
+            t.RollBack();
+        }
+
+        // U5: a 2 × 2 × 2 box turned 90° about Z (facing +X), against a segment through it, one
+        // beside it and one above it; the hit of the segment through is where it enters the box.
+        [Fact]
+        public void SegmentThroughBesideAndAboveBox()
+        {
+            var box = new OrientedXYZBox(new XYZ(0, 0, 0), new XYZ(2, 2, 2), new XYZ(2, 0, 0), new XYZ(0, 2, 2), XYZ.BasisX, XYZ.BasisY);
+            Assert.True(box.IsIntersecting(Line.CreateBound(new XYZ(-1, 1, 1), new XYZ(3, 1, 1))));
+            Assert.False(box.IsIntersecting(Line.CreateBound(new XYZ(-1, 5, 1), new XYZ(3, 5, 1))));
+            Assert.False(box.IsIntersecting(Line.CreateBound(new XYZ(-1, 1, 5), new XYZ(3, 1, 5))));
+            Assert.True(box.IsIntersecting(Line.CreateBound(new XYZ(-1, 1, 5), new XYZ(3, 1, 5)), true));
+
+            XYZ hit = null;
+            Assert.True(IntersectUtil.IsLineIntersectingBox(new XYZ(0, 0, 0), new XYZ(2, 2, 2), new XYZ(-1, 1, 1), new XYZ(3, 1, 1), ref hit, false));
+            Assert.True(hit.IsAlmostEqualTo(new XYZ(0, 1, 1)));
+        }
+    }
+}
