@@ -1,5 +1,6 @@
 using System.Linq;
 using Autodesk.Revit.DB;
+using GalleTor.ElementUtils;
 using GalleTor.Revit.Extentions.Calculate.Profile;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.Revit.Extentions.Calculate.Intersections;
@@ -41,6 +42,13 @@ namespace GalleTor.Tests.Extentions
             Curve top = model.TopCurves.Single(), bottom = model.BottomCurves.Single(), left = model.LeftSideCurves.Single(), right = model.RightSideCurves.Single();
             Assert.True(Runs(top, new XYZ(0, 0.25, 10), new XYZ(12, 0.25, 10)) && Runs(bottom, new XYZ(0, 0.25, -0.5), new XYZ(12, 0.25, -0.5)));
             Assert.True(Runs(left, new XYZ(12, 0.25, -0.5), new XYZ(12, 0.25, 10)) && Runs(right, new XYZ(0, 0.25, -0.5), new XYZ(0, 0.25, 10)));
+
+            // The floor: its top face has the opening 2 × 1 around (6, 6) as an inner loop until it is deleted.
+            var floor = (Floor)doc.GetElement(new ElementId(21));
+            var holes = OpeningProfilesUtilities.GetWallOpeningsOutlines((Face)floor.GetFaceForOpeningAnalysis(), floor);
+            Assert.True(holes.Single().OutLine.MinimumPoint.IsAlmostEqualTo(new XYZ(5, 5.5, 0)) && holes.Single().OutLine.MaximumPoint.IsAlmostEqualTo(new XYZ(7, 6.5, 0)));
+            Assert.Equal(4, BaseProfileManager.CalculateProfile(floor).Size);
+            Assert.Single(floor.FindInserts(true, true, true, true));
             t.RollBack();
         }
 
