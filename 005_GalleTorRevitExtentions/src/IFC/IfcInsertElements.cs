@@ -595,13 +595,13 @@ namespace GalleTor.Revit.Extentions.IFC
                             break;
                         case DisplayUnit.METRIC:
                             if ((forLength.DisplayUnits != DisplayUnitType.DUT_FRACTIONAL_INCHES)
-                                ||
+                                &&
                                 (forLength.DisplayUnits != DisplayUnitType.DUT_DECIMAL_INCHES))
                             {
                                 result = result + ML.GetString(Ifc.message007);
                             }
                             if ((forSize.DisplayUnits != DisplayUnitType.DUT_MILLIMETERS)
-                                ||
+                                &&
                                 (forSize.DisplayUnits != DisplayUnitType.DUT_DECIMAL_INCHES))
                             {
                                 result = result + ML.GetString(Ifc.message008);
