@@ -86,5 +86,18 @@ namespace GalleTor.ElementUtils
             catch { }
             return null;
         }
+
+        /// <summary>
+        /// The elements whose bounding box meets the element's; without the element itself when
+        /// excludeElement.
+        /// </summary>
+        public static List<Element> GetElementsByBoundingBoxXYZ(Element element, bool excludeElement)
+        {
+            BoundingBoxXYZ box = element.get_BoundingBox(null);
+            if (box == null)
+                return new List<Element>();
+            return new FilteredElementCollector(element.Document).WherePasses(new BoundingBoxIntersectsFilter(new Outline(box.Min, box.Max)))
+                .Where(e => !excludeElement || e.Id != element.Id).ToList();
+        }
     }
 }

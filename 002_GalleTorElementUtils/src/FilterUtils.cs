@@ -14,6 +14,14 @@ namespace GalleTor.ElementUtils
             XYZ half = new XYZ(size, size, size);
             return new FilteredElementCollector(document).WherePasses(new BoundingBoxIntersectsFilter(new Outline(point - half, point + half)));
         }
+
+        /// <summary>
+        /// The elements whose bounding box holds the point.
+        /// </summary>
+        public static FilteredElementCollector GetFilteredElementCollectorByPointContains(Document document, XYZ point)
+        {
+            return new FilteredElementCollector(document).WherePasses(new BoundingBoxIntersectsFilter(new Outline(point, point)));
+        }
     }
 
     public static class ElementFilterUtils

@@ -8,5 +8,6 @@ namespace GalleTor.ElementUtils
     public static class LevelExtensions
     {
         public static Level GetLevel(this Element element) => LevelUtils.GetLevel(element);
+        public static Level GetLevelByElementInfoCS(this Element element) => LevelUtils.GetLevel(element);
     }
 }

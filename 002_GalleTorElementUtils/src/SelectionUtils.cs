@@ -77,5 +77,13 @@ namespace GalleTor.ElementUtils
                 return windowStyle != null && windowStyle.AsInteger() == 4;
             });
         }
+
+        /// <summary>
+        /// The selected elements of the category that are of the class (or derive from it).
+        /// </summary>
+        public static List<Element> GetElementsSelected(UIApplication uiApp, BuiltInCategory category, System.Type type)
+        {
+            return GetElementsFromSelection(uiApp.ActiveUIDocument, new List<int> { (int)category }).Where(e => type.IsInstanceOfType(e)).ToList();
+        }
     }
 }

@@ -59,5 +59,15 @@ namespace GalleTor.Geometry
         public static XYZ GetVector(this XYZ p1, XYZ p2) => VectorUtils.GetVector(p1, p2);
         public static List<XYZ> GetAllPoints(this List<Curve> curves, bool distinct = false, bool includeArcMidle = false) => CurveArrayUtils.GetAllPoints(curves, distinct, includeArcMidle);
         public static List<Curve> ToList(this CurveArray curveArray) => CurveArrayUtils.ToList(curveArray);
+        public static List<Edge> GetEdges(this Face face) => FaceUtils.GetEdges(face);
+        public static XYZ GetNormal(this Face face) => FaceUtils.GetNormal(face);
+        public static XYZ GetFaceCenter(this Face face) => FaceUtils.GetFaceCenter(face);
+        public static bool IsHorizontal(this Line line) => CurveUtils.IsHorizontal(line);
+
+        /// <summary>
+        /// True for a line along Z, False for any other.
+        /// </summary>
+        public static Microsoft.VisualBasic.TriState IsLineVertical(this Line line) =>
+            line.Direction.IsCollinearVectors(XYZ.BasisZ, 1.0e-9) ? Microsoft.VisualBasic.TriState.True : Microsoft.VisualBasic.TriState.False;
     }
 }

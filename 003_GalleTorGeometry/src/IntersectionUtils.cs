@@ -113,5 +113,14 @@ namespace GalleTor.Geometry
             }
             return points;
         }
+
+        /// <summary>
+        /// The points where the curve crosses the faces of the element.
+        /// </summary>
+        public static List<XYZ> FindIntersectionsMethod(Curve curve, Element element)
+        {
+            List<Face> faces = null;
+            return FindIntersectionsMethod(curve, element, ref faces, null);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace GalleTor.Utilities
 {
@@ -19,6 +20,17 @@ namespace GalleTor.Utilities
         {
             return double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out value)
                 || double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
+        }
+
+        /// <summary>
+        /// The items of a list written one a line or split by semicolons, trimmed, without empty
+        /// ones.
+        /// </summary>
+        public static string[] GetParsedStringData(string data)
+        {
+            if (string.IsNullOrEmpty(data))
+                return new string[0];
+            return data.Split(new[] { ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).Where(s => s.Length > 0).ToArray();
         }
     }
 

@@ -54,5 +54,7 @@ namespace Ac.Mui
                 if (item is System.Windows.Forms.ToolStripDropDownItem drop) SetItemsText(drop.DropDownItems);
             }
         }
+
+        public static string GetString(string key, string arg0, string arg1) => GetString(key, new[] { arg0, arg1 });
     }
 }

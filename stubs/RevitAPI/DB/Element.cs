@@ -134,6 +134,8 @@ namespace Autodesk.Revit.DB
 
         public bool AllowsBoundParameters =>
             !new[] { BuiltInCategory.OST_ImportObjectStyles, BuiltInCategory.OST_CLines, BuiltInCategory.OST_ConnectorElem }.Any(c => Id.IntegerValue == (int)c);
+
+        public static Category GetCategory(Document document, BuiltInCategory categoryId) => new Category(categoryId);
     }
 
     public enum CategoryType { Invalid, Model, Annotation, Internal, AnalyticalModel }

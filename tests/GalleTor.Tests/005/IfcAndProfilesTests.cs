@@ -1,7 +1,10 @@
 using System.Linq;
+using System;
 using Autodesk.Revit.DB;
 using GalleTor.ElementUtils;
 using GalleTor.Revit.Extentions.Calculate.Profile;
+using GalleTor.Revit.Extentions.Common.StorageClasses;
+using GalleTor.Revit.Extentions.IFC;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.Revit.Extentions.Calculate.Intersections;
 using Xunit;
@@ -14,6 +17,52 @@ namespace GalleTor.Tests.Extentions
 
         static bool Runs(Curve c, XYZ a, XYZ b) =>
             c.GetEndPoint(0).IsAlmostEqualTo(a) && c.GetEndPoint(1).IsAlmostEqualTo(b) || c.GetEndPoint(0).IsAlmostEqualTo(b) && c.GetEndPoint(1).IsAlmostEqualTo(a);
+
+        // O10: the placeholders of ifc.xml, read from their solids: 40 a cylinder 0.5 ft across, 10 ft along X at z 12.25
+        // (152 mm, to the mm); 41 a box 8 × 1 × 0.5 ft (300 × 150 mm, ducts to 10 mm); 42 an 8-sided prism 1 ft
+        // across (300 mm); 43 a box in Pipes, rectangular, for which no pipe type is listed. The pipe and the ducts
+        // put in their place take the axis, the sizes and the level at or below their start (Level 2 for the pipe).
+        // With 1 in of pipe insulation the pipe is 0.5 ft less 2 in, 102 mm.
+        [Fact]
+        public void PlaceholdersReadAndReplaced()
+        {
+            using (var host = new TestHost(TestHost.Data("ifc.xml")))
+            {
+                var doc = host.Document;
+                Func<int, InsertElementData> read = id =>
+                {
+                    var el = doc.GetElement(new ElementId(id));
+                    return IfcGeometry.GetInsertElementData(el, (BuiltInCategory)el.Category.Id.IntegerValue, true);
+                };
+                double mm = 1 / 304.8;
+                ConstantsIfc.InitDefault(doc);
+                var pipe = read(40);
+                Assert.True(pipe.Shape == Shape.Round && Math.Abs(pipe.Dimention0 - 152 * mm) < 1e-9);
+                Assert.True(pipe.LocationPoints.Point0.IsAlmostEqualTo(new XYZ(-5, 0, 12.25)) && pipe.LocationPoints.Point1.IsAlmostEqualTo(new XYZ(5, 0, 12.25)));
+                var box = read(41);
+                Assert.True(box.Shape == Shape.Rectangular && Math.Abs(box.Dimention0 - 300 * mm) < 1e-9 && Math.Abs(box.Dimention1 - 150 * mm) < 1e-9);
+                var segmented = read(42);
+                Assert.True(segmented.Shape == Shape.Round && Math.Abs(segmented.Dimention0 - 300 * mm) < 1e-9);
+                Assert.Equal(Shape.Rectangular, read(43).Shape);
+
+                var t = new Transaction(doc, "test");
+                t.Start();
+                var inserter = new IfcInsertElements(host.UiApp);
+                Assert.True(inserter.InsertMepCurve(pipe) && inserter.InsertMepCurve(box) && inserter.InsertMepCurve(segmented));
+                var curves = new FilteredElementCollector(doc).OfClass(typeof(MEPCurve)).Cast<MEPCurve>().ToList();
+                var newPipe = curves.OfType<Autodesk.Revit.DB.Plumbing.Pipe>().Single();
+                Assert.Equal(152 * mm, newPipe.Diameter, 9);
+                Assert.Equal("Level 2", newPipe.ReferenceLevel.Name);
+                var ducts = curves.OfType<Autodesk.Revit.DB.Mechanical.Duct>().OrderBy(d => d.Id.IntegerValue).ToList();
+                Assert.True(Math.Abs(ducts[0].Width - 300 * mm) < 1e-9 && Math.Abs(ducts[0].Height - 150 * mm) < 1e-9 && ducts[0].ReferenceLevel.Name == "Level 1");
+                Assert.Equal(300 * mm, ducts[1].Diameter, 9);
+                t.RollBack();
+
+                ConstantsIfc.ParameterSet.GetRuleParameter(ConstantsIfc.PipeInsulationThickness_ParameterName).ValueDouble = 1 / 12.0;
+                Assert.Equal(102 * mm, read(40).Dimention0, 9);
+                ConstantsIfc.ParameterSet = null;
+            }
+        }
 
         // U4: the wall of profiles.xml, (0,0)-(12,0), 0.5 ft wide, z -0.5 to 10, with a door 3 × 7 at x 3 and a window
         // 4 × 4 at x 8, z 3. Its exterior face (y 0.25) has an inner loop per opening. With the inserts deleted in a

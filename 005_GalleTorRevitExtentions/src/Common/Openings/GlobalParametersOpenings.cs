@@ -2,17 +2,13 @@ using System;
 using Autodesk.Revit.DB;
 using System.Collections.Generic;
 using Autodesk.Revit.UI;
-using GalleTor.Utilities.ElementUtils;
 using Ac.Gui;
 using Ac.Mui;
 using Ac.Products;
 using GalleTor.DebugUtilities;
 using GalleTor.ElementExtentions;
-using GalleTor.GlobalConstants;
 using GalleTor.Revit.Extentions.Common;
 using GalleTor.Revit.Extentions.Common.Controls;
-using GalleTor.Revit.Extentions.Common.Controls.Binders;
-using GalleTor.Revit.Extentions.Common.General;
 using GalleTor.Utilities;
 
 namespace GalleTor.Revit.Extentions.Common.Openings

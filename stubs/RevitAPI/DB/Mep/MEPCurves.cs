@@ -18,7 +18,18 @@ namespace Autodesk.Revit.DB
 
         internal override void MapIds(Func<ElementId, ElementId> map) { base.MapIds(map); RoutingPreferenceManager.MapIds(map); }
         internal override void Save(XElement x) { base.Save(x); RoutingPreferenceManager.Save(x); }
-        internal override void Load(XElement x) { base.Load(x); RoutingPreferenceManager.Load(x); }
+        internal override void Load(XElement x)
+        {
+            base.Load(x);
+            RoutingPreferenceManager.Load(x);
+            // The type's name, read-only, as Revit gives every type.
+            if (get_Parameter(BuiltInParameter.ALL_MODEL_TYPE_NAME) == null)
+            {
+                var p = AddBuiltIn(BuiltInParameter.ALL_MODEL_TYPE_NAME, "Type Name", StorageType.String);
+                p.IsReadOnly = true;
+                p.computed = () => Name;
+            }
+        }
     }
 
     public class MEPCurve : HostObject, IConnectorOwner
@@ -32,7 +43,16 @@ namespace Autodesk.Revit.DB
 
         public ConnectorManager ConnectorManager => manager ?? (manager = new ConnectorManager(this));
         public MEPSystem MEPSystem => Document?.GetElement(systemId) as MEPSystem;
-        public Level ReferenceLevel => Document?.GetElement(LevelId) as Level;
+        public Level ReferenceLevel
+        {
+            get => Document?.GetElement(LevelId) as Level;
+            set
+            {
+                if (value == null || value.Document != Document) throw new ArgumentException("The level is not a level of this document.");
+                Document.CheckModifiable();
+                LevelId = value.Id;
+            }
+        }
 
         public double Diameter => Shape == ConnectorProfileType.Round ? Size(DiameterParameter) : throw NotShape();
         public double Width => Shape != ConnectorProfileType.Round ? Size(WidthParameter) : throw NotShape();

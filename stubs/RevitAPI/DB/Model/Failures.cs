@@ -37,7 +37,7 @@ namespace Autodesk.Revit.DB
         internal List<ElementId> elements;
     }
 
-    public class FailureMessageAccessor
+    public partial class FailureMessageAccessor
     {
         internal readonly PostedFailure failure;
         internal FailureMessageAccessor(PostedFailure failure) { this.failure = failure; }
@@ -67,7 +67,7 @@ namespace Autodesk.Revit.DB
         FailureProcessingResult PreprocessFailures(FailuresAccessor failuresAccessor);
     }
 
-    public class FailureHandlingOptions
+    public partial class FailureHandlingOptions
     {
         internal IFailuresPreprocessor preprocessor;
         internal FailureHandlingOptions() { }

@@ -65,6 +65,13 @@ namespace Autodesk.Revit.DB
             double Size(string name) => (LookupParameter(name) ?? Symbol?.LookupParameter(name))?.AsDouble() ?? 0;
             double w = Size("Width"), d = Size("Depth"), h = Size("Height");
             var result = new List<GeometryObject>();
+            var own = DirectShape.RoundSolid(Size);
+            if (own != null)
+            {
+                if (options.ComputeReferences && Symbol != null) Solid.NameReferences(new[] { own }, Symbol.Id);
+                result.Add(own);
+                return result;
+            }
             if (!(w > 0 && d > 0 && h > 0)) return result;
             XYZ[] c = { new XYZ(-w / 2, -d / 2, 0), new XYZ(w / 2, -d / 2, 0), new XYZ(w / 2, d / 2, 0), new XYZ(-w / 2, d / 2, 0) };
             var loop = CurveLoop.Create(Enumerable.Range(0, 4).Select(i => (Curve)Line.CreateBound(c[i], c[(i + 1) % 4])).ToList());
