@@ -20,7 +20,8 @@ namespace GalleTor.Tests.Extentions
 
         // O10: the placeholders of ifc.xml, read from their solids: 40 a cylinder 0.5 ft across, 10 ft along X at z 12.25
         // (152 mm, to the mm); 41 a box 8 × 1 × 0.5 ft (300 × 150 mm, ducts to 10 mm); 42 an 8-sided prism 1 ft
-        // across (300 mm); 43 a box in Pipes, rectangular, for which no pipe type is listed. The pipe and the ducts
+        // across (300 mm); 43 a box in Pipes, rectangular, for which no pipe type is listed; 44 a DirectShape box
+        // 0.8 × 6 × 0.4 ft along Y (240 × 120 mm). The pipe and the ducts
         // put in their place take the axis, the sizes and the level at or below their start (Level 2 for the pipe).
         // With 1 in of pipe insulation the pipe is 0.5 ft less 2 in, 102 mm.
         [Fact]
@@ -44,6 +45,9 @@ namespace GalleTor.Tests.Extentions
                 var segmented = read(42);
                 Assert.True(segmented.Shape == Shape.Round && Math.Abs(segmented.Dimention0 - 300 * mm) < 1e-9);
                 Assert.Equal(Shape.Rectangular, read(43).Shape);
+                var shape = read(44);
+                Assert.True(shape.Shape == Shape.Rectangular && Math.Abs(shape.Dimention0 - 240 * mm) < 1e-9 && Math.Abs(shape.Dimention1 - 120 * mm) < 1e-9);
+                Assert.True(shape.LocationPoints.Point0.DistanceTo(shape.LocationPoints.Point1) == 6 && shape.LocationPoints.Point0.X == 10);
 
                 var t = new Transaction(doc, "test");
                 t.Start();
