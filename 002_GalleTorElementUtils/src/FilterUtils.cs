@@ -26,6 +26,14 @@ namespace GalleTor.ElementUtils
             XYZ max = new XYZ(point.X, point.Y, System.Math.Max(point.Z, other.Z));
             return new FilteredElementCollector(document).WherePasses(new BoundingBoxIntersectsFilter(new Outline(min, max)));
         }
+
+        /// <summary>
+        /// The elements whose bounding box holds the point.
+        /// </summary>
+        public static FilteredElementCollector GetFilteredElementCollectorByPointContains(Document document, XYZ point)
+        {
+            return new FilteredElementCollector(document).WherePasses(new BoundingBoxIntersectsFilter(new Outline(point, point)));
+        }
     }
 
     public static class ElementFilterUtils

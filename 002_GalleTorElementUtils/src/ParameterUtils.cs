@@ -386,5 +386,13 @@ namespace GalleTor.ElementUtils
                 return defaultValue;
             return parameter.AsInteger();
         }
+
+        /// <summary>
+        /// The value of the element's built-in parameter as text; empty when it has none.
+        /// </summary>
+        public static string GetParameterValueString(Element element, BuiltInParameter builtInParameter)
+        {
+            return GetParameterValueString(element.get_Parameter(builtInParameter));
+        }
     }
 }

@@ -54,5 +54,21 @@ namespace GalleTor.Geometry
         public static XYZ GetXYZMaxFromMany(this XYZ[] points) => PointUtils.GetXYZMaxFromMany(points);
 
         public static XYZ GetLocationPointPoint(this Element element) => LocationUtils.GetLocationPointPoint(element);
+        public static XYZ GetMiddlePoint(this XYZ point1, XYZ point2) => PointUtils.GetMiddlePoint(point1, point2);
+        public static XYZ GetArcTangetVectorAtPoint(this Arc hostArc, XYZ pointOnArc) => CurveUtils.GetArcTangetVectorAtPoint(hostArc, pointOnArc);
+        public static bool IsCurvesEqual(this Curve curve, Curve curve2) => CurveUtils.IsCurvesEqual(curve, curve2);
+        public static XYZ GetVector(this XYZ p1, XYZ p2) => VectorUtils.GetVector(p1, p2);
+        public static List<XYZ> GetAllPoints(this List<Curve> curves, bool distinct = false, bool includeArcMidle = false) => CurveArrayUtils.GetAllPoints(curves, distinct, includeArcMidle);
+        public static List<Curve> ToList(this CurveArray curveArray) => CurveArrayUtils.ToList(curveArray);
+        public static List<Edge> GetEdges(this Face face) => FaceUtils.GetEdges(face);
+        public static XYZ GetNormal(this Face face) => FaceUtils.GetNormal(face);
+        public static XYZ GetFaceCenter(this Face face) => FaceUtils.GetFaceCenter(face);
+        public static bool IsHorizontal(this Line line) => CurveUtils.IsHorizontal(line);
+
+        /// <summary>
+        /// True for a line along Z, False for any other.
+        /// </summary>
+        public static Microsoft.VisualBasic.TriState IsLineVertical(this Line line) =>
+            line.Direction.IsCollinearVectors(XYZ.BasisZ, 1.0e-9) ? Microsoft.VisualBasic.TriState.True : Microsoft.VisualBasic.TriState.False;
     }
 }

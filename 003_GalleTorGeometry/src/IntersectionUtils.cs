@@ -100,6 +100,21 @@ namespace GalleTor.Geometry
         }
 
         /// <summary>
+        /// The points where the curve meets the face; empty when they do not meet.
+        /// </summary>
+        public static List<XYZ> GetIntersections(Curve curve, Face face)
+        {
+            List<XYZ> points = new List<XYZ>();
+            IntersectionResultArray results;
+            if (face.Intersect(curve, out results) == SetComparisonResult.Overlap && results != null)
+            {
+                foreach (IntersectionResult result in results)
+                    points.Add(result.XYZPoint);
+            }
+            return points;
+        }
+
+        /// <summary>
         /// The points where the curve crosses the faces of the element.
         /// </summary>
         public static List<XYZ> FindIntersectionsMethod(Curve curve, Element element)
