@@ -205,6 +205,44 @@ namespace GalleTor.ElementExtentions
                 uiDocument.ShowElements(ids);
         }
 
+        /// <summary>
+        /// The table elements are chosen from: Index, the Element itself, its family and type names, and
+        /// FamilyTypeName, the name shown.
+        /// </summary>
+        public static System.Data.DataTable GetElementsDataStructure()
+        {
+            return new System.Data.DataTable()
+            {
+                Columns =
+                    {
+                        { "Index", typeof(int) },
+                        { "Element", typeof(Element) },
+                        "FamilyName",
+                        "TypeName",
+                        "FamilyTypeName"
+                    }
+            };
+        }
+
+        /// <summary>
+        /// The elements as rows of GetElementsDataStructure, indexed from 1; with onlyName the name shown is the
+        /// element's own name (materials, rooms), else "family: type".
+        /// </summary>
+        public static System.Data.DataTable GetElementsData(List<Element> elements, bool onlyName)
+        {
+            System.Data.DataTable table = GetElementsDataStructure();
+            int index = 0;
+            foreach (Element element in elements)
+            {
+                index += 1;
+                string familyName = element.GetFamilyName();
+                string typeName = element.Name;
+                table.Rows.Add(index, element, familyName, typeName,
+                    onlyName || string.IsNullOrEmpty(familyName) ? typeName : ElementInfoUtils.GetFamilyAndTypeName(element));
+            }
+            return table;
+        }
+
         static string Text(Element element, string parameterName)
         {
             Parameter parameter = element.LookupParameter(parameterName);

@@ -86,5 +86,10 @@ namespace GalleTor.ElementUtils
             catch { }
             return null;
         }
+    
+        public static List<Element> GetElementsOfClass(Document document, Type type)
+        {
+            return new FilteredElementCollector(document).OfClass(type).WhereElementIsNotElementType().ToElements().ToList();
+        }
     }
 }

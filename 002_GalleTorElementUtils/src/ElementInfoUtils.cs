@@ -133,5 +133,12 @@ namespace GalleTor.ElementUtils
             family = invalid.Count == 0 && families.Count == 1 ? families[0] : null;
             return family != null;
         }
+    
+        /// <summary>The name of the face's material; empty when it has none.</summary>
+        public static string GetFaceMaterialName(Document document, Face face)
+        {
+            Material material = document.GetElement(face.MaterialElementId) as Material;
+            return material == null ? string.Empty : material.Name;
+        }
     }
 }

@@ -363,5 +363,11 @@ namespace GalleTor.ElementUtils
         {
             return CopyParameterInstanceOrType(element, parameterName, element, sourceParameterName);
         }
+    
+        /// <summary>The value of the element's built-in parameter as Revit shows it; empty when it has none.</summary>
+        public static string GetParameterValueString(Element element, BuiltInParameter builtInParameter)
+        {
+            return GetParameterValueString(element.get_Parameter(builtInParameter));
+        }
     }
 }

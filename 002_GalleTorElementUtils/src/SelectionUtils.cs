@@ -1,6 +1,7 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -76,6 +77,16 @@ namespace GalleTor.ElementUtils
                 Parameter windowStyle = family?.get_Parameter((BuiltInParameter)(-1012843));
                 return windowStyle != null && windowStyle.AsInteger() == 4;
             });
+        }
+    
+        /// <summary>The selected elements of the category that are of the type (or derive from it).</summary>
+        public static List<Element> GetElementsSelected(UIApplication uiApp, BuiltInCategory builtInCategory, Type type)
+        {
+            Document document = uiApp.ActiveUIDocument.Document;
+            return uiApp.ActiveUIDocument.Selection.GetElementIds()
+                .Select(id => document.GetElement(id))
+                .Where(e => e != null && e.Category != null && e.Category.Id.IntegerValue == (int)builtInCategory && type.IsInstanceOfType(e))
+                .ToList();
         }
     }
 }

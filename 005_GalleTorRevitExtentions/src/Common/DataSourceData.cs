@@ -33,5 +33,24 @@ namespace GalleTor.Revit.Extentions.Common
             return string.Join("; ", ValueStrings.Select(name => DataTable.Rows.Cast<DataRow>()
                 .FirstOrDefault(r => r[DisplayName]?.ToString() == name)?[ValueName]?.ToString() ?? name));
         }
+
+        /// <summary>DataSet: the values are chosen in a list (DataSet holds the table DataTableName and the chosen rows).</summary>
+        public DataSourceDataType DataSourceType;
+        [XmlIgnore]
+        public DataSet DataSet;
+        public string DataTableName;
+
+        /// <summary>The object of the row whose display name is the chosen one (the first of ValueStrings); null when none is.</summary>
+        public object GetObjectValueBySelectedDisplayName()
+        {
+            return ValueStrings == null || ValueStrings.Count == 0 ? null : GetObjectValueByName(ValueStrings[0]);
+        }
+
+        /// <summary>The object of the row with this display name; null when no row has it.</summary>
+        public object GetObjectValueByName(string displayName)
+        {
+            DataRow row = DataTable?.Rows.Cast<DataRow>().FirstOrDefault(r => r[DisplayName]?.ToString() == displayName);
+            return row == null || row[ObjectValueName] == System.DBNull.Value ? null : row[ObjectValueName];
+        }
     }
 }

@@ -260,7 +260,7 @@ namespace GalleTor.Revit.Extentions.Calculate.Areas
             break;
           }
 
-          mouseStartPoint = _formRuleParameterSetSet.Location;
+          mouseStartPoint = f.Location;
           _formRuleParameterSetSet = null;
         }
 
@@ -1323,7 +1323,7 @@ namespace GalleTor.Revit.Extentions.Calculate.Areas
               PlanarFace fp = f as PlanarFace;
               // Only faces whose normal is parallel to Z, facing up or down, give candidate
               // levels. Their Origin Z is used as the face height.
-              if (fp != null && VectorUtils.IsCollinearVectors(fp.FaceNormal, XYZ.BasisZ))
+              if (fp != null && VectorUtils.IsCollinearVectors(fp.FaceNormal, XYZ.BasisZ, 0.001))
               {
                 karabina.Add(new PointAndElement(fp.Origin, el));
               }

@@ -180,6 +180,7 @@ namespace Autodesk.Revit.DB
                     points.Add(at - new XYZ(r, r, r));
                     points.Add(at + new XYZ(r, r, r));
                 }
+            if (points.Count == 0 && e is SpatialElement se) points.AddRange(se.PrismCorners());
             if (points.Count == 0 && e.Location is LocationPoint lp) points.Add(lp.Point);
             if (points.Count == 0 && e.Location is LocationCurve lc) points.AddRange(SolidMath.Extremes(lc.Curve, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ));
             if (points.Count == 0) return null;

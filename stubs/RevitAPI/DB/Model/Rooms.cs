@@ -57,6 +57,34 @@ namespace Autodesk.Revit.DB
         }
 
         public IList<IList<BoundarySegment>> GetBoundarySegments(SpatialElementBoundaryOptions options) => BoundarySegment.Of(this);
+
+        // The plan area inside the boundary loop (square feet).
+        public double Area
+        {
+            get
+            {
+                var points = boundary.SelectMany(c => { var t = c.Tessellate(); return t.Take(t.Count - 1); }).ToList();
+                double sum = 0;
+                for (int i = 0; i < points.Count; i++)
+                {
+                    XYZ a = points[i], b = points[(i + 1) % points.Count];
+                    sum += a.X * b.Y - b.X * a.Y;
+                }
+                return System.Math.Abs(sum) / 2;
+            }
+        }
+
+        // The corners of the box around the prism over the boundary (none without a boundary).
+        internal IEnumerable<XYZ> PrismCorners()
+        {
+            if (boundary.Count == 0) yield break;
+            double z0 = Level?.Elevation ?? boundary[0].GetEndPoint(0).Z;
+            foreach (var p in boundary.SelectMany(c => c.Tessellate()))
+            {
+                yield return new XYZ(p.X, p.Y, z0);
+                yield return new XYZ(p.X, p.Y, z0 + height);
+            }
+        }
     }
 
     public partial class Document

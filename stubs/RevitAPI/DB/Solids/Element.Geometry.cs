@@ -69,6 +69,7 @@ namespace Autodesk.Revit.DB
             XYZ[] c = { new XYZ(-w / 2, -d / 2, 0), new XYZ(w / 2, -d / 2, 0), new XYZ(w / 2, d / 2, 0), new XYZ(-w / 2, d / 2, 0) };
             var loop = CurveLoop.Create(Enumerable.Range(0, 4).Select(i => (Curve)Line.CreateBound(c[i], c[(i + 1) % 4])).ToList());
             var solid = Solid.Extrude(new[] { loop }, XYZ.BasisZ, h);
+            PaintFaces(solid);
             if (options.ComputeReferences && Symbol != null) Solid.NameReferences(new[] { solid }, Symbol.Id);
             result.Add(solid);
             return result;

@@ -1,0 +1,68 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using GalleTor.Revit.Extentions.Commands;
+using GalleTor.Revit.Extentions.Common.Forms;
+using GalleTor.Revit.Extentions.Common.Serializations.RuleParameters;
+using GalleTor.Revit.Extentions.Utilities;
+using Xunit;
+
+namespace GalleTor.Tests.Extentions
+{
+    // areas.xml: rooms A (0..20 x 0..20) and B (20..40 x 0..20); door D1 between them, door D2 from B outside
+    // (3 x 7 ft), windows W1 and W2 from A outside (4 x 5 ft); floor layers parquet 0.05, screed 0.2, concrete 0.66
+    // ft with its top at 0.
+    public class AreasAndGravityTests
+    {
+        static double Value(Document doc, int id, string name) => doc.GetElement(new ElementId(id)).LookupParameter(name).AsDouble();
+
+        // The configuration through its form: the three room parameters and concrete as the rough floor's material.
+        static TestHost ConfiguredHost()
+        {
+            File.Delete(ApplicationData.GetFileName("_AreasCalculator5", false));
+            var host = new TestHost(TestHost.Data("areas.xml"));
+            host.Fill = form =>
+            {
+                var f = form as FormExtendedRuleParameters;
+                if (f == null) return;
+                foreach (DataGridViewRow row in f.dgData.Rows)
+                {
+                    var rp = (RuleParameter)row.Cells["RuleParameter"].Value;
+                    if (rp.Name == "RoomParameter") row.Cells["Value"].Value = "Opening Area";
+                    if (rp.Name == "RoomParameter4FloorAltitude") row.Cells["Value"].Value = "Floor Top";
+                    if (rp.Name == "RoomParameter4FloorAltitudeRough") row.Cells["Value"].Value = "Floor Rough";
+                    if (rp.Name == "FloorsMaterial") rp.DataSource.ValueStrings = new[] { "Concrete" }.ToList();
+                }
+            };
+            Assert.Equal(Result.Succeeded, host.Run(new RoomAreasConfigurationCommand()));
+            host.Fill = null;
+            return host;
+        }
+
+        [Fact]
+        public void OpeningAreasCountOnlyOpeningsWithOneRoomSide()
+        {
+            using (var host = ConfiguredHost())
+            {
+                Assert.Equal(Result.Succeeded, host.Run(new RoomOpeningAreasCommand()));
+                // A: W1 and W2 (2 x 4 x 5); B: D2 (3 x 7); D1 joins two rooms and counts for neither.
+                Assert.Equal(40, Value(host.Document, 131, "Opening Area"), 6);
+                Assert.Equal(21, Value(host.Document, 132, "Opening Area"), 6);
+            }
+        }
+
+        [Fact]
+        public void FloorLevelsAreTheTopAndTheLevelBelowTheLayersAboveTheMaterial()
+        {
+            using (var host = ConfiguredHost())
+            {
+                Assert.Equal(Result.Succeeded, host.Run(new RoomFloorLevelsCommand()));
+                Assert.Equal(0, Value(host.Document, 131, "Floor Top"), 6);
+                Assert.Equal(-0.25, Value(host.Document, 131, "Floor Rough"), 6);
+                Assert.Equal(-0.25, Value(host.Document, 132, "Floor Rough"), 6);
+            }
+        }
+    }
+}
