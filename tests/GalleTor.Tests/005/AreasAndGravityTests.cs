@@ -7,6 +7,7 @@ using GalleTor.Revit.Extentions.Commands;
 using GalleTor.Revit.Extentions.Common.Forms;
 using GalleTor.Revit.Extentions.Common.Serializations.RuleParameters;
 using GalleTor.Revit.Extentions.Utilities;
+using Tallenex.Revit.Extensions.Forms.GravityPointErrorReport;
 using Xunit;
 
 namespace GalleTor.Tests.Extentions
@@ -62,6 +63,37 @@ namespace GalleTor.Tests.Extentions
                 Assert.Equal(0, Value(host.Document, 131, "Floor Top"), 6);
                 Assert.Equal(-0.25, Value(host.Document, 131, "Floor Rough"), 6);
                 Assert.Equal(-0.25, Value(host.Document, 132, "Floor Rough"), 6);
+            }
+        }
+
+        enum Missing { Material }
+
+        [Fact]
+        public void GravityPointReportCountsCreatedPointsAndElementsWithProblems()
+        {
+            using (var host = new TestHost(TestHost.Data("areas.xml")))
+            {
+                var doc = host.Document;
+                GravityPointErrorLoger.LogItems = new System.Collections.Generic.List<AssemblyErrorLogItem>();
+                GravityPointErrorLoger.SDCName = "Std";
+                GravityPointErrorLoger.SDCNames = new System.Collections.Generic.List<string> { "Std", "Std" };
+                GravityPointErrorLoger.Log(ReportItemType.AssemblyCreated);
+                GravityPointErrorLoger.Log(ReportItemType.AssemblyCreated);
+                var wall = doc.GetElement(new ElementId(101));
+                // Door 122 lacks a material twice (once per run over its host), window 123 once.
+                GravityPointErrorLoger.Log(ReportItemType.CalculateAssemblyWeightFailed, System.Tuple.Create(new ElementId(122), (FamilyInstance)doc.GetElement(new ElementId(122)), Missing.Material), wall);
+                GravityPointErrorLoger.Log(ReportItemType.CalculateAssemblyWeightFailed, System.Tuple.Create(new ElementId(122), (FamilyInstance)doc.GetElement(new ElementId(122)), Missing.Material), wall);
+                GravityPointErrorLoger.Log(ReportItemType.CalculateAssemblyWeightFailed, System.Tuple.Create(new ElementId(123), (FamilyInstance)doc.GetElement(new ElementId(123)), Missing.Material), null);
+
+                var vm = new GravityPointErrorLogerVM();
+                Assert.Equal(2, vm.CreatedUpdatedCount);
+                Assert.Equal(2, vm.OkCount);
+                Assert.Equal(2, vm.WarningCount);
+                Assert.Equal("Std", vm.SDCName);
+                Assert.Equal(doc.Title, vm.ProjectName);
+                Assert.Equal(3, vm.LogItems.Count);
+                Assert.Equal("Material", vm.LogItems[0].MissingComponent);
+                Assert.Equal(101, vm.LogItems[0].ParentElementIdInteger);
             }
         }
     }
