@@ -105,5 +105,11 @@ namespace GalleTor.ElementUtils
             return new FilteredElementCollector(element.Document).WherePasses(new BoundingBoxIntersectsFilter(new Outline(box.Min, box.Max)))
                 .Where(e => !excludeElement || e.Id != element.Id).ToList();
         }
+
+    
+        public static List<Element> GetElementsOfClass(Document document, Type type)
+        {
+            return new FilteredElementCollector(document).OfClass(type).WhereElementIsNotElementType().ToElements().ToList();
+        }
     }
 }

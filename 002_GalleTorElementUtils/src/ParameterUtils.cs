@@ -387,9 +387,7 @@ namespace GalleTor.ElementUtils
             return parameter.AsInteger();
         }
 
-        /// <summary>
-        /// The value of the element's built-in parameter as text; empty when it has none.
-        /// </summary>
+        /// <summary>The value of the element's built-in parameter as Revit shows it; empty when it has none.</summary>
         public static string GetParameterValueString(Element element, BuiltInParameter builtInParameter)
         {
             return GetParameterValueString(element.get_Parameter(builtInParameter));

@@ -1,15 +1,15 @@
 using Autodesk.Revit.DB;
+using GalleTor.ElementUtils;
 
 namespace GalleTor.Revit.Extentions.Utilities
 {
     public static class Utilities
     {
-        /// <summary>
-        /// The name the document gives the category.
-        /// </summary>
-        public static string GetLabelFor(Document document, BuiltInCategory category)
+        /// <summary>The name of the category in the document (its label, as Revit shows it).</summary>
+        public static string GetLabelFor(Document document, BuiltInCategory builtInCategory)
         {
-            return Category.GetCategory(document, category).Name;
+            Category category = CategoryUtils.GetCategory(document, builtInCategory);
+            return category == null ? builtInCategory.ToString() : category.Name;
         }
     }
 }
