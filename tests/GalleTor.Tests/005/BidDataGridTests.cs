@@ -90,6 +90,31 @@ namespace GalleTor.Tests.Extentions
         }
 
         [Fact]
+        public void ConfigureGroupingRegroupsTheTree()
+        {
+            ResetWorkingFiles("Doors");
+            using (var host = new TestHost(TestHost.Data("biddata.xml")))
+            {
+                var form = Open(host, 105);
+                var grid = form.bidData;
+                try
+                {
+                    // the dialog's checked fields, top down, are the new grouping: Comments alone
+                    host.Fill = f =>
+                    {
+                        var list = All<CheckedListBox>(f).Single();
+                        for (int i = 0; i < list.Items.Count; i++)
+                            list.SetItemChecked(i, list.Items[i].ToString() == "Comments");
+                    };
+                    grid.ButtonConfigureGrouping.PerformClick();
+                    Assert.Equal(new[] { "", "north" }.Select(t => t == "" ? Ac.Mui.Localization.GetString("globalCaptionEmptyPlus") : t),
+                        grid.treeView.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t == "north"));
+                }
+                finally { form.Close(); }
+            }
+        }
+
+        [Fact]
         public void AWallHeightThatDoesNotReadAsALengthIsRefused()
         {
             ResetWorkingFiles("Walls");
