@@ -49,7 +49,9 @@ namespace GalleTor.Revit.Extentions.Commands
 
             string library = Path.Combine(Path.GetDirectoryName(typeof(ElementBrowserCommand).Assembly.Location), "library");
             string selectedParametersFile = "ElementBrowser_" + (categories.Count == 1 ? categories[0].Name : "_MultiCategoryConfig") + ".xml";
-            ElementInfoControlerModify2 controler = new ElementInfoControlerModify2("grouping_" + selectedParametersFile, selectedParametersFile) { LibraryLocation = library };
+            // the grid's commands: elevations and classifications
+            Modify2CommonCommandsCntroller controler = new Modify2CommonCommandsCntroller { LibraryLocation = library };
+            controler.Init("grouping_" + selectedParametersFile, selectedParametersFile);
             controler.DefaultConfiguration = new DefaultConfigurationControler(controler, LibraryFolder);
 
             // shown first: the grid binds its columns once its form is on screen
@@ -65,6 +67,7 @@ namespace GalleTor.Revit.Extentions.Commands
                 return Result.Cancelled;
             }
             form.Text += " - " + categoriesName;
+            controler.InitController(ref browser);
             Modless_MulticonfigurationController configurations = new Modless_MulticonfigurationController(GlobalConstantsBid.Folder_MultiConfigurationController2)
             {
                 SortFilterController = new SortFilterController2(GlobalConstantsBid.Folder_MultiConfigurationController2_SFS)

@@ -224,15 +224,8 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
                                 return;
                             }
                             // The sub-transaction is committed before the outer one, as the API
-                            // requires; values are then written after the outer transaction is
-                            // already committed in the modeless case.
+                            // requires; the outer one is committed once the values are written.
                             subTransSharedparam.Commit();
-                            if (!frmMODIFY2.Modal)
-                            {
-                                if (transaction_frmMODIFY2 != null)
-                                    if (transaction_frmMODIFY2.GetStatus() == TransactionStatus.Started)
-                                        transaction_frmMODIFY2.Commit();
-                            }
                             // Collects every written column name once, so the element browser
                             // refreshes exactly these columns afterwards.
                             List<string> allExistingAndNewParams = new List<string>();
@@ -279,6 +272,12 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
                                     }
                                 }
                                 #endregion
+                            }
+                            if (!frmMODIFY2.Modal)
+                            {
+                                if (transaction_frmMODIFY2 != null)
+                                    if (transaction_frmMODIFY2.GetStatus() == TransactionStatus.Started)
+                                        transaction_frmMODIFY2.Commit();
                             }
                             List<Element> elementsList = new List<Element>();
                             foreach (ElementDataRow elementDataRow in elementDataRowList)
@@ -441,12 +440,6 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
                             // As in the list overload, the sub-transaction is committed first,
                             // then the outer transaction when this method owns it.
                             subTransSharedparam.Commit();
-                            if (!frmMODIFY2.Modal)
-                            {
-                                if (transaction_frmMODIFY2 != null)
-                                    if (transaction_frmMODIFY2.GetStatus() == TransactionStatus.Started)
-                                        transaction_frmMODIFY2.Commit();
-                            }
                             List<string> allExistingAndNewParams = new List<string>();
                             foreach (Element elem in elementsList)
                             {
@@ -485,6 +478,12 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
                                     }
                                 }
                                 #endregion
+                            }
+                            if (!frmMODIFY2.Modal)
+                            {
+                                if (transaction_frmMODIFY2 != null)
+                                    if (transaction_frmMODIFY2.GetStatus() == TransactionStatus.Started)
+                                        transaction_frmMODIFY2.Commit();
                             }
                             #region UpdateBidBrowser
                             foreach (DataGridViewCell dataGridViewCell in dataGridViewRow.Cells)
