@@ -18,31 +18,20 @@ namespace GalleTor.Tests.Extentions
     /// <summary>The BID data grid, opened by its command through the test host on tests/data/biddata.xml.</summary>
     public class BidDataGridTests
     {
-        static void ResetWorkingFiles(string category)
+        internal static void ResetWorkingFiles(params string[] categories)
         {
-            foreach (string name in new[] { "sp_" + category + ".xml", "grouping_sp_" + category + ".xml" })
-                File.Delete(ApplicationData.GetFileName(name, false));
+            foreach (string category in categories)
+                foreach (string name in new[] { "sp_" + category + ".xml", "grouping_sp_" + category + ".xml" })
+                    File.Delete(ApplicationData.GetFileName(name, false));
         }
 
         /// <summary>Opens the grid on the selected elements, as the command does.</summary>
-        static FormBidData Open(TestHost host, params int[] selected)
+        internal static FormBidData Open(TestHost host, params int[] selected)
         {
             host.UiApp.ActiveAddInId = new AddInId(new Guid("5b1f0c2e-8a1d-4a47-9a53-0c6f1e2a0005"));
             host.UiApp.ActiveUIDocument.Selection.SetElementIds(selected.Select(i => new ElementId(i)).ToList());
             Assert.Equal(Result.Succeeded, host.Run(new BidDataCommand()));
             return Application.OpenForms.OfType<FormBidData>().Last();
-        }
-
-        /// <summary>Runs the loop, where the grid's queued tasks run, until the condition holds.</summary>
-        static void Pump(Func<bool> done)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 5000)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
-            }
-            Application.DoEvents();
         }
 
         static List<string> Column(UcBidData grid, string name) =>
@@ -76,7 +65,7 @@ namespace GalleTor.Tests.Extentions
                     grid.dataGridView.CurrentCell = cell;
                     Assert.True(grid.dataGridView.BeginEdit(false));
                     cell.Value = "south";
-                    Pump(() => host.Document.GetElement(new ElementId(106)).LookupParameter("Comments").AsString() == "south");
+                    TestHost.Pump(() => host.Document.GetElement(new ElementId(106)).LookupParameter("Comments").AsString() == "south");
                     Assert.Equal("south", host.Document.GetElement(new ElementId(106)).LookupParameter("Comments").AsString());
                     Assert.False(host.Document.IsModifiable);
 
@@ -131,7 +120,7 @@ namespace GalleTor.Tests.Extentions
                     Assert.False(grid.dataGridView.EndEdit());
                     grid.dataGridView.EditingControl.Text = "3500 mm";
                     Assert.True(grid.dataGridView.EndEdit());
-                    Pump(() => !host.Document.IsModifiable && Math.Abs(host.Document.GetElement(new ElementId(101)).LookupParameter("Unconnected Height").AsDouble() - 10) > 1e-9);
+                    TestHost.Pump(() => !host.Document.IsModifiable && Math.Abs(host.Document.GetElement(new ElementId(101)).LookupParameter("Unconnected Height").AsDouble() - 10) > 1e-9);
                     Assert.Equal(3500 / 304.8, host.Document.GetElement(new ElementId(101)).LookupParameter("Unconnected Height").AsDouble(), 6);
                 }
                 finally { form.Close(); }
@@ -179,14 +168,14 @@ namespace GalleTor.Tests.Extentions
                     Assert.Equal(new[] { 105 }, host.UiApp.ActiveUIDocument.Selection.GetElementIds().Select(i => i.IntegerValue));
 
                     grid._elementViewControl.menuItemIsolateSelectedElementsInActiveView_Click(null, EventArgs.Empty);
-                    Pump(() => host.Document.GetElement(new ElementId(106)).IsHidden(view));
+                    TestHost.Pump(() => host.Document.GetElement(new ElementId(106)).IsHidden(view));
                     Assert.True(host.Document.GetElement(new ElementId(106)).IsHidden(view));
                     Assert.True(host.Document.GetElement(new ElementId(201)).IsHidden(view));
                     Assert.False(host.Document.GetElement(new ElementId(105)).IsHidden(view));
                 }
                 finally { form.Close(); }
                 // closing the grid shows them again
-                Pump(() => !host.Document.GetElement(new ElementId(106)).IsHidden(host.Document.ActiveView));
+                TestHost.Pump(() => !host.Document.GetElement(new ElementId(106)).IsHidden(host.Document.ActiveView));
                 Assert.False(host.Document.GetElement(new ElementId(106)).IsHidden(host.Document.ActiveView));
             }
         }
@@ -209,7 +198,7 @@ namespace GalleTor.Tests.Extentions
                         doc.Delete(new ElementId(106));
                         t.Commit();
                     }
-                    Pump(() => Column(grid, "Comments").Contains("changed"));
+                    TestHost.Pump(() => Column(grid, "Comments").Contains("changed"));
                     Assert.Equal("changed", Row(grid, "D21").Cells["Comments"].Value);
                     Assert.DoesNotContain("D12", Column(grid, "Mark"));
                 }
@@ -305,11 +294,11 @@ namespace GalleTor.Tests.Extentions
                 {
                     var view = (View3D)host.Document.ActiveView;
                     All<CheckBox>(grid.tableLayoutPanelDynamic).Single().Checked = true;
-                    Pump(() => view.IsSectionBoxActive);
+                    TestHost.Pump(() => view.IsSectionBoxActive);
                     grid.dataGridView.ClearSelection();
                     Row(grid, "D21").Selected = true;
                     var door = host.Document.GetElement(new ElementId(112)).get_BoundingBox(null);
-                    Pump(() => view.GetSectionBox().Max.X < 30);
+                    TestHost.Pump(() => view.GetSectionBox().Max.X < 30);
                     var box = view.GetSectionBox();
                     Assert.True(view.IsSectionBoxActive);
                     Assert.True(box.Min.X <= door.Min.X && box.Max.X >= door.Max.X && box.Min.Z <= door.Min.Z);

@@ -35,8 +35,6 @@ namespace GalleTor.Tests.Extentions
             return Application.OpenForms.OfType<FormElementBrowser>().Last();
         }
 
-        static void Pump(Func<bool> done) => TestHost.Pump(done);
-
         /// <summary>Answers the field dialog (sort, grouping) with the one field checked.</summary>
         static Action<Form> CheckOnly(string field) => f =>
         {
@@ -155,7 +153,7 @@ namespace GalleTor.Tests.Extentions
                     Row(browser, "D12").Cells["Comments"].Selected = true;
                     host.Fill = f => ((FormGetValue)f).TexBoxValue.Text = "checked";
                     browser.miChangeValue_Click(null, EventArgs.Empty);
-                    Pump(() => Comments(host, 105) == "checked" && Comments(host, 106) == "checked");
+                    TestHost.Pump(() => Comments(host, 105) == "checked" && Comments(host, 106) == "checked");
                     Assert.Equal("checked", Comments(host, 105));
                     Assert.Equal("checked", Comments(host, 106));
                     Assert.Equal("north", Comments(host, 112));
@@ -182,7 +180,7 @@ namespace GalleTor.Tests.Extentions
                     browser.dataGridView.ClearSelection();
                     Row(browser, "D12").Selected = true;
                     Click(browser, "menuItemDeleteRows");
-                    Pump(() => host.Document.GetElement(new ElementId(106)) == null);
+                    TestHost.Pump(() => host.Document.GetElement(new ElementId(106)) == null);
                     Assert.Null(host.Document.GetElement(new ElementId(106)));
                     Assert.False(host.Document.IsModifiable);
                     Assert.Equal(new[] { "D11", "D21", "L1" }, Column(browser, "Mark").OrderBy(m => m));

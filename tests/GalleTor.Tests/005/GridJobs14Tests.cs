@@ -45,17 +45,6 @@ namespace GalleTor.Tests.Extentions
             return grid;
         }
 
-        static void Pump(Func<bool> done)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 5000)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
-            }
-            Application.DoEvents();
-        }
-
         static IEnumerable<T> All<T>(Control c) where T : Control =>
             c.Controls.Cast<Control>().SelectMany(k => (k is T t ? new[] { t } : new T[0]).Concat(All<T>(k)));
 
@@ -69,7 +58,7 @@ namespace GalleTor.Tests.Extentions
                 row.Cells[column].Selected = true;
             int answered = host.Captions.Count;
             grid.CommandsController.menuStrip.Items.OfType<ToolStripMenuItem>().Single(i => (string)i.Tag == command).PerformClick();
-            Pump(() => host.Captions.Count > answered && !host.Document.IsModifiable);
+            TestHost.Pump(() => host.Captions.Count > answered && !host.Document.IsModifiable);
         }
 
         /// <summary>
@@ -140,7 +129,7 @@ namespace GalleTor.Tests.Extentions
                         host.Document.Delete(new List<ElementId> { new ElementId(105), new ElementId(107) });
                         t.Commit();
                     }
-                    Pump(() => grid.dataGridView.Rows.Count == 4);
+                    TestHost.Pump(() => grid.dataGridView.Rows.Count == 4);
                     Configure(true);
                     Run(host, grid, GlobalConstants.menuItemSortMark, "Mark");
                     saved = Saved(host.Document);
@@ -249,7 +238,7 @@ namespace GalleTor.Tests.Extentions
                     {
                         int answered = host.Captions.Count;
                         grid.ButtonDrawTable.PerformClick();
-                        Pump(() => host.Captions.Count > answered && !doc.IsModifiable);
+                        TestHost.Pump(() => host.Captions.Count > answered && !doc.IsModifiable);
                     }
 
                     Draw();

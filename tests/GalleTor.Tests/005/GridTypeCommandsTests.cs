@@ -32,32 +32,6 @@ namespace GalleTor.Tests.Extentions
     [Collection("Grid commands")]
     public class GridTypeCommandsTests
     {
-        static void ResetWorkingFiles(params string[] categories)
-        {
-            foreach (string category in categories)
-                foreach (string name in new[] { "sp_" + category + ".xml", "grouping_sp_" + category + ".xml" })
-                    File.Delete(ApplicationData.GetFileName(name, false));
-        }
-
-        static FormBidData Open(TestHost host, params int[] selected)
-        {
-            host.UiApp.ActiveAddInId = new AddInId(new Guid("5b1f0c2e-8a1d-4a47-9a53-0c6f1e2a0005"));
-            host.UiApp.ActiveUIDocument.Selection.SetElementIds(selected.Select(i => new ElementId(i)).ToList());
-            Assert.Equal(Result.Succeeded, host.Run(new BidDataCommand()));
-            return Application.OpenForms.OfType<FormBidData>().Last();
-        }
-
-        static void Pump(Func<bool> done)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 5000)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
-            }
-            Application.DoEvents();
-        }
-
         static DataGridViewRow RowOf(UcBidData grid, int id) =>
             grid.dataGridView.Rows.Cast<DataGridViewRow>().Single(r => ((GalleTor.ElementExtentions.ElementInfoCS)r.Cells["ZALTEZAElementHid"].Value).Id == id);
 
@@ -77,10 +51,10 @@ namespace GalleTor.Tests.Extentions
         [Fact]
         public void ReplaceDoorChangesTheDoorsOfASelectionThatHoldsAWallToo()
         {
-            ResetWorkingFiles("_MultiCategoryConfig");
+            BidDataGridTests.ResetWorkingFiles("_MultiCategoryConfig");
             using (var host = new TestHost(TestHost.Data("grid-commands.xml")))
             {
-                var form = Open(host, 53, 41);
+                var form = BidDataGridTests.Open(host, 53, 41);
                 var grid = form.bidData;
                 try
                 {
@@ -94,7 +68,7 @@ namespace GalleTor.Tests.Extentions
                         }
                     };
                     grid.menuItemReplaceDoor_Click(Sender, EventArgs.Empty);
-                    Pump(() => Get(host.Document, 53).GetTypeId().IntegerValue == 52);
+                    TestHost.Pump(() => Get(host.Document, 53).GetTypeId().IntegerValue == 52);
 
                     Assert.Equal(new[] { "Replace Door" }, host.Captions);
                     Assert.Equal(52, Get(host.Document, 53).GetTypeId().IntegerValue);
@@ -109,12 +83,12 @@ namespace GalleTor.Tests.Extentions
         [Fact]
         public void TheCcsClassPickedForARoomIsWrittenToItsNewSharedParameters()
         {
-            ResetWorkingFiles("Rooms");
+            BidDataGridTests.ResetWorkingFiles("Rooms");
             ApplicationData.GetFileName(GlobalConstantsBid.Prefix_CCSSpace + "Settings.xml", true);
             ApplicationData.GetFileName("C_S_P.txt", true);
             using (var host = new TestHost(TestHost.Data("grid-commands.xml")))
             {
-                var form = Open(host, 60);
+                var form = BidDataGridTests.Open(host, 60);
                 var grid = form.bidData;
                 try
                 {
@@ -131,7 +105,7 @@ namespace GalleTor.Tests.Extentions
                     };
                     grid.menuItemCCSSpaceFunctionClassification_Click(Sender, EventArgs.Empty);
                     Element room = Get(host.Document, 60);
-                    Pump(() => room.LookupParameter(GlobalParameters.column_CCSSpaceClassCode)?.AsString() == "BAA");
+                    TestHost.Pump(() => room.LookupParameter(GlobalParameters.column_CCSSpaceClassCode)?.AsString() == "BAA");
 
                     // the new parameters get their values in the transaction that makes them
                     Assert.Equal("BAA", room.LookupParameter(GlobalParameters.column_CCSSpaceClassCode).AsString());
@@ -148,12 +122,12 @@ namespace GalleTor.Tests.Extentions
         [Fact]
         public void TheScheduleOfTheSavedConfigurationIsCreatedThenUpdated()
         {
-            ResetWorkingFiles("Doors");
+            BidDataGridTests.ResetWorkingFiles("Doors");
             string folder = Path.Combine(ApplicationData.Folder, "MC", "Doors");
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
             using (var host = new TestHost(TestHost.Data("grid-commands.xml")))
             {
-                var form = Open(host, 53);
+                var form = BidDataGridTests.Open(host, 53);
                 var grid = form.bidData;
                 Document doc = host.Document;
                 try
@@ -185,7 +159,7 @@ namespace GalleTor.Tests.Extentions
                     Select(grid, 53);
                     grid.menuItemCreateSchedule_Click(Sender, EventArgs.Empty);
                     Func<List<ViewSchedule>> schedules = () => new FilteredElementCollector(doc).OfClass(typeof(ViewSchedule)).Cast<ViewSchedule>().ToList();
-                    Pump(() => schedules().Count > 0 && !doc.IsModifiable);
+                    TestHost.Pump(() => schedules().Count > 0 && !doc.IsModifiable);
                     ViewSchedule schedule = schedules().Single();
                     ScheduleDefinition definition = schedule.Definition;
                     Assert.Equal("Door list", schedule.Name);
@@ -199,7 +173,7 @@ namespace GalleTor.Tests.Extentions
                     grid.treeView.SelectedNode = grid.treeView.Nodes[0];
                     Select(grid, 53);
                     grid.menuItemCreateSchedule_Click(Sender, EventArgs.Empty);
-                    Pump(() => definition.GetFilterCount() == 0 && !doc.IsModifiable);
+                    TestHost.Pump(() => definition.GetFilterCount() == 0 && !doc.IsModifiable);
                     Assert.Equal(schedule.Id, schedules().Single().Id);
                     Assert.Equal(0, definition.GetFilterCount());
                     Assert.Equal(3, definition.GetFieldCount());
@@ -212,10 +186,10 @@ namespace GalleTor.Tests.Extentions
         [Fact]
         public void SetZoneMovesTheSpacesToANewZoneAndDeletesTheZoneLeftEmpty()
         {
-            ResetWorkingFiles("MEPSpaces");
+            BidDataGridTests.ResetWorkingFiles("MEPSpaces");
             using (var host = new TestHost(TestHost.Data("grid-commands.xml")))
             {
-                var form = Open(host, 61);
+                var form = BidDataGridTests.Open(host, 61);
                 var grid = form.bidData;
                 Document doc = host.Document;
                 try
@@ -233,7 +207,7 @@ namespace GalleTor.Tests.Extentions
                             name.TexBoxValue.Text = "Zone B";
                     };
                     grid.menuItemSetZone_Click(Sender, EventArgs.Empty);
-                    Pump(() => Get(doc, 64) == null);
+                    TestHost.Pump(() => Get(doc, 64) == null);
 
                     Assert.Null(Get(doc, 64));
                     Zone zoneB = new FilteredElementCollector(doc).OfClass(typeof(Zone)).Cast<Zone>().Single(z => z.Name == "Zone B");

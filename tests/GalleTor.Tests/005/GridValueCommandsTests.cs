@@ -24,33 +24,6 @@ namespace GalleTor.Tests.Extentions
     /// </summary>
     public class GridValueCommandsTests
     {
-        static void ResetWorkingFiles(params string[] categories)
-        {
-            foreach (string category in categories)
-                foreach (string name in new[] { "sp_" + category + ".xml", "grouping_sp_" + category + ".xml" })
-                    File.Delete(ApplicationData.GetFileName(name, false));
-        }
-
-        static FormBidData Open(TestHost host, params int[] selected)
-        {
-            host.UiApp.ActiveAddInId = new AddInId(new Guid("5b1f0c2e-8a1d-4a47-9a53-0c6f1e2a0005"));
-            host.UiApp.ActiveUIDocument.Selection.SetElementIds(selected.Select(i => new ElementId(i)).ToList());
-            Assert.Equal(Result.Succeeded, host.Run(new BidDataCommand()));
-            return Application.OpenForms.OfType<FormBidData>().Last();
-        }
-
-        /// <summary>Runs the loop, where the grid's queued tasks run, until the condition holds.</summary>
-        static void Pump(Func<bool> done)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 5000)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
-            }
-            Application.DoEvents();
-        }
-
         static DataGridViewRow Row(UcBidData grid, string mark) =>
             grid.dataGridView.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["Mark"].Value == mark);
 
@@ -78,10 +51,10 @@ namespace GalleTor.Tests.Extentions
         [Fact]
         public void TheSelectedDoorsGetTheValueOfTheirHostRoomAndSpace()
         {
-            ResetWorkingFiles("Doors");
+            BidDataGridTests.ResetWorkingFiles("Doors");
             using (var host = new TestHost(TestHost.Data("biddata-values.xml")))
             {
-                var form = Open(host, 105);
+                var form = BidDataGridTests.Open(host, 105);
                 var grid = form.bidData;
                 var doc = host.Document;
                 try
@@ -91,7 +64,7 @@ namespace GalleTor.Tests.Extentions
                     Select(grid, "Comments", "D11", "D12");
                     host.Fill = Pick("Fire Zone", offered);
                     grid.menuItemCopyValueFromHost_Click(new ToolStripMenuItem("Copy Value from Host"), EventArgs.Empty);
-                    Pump(() => Text(doc, 106, "Comments") == "FZ1");
+                    TestHost.Pump(() => Text(doc, 106, "Comments") == "FZ1");
                     Assert.Equal(new[] { "FZ1", "FZ1", "north" }, new[] { 105, 106, 112 }.Select(id => Text(doc, id, "Comments")));
                     Assert.Contains("Fire Zone", offered);
                     Assert.DoesNotContain("Comments", offered);
@@ -101,13 +74,13 @@ namespace GalleTor.Tests.Extentions
                     Select(grid, "Comments", "D11", "D12");
                     host.Fill = Pick("Occupant");
                     grid.menuItemCopyValueFromRoom_Click(new ToolStripMenuItem("Copy Value from Room"), EventArgs.Empty);
-                    Pump(() => Text(doc, 106, "Comments") == "Sales");
+                    TestHost.Pump(() => Text(doc, 106, "Comments") == "Sales");
                     Assert.Equal(new[] { "Sales", "Sales", "north" }, new[] { 105, 106, 112 }.Select(id => Text(doc, id, "Comments")));
 
                     Select(grid, "Comments", "D11", "D12");
                     host.Fill = Pick("Air Zone");
                     grid.menuItemCopyValueFromSpace_Click(new ToolStripMenuItem("Copy Value from Space"), EventArgs.Empty);
-                    Pump(() => Text(doc, 106, "Comments") == "Z-North");
+                    TestHost.Pump(() => Text(doc, 106, "Comments") == "Z-North");
                     Assert.Equal(new[] { "Z-North", "Z-North", "north" }, new[] { 105, 106, 112 }.Select(id => Text(doc, id, "Comments")));
                 }
                 finally { form.Close(); }
@@ -117,10 +90,10 @@ namespace GalleTor.Tests.Extentions
         [Fact]
         public void ElevationsAndCoordinatesAreWrittenForTheSelectedRows()
         {
-            ResetWorkingFiles("Doors");
+            BidDataGridTests.ResetWorkingFiles("Doors");
             using (var host = new TestHost(TestHost.Data("biddata-values.xml")))
             {
-                var form = Open(host, 105);
+                var form = BidDataGridTests.Open(host, 105);
                 var grid = form.bidData;
                 var doc = host.Document;
                 Func<int, double> elevation = id => doc.GetElement(new ElementId(id)).LookupParameter("Elevation").AsDouble();
@@ -130,7 +103,7 @@ namespace GalleTor.Tests.Extentions
                     Select(grid, "Mark", "D11", "D21");
                     host.Fill = Pick("Elevation");
                     grid.menuItemCalculateElevationsProjectTop_Click(new ToolStripMenuItem("Project Top"), EventArgs.Empty);
-                    Pump(() => elevation(112) > 0);
+                    TestHost.Pump(() => elevation(112) > 0);
                     // the 7 ft doors, at 0 and 10 ft
                     Assert.Equal(new[] { 7.0, 0, 17 }, new[] { 105, 106, 112 }.Select(elevation));
                     Assert.Contains("Elevation", grid.dataGridView.Columns.Cast<DataGridViewColumn>().Select(c => c.Name));
@@ -138,7 +111,7 @@ namespace GalleTor.Tests.Extentions
                     host.Fill = null;
                     Select(grid, "Comments", "D11", "D21");
                     grid.menuItemCalculateCoordinatesSharedByStartPoint_Click(new ToolStripMenuItem("Shared Start Point"), EventArgs.Empty);
-                    Pump(() => Text(doc, 112, "Comments") != "north");
+                    TestHost.Pump(() => Text(doc, 112, "Comments") != "north");
                     Assert.Equal(new[] { "X: 306324; Y: 609600; Z: 30480", "", "X: 306324; Y: 609600; Z: 33528" }, new[] { 105, 106, 112 }.Select(id => Text(doc, id, "Comments")));
                     Assert.False(doc.IsModifiable);
                 }
@@ -149,10 +122,10 @@ namespace GalleTor.Tests.Extentions
         [Fact]
         public void RowsOfTwoCategoriesGetNoElevation()
         {
-            ResetWorkingFiles("Doors", "Walls", "_MultiCategoryConfig");
+            BidDataGridTests.ResetWorkingFiles("Doors", "Walls", "_MultiCategoryConfig");
             using (var host = new TestHost(TestHost.Data("biddata-values.xml")))
             {
-                var form = Open(host, 105, 101);
+                var form = BidDataGridTests.Open(host, 105, 101);
                 var grid = form.bidData;
                 try
                 {
@@ -161,7 +134,7 @@ namespace GalleTor.Tests.Extentions
                     grid.menuItemCalculateElevationsProjectTop_Click(new ToolStripMenuItem("Project Top"), EventArgs.Empty);
                     bool done = false;
                     TaskExecutor.ExecuteTaskModalOrModless(() => done = true, grid.ModelessDomainName);
-                    Pump(() => done);
+                    TestHost.Pump(() => done);
                     Assert.True(done);
                     Assert.Empty(host.Captions);
                     Assert.Equal(0, host.Document.GetElement(new ElementId(105)).LookupParameter("Elevation").AsDouble());
