@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace GalleTor.ElementUtils
 {
-    public static class BeamUtils
+    public static partial class BeamUtils
     {
         /// <summary>
         /// The section's width b, height h and flange thickness tf, from the beam or its type, in feet.

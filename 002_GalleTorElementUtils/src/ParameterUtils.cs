@@ -7,7 +7,7 @@ using System.Globalization;
 
 namespace GalleTor.ElementUtils
 {
-    public static class ParameterUtils
+    public static partial class ParameterUtils
     {
         /// <summary>
         /// Null when the element lacks the parameter or on failure.

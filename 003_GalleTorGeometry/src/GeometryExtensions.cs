@@ -8,7 +8,7 @@ namespace GalleTor.Geometry
     /// <summary>
     /// The extension forms of the Geometry helpers, each handing on to the static method.
     /// </summary>
-    public static class GeometryExtensions
+    public static partial class GeometryExtensions
     {
         public static XYZ GetMiddlePointOfCurve(this Curve curve) => CurveUtils.GetMiddlePointOfCurve(curve);
         public static List<XYZ> GetCurvePoints(this Curve curve, bool includeMidPointOfArc = false) => CurveUtils.GetCurvePoints(curve, includeMidPointOfArc);

@@ -4,7 +4,7 @@ using System;
 
 namespace GalleTor.Geometry
 {
-    public class GeometryObjectUtils
+    public partial class GeometryObjectUtils
     {
         /// <summary>
         /// The element's geometry read with the given options, or new ones; null on failure.

@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 
 namespace GalleTor.Geometry
 {
-    public static class VectorUtils
+    public static partial class VectorUtils
     {
         /// <summary>
         /// The unit vector from p1 towards p2.

@@ -49,5 +49,19 @@ namespace GalleTor.Revit.Extentions.Revit2016Extentions
             }
             return result;
         }
+
+        /// <summary>
+        /// True for the same face, or two planar faces lying in one plane with the same normal and area.
+        /// </summary>
+        public static bool IsFacesEqual(Face face1, Face face2)
+        {
+            if (ReferenceEquals(face1, face2))
+                return true;
+            PlanarFace p1 = face1 as PlanarFace;
+            PlanarFace p2 = face2 as PlanarFace;
+            return p1 != null && p2 != null && p1.FaceNormal.IsAlmostEqualTo(p2.FaceNormal)
+                && System.Math.Abs((p1.Origin - p2.Origin).DotProduct(p2.FaceNormal)) < 1e-6
+                && System.Math.Abs(p1.Area - p2.Area) < 1e-6;
+        }
     }
 }

@@ -11,15 +11,13 @@ using GalleTor.ElementUtils;
 using GalleTor.ElementUtils.StorageClasses;
 using GalleTor.Geometry;
 using GalleTor.MepUtils;
-using GalleTor.MepUtils.ExctentionClasses;
-using GalleTor.MepUtils.ExtensibleStorage;
 using GalleTor.Utilities;
 using GalleTor.ElementExtentions;
 using Op = GalleTor.Revit.Extentions.Common.Openings;
 using WallUtilities = GalleTor.Revit.Extentions.BID.WallJoins.WallUtilities;
 using GalleTor.Revit.Extentions.ExplodeWall;
+using GalleTor.Revit.Extentions.Revit2016Extentions;
 using GalleTor.Revit.Extentions.InsertElements.InsertElements;
-using GalleTor.Geometry.Comparators;
 
 namespace GalleTor.Revit.Extentions.Common.Openings
 {
@@ -251,8 +249,8 @@ namespace GalleTor.Revit.Extentions.Common.Openings
         {
             // GetPlanarFaces from the Revit API returns only planar faces on the given side. A
             // side without such faces leaves its face null, so nothing is written to the outputs.
-            var topSideFaces = HostObjectUtilities.GetPlanarFaces(ho, LayerType.TopSide);
-            var bottomSideFaces = HostObjectUtilities.GetPlanarFaces(ho, LayerType.BottomSide);
+            var topSideFaces = HostObjectUtilities.GetPlanarFaces(ho, LayerType.Top);
+            var bottomSideFaces = HostObjectUtilities.GetPlanarFaces(ho, LayerType.Bottom);
             PlanarFace ftop = null; topPlane = null;
             PlanarFace fbottom = null; bottomPlane = null;
             XYZ topIntersection = null, bottomIntersection = null;

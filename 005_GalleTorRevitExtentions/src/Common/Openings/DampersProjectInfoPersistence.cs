@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using GalleTor.DebugUtilities;
 using GalleTor.Revit.Extentions.Common.Persistence;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.ElementUtils.ExtensibleStorageUtils;
+using ExtensibleStorageUtils = GalleTor.ElementUtils.ExtensibleStorageUtils;
 using GalleTor.ElementUtils;
 using GalleTor.ElementExtentions;
 namespace GalleTor.Revit.Extentions.Common.Openings
@@ -45,7 +47,7 @@ namespace GalleTor.Revit.Extentions.Common.Openings
                 
 
                 var collector = new FilteredElementCollector(document);
-                var linkedDocuments = collector.OfCategory(BuiltInCategory.OST_RvtLinks).OfClass(typeof(Instance)).ToElements();
+                var linkedDocuments = collector.OfCategory(BuiltInCategory.OST_RvtLinks).OfClass(typeof(Instance)).Cast<RevitLinkInstance>().ToList();
 
                 damperLocationPersistence.LinkedDocumentInformationData = DocumentInfo.GetLinkedDocumentsInformation(document, DocumentUtils.GetLinkedDocumentsFromLinkElements(linkedDocuments, document));
 
