@@ -14,10 +14,11 @@ namespace GalleTor.ElementExtentions
     /// space, category, family, type, host, system and marks). Each text is read from the model by its Set method,
     /// all at once when the element is given with initialize set; a text that doesn't apply stays empty.
     /// </summary>
-    public class ElementInfoCS
+    public partial class ElementInfoCS
     {
         public Element Element { get; set; }
-        public int Id => Element?.Id.IntegerValue ?? -1;
+        public int Id { get => _id ?? Element?.Id.IntegerValue ?? -1; set => _id = value; }
+        private int? _id;
 
         public string Document { get; set; }
         public string Phase { get; set; }

@@ -6,7 +6,7 @@ namespace GalleTor.ElementExtentions
     /// What identifies a parameter across elements and sessions: its name, its built-in or
     /// shared identity, its group, type and storage.
     /// </summary>
-    public class ParameterInfoBase
+    public partial class ParameterInfoBase
     {
         protected int _parameterId = -1;
 

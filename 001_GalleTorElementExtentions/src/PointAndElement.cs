@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 namespace GalleTor.ElementExtentions
 {
     /// <summary>A point and the element it was taken from.</summary>
-    public class PointAndElement
+    public partial class PointAndElement
     {
         public XYZ Point { get; }
         public Element Element { get; }

@@ -75,5 +75,19 @@ namespace GalleTor.ElementUtils
             intersectionPoints = new List<XYZ> { first.Item2, second.Item2 };
             faces = new List<Tuple<Face, Transform>> { new Tuple<Face, Transform>(first.Item1, transform), new Tuple<Face, Transform>(second.Item1, transform) };
         }
+
+        /// <summary>The direction of the framing element's location line; null when it has none.</summary>
+        public static XYZ GetBeamLocationLineVector(Element beam)
+        {
+            Line line = (beam.Location as LocationCurve)?.Curve as Line;
+            return line?.Direction;
+        }
+
+        /// <summary>True when the line runs along the framing element's location line (parallel to it, either way).</summary>
+        public static bool CheckLocationLineColinearityWithBeamLocationLine(Line line, Element beam)
+        {
+            XYZ direction = GetBeamLocationLineVector(beam);
+            return direction != null && line != null && line.Direction.CrossProduct(direction).GetLength() < 1e-6;
+        }
     }
 }

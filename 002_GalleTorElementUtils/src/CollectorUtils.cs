@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace GalleTor.ElementUtils
 {
-    public static class CollectorUtils
+    public static partial class CollectorUtils
     {
         /// <summary>
         /// Returns null for a null document or when the lookup throws.

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace GalleTor.ElementUtils
 {
-    public static class DocumentUtils
+    public static partial class DocumentUtils
     {
         /// <summary>
         /// Deletes the element and what depends on it; returns all deleted ids, or null when the
@@ -118,6 +118,11 @@ namespace GalleTor.ElementUtils
             document.Regenerate();
         }
 
+        public static void RegenerateDocument(Autodesk.Revit.UI.UIApplication uiApp)
+        {
+            uiApp.ActiveUIDocument.Document.Regenerate();
+        }
+
         public static void RegenerateWithRefreshActiveView(this Document document)
         {
             document.Regenerate();
@@ -130,7 +135,7 @@ namespace GalleTor.ElementUtils
         }
     }
 
-    public static class TransformationUtils
+    public static partial class TransformationUtils
     {
         public static void MoveElement(this Element element, XYZ translation)
         {
@@ -178,12 +183,13 @@ namespace GalleTor.ElementUtils
             return new List<Element>();
         }
 
-        /// <summary>Moves the element; with regenerate the document is regenerated after.</summary>
-        public static void MoveElement(this Element element, XYZ translation, bool regenerate)
+        /// <summary>Moves the element; with regenerate the document is regenerated after. True once it is moved.</summary>
+        public static bool MoveElement(this Element element, XYZ translation, bool regenerate)
         {
             element.MoveElement(translation);
             if (regenerate)
                 element.Document.Regenerate();
+            return true;
         }
     }
 }

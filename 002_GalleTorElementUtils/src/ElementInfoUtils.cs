@@ -6,7 +6,7 @@ using Autodesk.Revit.DB.Plumbing;
 
 namespace GalleTor.ElementUtils
 {
-    public static class ElementInfoUtils
+    public static partial class ElementInfoUtils
     {
         public static ElementId GetElementTypeId(Element element)
         {

@@ -7,7 +7,7 @@ namespace GalleTor.ElementUtils
     /// <summary>
     /// A floor's frame comes from its largest planar top face.
     /// </summary>
-    public static class FloorUtils
+    public static partial class FloorUtils
     {
         public static XYZ GetFloorNormal(Floor floor)
         {

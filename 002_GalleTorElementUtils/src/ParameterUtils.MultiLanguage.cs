@@ -18,5 +18,28 @@ namespace GalleTor.ElementUtils
             }
             return null;
         }
+
+        /// <summary>
+        /// The value of the element's built-in parameter as its storage holds it: a double (internal units), an
+        /// int, a string or an ElementId; null when the element has no such parameter or it has no value.
+        /// </summary>
+        public static object GetParameterValue(Element element, BuiltInParameter parameterId)
+        {
+            Parameter parameter = GetParameter(element, parameterId);
+            if (parameter == null || !parameter.HasValue)
+                return null;
+            switch (parameter.StorageType)
+            {
+                case StorageType.Double:
+                    return parameter.AsDouble();
+                case StorageType.Integer:
+                    return parameter.AsInteger();
+                case StorageType.String:
+                    return parameter.AsString();
+                case StorageType.ElementId:
+                    return parameter.AsElementId();
+            }
+            return null;
+        }
     }
 }

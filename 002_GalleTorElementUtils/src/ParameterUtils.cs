@@ -65,7 +65,7 @@ namespace GalleTor.ElementUtils
             return parameter;
         }
 
-        public static double GetParameterValueAsDoubleNotNullable(Parameter parameter)
+        public static double GetParameterValueAsDoubleNotNullable(this Parameter parameter)
         {
             return parameter == null ? 0 : parameter.AsDouble();
         }
@@ -86,7 +86,7 @@ namespace GalleTor.ElementUtils
         /// The value as text: with api, numbers in internal units and ids as numbers; otherwise as
         /// Revit shows them.
         /// </summary>
-        public static string GetParameterValueString(Parameter parameter, bool api = false)
+        public static string GetParameterValueString(this Parameter parameter, bool api = false)
         {
             if (parameter == null)
                 return string.Empty;
@@ -388,7 +388,7 @@ namespace GalleTor.ElementUtils
         }
 
         /// <summary>The value of the element's built-in parameter as Revit shows it; empty when it has none.</summary>
-        public static string GetParameterValueString(Element element, BuiltInParameter builtInParameter)
+        public static string GetParameterValueString(this Element element, BuiltInParameter builtInParameter)
         {
             return GetParameterValueString(element.get_Parameter(builtInParameter));
         }

@@ -11,5 +11,7 @@ namespace GalleTor.Geometry
 
         public static XYZ PointProjectionOnPlane(this Plane plane, XYZ point) => ProjectionUtils.PointProjectionOnPlane(plane, point);
         public static List<Face> GetFacesAll(this Element element) => FaceUtils.GetFacesAll(element);
+        public static XYZ GetCurvesIntersectionPoint(this Curve curve1, Curve curve2) => IntersectionUtils.GetCurvesIntersectionPoint(curve1, curve2);
+        public static bool EqualsXYZ(this XYZ point1, XYZ point2) => PointUtils.EqualsXYZ(point1, point2);
     }
 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace GalleTor.Geometry
 {
-    public class IntersectionUtils
+    public partial class IntersectionUtils
     {
         /// <summary>
         /// Where the line through l0 and l1 meets the plane with normal n through p; null when

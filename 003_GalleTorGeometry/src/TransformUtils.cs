@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace GalleTor.Geometry
 {
-    public class TransformUtils
+    public partial class TransformUtils
     {
         public static Line GetLineTransformed(Transform transform, Line line)
         {

@@ -31,5 +31,24 @@ namespace GalleTor.Geometry
                 largest = v.Z;
             return largest < 0 ? v.Negate() : v;
         }
+
+        /// <summary>True for a vector along Z (either way).</summary>
+        public static bool IsVertical(XYZ vector)
+        {
+            return AreParallel(vector, XYZ.BasisZ);
+        }
+
+        /// <summary>
+        /// The direction up the slope of a face at the point: Z laid into the face's plane; for a level face, where
+        /// there is no slope, the face's normal turned upwards.
+        /// </summary>
+        public static XYZ GetSlopeVector(this XYZ point, XYZ faceNormal)
+        {
+            XYZ normal = faceNormal.Normalize();
+            XYZ up = XYZ.BasisZ - normal * XYZ.BasisZ.DotProduct(normal);
+            if (up.GetLength() < 1e-9)
+                return normal.Z < 0 ? normal.Negate() : normal;
+            return up.Normalize();
+        }
     }
 }

@@ -39,7 +39,7 @@ namespace GalleTor.MepUtils
         }
     }
 
-    public static class MepSystemUtils
+    public static partial class MepSystemUtils
     {
         public static ElementId GetSystemTypeId(Pipe pipe)
         {

@@ -11,7 +11,7 @@ namespace GalleTor.Revit.Extentions
     /// The project a tool works on, taken from the active document when the tool starts, with its loaded Revit
     /// links, and the one transaction and sub-transaction the tool keeps open in it at a time.
     /// </summary>
-    public class DocumentContainer
+    public partial class DocumentContainer
     {
         private Transaction _transaction;
         private SubTransaction _subTransaction;

@@ -7,7 +7,6 @@ using System.Linq;
 using GalleTor.Revit.Extentions.Common.Openings;
 using GalleTor.Revit.Extentions.Common;
 using GalleTor.Revit.Extentions.IFC;
-using GalleTor.Revit.Extentions.UI;
 using GalleTor.Revit.UnitUtilities;
 using GalleTor.Utilities;
 using Autodesk.Revit.DB;

@@ -7,7 +7,7 @@ namespace GalleTor.Revit.Extentions.Utilities
     /// The add-in's settings files: XML files in the user's application-data folder (GalleTor/Extentions), or
     /// at a full path.
     /// </summary>
-    public static class ApplicationData
+    public static partial class ApplicationData
     {
         public static string Folder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GalleTor", "Extentions");
 

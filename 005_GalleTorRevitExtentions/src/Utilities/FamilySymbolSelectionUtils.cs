@@ -12,7 +12,7 @@ namespace GalleTor.Revit.Extentions.Utilities
     /// Lets the user choose a family type ("Family : Type") from a list; null when the choice is cancelled or
     /// there is nothing to choose.
     /// </summary>
-    public static class FamilySymbolSelectionUtils
+    public static partial class FamilySymbolSelectionUtils
     {
         public static FamilySymbol PromptToSelectFamilySymbol(UIApplication uiApp, string caption, List<FamilySymbol> familySymbols)
         {

@@ -81,6 +81,7 @@ namespace Autodesk.Revit.DB
         ROOM_FINISH_BASE = -1900060, ROOM_FINISH_CEILING = -1900061, ROOM_FINISH_FLOOR = -1900062, ROOM_FINISH_WALL = -1900063,
         VIEW_SCALE = -1900070, TEXT_SIZE = -1900071, TEXT_FONT = -1900072, LEADER_OFFSET_SHEET = -1900073,
         INSTANCE_STRUCT_USAGE_PARAM = -1900080, FAMILY_STRUCT_MATERIAL_TYPE = -1900081,
+        RBS_REFERENCE_INSULATION_THICKNESS = -1900090, FAMILY_WIDTH_PARAM = -1900091, FAMILY_HEIGHT_PARAM = -1900092,
     }
 
     public enum BuiltInParameterGroup
@@ -140,7 +141,12 @@ namespace Autodesk.Revit.DB.Mechanical
 
 namespace Autodesk.Revit.DB.Plumbing
 {
-    public enum PipeSystemType { UndefinedSystemType = 0, SupplyHydronic = 7, ReturnHydronic = 8, OtherPipe = 12 }
+    public enum PipeSystemType
+    {
+        UndefinedSystemType = 0, SupplyHydronic = 7, ReturnHydronic = 8, DomesticHotWater = 9, DomesticColdWater = 10, Sanitary = 11,
+        OtherPipe = 12, Vent = 14, FireProtectWet = 19, FireProtectDry = 20, FireProtectPreaction = 21, FireProtectOther = 22, Fitting = 100,
+        Global = 101
+    }
 }
 
 namespace Autodesk.Revit.Attributes

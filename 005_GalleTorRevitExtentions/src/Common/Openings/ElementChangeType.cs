@@ -35,7 +35,8 @@ namespace GalleTor.Revit.Extentions.Common.Openings
         NoChangeElement,
         OrdinaryWall,
         OrdinaryRoof,
-        OrdinaryFloor
+        OrdinaryFloor,
+        ChangeHostPosition
     }
 
     /// <summary>

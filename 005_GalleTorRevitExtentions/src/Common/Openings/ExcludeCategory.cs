@@ -13,6 +13,8 @@ namespace GalleTor.Revit.Extentions.Common.Openings
         [Localized("globalCaptionNotFoundInModel", "Not found elements")] NotFoundInModel,
         [Localized("globalCaptionInvalidIntersection", "Invalid intersections")] NotSupportedIntersection,
         [Localized("globalCaptionNotSupportedElements", "Not supported elements")] NotSupportedElement,
-        [Localized("globalCaptionInvalidReport", "Pairs with errors")] Invalid
+        [Localized("globalCaptionInvalidReport", "Pairs with errors")] Invalid,
+        [Localized("globalCaptionNotExcluded", "Not excluded")] NotExcluded,
+        [Localized("globalCaptionOther", "Other")] Other
     }
 }

@@ -23,7 +23,6 @@ using GalleTor.Revit.Extentions.Common;
 using GalleTor.Revit.Extentions.Common.Openings;
 using GalleTor.Revit.Extentions.Forms;
 using GalleTor.Revit.Extentions.CutOpening.HelperClasses;
-using GalleTor.Revit.Extentions.TransactionHandlers;
 using GalleTor.Revit.Extentions.TaskExecuteExtensions;
 using GalleTor.Utilities;
 using GalleTor.Revit.Extentions.Utilities;

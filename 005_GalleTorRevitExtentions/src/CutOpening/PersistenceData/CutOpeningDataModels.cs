@@ -11,7 +11,6 @@ using GalleTor.ElementUtils;
 using GalleTor.ElementUtils.PersistanceUtils;
 using GalleTor.ElementUtils.StorageClasses;
 using GalleTor.ElementUtils.ExtensibleStorageUtils;
-using GalleTor.GlobalConstants.MNPConstants;
 using GalleTor.Utilities;
 using GalleTor.Utilities.SerializationUtils;
 
@@ -20,9 +19,7 @@ using GalleTor.Revit.Extentions.Common.StorageClasses;
 using GalleTor.Revit.Extentions.MEP.Common;
 using GalleTor.Revit.Extentions.BIDGUI.BidDataTableBuilder;
 using GalleTor.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
-using GalleTor.Revit.Extentions.CutOpening.PersistenceData.Converters;
 using GalleTor.Revit.Extentions.Utilities;
-using GalleTor.Revit.Extentions.CutOpening.CutReportAppService;
 
 namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 {
@@ -115,7 +112,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                 else if (bidParam.Name == "System Type")
                     bidParam.Value = elementInfo.SystemType;
                 else if (bidParam.Name == "Space Name")
-                    bidParam.Value = elementInfo.SystemName;
+                    bidParam.Value = elementInfo.SpaceName;
                 else if (bidParam.Name == "Space Number")
                     bidParam.Value = elementInfo.SpaceNumber;
                 else if (bidParam.Name == "Zone Name")
@@ -165,7 +162,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                     else if (bidParam.Name == "System Type")
                         elementInfo.SystemType = bidParam.Value;
                     else if (bidParam.Name == "Space Name")
-                        elementInfo.SystemName = bidParam.Value;
+                        elementInfo.SpaceName = bidParam.Value;
                     else if (bidParam.Name == "Space Number")
                         elementInfo.SpaceNumber = bidParam.Value;
                     else if (bidParam.Name == "Zone Name")

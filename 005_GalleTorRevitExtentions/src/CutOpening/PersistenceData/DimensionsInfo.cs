@@ -9,7 +9,6 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 {
     using GalleTor.Utilities;
     using ElementUtils;
-    using ElementExtentions.ExtentionMethodes;
     using Common.StorageClasses;
 
     /// <summary>

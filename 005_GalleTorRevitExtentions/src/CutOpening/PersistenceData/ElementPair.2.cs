@@ -8,12 +8,10 @@ using Autodesk.Revit.UI;
 
 namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 {
-  using ElementCreationUtilities;
   using ElementUtils;
   using ElementUtils.CreateElementUtils;
   using GalleTor.Geometry;
   using GalleTor.Revit.Extentions.Common.Openings;
-  using RevitOpeningsWPFControl;
   using GalleTor.Revit.Extentions.CutOpening.Interfaces;
   public partial class ElementPair:IPair
   {
@@ -78,7 +76,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
       {
         // An empty or null list is replaced by a single Add entry. Reading this property therefore
         // changes ChangeTypes.
-        if (Utilities.CollectionUtils.IsNullOrEmptyIList(_changeTypes))
+        if (GalleTor.Utilities.CollectionUtils.IsNullOrEmptyIList(_changeTypes))
           _changeTypes = new List<ElementChangeType>() { ElementChangeType.Add };
         return _changeTypes[0];
       }

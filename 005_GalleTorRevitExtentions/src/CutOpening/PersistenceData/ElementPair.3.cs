@@ -1,8 +1,6 @@
 using GalleTor.ElementExtentions;
 using GalleTor.ElementUtils;
-using GalleTor.ElementUtils.Debugging;
 using GalleTor.ElementUtils.StorageClasses;
-using GalleTor.GlobalConstants;
 using GalleTor.Revit.Extentions.CutOpening.HelperClasses;
 using GalleTor.Revit.Extentions.CutOpening.Interfaces;
 using GalleTor.Revit.Extentions.Common.Openings;
@@ -15,19 +13,13 @@ using System.Collections.Generic;
 using System.Linq;
 using GalleTor.Geometry;
 using Ac.Mui;
-using GalleTor.ElementUtils.Comparers;
 using System.Web.UI;
-using GalleTor.Revit.Extentions.CutOpening.Comparers;
-using GalleTor.Revit.Extentions.SplitterInsulation.HelperClasses;
-using GalleTor.MepUtils.Comparers;
 using System.Xml.Serialization;
-using PdfSharp.Drawing;
 using GalleTor.Revit.NetworkLicense;
-using GalleTor.Revit.NetworkLicense.Interfaces;
 
 namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 {
-    public class ElementPair : IPair
+    public partial class ElementPair : IPair
     {
         private int _id = -1;
         public CalculationSystem ElevationSystem = CalculationSystem.Project;
@@ -38,25 +30,12 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
         public ElementChangeType PairStateTypeInSession = ElementChangeType.None;
 
         [XmlIgnore]
-        public Element oElement;
-
-        public XYZPoint WidthVector;
-        public XYZPoint HeightVector;
-        public string PairGuid;
-
-        public string GUID { get; set; }
-
-        [XmlIgnore]
         public bool FullIntersect = true;
 
         public OpeningShape ElementForm = OpeningShape.Rectangle;
         public OpeningShape CurrentElementForm = OpeningShape.Rectangle;
 
 
-
-        public HostElement HostElement;
-
-        private List<CuttingElement> _cuttingElements;
 
         /// <summary>
         /// Only the first cutting element is exposed. Setting replaces the whole list with a single
@@ -80,7 +59,6 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
             }
         }
 
-        private List<ElementPair> _subPairs;
         public List<ElementPair> SubElementPairs
         {
             get
@@ -92,11 +70,6 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                 _subPairs = value;
             }
         }
-
-        public int Id { get; set; }
-
-        [XmlIgnore]
-        public JoineryData JoinerySettings;
 
         /// <summary>
         /// A pair counts as joined only when it holds at least one sub-pair. A null list and an
@@ -196,7 +169,6 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
             }
         }
 
-        ExcludeCategory _excludeCategory;
 
 
         [XmlIgnore]
@@ -212,7 +184,6 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
             }
         }
 
-        ExcludeReason _excludeReason;
 
 
         [XmlIgnore]

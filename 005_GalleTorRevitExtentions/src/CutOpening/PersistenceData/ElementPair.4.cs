@@ -7,17 +7,12 @@ using GalleTor.Revit.Extentions.IFC;
 using GalleTor.Revit.Extentions.CutOpening.Interfaces;
 using GalleTor.ElementExtentions;
 using GalleTor.ElementUtils;
-using GalleTor.ElementUtils.FamilyInstances;
 using GalleTor.Geometry;
 using GalleTor.Utilities;
 using GalleTor.Revit.Extentions.Common.Openings;
-using GalleTor.ElementUtils.Compares;
 using GalleTor.Revit.Extentions.Common.Controls.Modify2MenuCommands;
-using GalleTor.Revit.Extentions.MultiLanguage;
 using GalleTor.Revit.Extentions.Common.Enums;
-using GalleTor.Revit.Extentions.Common.Elements;
 using GalleTor.Revit.Extentions.Common.StorageClasses;
-using GalleTor.ElementExtentions.ExtraProperties;
 
 namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 {

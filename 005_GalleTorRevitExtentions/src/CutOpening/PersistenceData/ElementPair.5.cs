@@ -4,11 +4,9 @@ using System.Linq;
 using System.Xml.Serialization;
 using Autodesk.Revit.DB;
 using GalleTor.ElementExtentions;
-using GalleTor.ElementUtils.Extentions;
 using GalleTor.ElementUtils.StorageClasses;
 using GalleTor.Geometry;
 using GalleTor.MepUtils;
-using GalleTor.MepUtils.Mapped;
 using GalleTor.Revit.Extentions.Common.Openings;
 using GalleTor.Revit.Extentions.CutOpening.Interfaces;
 using GalleTor.Revit.Extentions.MappingUtilities.Persistance;
@@ -16,8 +14,6 @@ using GalleTor.Utilities;
 using Autodesk.Revit.DB.Mechanical;
 using Ac.Mui;
 using GalleTor.ElementUtils;
-using GalleTor.Utilities.Logger;
-using GalleTor.Revit.Extentions.CutOpening.Report;
 using GalleTor.DebugUtilities;
 
 namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData

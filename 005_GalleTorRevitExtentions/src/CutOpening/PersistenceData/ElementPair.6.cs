@@ -13,7 +13,6 @@ using GalleTor.ElementUtils;
 using GalleTor.ElementUtils.StorageClasses;
 using GalleTor.ElementUtils.CreateElementUtils;
 using GalleTor.Revit.Extentions.MEP.Common;
-using GalleTor.Revit.ExcelReader.ExceptionClasses;
 
 namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 {
@@ -183,7 +182,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                     {
                         // A duct that is not among the recorded cutting elements means the damper
                         // was connected to different ducts.
-                        if (!this.CuttingElements.Any(o => o.UniqueId == item.UniqueId))
+                        if (!this.CuttingElements.Any(o => o.GUID == item.UniqueId))
                         {
                             returnStatement = Common.Openings.ElementChangeType.ChangedConnectedElements;
                         }

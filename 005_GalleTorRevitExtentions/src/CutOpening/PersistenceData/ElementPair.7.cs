@@ -14,10 +14,8 @@ using GalleTor.Utilities;
 namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 {
     using Common.Openings;
-    using ElementExtentions.ExtentionMethodes;
     using ElementUtils;
     using Interfaces;
-    using LevelSupport.Levels;
 
     public partial class ElementPair : IPair
     {

@@ -3,7 +3,6 @@ using GalleTor.ElementUtils;
 using GalleTor.ElementUtils.CreateElementUtils;
 using GalleTor.ElementUtils.StorageClasses;
 using GalleTor.Geometry;
-using GalleTor.GlobalConstants;
 using GalleTor.Revit.Extentions.Common.Openings;
 using GalleTor.Revit.Extentions.CutOpening.HelperClasses;
 using GalleTor.Revit.Extentions.CutOpening.Interfaces;

@@ -7,6 +7,7 @@ using GalleTor.ElementUtils.ExtensibleStorageUtils;
 using GalleTor.ElementUtils.PersistanceUtils;
 using GalleTor.ElementUtils;
 using GalleTor.Utilities;
+using SerializationUtils = GalleTor.Utilities.SerializationUtils;
 
 namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using GalleTor.Revit.Extentions.BIDGUI.Utils;
-using GalleTor.Revit.Extentions.Common.CutOpenings;
 using GalleTor.Revit.Extentions.Common.Enums;
 using GalleTor.Revit.Extentions.Common.Openings;
 using GalleTor.Revit.Extentions.CutOpening.PersistenceData;

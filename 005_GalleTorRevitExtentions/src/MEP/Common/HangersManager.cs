@@ -4,7 +4,7 @@ namespace GalleTor.Revit.Extentions.MEP.Common
     /// The names of the parameters that the smart hanger families carry: the rotation of the connection, and the
     /// distances to the wall and to the deck that they hang from.
     /// </summary>
-    public static class HangersManager
+    public static partial class HangersManager
     {
         public const string ConnectionRotated_ParameterName = "Connection Rotated";
         public const string DistanceToWall_ParameterName = "Distance To Wall";

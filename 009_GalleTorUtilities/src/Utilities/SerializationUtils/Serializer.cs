@@ -9,7 +9,7 @@ namespace GalleTor.Utilities.SerializationUtils
     /// <summary>
     /// XML serialization to and from strings and files. A read that fails gives null.
     /// </summary>
-    public static class Serializer
+    public static partial class Serializer
     {
         public static void SerializeXMLToFile(object serializationObject, string fileName, XmlSerializer serializer)
         {

@@ -13,6 +13,8 @@ using Tallenex.Revit.CutOpeningPro.OpeningUtils;
 using GalleTor.Revit.Extentions.CutOpening.PersistenceData;
 using GalleTor.Revit.Extentions.CutOpening;
 using GalleTor.Revit.Extentions.ExplodeWall;
+using GalleTor.Revit.Extentions.Revit2016Extentions;
+using CreateElementUtils = GalleTor.ElementUtils.CreateElementUtils;
 using GalleTor.Revit.Extentions.Common.Openings;
 using GalleTor.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 
@@ -514,7 +516,7 @@ namespace Tallenex.Revit.CutOpeningPro.OpeningUtils
 
                         if (!CollectionUtils.IsNullOrEmptyIList(allMarks))
                         {
-                            allMarks.Sort(new GalleTor.Utilities.Comparers.AlphanumComparatorFast<string>(false));
+                            allMarks.Sort(new GalleTor.Utilities.AlphanumComparatorIvariantCultureInfo<string>());
                             cutPair.MarkingValue = String.Join(", ", allMarks);
                         }
 
