@@ -16,7 +16,7 @@ namespace GalleTor.Revit.Extentions.Common.Openings
         static readonly BuiltInParameter[] WidthParameters = { BuiltInParameter.CASEWORK_WIDTH, BuiltInParameter.FAMILY_WIDTH_PARAM };
         static readonly BuiltInParameter[] HeightParameters = { BuiltInParameter.CASEWORK_HEIGHT, BuiltInParameter.FAMILY_HEIGHT_PARAM };
 
-        // The element's first parameter of the list, else its type's.
+        // The element's first parameter of the list (or of the name, as Revit shows them), else its type's.
         static Parameter GetSizeParameter(Element element, BuiltInParameter[] parameters)
         {
             foreach (var p in parameters)
@@ -25,6 +25,9 @@ namespace GalleTor.Revit.Extentions.Common.Openings
                 if (parameter != null)
                     return parameter;
             }
+            var named = element.LookupParameter(parameters == WidthParameters ? "Width" : "Height");
+            if (named != null)
+                return named;
             var type = element.Document.GetElement(element.GetTypeId());
             if (type != null && type != element)
                 return GetSizeParameter(type, parameters);
@@ -41,7 +44,7 @@ namespace GalleTor.Revit.Extentions.Common.Openings
         public static void GetInsullationThicknessApiUnits(Element element, out double thickness)
         {
             thickness = 0;
-            var parameter = element.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
+            var parameter = element.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS) ?? element.LookupParameter("Insulation Thickness");
             if (parameter != null && parameter.HasValue)
                 thickness = parameter.AsDouble();
         }

@@ -25,6 +25,7 @@ namespace GalleTor.Revit.Extentions.Common.StorageClasses
         public double Dimention0 { get; set; }
         public double Dimention1 { get; set; }
         public PointsPair LocationPoints { get; set; }
+        [System.Xml.Serialization.XmlIgnore]
         public Element CreatedFrom { get; set; }
     }
 }

@@ -11,6 +11,11 @@ namespace GalleTor.Revit.Extentions.Common.StorageClasses
         public XYZ Point0 { get; set; }
         public XYZ Point1 { get; set; }
 
+        /// <summary>For XML serialization, as a cutting element's IFC data is stored with its pair.</summary>
+        public PointsPair()
+        {
+        }
+
         public PointsPair(XYZ point0, XYZ point1)
         {
             Point0 = point0;

@@ -85,7 +85,6 @@ namespace GalleTor.Revit.Extentions.CutOpening.HtmlParser
         {
             if (InputOutputUtilities.FileExists(fullFilePath) && CutDocuments != null &&  CutDocuments.AllDocuments!= null && OpenHtmlDocument(ref fullFilePath))
             {
-                HtmlDocument doc = wbData.Document;
                 try
                 {
                     // Pumps the message loop so the browser can load the page before its rows are
@@ -95,6 +94,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.HtmlParser
                 catch 
                 { 
                 }
+                HtmlDocument doc = wbData.Document;
                 HtmlElementCollection rowElems = doc.GetElementsByTagName("tr");
 
 

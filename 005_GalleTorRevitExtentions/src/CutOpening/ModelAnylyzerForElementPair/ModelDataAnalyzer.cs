@@ -2061,14 +2061,14 @@ namespace GalleTor.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
                                             {
                                                 var curve = wall.GetLocationCurve();
 
-                                                // The result point is the window centre projected
-                                                // onto the wall's location curve; the untransformed
-                                                // centre is used even for linked windows.
-                                                var pointOnCurve = curve.Curve.Project(vCenter);
+                                                // The result point is the window centre (in the
+                                                // host's coordinates) projected onto the wall's
+                                                // location curve.
+                                                var pointOnCurve = curve.Curve.Project(minPoint);
 
                                                 if ( pointOnCurve != null && pointOnCurve.XYZPoint != null)
                                                 {
-                                                    list.Add(new PointAndElement(pointOnCurve.XYZPoint, wall, vCenter));
+                                                    list.Add(new PointAndElement(pointOnCurve.XYZPoint, wall, minPoint));
                                                 }
                                             }
                                         }

@@ -281,8 +281,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 		{
 			try
 			{
-				// Membership is taken from StructuralOpeningCategories.
-				if (element != null && element.Category != null && GlobalParametersOpenings.StructuralOpeningCategories.Contains(element.Category.Id.IntegerValue))
+				if (element != null && element.Category != null && GlobalParametersOpenings.predefinedCategoriesCutting.Contains(element.Category.Id.IntegerValue))
 				{
 					return true;
 				}

@@ -29,7 +29,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                 if (this.oElement !=null)
                 {
                     List<MEPCurve> connectedMEPCurves = DamperUtils.GetStartAndEndMepCurvesForElementWith2Connectors(this.oElement);
-                    if (CollectionUtils.IsNullOrEmptyIList(connectedMEPCurves) && connectedMEPCurves.Count != 2)
+                    if (CollectionUtils.IsNullOrEmptyIList(connectedMEPCurves) || connectedMEPCurves.Count != 2)
                     {
                         this.PairStateType = Common.Openings.ElementChangeType.NotConnected;
                         return;

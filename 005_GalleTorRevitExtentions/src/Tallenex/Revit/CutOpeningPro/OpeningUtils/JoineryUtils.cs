@@ -450,7 +450,7 @@ namespace Tallenex.Revit.CutOpeningPro.OpeningUtils
                     }
                     else
                     {
-                        newOpening = CreateElementUtils.CreateFamilyInstanceUtils.NewFamilyInstance(docManager.CurrentProjectDocument, wallReference, insertPoint,
+                        newOpening = CreateElementUtils.CreateFamilyInstanceUtils.NewFamilyInstance(docManager.CurrentProjectDocument, wallFace, insertPoint,
                             XYZ.Zero, openingSymbol);
                     }
 
