@@ -104,12 +104,12 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                         double? inner = null;
                         double? outerOD = null;
 
-                        // For pipes, outer comes from the fabrication hanger height and DimOD from
-                        // the hanger diameter. Other categories use the outer-diameter lookup.
+                        // For pipes, outer comes from the diameter and DimOD from the outer
+                        // diameter. Other categories use the outer-diameter lookup.
                         if (cuttingElement.Category.Id == (int)BuiltInCategory.OST_PipeCurves)
                         {
-                            outer = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_S_FABRICATIONHANGER_HEIGHT) as double?;
-                            outerOD = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_S_FABRICATIONHANGER_DIAMETER) as double?;
+                            outer = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_PIPE_DIAMETER_PARAM) as double?;
+                            outerOD = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_PIPE_OUTER_DIAMETER) as double?;
                         }
                         else
                         {
@@ -118,23 +118,23 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 
                         inner = CutDocumentManager.GetPipeInnerDiameter(cuttingElement.oElement);
 
-                        // With no diameter, the element is read as a cable tray by height and
-                        // width. A cable tray with neither falls back to the conduit diameters.
+                        // With no diameter, the element is read as a duct by width and height. A
+                        // cable tray with neither falls back to its own width and height.
                         if (!outer.HasValue)
                         {
-                            outer = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM) as double?;
-                            inner = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_CABLETRAY_WIDTH_PARAM) as double?;
+                            outer = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_DUCT_WIDTH_PARAM) as double?;
+                            inner = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_DUCT_HEIGHT_PARAM) as double?;
 
 
                             if (!outer.HasValue && !inner.HasValue && cuttingElement.oElement is CableTray)
                             {
-                                outer = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_CONDUIT_OUTSIDEDIAMETER_PARAM) as double?;
-                                inner = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_CONDUIT_DIAMETER_PARAM) as double?;
+                                outer = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_CABLETRAY_WIDTH_PARAM) as double?;
+                                inner = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM) as double?;
                             }
 
-                            var thic = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.STRUCTURAL_DEPTH) as double?;
+                            var thic = ParameterUtils.GetParameterValue(cuttingElement.oElement, BuiltInParameter.RBS_OFFSET_PARAM) as double?;
                             
-                            // Needs a structural depth unless the element is a CableTray. If it
+                            // Needs an offset unless the element is a CableTray. If it
                             // has none, dims stays null.
                             if (outer.HasValue && inner.HasValue && thic.HasValue)
                             {
