@@ -129,12 +129,11 @@ namespace GalleTor.Revit.Extentions.Common.Openings
             return wall.WallType != null && wall.WallType.Kind == WallKind.Basic && (wall.Location as LocationCurve)?.Curve is Line;
         }
 
-        /// <summary>The walls, but the window's host, that run along the window (their faces parallel to its facing).</summary>
+        /// <summary>The walls that run along the window (their faces parallel to its facing), its host among them.</summary>
         public static List<Wall> GetValidWallsForLocalWindow(List<Wall> walls, Element window)
         {
             var instance = window as FamilyInstance;
-            return walls.Where(w => instance == null || ((instance.Host == null || w.Id != instance.Host.Id)
-                && IsParallel(w.Orientation, instance.FacingOrientation))).ToList();
+            return walls.Where(w => instance == null || IsParallel(w.Orientation, instance.FacingOrientation)).ToList();
         }
 
         /// <summary>The walls that run along the linked window (its facing taken through the link's transform).</summary>
