@@ -78,6 +78,16 @@ namespace GalleTor.ElementUtils
         }
 
         /// <summary>
+        /// Deletes the elements of the document among the given ones.
+        /// </summary>
+        public static void DeleteElements(List<Element> elements, Document document)
+        {
+            List<ElementId> ids = elements.Where(e => e != null && e.Document == document).Select(e => e.Id).ToList();
+            if (ids.Count > 0)
+                document.Delete(ids);
+        }
+
+        /// <summary>
         /// True for an element of another document than the project's, as the elements of its Revit links are.
         /// </summary>
         public static bool IsElementLinked(Element element, Document projectDocument)

@@ -1,5 +1,6 @@
 using Autodesk.Revit.DB;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GalleTor.ElementUtils
 {
@@ -14,6 +15,35 @@ namespace GalleTor.ElementUtils
             foreach (Element element in elementSet)
                 ids.Add(element.Id);
             return document.Create.NewGroup(ids);
+        }
+
+        /// <summary>The group the element is a member of; null when none.</summary>
+        public static Group GetGroup(Element element)
+        {
+            return new FilteredElementCollector(element.Document).OfClass(typeof(Group)).Cast<Group>()
+                .FirstOrDefault(g => g.GetMemberIds().Contains(element.Id));
+        }
+
+        /// <summary>The members of the group; null for no group.</summary>
+        public static List<Element> GetGroupElements(Group group)
+        {
+            if (group == null)
+                return null;
+            return group.GetMemberIds().Select(id => group.Document.GetElement(id)).Where(e => e != null).ToList();
+        }
+
+        /// <summary>The members of the group, the members of groups nested in it taking the nested group's place.</summary>
+        public static List<Element> GetAllGroupElements(Group group)
+        {
+            List<Element> elements = new List<Element>();
+            foreach (Element member in GetGroupElements(group) ?? new List<Element>())
+            {
+                if (member is Group)
+                    elements.AddRange(GetAllGroupElements((Group)member));
+                else
+                    elements.Add(member);
+            }
+            return elements;
         }
     }
 }

@@ -392,5 +392,13 @@ namespace GalleTor.ElementUtils
         {
             return GetParameterValueString(element.get_Parameter(builtInParameter));
         }
+
+        /// <summary>The value of a number parameter; null for no parameter or one that holds no number.</summary>
+        public static double? GetParameterValueAsDoubleNullable(Parameter parameter)
+        {
+            if (parameter == null || parameter.StorageType != StorageType.Double)
+                return null;
+            return parameter.AsDouble();
+        }
     }
 }

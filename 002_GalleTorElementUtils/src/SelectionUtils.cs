@@ -125,5 +125,27 @@ namespace GalleTor.ElementUtils
         {
             return GetElementsFromSelection(uiApp.ActiveUIDocument, new List<int> { (int)category }).Where(e => type.IsInstanceOfType(e)).ToList();
         }
+
+        /// <summary>
+        /// The elements the user picks one after another until Escape, each once; with a filter only the elements
+        /// it allows can be picked.
+        /// </summary>
+        public static List<Element> PromptUserToSelectInModelMultiEscape(UIDocument uiDocument, ObjectType objectType, ISelectionFilter filter, string prompt)
+        {
+            List<Element> elements = new List<Element>();
+            try
+            {
+                while (true)
+                {
+                    Element element = uiDocument.Document.GetElement(uiDocument.Selection.PickObject(objectType, filter, prompt));
+                    if (element != null && !elements.Any(e => e.Id == element.Id))
+                        elements.Add(element);
+                }
+            }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+            }
+            return elements;
+        }
     }
 }

@@ -55,5 +55,11 @@ namespace GalleTor.ElementUtils
             if (elements != null && elements.Count > 0)
                 view.UnhideElements(elements.Select(e => e.Id).ToList());
         }
+
+        /// <summary>Hides the element in the view.</summary>
+        public static void HideElement(View view, Element element)
+        {
+            view.HideElements(new List<ElementId> { element.Id });
+        }
     }
 }

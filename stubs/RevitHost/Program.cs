@@ -1,7 +1,7 @@
 // The host example: plays Revit's part in starting one add-in command. It reads the add-in manifest,
 // opens a model through the Revit stand-in, sets the selection and the pick list, calls Execute,
-// prints the Result and message, runs the WinForms loop while a modeless form is open or an external event
-// is queued, prints the selection, and saves.
+// prints the Result and message, runs the WinForms loop while a modeless form is open, an external event is
+// queued or an Idling handler is subscribed (raising Idling on each round), prints the selection, and saves.
 using System;
 using System.IO;
 using System.Linq;
@@ -51,11 +51,17 @@ namespace RevitHost
             var result = command.Execute(new ExternalCommandData(uiApplication), ref message, new ElementSet());
             Console.WriteLine("Result: " + result + (string.IsNullOrEmpty(message) ? "" : " (" + message + ")"));
 
-            while (System.Windows.Forms.Application.OpenForms.Count > 0 || ExternalEvent.Queued > 0)
+            while (System.Windows.Forms.Application.OpenForms.Count > 0 || ExternalEvent.Queued > 0 || uiApplication.HasIdlingHandlers)
+            {
+                // Revit idles between the user's actions: its Idling handlers run; as in Revit, a handler's
+                // exception is reported and the session goes on.
+                try { uiApplication.RaiseIdling(); }
+                catch (Exception e) { Console.WriteLine("Idling: " + e.GetType().Name + ": " + e.Message); }
                 if (System.Windows.Forms.Application.OpenForms.Count > 0)
                     System.Windows.Forms.Application.Run(System.Windows.Forms.Application.OpenForms[0]);
                 else
                     System.Windows.Forms.Application.DoEvents();
+            }
 
             var selected = uiApplication.ActiveUIDocument.Selection.GetElementIds();
             if (selected.Count > 0)

@@ -20,6 +20,7 @@ using Autodesk.Revit.UI.Selection;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Element = Autodesk.Revit.DB.Element;
@@ -159,7 +160,7 @@ namespace GalleTor.Revit.Extentions.GravityPoint
 
         private void FillSelectedElementsCollection()
         {
-            List<Element> selectedElements = SelectionUtils.GetSelectionElements(revitApp.ActiveUIDocument);
+            List<Element> selectedElements = SelectionUtils.GetElementsSelected(revitApp.ActiveUIDocument.Document);
 
             if (!CollectionUtils.IsNullOrEmptyIList(selectedElements))
             {
@@ -304,10 +305,10 @@ namespace GalleTor.Revit.Extentions.GravityPoint
                     if (parentElements != null)
                     {
                         // The hosted part elements are dropped here, because the wall's own parts
-                        // are added below instead. A null parentElements list would throw at the
-                        // next line.
+                        // are added below instead.
                         parentElements.RemoveAll(x => x.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Parts);
                     }
+                    else parentElements = new List<Element>();
                     if (el.Category.Id.IntegerValue != (int)BuiltInCategory.OST_Walls) parentElements.Add(el);
                     else parentElements.AddRange(listParts);
 
@@ -317,8 +318,6 @@ namespace GalleTor.Revit.Extentions.GravityPoint
 
                     if (calculatedGravityPoint != null)
                     {
-                        // Draws a visible point at the computed centre.
-                        DrawUtils.DrawPoint(elementsWithVolume.First().Document, calculatedGravityPoint.Point);
                         GravityPointErrorLoger.Log(ReportItemType.AssemblyCreated);
                         gravity.Add(calculatedGravityPoint);
                         gravityElem.Add(new Tuple<Element, ElementsPointDouble>(el, calculatedGravityPoint));
@@ -642,7 +641,7 @@ namespace GalleTor.Revit.Extentions.GravityPoint
                 {
                     if (_insertedGravityPoints != null && _insertedGravityPoints.Count > 0)
                     {
-                        SelectionUtils.SelectElementsInDocument(revitApp.ActiveUIDocument, _insertedGravityPoints, true);
+                        SelectionUtils.SelectElements(revitApp.ActiveUIDocument, _insertedGravityPoints, true);
                     }
                     result = Result.Succeeded;
                 }
@@ -902,7 +901,7 @@ namespace GalleTor.Revit.Extentions.GravityPoint
                     DataRow r = dt.NewRow();
                     FillRowDataForGravityPoint(elementWhichDoNotHaveUnitWeightOrMaterial, r, parentElement);
 
-                    r[5] = ParameterUtils.GetParameterValue(parentElement, BuiltInParameter.ALL_MODEL_MARK);
+                    r[5] = ParameterUtils.GetParameterValueString(parentElement, BuiltInParameter.ALL_MODEL_MARK);
                     dt.Rows.Add(r);
                 }
                 catch
@@ -1081,7 +1080,7 @@ namespace GalleTor.Revit.Extentions.GravityPoint
                         elements.Add(el);
                     }
                 }
-                SelectionUtils.SelectElementsInDocument(revitApp.ActiveUIDocument, elements, true);
+                SelectionUtils.SelectElements(revitApp.ActiveUIDocument, elements, true);
                 revitApp.ActiveUIDocument.ShowElements(ids);
             }
         }
@@ -1097,13 +1096,13 @@ namespace GalleTor.Revit.Extentions.GravityPoint
                 if (CanShowForm)
                 {
                     CanShowForm = false;
-                    _formProblematicElements.Show(new FormWrapper());
+                    _formProblematicElements.Show(new RevitOwnerWindowHandler());
                 }
                 else
                 {
                     if (_insertedGravityPoints != null && _insertedGravityPoints.Count > 0)
                     {
-                        SelectionUtils.SelectElementsInDocument(revitApp.ActiveUIDocument, _insertedGravityPoints, true);
+                        SelectionUtils.SelectElements(revitApp.ActiveUIDocument, _insertedGravityPoints, true);
                     }
                     _formProblematicElements = null;
                     revitApp.Idling -= revitApp_Idling;
@@ -1129,7 +1128,7 @@ namespace GalleTor.Revit.Extentions.GravityPoint
                             elements.Add(el);
                         }
                     }
-                    SelectionUtils.SelectElementsInDocument(revitApp.ActiveUIDocument, elements, true);
+                    SelectionUtils.SelectElements(revitApp.ActiveUIDocument, elements, true);
                     revitApp.ActiveUIDocument.ShowElements(ids);
                 }
             }
@@ -1304,10 +1303,8 @@ namespace GalleTor.Revit.Extentions.GravityPoint
                 {
                     ElementId parentId = null;
                     Element parentElement = null;
-                    // Truss members go into trussElements and not into allElementsAndSubElements,
-                    // so the mass below is computed from an empty list.
-                    List<Element> trussElements = GetAllTrussElements(e, ref parentId, ref parentElement);
-                    AddToParentElementDictionay(trussElements, parentId);
+                    allElementsAndSubElements = GetAllTrussElements(e, ref parentId, ref parentElement);
+                    AddToParentElementDictionay(allElementsAndSubElements, parentId);
                 }
                 else if (lookForSuperElement && (e is Group || GroupUtils.GetGroup(e) != null))
                 {
@@ -1434,10 +1431,10 @@ namespace GalleTor.Revit.Extentions.GravityPoint
             _allDocumentInformationData = new List<DocumentInfo>();
             try
             {
-                List<Element> linkedDocsInst = DocumentUtils.GetLinkedDocumentsInstances(revitApp.ActiveUIDocument.Document);
+                List<RevitLinkInstance> linkedDocsInst = DocumentUtils.GetLinkedDocumentsInstances(revitApp.ActiveUIDocument.Document);
 
                 _allDocumentInformationData = DocumentInfo.GetLinkedDocumentsInformation(revitApp.ActiveUIDocument.Document,
-                    DocumentUtils.GetLinkedDocumentsFromLinkElements(linkedDocsInst as IList<Element>, revitApp.ActiveUIDocument.Document));
+                    DocumentUtils.GetLinkedDocumentsFromLinkElements(linkedDocsInst, revitApp.ActiveUIDocument.Document));
             }
             catch
             {
@@ -2717,7 +2714,7 @@ namespace GalleTor.Revit.Extentions.GravityPoint
         /// <summary>
         /// Removes marker instances from both lists and deletes those found among the assembly
         /// elements, so that old markers are neither weighed nor left behind. Members whose
-        /// Document cannot be read are indexed as stale, but only the first of them is removed.
+        /// Document cannot be read are removed as stale.
         /// </summary>
         private static void DeleteGravityPoint(List<Element> assemblyMembers, UIApplication uiApp, bool deleteGravityPoint, List<Element> assemblyElements)
         {
@@ -2752,9 +2749,9 @@ namespace GalleTor.Revit.Extentions.GravityPoint
                             catch { }
                         }
 
-                        if (del.Count > 0)
+                        for (int k = del.Count - 1; k >= 0; k--)
                         {
-                            assemblyMembers.RemoveAt(del[0]);
+                            assemblyMembers.RemoveAt(del[k]);
                         }
 
                         assemblyMembers.RemoveAll(x => gravityPoints2.Any(y => y.Id == x.Id));

@@ -9,6 +9,7 @@ namespace Autodesk.Revit.DB
         OST_Views = -2000279,
         OST_Levels = -2000240,
         OST_GenericModel = -2000151,
+        OST_CurtainWallPanels = -2000170, OST_CurtainWallMullions = -2000171,
         OST_MechanicalEquipment = -2001140,
         OST_ImportObjectStyles = -2000280,
         OST_CLines = -2000190,

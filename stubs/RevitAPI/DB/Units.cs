@@ -92,7 +92,7 @@ namespace Autodesk.Revit.DB
 
     public enum UnitType { UT_Undefined = -2, UT_Custom = -1, UT_Length = 0, UT_Area = 1, UT_Volume = 2, UT_Angle = 3, UT_Number = 4, UT_PipeSize = 5 }
 
-    public static class UnitUtils
+    public static partial class UnitUtils
     {
         const double Ft = 0.3048, Ft3 = Ft * Ft * Ft;
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -6,6 +7,7 @@ using Autodesk.Revit.UI;
 using GalleTor.Revit.Extentions.Commands;
 using GalleTor.Revit.Extentions.Common.Forms;
 using GalleTor.Revit.Extentions.Common.Serializations.RuleParameters;
+using GalleTor.Revit.Extentions.GravityPoint;
 using GalleTor.Revit.Extentions.Utilities;
 using Tallenex.Revit.Extensions.Forms.GravityPointErrorReport;
 using Xunit;
@@ -94,6 +96,43 @@ namespace GalleTor.Tests.Extentions
                 Assert.Equal(3, vm.LogItems.Count);
                 Assert.Equal("Material", vm.LogItems[0].MissingComponent);
                 Assert.Equal(101, vm.LogItems[0].ParentElementIdInteger);
+            }
+        }
+
+        // gravity.xml: concrete wall 101 (100 ft³, 2400 kg/m³), steel beam 121 (5 ft³, 77 kN/m³ read as 7700 kg/m³),
+        // block 131 without a material.
+        [Fact]
+        public void GravityPointsSitAtTheCentroidsWithTheMassesAndTheReportListsTheElementWithoutMaterial()
+        {
+            using (var host = new TestHost(TestHost.Data("gravity.xml")))
+            {
+                var doc = host.Document;
+                host.UiApp.ActiveUIDocument.Selection.SetElementIds(new[] { new ElementId(101), new ElementId(121) });
+                Assert.Equal(Result.Succeeded, host.Run(new GravityPointCommand()));
+                var markers = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
+                    .Where(i => i.Symbol.Family.Name == "M_Gravity_Center").Select(i => ((LocationPoint)i.Location).Point).ToList();
+                Assert.Equal(2, markers.Count);
+                Assert.Contains(markers, p => p.IsAlmostEqualTo(new XYZ(5, 0, 5)));
+                Assert.Contains(markers, p => p.IsAlmostEqualTo(new XYZ(5, 5, 10.5)));
+                double cubicMetresPerCubicFoot = 0.3048 * 0.3048 * 0.3048;
+                Assert.Equal(2400 * 100 * cubicMetresPerCubicFoot, Value(doc, 101, "Element Mass"), 6);
+                Assert.Equal(2400 * 100 * cubicMetresPerCubicFoot, Value(doc, 101, "Assembly Mass"), 6);
+                Assert.Equal(7700 * 5 * cubicMetresPerCubicFoot, Value(doc, 121, "Element Mass"), 6);
+
+                // The report of a run over the beam and the block: one point created, the block lacking its material.
+                GravityPointErrorLoger.LogItems = new List<AssemblyErrorLogItem>();
+                using (var transaction = new Transaction(doc, "Gravity points"))
+                {
+                    transaction.Start();
+                    var elements = new List<Element> { doc.GetElement(new ElementId(121)), doc.GetElement(new ElementId(131)) };
+                    new GravityPointManager(host.UiApp, "", false, "", elements).InsertGravityPointByMassMulti(host.UiApp, transaction, false);
+                    transaction.RollBack();
+                }
+                var vm = new GravityPointErrorLogerVM();
+                Assert.Equal(1, vm.CreatedUpdatedCount);
+                Assert.Equal(1, vm.WarningCount);
+                Assert.Equal(131, vm.LogItems.Single().ElementIdInteger);
+                Assert.Equal("Material", vm.LogItems.Single().MissingComponent);
             }
         }
     }

@@ -2,5 +2,5 @@
 // family instances of their own with location curves.
 namespace Autodesk.Revit.DB.Structure
 {
-    public class Truss : Element { }
+    public partial class Truss : Element { }
 }

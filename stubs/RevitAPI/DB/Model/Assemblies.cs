@@ -11,7 +11,7 @@ namespace Autodesk.Revit.DB
     {
     }
 
-    public class AssemblyInstance : Element
+    public partial class AssemblyInstance : Element
     {
         readonly List<ElementId> memberIds = new List<ElementId>();
 

@@ -25,7 +25,7 @@ namespace Autodesk.Revit.DB
     }
 
     // A new material is grey, with black patterns.
-    public class Material : Element
+    public partial class Material : Element
     {
         Color color = new Color(127, 127, 127), surfacePatternColor = new Color(0, 0, 0), cutPatternColor = new Color(0, 0, 0);
 

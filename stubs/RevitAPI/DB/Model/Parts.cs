@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class Part : Element
+    public partial class Part : Element
     {
         public IList<Curve> GetEdgesAsCurves() =>
             (get_Geometry(new Options())?.Solids() ?? Enumerable.Empty<Solid>()).SelectMany(s => s.edges).Select(e => e.AsCurve()).ToList();

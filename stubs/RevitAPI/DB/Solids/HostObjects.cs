@@ -62,8 +62,8 @@ namespace Autodesk.Revit.DB
             var curve = (Location as LocationCurve)?.Curve;
             double height = get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM)?.AsDouble() ?? 0, width = Width;
             if (curve == null || !(height > 0) || !(width > 0)) return new List<GeometryObject>();
-            return GeometryOf(options, (curve is Line line ? SolidWithInserts(line, height, width) : null)
-                ?? Solid.Extrude(new[] { CurveLoop.CreateViaThicken(curve, width, XYZ.BasisZ) }, XYZ.BasisZ, height));
+            return GeometryOf(options, PaintFaces((curve is Line line ? SolidWithInserts(line, height, width) : null)
+                ?? Solid.Extrude(new[] { CurveLoop.CreateViaThicken(curve, width, XYZ.BasisZ) }, XYZ.BasisZ, height)));
         }
 
         internal override void Save(XElement x)

@@ -19,11 +19,11 @@ namespace Tallenex.Revit.Extensions.Forms.GravityPointErrorReport
             LogItems.Add(new AssemblyErrorLogItem(typeOfLogItem, -1, -1, "", null));
         }
 
-        /// <summary>An element (problem.Item1) with what it lacks (problem.Item3), and the element that owns it when known.</summary>
+        /// <summary>An element (problem.Item2) with what it lacks (problem.Item3), and the element that owns it when known.</summary>
         public static void Log<TMissing>(ReportItemType typeOfLogItem, Tuple<ElementId, FamilyInstance, TMissing> problem, Element parentElement)
         {
             Document document = parentElement?.Document ?? problem.Item2?.Document;
-            LogItems.Add(new AssemblyErrorLogItem(typeOfLogItem, problem.Item1.IntegerValue,
+            LogItems.Add(new AssemblyErrorLogItem(typeOfLogItem, problem.Item2?.Id.IntegerValue ?? -1,
                 parentElement?.Id.IntegerValue ?? -1, problem.Item3.ToString(), document));
         }
     }
