@@ -28,6 +28,12 @@ namespace GalleTor.ElementExtentions
         public string Category { get; set; }
         public string Family { get; set; }
         public string Type { get; set; }
+        /// <summary>"Family : Type", as Revit shows it; empty when neither is known.</summary>
+        public string FamilyTypeName => string.IsNullOrEmpty(Family) && string.IsNullOrEmpty(Type) ? "" : Family + " : " + Type;
+        /// <summary>The element's id across the open documents (the document's title and the UniqueId).</summary>
+        public string FullId => Element?.GetElementUniqueSpecificId();
+        /// <summary>The connector profile the element stands for (a type offered for ducts of that shape).</summary>
+        public ConnectorProfileType connectorProfileType { get; set; } = ConnectorProfileType.Invalid;
         public string SpaceName { get; set; }
         public string SpaceNumber { get; set; }
         public string ZoneName { get; set; }

@@ -57,7 +57,7 @@ namespace GalleTor.ElementUtils
         /// </summary>
         public static void GetFamilyAndTypeInfo(Element element, ref string familyName, ref string familyType, ref string typeName, ref Space space, bool findSpace)
         {
-            ElementType type = GetObjectTypeAsElementType(element);
+            ElementType type = element as ElementType ?? GetObjectTypeAsElementType(element);
             familyName = type?.FamilyName ?? string.Empty;
             familyType = type?.Name ?? string.Empty;
             typeName = type == null ? string.Empty : familyName + " : " + familyType;

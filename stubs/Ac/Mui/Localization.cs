@@ -46,6 +46,12 @@ namespace Ac.Mui
             if (control is System.Windows.Forms.ToolStrip strip) SetItemsText(strip.Items);
         }
 
+        /// <summary>Sets the text of the control alone, when its name is a key of the tables.</summary>
+        public static void SetControlText(System.Windows.Forms.Control control)
+        {
+            if (!string.IsNullOrEmpty(control.Name) && Strings.TryGetValue(control.Name, out var text)) control.Text = text;
+        }
+
         static void SetItemsText(System.Windows.Forms.ToolStripItemCollection items)
         {
             foreach (System.Windows.Forms.ToolStripItem item in items)

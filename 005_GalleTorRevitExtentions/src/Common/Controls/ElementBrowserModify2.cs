@@ -112,6 +112,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
             // the grouped fields lead the grid (GetTmpTable), then the parameters; the helper columns are hidden
             List<string> visibleColumns = selected.Select(p => p.Name).Concat(ElementsToDataTable.HiddenColumns).Distinct().ToList();
 
+            AddAdditionalSpecialColumns(table, visibleColumns);
             if (keepUiData)
                 bidBrowser.CollectUiData();
             bidBrowser.Init(uiApp, table, visibleColumns, controler, Elements, AllDocuments);
@@ -145,7 +146,8 @@ namespace GalleTor.Revit.Extentions.Common.Controls
         /// <summary>A cell can be changed only where its element (not a linked one) has that parameter and lets it change.</summary>
         private void dataGridView_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
-            if (!IsEditable(bidBrowser.dataGridView.Rows[e.RowIndex], bidBrowser.dataGridView.Columns[e.ColumnIndex].Name))
+            string columnName = bidBrowser.dataGridView.Columns[e.ColumnIndex].Name;
+            if (!IsAdditionalSpecialColumn(columnName) && !IsEditable(bidBrowser.dataGridView.Rows[e.RowIndex], columnName))
                 e.Cancel = true;
         }
 

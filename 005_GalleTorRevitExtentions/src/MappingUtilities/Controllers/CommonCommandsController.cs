@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GalleTor.ElementExtentions;
-using GalleTor.Revit.Extentions.Common.Controls.DataSerializations;
+using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 using GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers;
 using GalleTor.Revit.Extentions.Utilities;
 

@@ -13,7 +13,7 @@ using GalleTor.Global;
 
 using GalleTor.Revit.Extentions.Common;
 using GalleTor.Revit.Extentions.Common.Controls;
-using GalleTor.Revit.Extentions.Common.Controls.DataSerializations;
+using GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 using GalleTor.Revit.Extentions.Common.Interfaces;
 using GalleTor.Revit.Extentions.MappingUtilities.Persistance;
 
@@ -115,7 +115,7 @@ namespace GalleTor.Revit.Extentions.MappingUtilities.Forms
                 localController = this.FormController;
                 localController.Init(("grouping_" + categorySelectedParameterXmlFile), categorySelectedParameterXmlFile);
             }
-            Common.Controls.DataSerializations.ElementFilter elementFilter;
+            BIDGUI.BidDataFormInfoPersistance.ElementFilter elementFilter;
             ElementFilterSelected elementFilterSelected;
 
             localController.GetFilter(out elementFilter, out elementFilterSelected);
@@ -483,8 +483,8 @@ namespace GalleTor.Revit.Extentions.MappingUtilities.Forms
             {
                 localController.FormDefaultParameters = this.FormDefaultParameters;
             }
-            Common.Controls.DataSerializations.ElementFilter elementFilter;
-            GalleTor.Revit.Extentions.Common.Controls.DataSerializations.ElementFilterSelected elementFilterSelected;
+            BIDGUI.BidDataFormInfoPersistance.ElementFilter elementFilter;
+            GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.ElementFilterSelected elementFilterSelected;
 
             localController.GetFilter(out elementFilter, out elementFilterSelected);
             GalleTor.Global.ElementFieldGroups agregatedGroups = ElementFieldGroups.Common;
@@ -530,7 +530,7 @@ namespace GalleTor.Revit.Extentions.MappingUtilities.Forms
                     // from the fields.
                     if (elementFilterSelected.Groups.Count == 0 && elementFilterSelected.Fields.Count != 0)
                     {
-                        agregatedGroups = GalleTor.Revit.Extentions.Common.Controls.DataSerializations.GroupUtils.GetAgregattedGroupsFromFields(elementFilterSelected, elementFilter);
+                        agregatedGroups = GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.GroupUtils.GetAgregattedGroupsFromFields(elementFilterSelected, elementFilter);
                     }
                 }
             }

@@ -9,7 +9,7 @@ namespace GalleTor.Utilities
     /// Grid helpers. An instance finds rows as the user types: hook DataGridView_SetCurrentCell to a grid's
     /// KeyPress and the rows are matched on the column KeyFieldName.
     /// </summary>
-    public class DgvUtils
+    public partial class DgvUtils
     {
         /// <summary>Typed keys that follow one another within this time make one search text.</summary>
         const int TypingPause = 1000;

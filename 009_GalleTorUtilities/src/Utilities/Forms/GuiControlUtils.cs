@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace GalleTor.Utilities
 {
-    public static class GuiControlUtils
+    public static partial class GuiControlUtils
     {
         /// <summary>The control of this name among the control's children at any depth; null when none is.</summary>
         public static Control GetControlByName(this Control control, string name)
