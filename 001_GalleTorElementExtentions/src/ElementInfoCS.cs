@@ -57,6 +57,9 @@ namespace GalleTor.ElementExtentions
                 Initialize();
         }
 
+        /// <summary>Values a tool attaches to the element by name (a chosen rule, for example).</summary>
+        public AdditionalProperties AdditionalProperties { get; } = new AdditionalProperties();
+
         /// <summary>An element the grid may not change, such as one of a linked document.</summary>
         public bool ReadOnly { get; set; }
 

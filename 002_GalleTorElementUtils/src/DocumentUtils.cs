@@ -85,6 +85,12 @@ namespace GalleTor.ElementUtils
             return !element.Document.Equals(projectDocument);
         }
 
+        /// <summary>True when the document is the active (project) document, not one of its links.</summary>
+        public static bool IsActiveUIDocument(Document activeDocument, Document document)
+        {
+            return document != null && document.Equals(activeDocument);
+        }
+
         /// <summary>The element of the id; null when there is none.</summary>
         public static Element GetElement(this Document document, int id)
         {

@@ -50,7 +50,8 @@ namespace GalleTor.Revit.Extentions.Commands
             string library = Path.Combine(Path.GetDirectoryName(typeof(ElementBrowserCommand).Assembly.Location), "library");
             string selectedParametersFile = "ElementBrowser_" + (categories.Count == 1 ? categories[0].Name : "_MultiCategoryConfig") + ".xml";
             // the grid's commands: elevations and classifications
-            Modify2CommonCommandsCntroller controler = new Modify2CommonCommandsCntroller { LibraryLocation = library };
+            Modify2CommonCommandsCntroller controler = NewControler();
+            controler.LibraryLocation = library;
             controler.Init("grouping_" + selectedParametersFile, selectedParametersFile);
             controler.DefaultConfiguration = new DefaultConfigurationControler(controler, LibraryFolder);
 
@@ -77,6 +78,12 @@ namespace GalleTor.Revit.Extentions.Commands
             // modeless: the browser's model changes run in the host's external event
             TaskExecutor.SetModellesTaskExecutor(ExternalEventExecutor.EnqueueTask);
             return Result.Succeeded;
+        }
+
+        /// <summary>The controller of the grid's commands.</summary>
+        protected virtual Modify2CommonCommandsCntroller NewControler()
+        {
+            return new Modify2CommonCommandsCntroller();
         }
     }
 }

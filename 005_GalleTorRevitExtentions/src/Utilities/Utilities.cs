@@ -6,7 +6,7 @@ namespace GalleTor.Revit.Extentions.Utilities
     public static class Utilities
     {
         /// <summary>The name of the category in the document (its label, as Revit shows it).</summary>
-        public static string GetLabelFor(Document document, BuiltInCategory builtInCategory)
+        public static string GetLabelFor(this Document document, BuiltInCategory builtInCategory)
         {
             Category category = CategoryUtils.GetCategory(document, builtInCategory);
             return category == null ? builtInCategory.ToString() : category.Name;

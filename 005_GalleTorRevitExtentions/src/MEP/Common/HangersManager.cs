@@ -9,5 +9,8 @@ namespace GalleTor.Revit.Extentions.MEP.Common
         public const string ConnectionRotated_ParameterName = "Connection Rotated";
         public const string DistanceToWall_ParameterName = "Distance To Wall";
         public const string DistanceToDeck_ParameterName = "Distance To Deck";
+        /// <summary>The rule parameters that choose what a hanger connects to: above it (V) or beside it (H).</summary>
+        public const string ConnectionType_V_RuleParameterName = "ConnectionType_V";
+        public const string ConnectionType_H_RuleParameterName = "ConnectionType_H";
     }
 }

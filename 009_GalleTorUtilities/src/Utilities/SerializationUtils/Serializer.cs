@@ -54,5 +54,11 @@ namespace GalleTor.Utilities.SerializationUtils
                 return null;
             }
         }
+
+        /// <summary>The object read from the XML file, as DeserializeXmlFromFile.</summary>
+        public static object DeserializeXml(Type type, string fileName)
+        {
+            return DeserializeXmlFromFile(type, fileName);
+        }
     }
 }

@@ -40,6 +40,21 @@ namespace GalleTor.Revit.Extentions.Common.Serializations.RuleParameters
             return rp != null ? rp.ValueDouble : defaultValue;
         }
 
+        /// <summary>The parameter's text (the key of a choice); null when the set has no such parameter.</summary>
+        public string GetValueString(string name)
+        {
+            return GetRuleParameter(name)?.ValueString;
+        }
+
+        /// <summary>An empty table of choices, Key and Value, as a rule parameter's KeyValues are shown.</summary>
+        public static DataTable GetKeyValuesDataTable()
+        {
+            DataTable dataTable = new DataTable();
+            dataTable.Columns.Add("Key");
+            dataTable.Columns.Add("Value");
+            return dataTable;
+        }
+
         public bool GetValueBoolean(string name)
         {
             RuleParameter rp = GetRuleParameter(name);

@@ -9,17 +9,13 @@ using GalleTor.ElementExtentions;
 using GalleTor.ElementUtils;
 using GalleTor.Geometry;
 using GalleTor.Utilities;
-using GalleTor.BaseDataTypes;
-using GalleTor.Utilities.Windows;
 
 using GalleTor.Revit.Extentions.Common;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.Revit.Extentions.Common.Serializations.RuleParameters;
 using GalleTor.Revit.Extentions.InsertElements.ByCategory.RulesConfiguration;
-using GalleTor.Revit.Extentions.ExternalAPIs;
 using GalleTor.Revit.Extentions.Calculate.Heating;
 
-using Res = GalleTor.Revit.Extentions.Resources.Localization.Strings;
 
 #endregion // Namespaces
 
