@@ -55,5 +55,10 @@ namespace GalleTor.ElementUtils
             if (elements != null && elements.Count > 0)
                 view.UnhideElements(elements.Select(e => e.Id).ToList());
         }
+
+        public static void UnHideElement(View view, Element element)
+        {
+            view.UnhideElements(new List<ElementId> { element.Id });
+        }
     }
 }

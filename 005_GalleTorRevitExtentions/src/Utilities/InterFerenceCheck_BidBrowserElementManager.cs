@@ -16,7 +16,6 @@ using GalleTor.Utilities;
 using GalleTor.Revit.Extentions.Utilities;
 using GalleTor.Revit.Extentions.Common.Controls;
 using Autodesk.Revit.UI.Selection;
-using GalleTor.Revit.Extentions.Common.Controls.DataGridViewColumns;
 using GalleTor.Revit.Extentions.TaskExecuteExtensions;
 
 namespace GalleTor.Revit.Extentions.Utilities
@@ -64,7 +63,7 @@ namespace GalleTor.Revit.Extentions.Utilities
         /// Runs deferred. The caller returns before any element is hidden, so the lists passed in
         /// must not be reused until the task has run.
         /// </summary>
-        public override void IsolateElements(List<Element> elementsToIsolate, View view)
+        public override void IsolateElements(List<Element> elementsToIsolate, Autodesk.Revit.DB.View view)
         {
             if (_enqueTasksModeless != null)
             {
@@ -80,7 +79,7 @@ namespace GalleTor.Revit.Extentions.Utilities
         /// single undoable transaction. The UniqueId match is a linear scan per element, so the
         /// cost grows with view size times selection size.
         /// </summary>
-        public void IsolateElementsTask(List<Element> elementsToIsolate, View view)
+        public void IsolateElementsTask(List<Element> elementsToIsolate, Autodesk.Revit.DB.View view)
         {
             trIsolate = null;
             try
@@ -432,7 +431,7 @@ namespace GalleTor.Revit.Extentions.Utilities
                         {
                             // Linked elements are removed from the caller's list before boxing. A
                             // failure here leaves the list unfiltered.
-                            elements.RemoveAll(x => ElementUtils.DocumentUtils.IsElementLinked(x, _uidoc) == true);
+                            elements.RemoveAll(x => ElementUtils.DocumentUtils.IsElementLinked(x, _uidoc.Document) == true);
                         }
                         catch { }
 

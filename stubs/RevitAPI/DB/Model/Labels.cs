@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 
 namespace Autodesk.Revit.DB
 {
-    public static class LabelUtils
+    public static partial class LabelUtils
     {
         static readonly Dictionary<BuiltInParameter, string> parameters = new Dictionary<BuiltInParameter, string>
         {

@@ -201,7 +201,7 @@ namespace GalleTor.Revit.Extentions.Common.InterferenceCheck.WithTable
                     {
                         // Unticking resets the section box; this assumes a creator was built by an
                         // earlier checked pass.
-                        this._dynamicSectionBox.ResetSectionBox();
+                        this._dynamicSectionBox?.ResetSectionBox();
                         this._uidoc.RefreshActiveView();
                         this._dynamicSectionBoxStatus = false;
                     }

@@ -12,7 +12,7 @@ namespace GalleTor.Revit.Extentions.Common.Serializations.RuleParameters
     /// A tool's settings as rows of rule parameters, kept as XML in the settings folder. Choices from a table keep
     /// the chosen display names (DataSource.ValueStrings); the tables themselves are given again on reading.
     /// </summary>
-    public class RuleParameterSet
+    public partial class RuleParameterSet
     {
         /// <summary>The table of the chosen rows in a DataSource.DataSet.</summary>
         public const string Selected_TableName = "Selected";

@@ -13,6 +13,8 @@ using Autodesk.Revit.DB;
 
 namespace GalleTor.Revit.Extentions.Utilities.InterferenceCheck.Controllers
 {
+    using Utilities = GalleTor.Revit.Extentions.Utilities;
+
     public class InterferenceCheckController : RuleParameterConfigurationController
     {
         #region Constructors
@@ -221,6 +223,10 @@ namespace GalleTor.Revit.Extentions.Utilities.InterferenceCheck.Controllers
                     else if (dgv.Columns[e.ColumnIndex].Name == InterferenceCheckConstants.Shape_FieldName)
                     {
                         UpdateShapeParameters(dgv, e);
+                    }
+                    else if (dgv.Columns[e.ColumnIndex].Name == InterferenceCheckConstants.RelatedCategory_FieldName)
+                    {
+                        UpdateRelatedCategoryParameters(dgv, e);
                     }
                 }
             }
