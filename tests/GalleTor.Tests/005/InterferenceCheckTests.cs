@@ -40,24 +40,31 @@ namespace GalleTor.Tests.Extentions
             BidBrowserModify2.SelectedClashDepenedence.Clear();
             using (var host = new TestHost(TestHost.Data("interference.xml")))
             {
+                // the rules dialog: the equipment's rule is switched off before OK
+                host.Fill = f =>
+                {
+                    var rules = All<DataGridView>(f).Single(g => g.Name == "dgData");
+                    rules.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["RuleName"].Value == "Equipment").Cells["Active"].Value = false;
+                };
                 Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Run(new InterferenceCheckCommand()));
-                // the rules dialog was answered with OK: the library's three rules are now the saved ones
+                // the library's three rules are now the saved ones, the last switched off
                 Assert.Contains("Interference Check", host.Captions);
                 var saved = ApplicationData.DeserializeXml(typeof(RuleParameterConfiguration), "InterferenceCheck_RuleParameterConfiguration.xml") as RuleParameterConfiguration;
                 Assert.Equal(new[] { "Pipes", "Ducts through walls", "Equipment" }, saved.Data.Tables["Data"].Rows.Cast<System.Data.DataRow>().Select(r => (string)r["RuleName"]));
+                Assert.Equal(new[] { true, true, false }, saved.Data.Tables["Data"].Rows.Cast<System.Data.DataRow>().Select(r => (bool)r["Active"]));
 
                 var form = Application.OpenForms.OfType<FormElementBrowser>().Last();
                 var browser = form.elementBrowser.bidBrowser;
                 try
                 {
-                    // by the hit elements: wall W2 (102) is hit by pipe P1 (201) and duct D1 (301), and so on
+                    // by the hit elements: wall W2 (102) is hit by pipe P1 (201) and duct D1 (301), and so on; the fan coil (401) isn't checked
                     var root = browser.treeView.Nodes.Cast<TreeNode>().Single();
-                    Assert.Equal("Document{West{Walls{102{201,301}},DuctCurves{302{201},301{401}}},East{Walls{101{202}}}}", Outline(root));
+                    Assert.Equal("Document{West{Walls{102{201,301}},DuctCurves{302{201}}},East{Walls{101{202}}}}", Outline(root));
                     // turned round: each checked element with the elements it hits; pipe P3 and duct D2 hit nothing
                     var inverse = All<CheckBox>(browser).Single(c => c.Name == "checkBoxInverseTreeDependence");
                     inverse.Checked = false;
                     root = browser.treeView.Nodes.Cast<TreeNode>().Single();
-                    Assert.Equal("Document{West{PipeCurves{201{102,302}},DuctCurves{301{102}},Mechanical Equipment{401{301}}},East{PipeCurves{202{101}}}}", Outline(root));
+                    Assert.Equal("Document{West{PipeCurves{201{102,302}},DuctCurves{301{102}}},East{PipeCurves{202{101}}}}", Outline(root));
 
                     // isolate P1 with what it hits, then unhide
                     browser.treeView.SelectedNode = Find(root, "ID : 201");
