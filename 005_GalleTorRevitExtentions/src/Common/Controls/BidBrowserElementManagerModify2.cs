@@ -67,10 +67,11 @@ namespace GalleTor.Revit.Extentions.Common.Controls
             _checkBoxDynamicSectionBox.CheckedChanged += (s, e) => CreateDynamicSectionBox();
             if (PanelForDynamicSectionBox != null)
                 PanelForDynamicSectionBox.Controls.Add(_checkBoxDynamicSectionBox);
-            // the choice of this session's last window
+            // the choice of this session's last window, once the manager (and a subclass) is set up
             bool sessionValue;
-            if (DynamicSectionBoxCreator.DynCheckboxpersistance.TryGetValue(ConfigAppDomain.GetComponentName(), out sessionValue) && sessionValue)
-                _checkBoxDynamicSectionBox.Checked = true;
+            if (DynamicSectionBoxCreator.DynCheckboxpersistance.TryGetValue(ConfigAppDomain.GetComponentName(), out sessionValue) && sessionValue
+                && _bidBrowser.IsHandleCreated)
+                _bidBrowser.BeginInvoke(new Action(() => _checkBoxDynamicSectionBox.Checked = true));
         }
 
         public Panel PanelForDynamicSectionBox { get; set; }

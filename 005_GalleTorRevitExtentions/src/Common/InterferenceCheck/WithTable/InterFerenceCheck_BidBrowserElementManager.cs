@@ -199,8 +199,7 @@ namespace GalleTor.Revit.Extentions.Common.InterferenceCheck.WithTable
                     }
                     else
                     {
-                        // Unticking resets the section box; this assumes a creator was built by an
-                        // earlier checked pass.
+                        // Unticking resets the section box.
                         this._dynamicSectionBox?.ResetSectionBox();
                         this._uidoc.RefreshActiveView();
                         this._dynamicSectionBoxStatus = false;
