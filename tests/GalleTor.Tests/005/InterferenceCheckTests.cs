@@ -40,11 +40,17 @@ namespace GalleTor.Tests.Extentions
             BidBrowserModify2.SelectedClashDepenedence.Clear();
             using (var host = new TestHost(TestHost.Data("interference.xml")))
             {
-                // the rules dialog: the equipment's rule is switched off before OK
+                // the rules dialog: the equipment's rule is switched off, the ducts' cylinder gets no radius, then OK
                 host.Fill = f =>
                 {
                     var rules = All<DataGridView>(f).Single(g => g.Name == "dgData");
                     rules.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["RuleName"].Value == "Equipment").Cells["Active"].Value = false;
+                    rules.CurrentCell = rules.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["RuleName"].Value == "Ducts through walls").Cells["RuleName"];
+                    var sizes = All<DataGridView>(f).Single(g => g.Name == "dgParameters");
+                    sizes.CurrentCell = sizes.Rows[0].Cells["Value"];
+                    sizes.BeginEdit(true);
+                    sizes.EditingControl.Text = "0";
+                    sizes.EndEdit();
                 };
                 Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Run(new InterferenceCheckCommand()));
                 // the library's three rules are now the saved ones, the last switched off
@@ -52,26 +58,28 @@ namespace GalleTor.Tests.Extentions
                 var saved = ApplicationData.DeserializeXml(typeof(RuleParameterConfiguration), "InterferenceCheck_RuleParameterConfiguration.xml") as RuleParameterConfiguration;
                 Assert.Equal(new[] { "Pipes", "Ducts through walls", "Equipment" }, saved.Data.Tables["Data"].Rows.Cast<System.Data.DataRow>().Select(r => (string)r["RuleName"]));
                 Assert.Equal(new[] { true, true, false }, saved.Data.Tables["Data"].Rows.Cast<System.Data.DataRow>().Select(r => (bool)r["Active"]));
+                var ducts = GalleTor.Utilities.SerializationUtils.Serializer.DeserializeXml((string)saved.Data.Tables["Data"].Rows[1]["RuleParameterSet_Serialized"], typeof(RuleParameterSet)) as RuleParameterSet;
+                Assert.Equal(0, ducts.GetValueDouble1("Radius", -1));
 
                 var form = Application.OpenForms.OfType<FormElementBrowser>().Last();
                 var browser = form.elementBrowser.bidBrowser;
                 try
                 {
-                    // by the hit elements: wall W2 (102) is hit by pipe P1 (201) and duct D1 (301), and so on; the fan coil (401) isn't checked
+                    // by the hit elements: wall W2 (102) is hit by pipe P1 (201) and duct D1 (301), and so on; the fan coil (401) and the ducts aren't checked
                     var root = browser.treeView.Nodes.Cast<TreeNode>().Single();
-                    Assert.Equal("Document{West{Walls{102{201,301}},DuctCurves{302{201}}},East{Walls{101{202}}}}", Outline(root));
+                    Assert.Equal("Document{West{Walls{102{201}},DuctCurves{302{201}}},East{Walls{101{202}}}}", Outline(root));
                     // turned round: each checked element with the elements it hits; pipe P3 and duct D2 hit nothing
                     var inverse = All<CheckBox>(browser).Single(c => c.Name == "checkBoxInverseTreeDependence");
                     inverse.Checked = false;
                     root = browser.treeView.Nodes.Cast<TreeNode>().Single();
-                    Assert.Equal("Document{West{PipeCurves{201{102,302}},DuctCurves{301{102}}},East{PipeCurves{202{101}}}}", Outline(root));
+                    Assert.Equal("Document{West{PipeCurves{201{102,302}}},East{PipeCurves{202{101}}}}", Outline(root));
 
                     // isolate P1 with what it hits, then unhide
                     browser.treeView.SelectedNode = Find(root, "ID : 201");
                     browser.dataGridView.SelectAll();
                     browser.GridContextMenu.Items["menuItemIsolateSelectedElementsInActiveView"].PerformClick();
                     TestHost.Pump(() => Hidden(host, 101));
-                    Assert.True(Hidden(host, 101) && Hidden(host, 202) && Hidden(host, 401));
+                    Assert.True(Hidden(host, 101) && Hidden(host, 202) && Hidden(host, 301) && Hidden(host, 401));
                     Assert.False(Hidden(host, 201) || Hidden(host, 102) || Hidden(host, 302));
                     browser.GridContextMenu.Items["menuItemUnhideHiddenElements"].PerformClick();
                     TestHost.Pump(() => !Hidden(host, 101));
