@@ -61,5 +61,10 @@ namespace GalleTor.ElementUtils
         {
             view.HideElements(new List<ElementId> { element.Id });
         }
+
+        public static void UnHideElement(View view, Element element)
+        {
+            view.UnhideElements(new List<ElementId> { element.Id });
+        }
     }
 }
