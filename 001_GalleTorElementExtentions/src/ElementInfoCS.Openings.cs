@@ -9,8 +9,6 @@ namespace GalleTor.ElementExtentions
         public object AdditionalData { get; set; }
         /// <summary>The part of AdditionalData the row shows (the pair's cutting or host element).</summary>
         public object AdditionalElement { get; set; }
-        /// <summary>The section profile an element is mapped by.</summary>
-        public ConnectorProfileType connectorProfileType { get; set; }
 
         /// <summary>The type mark of the element's type, unless one was set.</summary>
         public string TypeMark
@@ -19,12 +17,6 @@ namespace GalleTor.ElementExtentions
             set { _typeMark = value; }
         }
         private string _typeMark;
-
-        /// <summary>"Family: Type".</summary>
-        public string FamilyTypeName => Family + ": " + Type;
-
-        /// <summary>The element's id with its document: "Document: Id".</summary>
-        public string FullId => Document + ": " + Id;
 
         /// <summary>
         /// Sets the element and reads its texts when initialize is set; the document's title, when one is given,

@@ -78,11 +78,27 @@ namespace GalleTor.ElementUtils
         }
 
         /// <summary>
+        /// Deletes the elements of the document among the given ones.
+        /// </summary>
+        public static void DeleteElements(this List<Element> elements, Document document)
+        {
+            List<ElementId> ids = elements.Where(e => e != null && e.Document == document).Select(e => e.Id).ToList();
+            if (ids.Count > 0)
+                document.Delete(ids);
+        }
+
+        /// <summary>
         /// True for an element of another document than the project's, as the elements of its Revit links are.
         /// </summary>
         public static bool IsElementLinked(Element element, Document projectDocument)
         {
             return !element.Document.Equals(projectDocument);
+        }
+
+        /// <summary>True when the document is the active (project) document, not one of its links.</summary>
+        public static bool IsActiveUIDocument(Document activeDocument, Document document)
+        {
+            return document != null && document.Equals(activeDocument);
         }
 
         /// <summary>The element of the id; null when there is none.</summary>

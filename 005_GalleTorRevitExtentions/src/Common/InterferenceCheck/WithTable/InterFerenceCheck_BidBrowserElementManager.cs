@@ -199,9 +199,8 @@ namespace GalleTor.Revit.Extentions.Common.InterferenceCheck.WithTable
                     }
                     else
                     {
-                        // Unticking resets the section box; this assumes a creator was built by an
-                        // earlier checked pass.
-                        this._dynamicSectionBox.ResetSectionBox();
+                        // Unticking resets the section box.
+                        this._dynamicSectionBox?.ResetSectionBox();
                         this._uidoc.RefreshActiveView();
                         this._dynamicSectionBoxStatus = false;
                     }

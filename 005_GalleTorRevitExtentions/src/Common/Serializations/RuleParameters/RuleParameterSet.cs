@@ -12,7 +12,7 @@ namespace GalleTor.Revit.Extentions.Common.Serializations.RuleParameters
     /// A tool's settings as rows of rule parameters, kept as XML in the settings folder. Choices from a table keep
     /// the chosen display names (DataSource.ValueStrings); the tables themselves are given again on reading.
     /// </summary>
-    public class RuleParameterSet
+    public partial class RuleParameterSet
     {
         /// <summary>The table of the chosen rows in a DataSource.DataSet.</summary>
         public const string Selected_TableName = "Selected";
@@ -38,6 +38,21 @@ namespace GalleTor.Revit.Extentions.Common.Serializations.RuleParameters
         {
             RuleParameter rp = GetRuleParameter(name);
             return rp != null ? rp.ValueDouble : defaultValue;
+        }
+
+        /// <summary>The parameter's text (the key of a choice); null when the set has no such parameter.</summary>
+        public string GetValueString(string name)
+        {
+            return GetRuleParameter(name)?.ValueString;
+        }
+
+        /// <summary>An empty table of choices, Key and Value, as a rule parameter's KeyValues are shown.</summary>
+        public static DataTable GetKeyValuesDataTable()
+        {
+            DataTable dataTable = new DataTable();
+            dataTable.Columns.Add("Key");
+            dataTable.Columns.Add("Value");
+            return dataTable;
         }
 
         public bool GetValueBoolean(string name)
