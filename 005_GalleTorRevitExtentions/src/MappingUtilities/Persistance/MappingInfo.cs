@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GalleTor.ElementExtentions;
 using Autodesk.Revit.DB;
+using GalleTor.Revit.Extentions.CutOpening.PersistenceData;
 using GalleTor.Revit.Extentions.Common.Openings;
 using GalleTor.ElementUtils;
 using GalleTor.Utilities;
@@ -12,7 +13,7 @@ namespace GalleTor.Revit.Extentions.MappingUtilities.Persistance
     /// Root object that is serialized to XML and stored in the project; each entry maps a host type
     /// to its insertable types.
     /// </summary>
-    public partial class MappingInfo
+    public class MappingInfo
     {
         private List<MappingElementInfo> _mappingElementsInfo;
 
@@ -154,6 +155,37 @@ namespace GalleTor.Revit.Extentions.MappingUtilities.Persistance
             { }
 
             return null;
+        }
+
+        /// <summary>
+        /// Adds to pairsWithoutConfigs each pair whose host has no type for the cutting element's
+        /// profile shape, and marks its exclusion reason; pairs with missing parts are skipped, not
+        /// reported.
+        /// </summary>
+        public void CheckElementsForAvailableMapping(List<ElementPair> elementPairs, List<ElementPair> pairsWithoutConfigs)
+        {
+            try
+            {
+                if (!CollectionUtils.IsNullOrEmptyIList(elementPairs))
+                {
+                    foreach (ElementPair elementPair in elementPairs)
+                    {
+                        if (elementPair != null && elementPair.CuttingElement != null && elementPair.HostElement != null && elementPair.HostElement.oElement != null)
+                        {
+                            MappingElementInfo mappedInfoForHost = GetMappedDamperInfoByHostProfileShape(elementPair.HostElement.oElement, elementPair.CuttingElement.ProfileShape);
+                            if (mappedInfoForHost == null)
+                            {
+                                elementPair.ExcludeCategory = ExcludeCategory.MissingConfiguration;
+                                elementPair.ExcludeReason = ExcludeReason.NoMappingInfo;
+                                pairsWithoutConfigs.Add(elementPair);
+                            }
+
+                        }
+                    } 
+                }
+            }
+            catch
+            { }
         }
         #endregion
     }
