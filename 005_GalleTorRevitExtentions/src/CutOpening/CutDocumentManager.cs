@@ -875,7 +875,7 @@ namespace GalleTor.Revit.Extentions.CutOpening
 
         /// <summary>
         /// Like the opening walk, but the opening is a door or window, and each cutting element is
-        /// resolved from the pair, not from the cutting element itself. Sub pairs are not visited.
+        /// resolved from the pair's first cutting element. Sub pairs are not visited.
         /// </summary>
         internal void CollectElementsForStructuralOpeningElementPairs(List<ElementPair> elementPairs)
         {
@@ -939,18 +939,18 @@ namespace GalleTor.Revit.Extentions.CutOpening
                     return null;
                 }
 
-                if (!string.IsNullOrWhiteSpace(elPair.GUID))
+                if (!string.IsNullOrWhiteSpace(elPair.CuttingElement.GUID))
                 {
-                    var opening = GetWindowDoor(elPair.GUID);
+                    var opening = GetWindowDoor(elPair.CuttingElement.GUID);
                     if (opening != null)
                     {
                         return opening;
                     }
                 }
 
-                if (elPair.Id != -1)
+                if (elPair.CuttingElement.Id != -1)
                 {
-                    return GetWindowDoor(elPair.Id);
+                    return GetWindowDoor(elPair.CuttingElement.Id);
                 }
             }
             catch

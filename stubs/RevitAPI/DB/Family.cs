@@ -251,6 +251,7 @@ namespace Autodesk.Revit.DB
                 var px = new XElement("FamilyParameter", new XAttribute("name", fp.Definition.Name), new XAttribute("type", fp.Definition.ParameterType),
                     new XAttribute("group", fp.Definition.ParameterGroup), new XAttribute("instance", fp.IsInstance));
                 if (fp.IsShared) px.SetAttributeValue("guid", fp.GUID);
+                if (fp.Definition is InternalDefinition d && d.BuiltInParameter != BuiltInParameter.INVALID) px.SetAttributeValue("bip", d.BuiltInParameter);
                 if (fp.IsDeterminedByFormula) px.SetAttributeValue("formula", fp.Formula);
                 foreach (var p in fp.associated)
                     px.Add(new XElement("Associated", new XAttribute("element", p.Element.Id.IntegerValue), new XAttribute("parameter", p.Definition.Name)));
@@ -271,7 +272,8 @@ namespace Autodesk.Revit.DB
                 var type = (ParameterType)Enum.Parse(typeof(ParameterType), (string)px.Attribute("type"));
                 Definition def = px.Attribute("guid") != null
                     ? new ExternalDefinition(name, type, Guid.Parse((string)px.Attribute("guid")), null)
-                    : (Definition)new InternalDefinition(name, BuiltInParameter.INVALID) { ParameterType = type };
+                    : (Definition)new InternalDefinition(name, px.Attribute("bip") != null
+                        ? (BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), (string)px.Attribute("bip")) : BuiltInParameter.INVALID) { ParameterType = type };
                 def.ParameterGroup = (BuiltInParameterGroup)Enum.Parse(typeof(BuiltInParameterGroup), (string)px.Attribute("group") ?? "INVALID");
                 var fp = new FamilyParameter(def, StorageOf(type), (bool?)px.Attribute("instance") ?? false) { Formula = (string)px.Attribute("formula") };
                 foreach (var a in px.Elements("Associated"))

@@ -2031,7 +2031,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
                                 {
                                     var wdCollector = new FilteredElementCollector(currentDocument);
                                     var windowsDoorsIntersectionFilter = wdCollector
-                                        .OfCategory(BuiltInCategory.OST_Windows)
+                                        .WherePasses(new ElementMulticategoryFilter(new List<BuiltInCategory> { BuiltInCategory.OST_Windows, BuiltInCategory.OST_Doors }))
                                         .WherePasses(bBoxFilter).ToList();
 
                                     XYZ midPoint = null;
