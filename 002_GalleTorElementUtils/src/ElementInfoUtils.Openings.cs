@@ -6,10 +6,12 @@ namespace GalleTor.ElementUtils
     {
         /// <summary>
         /// Changes the element's type. Revit may replace the element by a new one: its id is returned and element
-        /// then refers to it; otherwise InvalidElementId. typeIsWell tells whether the element now has the type.
+        /// then refers to it; otherwise InvalidElementId. typeIsWell tells whether the element had the type already
+        /// (the caller, ElementPair.UpdateType, counts a change as done when it had not).
         /// </summary>
         public static ElementId ChangeTypeId(ref Element element, ElementId typeId, ref bool typeIsWell)
         {
+            typeIsWell = element.GetTypeId() == typeId;
             ElementId changed = element.ChangeTypeId(typeId);
             if (changed != null && changed != ElementId.InvalidElementId)
             {
@@ -17,7 +19,6 @@ namespace GalleTor.ElementUtils
                 if (replaced != null)
                     element = replaced;
             }
-            typeIsWell = element.GetTypeId() == typeId;
             return changed;
         }
 
