@@ -79,11 +79,12 @@ namespace Autodesk.Revit.DB
             var instance = doc.Add(new FamilyInstance { categoryId = symbol.categoryId, typeId = symbol.Id });
             instance.Name = symbol.Name;
             instance.Location = new LocationPoint(point, 0);
-            if (symbol.Family?.content == null) return instance;
+            if (symbol.Family?.content == null) { doc.ParameterBindings.ApplyTo(instance); return instance; }
             var familyDoc = ModelXml.FromXml(new XElement(symbol.Family.content), null, symbol.FamilyName);
             var type = familyDoc.FamilyManager.types.FirstOrDefault(t => t.Name == symbol.Name) ?? familyDoc.FamilyManager.types.FirstOrDefault(t => string.IsNullOrWhiteSpace(t.Name));
             foreach (var fp in familyDoc.FamilyManager.parameters.Where(p => p.IsInstance))
                 instance.AddParameter(fp.Definition, fp.StorageType, type?.Get(fp));
+            doc.ParameterBindings.ApplyTo(instance);
             return instance;
         }
     }

@@ -49,7 +49,7 @@ namespace Autodesk.Revit.DB
         public object Current => items[index].Value;
     }
 
-    public class BindingMap
+    public partial class BindingMap
     {
         readonly Document document;
         internal readonly List<KeyValuePair<Definition, Binding>> items = new List<KeyValuePair<Definition, Binding>>();

@@ -65,7 +65,7 @@ namespace Autodesk.Revit.DB
             double Size(string name) => (LookupParameter(name) ?? Symbol?.LookupParameter(name))?.AsDouble() ?? 0;
             double w = Size("Width"), d = Size("Depth"), h = Size("Height");
             var result = new List<GeometryObject>();
-            var own = DirectShape.RoundSolid(Size);
+            var own = DirectShape.RoundSolid(Size) ?? FramingSolid(Size);
             if (own != null)
             {
                 if (options.ComputeReferences && Symbol != null) Solid.NameReferences(new[] { own }, Symbol.Id);
