@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -48,6 +49,20 @@ namespace GalleTor.Revit.Extentions.Common.Controls
             bidBrowser.dataGridView.DataBindingComplete += HideHelperColumns;
             VisibleChanged -= ShowSelectedNodeRows;
             VisibleChanged += ShowSelectedNodeRows;
+            bidBrowser.dataGridView.DataError -= StorePickedComboItem;
+            bidBrowser.dataGridView.DataError += StorePickedComboItem;
+        }
+
+        /// <summary>
+        /// A combo cell whose shown text doesn't parse into its value (Mono's combo cell parses the text, not the
+        /// picked item) takes the picked item's value member.
+        /// </summary>
+        private void StorePickedComboItem(object sender, DataGridViewDataErrorEventArgs e)
+        {
+            DataGridViewComboBoxCell cell = bidBrowser.dataGridView.CurrentCell as DataGridViewComboBoxCell;
+            ComboBox comboBox = bidBrowser.dataGridView.EditingControl as ComboBox;
+            if (cell != null && comboBox != null && comboBox.SelectedItem != null && !string.IsNullOrEmpty(cell.ValueMember))
+                cell.Value = TypeDescriptor.GetProperties(comboBox.SelectedItem)[cell.ValueMember].GetValue(comboBox.SelectedItem);
         }
 
         /// <summary>
