@@ -34,10 +34,13 @@ namespace GalleTor.Tests
             timer.Start();
         }
 
+        /// <summary>The message of the last command run.</summary>
+        public string Message;
+
         public Result Run(IExternalCommand command)
         {
-            string message = "";
-            return command.Execute(new ExternalCommandData(UiApp), ref message, new ElementSet());
+            Message = "";
+            return command.Execute(new ExternalCommandData(UiApp), ref Message, new ElementSet());
         }
 
         void Answer()

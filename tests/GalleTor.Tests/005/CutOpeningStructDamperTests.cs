@@ -48,8 +48,27 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
+        // O7 on openings-struct-window.xml: the window gets one window-category opening in the wall behind it; a second
+        // run doesn't take that opening, paired as it is, for a window: nothing is paired or placed again.
+        [Fact]
+        public void WindowCategoryOpeningNotTakenForAWindow()
+        {
+            using (var host = new TestHost(TestHost.Data("openings-struct-window.xml")))
+            {
+                host.Fill = f => f.Controls.OfType<ListBox>().Single().SelectedIndex = 1;
+                Assert.Equal(Result.Succeeded, host.Run(new StructuralOpeningsCommand()));
+                Assert.Equal(Result.Succeeded, host.Run(new StructuralOpeningsCommand()));
+                Assert.Equal("1 doors and windows, 0 openings inserted or updated.", host.Message);
+                var opening = new FilteredElementCollector(host.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
+                    .Single(fi => fi.Symbol.Family.Name == "Wall Opening");
+                Assert.Equal(502, opening.Host.Id.IntegerValue);
+            }
+        }
+
         // O8 on openings-dampers.xml: FD1 (301) of the type 600x400 takes the mapped 400x300, FD2 (302) 1 ft off the
-        // wall's mid-plane is moved onto it; both pairs are kept.
+        // wall's mid-plane is moved onto it, FD3 (303), right from the start, is not reported; the pairs are kept. Run
+        // again, FD2's stored point is taken up; then a run finds nothing changed and keeps each pair with its damper's
+        // two ducts once.
         [Fact]
         public void DamperOfWrongTypeAndPositionFixed()
         {
@@ -57,9 +76,15 @@ namespace GalleTor.Tests.Extentions
             {
                 var doc = host.Document;
                 Assert.Equal(Result.Succeeded, host.Run(new DamperChangesCommand()));
+                Assert.Equal("3 dampers kept, 2 changed (301: ChangedType, 302: ChangePosition).", host.Message);
                 Assert.Equal(41, doc.GetElement(new ElementId(301)).GetTypeId().IntegerValue);
                 Assert.True(((LocationPoint)doc.GetElement(new ElementId(302)).Location).Point.IsAlmostEqualTo(new XYZ(20, 0, 7)));
-                Assert.Equal(new[] { 301, 302 }, DampersCollection.ReadElementPairCollectionForDocument(doc).Select(p => p.Id).OrderBy(i => i).ToArray());
+                Assert.Equal(new[] { 301, 302, 303 }, DampersCollection.ReadElementPairCollectionForDocument(doc).Select(p => p.Id).OrderBy(i => i).ToArray());
+
+                host.Run(new DamperChangesCommand());
+                Assert.Equal(Result.Succeeded, host.Run(new DamperChangesCommand()));
+                Assert.Equal("3 dampers kept, 0 changed ().", host.Message);
+                Assert.All(DampersCollection.ReadElementPairCollectionForDocument(doc), p => Assert.Equal(3, p.CuttingElements.Count));
             }
         }
     }

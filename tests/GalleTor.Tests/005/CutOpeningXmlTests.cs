@@ -73,7 +73,8 @@ namespace GalleTor.Tests.Extentions
 
         // O4: the pipe moved 2 ft along the wall; its stored pair is found changed in position, the revision moves
         // the opening to the new crossing (the mean of the face hits, in the wall's middle) and keeps the pairs; the
-        // exported pair, whose duct is not in this model, is deleted with its opening.
+        // exported pair, whose duct is not in this model, is deleted with its opening; the pair is kept with the pipe's
+        // new line, so a second revision changes nothing.
         [Fact]
         public void RevisionMovesTheChangedOpening()
         {
@@ -101,6 +102,9 @@ namespace GalleTor.Tests.Extentions
                 var stored = ElementPairCollection.ReadElementPairCollectionForDocument(doc);
                 Assert.Equal(new[] { "D-202", "P-201", "P-203", "P-205" }, stored.Select(p => p.MarkingValue).OrderBy(k => k));
                 Assert.True(stored.Single(p => p.MarkingValue == "P-201").InsertedPoint.GetXYZ().IsAlmostEqualTo(new XYZ(7, 0, 6)));
+
+                Assert.Equal(Result.Succeeded, host.Run(new OpeningsRevisionCommand()));
+                Assert.Equal("4 openings kept, 0 changed (), 0 updated.", host.Message);
             }
         }
     }

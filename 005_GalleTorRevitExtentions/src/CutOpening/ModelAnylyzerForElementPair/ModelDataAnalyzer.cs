@@ -170,7 +170,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
                             // Only the original cutting element is kept. The curves connected at
                             // the damper's two connectors are then added, so repeated calls do not
                             // pile up duplicates.
-                            pair.CuttingElements.RemoveAll(x => x.GUID != pair.CuttingElement.OriginalGUID);
+                            pair.CuttingElements.RemoveRange(1, pair.CuttingElements.Count - 1);
 
                             foreach (var mepElement in mepCurvesList)
                             {
@@ -2115,18 +2115,18 @@ namespace GalleTor.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
                             if (el.DocInfo.instance == null)
                             {
                                 // A window or door counts as done when a stored pair has its
-                                // UniqueId as both the pair and the cutting GUID. For linked
+                                // UniqueId as the pair's or the cutting GUID. For linked
                                 // elements, the link instance GUID must also match, compared
                                 // case-insensitively.
-                                if (!existing.Any(x => x.GUID == el.oElement.UniqueId && x.CuttingElement.GUID == el.oElement.UniqueId))
+                                if (!existing.Any(x => x.GUID == el.oElement.UniqueId || x.CuttingElement.GUID == el.oElement.UniqueId))
                                 {
                                     list.Add(el);
                                 }
                             }
                             else
                             {
-                                if (!existing.Any(x => x.GUID == el.oElement.UniqueId
-                                   && x.CuttingElement.GUID == el.oElement.UniqueId
+                                if (!existing.Any(x => (x.GUID == el.oElement.UniqueId
+                                   || x.CuttingElement.GUID == el.oElement.UniqueId)
                                    && x.CuttingElement.LinkedDocInstancesGUID.ToLower() == el.DocInfo.instance.UniqueId.ToLower()))
                                 {
                                     list.Add(el);
