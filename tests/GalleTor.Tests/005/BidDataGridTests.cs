@@ -272,11 +272,23 @@ namespace GalleTor.Tests.Extentions
                     host.Fill = f => ((GalleTor.Revit.Extentions.Common.Controls.FormGetValue)f).TexBoxValue.Text = "Level 1 sorted";
                     configurations.SaveFileAs();
 
+                    // chosen again in the list, as the user does
                     grid.treeView.SelectedNode = grid.treeView.Nodes[0];
                     Assert.Equal(4, grid.dataGridView.Rows.Count);
-                    configurations.SetSortFilter();
+                    combo.SelectedIndex = 0;
+                    combo.SelectedIndex = combo.FindStringExact("Level 1 sorted");
                     Assert.Equal(new[] { "D12", "D11" }, Column(grid, "Mark"));
                     Assert.Equal("Level 1", grid.treeView.SelectedNode.Text);
+                }
+                finally { form.Close(); }
+
+                // the window opened again on the configuration that its list shows
+                form = Open(host, 105);
+                try
+                {
+                    Assert.Equal("Level 1 sorted", All<ComboBox>(form.bidData).First().Text);
+                    Assert.Equal(new[] { "D12", "D11" }, Column(form.bidData, "Mark"));
+                    Assert.Equal("Level 1", form.bidData.treeView.SelectedNode.Text);
                 }
                 finally { form.Close(); }
             }

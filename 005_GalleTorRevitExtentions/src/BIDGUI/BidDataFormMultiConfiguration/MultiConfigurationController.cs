@@ -782,7 +782,6 @@ namespace GalleTor.Revit.Extentions.BIDGUI.BidDataFormMultiConfiguration
                     if (!string.IsNullOrEmpty(_comboBoxSavedConfiguration.SelectedValue.ToString()))
                     {
                         OpenConfiguration1(_comboBoxSavedConfiguration.SelectedValue.ToString());
-                        UpdateBIDDataBySelectedConfiguration();
                     }
                     else
                     {
@@ -1175,11 +1174,13 @@ namespace GalleTor.Revit.Extentions.BIDGUI.BidDataFormMultiConfiguration
         }
 
         /// <summary>
-        /// Called after the working files change. Here it does nothing, and subclasses refresh
-        /// their data.
+        /// Called after the working files change: reloads the grid from them and applies the
+        /// configuration's sort and filter.
         /// </summary>
         public virtual void CloseDataRefresh()
         {
+            UpdateBIDDataBySelectedConfiguration();
+            SetSortFilter();
         }
 
         /// <summary>
