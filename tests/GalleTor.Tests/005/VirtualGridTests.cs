@@ -182,8 +182,8 @@ namespace GalleTor.Tests.Extentions
         {
             // Clicked near the start of wall 101 (0,0)-(40,0): 13 columns of 3.08 ft from x = 1.48 (9 steps of
             // 0.164 ft) on the face at y = 0.33. The elevation then follows the first radiator (1.31 ft), which
-            // leaves three rows of 2.9 ft below the top of the 10 ft wall; the points in a window's opening, which the
-            // wall's face leaves out, get no radiator.
+            // leaves three rows of 2.9 ft below the top of the 10 ft wall, where the members placed at first are moved
+            // (in Z too); the points in a window's opening, which the wall's face leaves out, get no radiator.
             using (var host = Host("120", "101@15:0:0"))
             {
                 Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Run(new InsertVirtualGroupOnWallCommand()));
@@ -192,6 +192,7 @@ namespace GalleTor.Tests.Extentions
                 Assert.All(radiators, r => Assert.Equal(101, r.Host.Id.IntegerValue));
                 Assert.All(radiators, r => Assert.Equal(0.33, Point(r).Y, 9));
                 Assert.Equal(9 * 0.1640419947505, radiators.Min(r => Point(r).X), 9);
+                Assert.Equal(new[] { 2.7887, 5.6846, 8.5805 }, radiators.Select(r => System.Math.Round(Point(r).Z, 4)).Distinct().OrderBy(z => z));
             }
         }
 

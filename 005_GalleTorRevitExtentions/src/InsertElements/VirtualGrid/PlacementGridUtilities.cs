@@ -6,9 +6,10 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
     public static class PlacementGridUtilities
     {
         /// <summary>
-        /// Moves each element horizontally onto the grid point of its indices, keeping its height.
+        /// Moves each element horizontally onto the grid point of its indices, keeping its height; with moveZ
+        /// (a wall grid, whose second axis is vertical) onto the point itself.
         /// </summary>
-        public static void MoveXYElementsToPoints(List<InsertedElement> insertedElements, XYZ[,] coords)
+        public static void MoveXYElementsToPoints(List<InsertedElement> insertedElements, XYZ[,] coords, bool moveZ = false)
         {
             foreach (InsertedElement ie in insertedElements)
             {
@@ -22,7 +23,7 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
                 {
                     continue;
                 }
-                XYZ move = new XYZ(target.X - lp.Point.X, target.Y - lp.Point.Y, 0);
+                XYZ move = new XYZ(target.X - lp.Point.X, target.Y - lp.Point.Y, moveZ ? target.Z - lp.Point.Z : 0);
                 if (!move.IsZeroLength())
                 {
                     ElementTransformUtils.MoveElement(ie.Fi.Document, ie.Fi.Id, move);

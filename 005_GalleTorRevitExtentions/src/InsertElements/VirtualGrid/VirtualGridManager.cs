@@ -195,7 +195,7 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
             FamilyInstance fi = _fi;
             Level level = LevelUtils.GetLevel(fi);
             VgElements = RvtGroup.UpdateGroupElementsXYAuto(InsertManager, ref fi, VgElements, RealSubComponentCount, coords, Doc, VGridID, level, false, true, true, this, false);
-            PlacementGridUtilities.MoveXYElementsToPoints(VgElements, coords);
+            PlacementGridUtilities.MoveXYElementsToPoints(VgElements, coords, GridInfo.WallBased);
             _fi = fi;
             RealSubComponentCount = VgElements.Count;
             GroupProjectInfoPersistence projectInfo = new GroupProjectInfoPersistence(Doc, true);
