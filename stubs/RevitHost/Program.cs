@@ -1,5 +1,5 @@
-// The host example: plays Revit's part in starting one add-in command. It reads the add-in manifest,
-// opens a model through the Revit stand-in, sets the selection and the pick list, calls Execute,
+// The host example: plays Revit's part in starting one add-in command. It makes Revit's main window, reads the
+// add-in manifest, opens a model through the Revit stand-in, sets the selection and the pick list, calls Execute,
 // prints the Result and message, runs the WinForms loop while a modeless form is open, an external event is
 // queued or an Idling handler is subscribed (raising Idling on each round), prints the selection, and saves.
 using System;
@@ -35,6 +35,10 @@ namespace RevitHost
             }
             var assemblyPath = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(args[0])), ((string)addIn.Element("Assembly")).Replace('\\', '/'));
             var command = (IExternalCommand)Assembly.LoadFrom(assemblyPath).GetType((string)addIn.Element("FullClassName"), true).GetConstructor(Type.EmptyTypes).Invoke(null);
+
+            // Revit's main window, the owner of the add-in's windows: created, not shown, so that those keep their places.
+            var mainWindow = new System.Windows.Forms.Form { Text = "Revit", StartPosition = System.Windows.Forms.FormStartPosition.Manual };
+            Autodesk.Windows.ComponentManager.ApplicationWindow = mainWindow.Handle;
 
             var application = new Application();
             var document = application.OpenDocumentFile(args[1]);

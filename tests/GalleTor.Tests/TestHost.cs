@@ -10,9 +10,9 @@ using Autodesk.Revit.UI;
 namespace GalleTor.Tests
 {
     /// <summary>
-    /// Plays the host and the user for a test: opens a model through the Revit stand-in, queues the
-    /// user's picks, and answers the dialogs a command shows (a file name typed into the open-file
-    /// dialog, OK on a message box), recording the captions of the message boxes.
+    /// Plays the host and the user for a test: makes Revit's main window, opens a model through the Revit
+    /// stand-in, queues the user's picks, and answers the dialogs a command shows (a file name typed into the
+    /// open-file dialog, OK or Yes on a message box), recording the captions of the message boxes.
     /// </summary>
     sealed class TestHost : IDisposable
     {
@@ -24,8 +24,12 @@ namespace GalleTor.Tests
         public UIApplication UiApp { get; }
         public Document Document => UiApp.ActiveUIDocument.Document;
 
+        // Revit's main window, the owner of the add-in's windows, as the host makes it.
+        readonly Form mainWindow = new Form { Text = "Revit", StartPosition = FormStartPosition.Manual };
+
         public TestHost(string model, params string[] picks)
         {
+            Autodesk.Windows.ComponentManager.ApplicationWindow = mainWindow.Handle;
             var app = new Autodesk.Revit.ApplicationServices.Application();
             UiApp = new UIApplication(app);
             UiApp.ActiveUIDocument = new UIDocument(UiApp, app.OpenDocumentFile(model));
@@ -54,11 +58,11 @@ namespace GalleTor.Tests
                     name.Text = FileToOpen;
                     buttons.First(b => b.Text.Replace("&", "") == "Open").PerformClick();
                 }
-                else if (buttons.Any(b => b.Text == "OK"))
+                else if (buttons.Any(b => b.Text == "OK" || b.Text == "Yes"))
                 {
                     Fill?.Invoke(form);
                     Captions.Add(form.Text);
-                    buttons.First(b => b.Text == "OK").PerformClick();
+                    buttons.First(b => b.Text == "OK" || b.Text == "Yes").PerformClick();
                 }
             }
         }
@@ -87,6 +91,6 @@ namespace GalleTor.Tests
             return dir;
         }
 
-        public void Dispose() { timer.Stop(); timer.Dispose(); }
+        public void Dispose() { timer.Stop(); timer.Dispose(); mainWindow.Dispose(); }
     }
 }

@@ -135,5 +135,28 @@ namespace GalleTor.Tests.Extentions
                 Assert.Equal("Material", vm.LogItems.Single().MissingComponent);
             }
         }
+
+        // The blocks X1 and X2 can't be weighed; "Show them?" answered Yes, they are listed in a window that Revit's
+        // Idling opens, owned by Revit's main window; Show selects the picked row's element, Close closes the list.
+        [Fact]
+        public void ElementsThatCantBeWeighedAreListedOnIdlingAndShown()
+        {
+            using (var host = new TestHost(TestHost.Data("gravity.xml")))
+            {
+                host.UiApp.ActiveUIDocument.Selection.SetElementIds(new[] { new ElementId(131), new ElementId(132) });
+                host.Run(new GravityPointCommand());
+                host.UiApp.RaiseIdling();
+                var list = Application.OpenForms.OfType<GalleTor.Utilities.FormShowData>().Single();
+                Assert.Equal(new[] { 131, 132 }, list.dataGrid.Rows.Cast<DataGridViewRow>().Select(r => (int)r.Cells["Id"].Value));
+
+                list.dataGrid.ClearSelection();
+                list.dataGrid.Rows[1].Selected = true;
+                ((Button)list.Controls.Find("buttonShowElement", true).Single()).PerformClick();
+                Assert.Equal(new[] { 132 }, host.UiApp.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue));
+                list.buttonCancel.PerformClick();
+                host.UiApp.RaiseIdling();
+                Assert.Empty(Application.OpenForms.OfType<GalleTor.Utilities.FormShowData>());
+            }
+        }
     }
 }

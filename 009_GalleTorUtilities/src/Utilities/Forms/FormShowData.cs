@@ -21,6 +21,8 @@ namespace GalleTor.Utilities
             dataGrid.ReadOnly = readOnly;
             dataGrid.DataSource = data;
             this.visibleColumns = visibleColumns;
+            // a dialog result closes only a dialog: shown modeless, the form is closed by its Cancel (Close) button
+            buttonCancel.Click += (sender, e) => { if (!Modal) Close(); };
         }
 
         /// <summary>
