@@ -18,6 +18,8 @@ namespace GalleTor.Tests
     {
         readonly Timer timer = new Timer { Interval = 100 };
         public readonly List<string> Captions = new List<string>();
+        /// <summary>The texts of the message boxes answered (Mono's message box keeps its text in msgbox_text).</summary>
+        public readonly List<string> Messages = new List<string>();
         public string FileToOpen;
         /// <summary>Fills a dialog (types the user's answer) before its OK is clicked.</summary>
         public Action<Form> Fill;
@@ -62,6 +64,8 @@ namespace GalleTor.Tests
                 {
                     Fill?.Invoke(form);
                     Captions.Add(form.Text);
+                    if (form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(form) is string text)
+                        Messages.Add(text);
                     buttons.First(b => b.Text == "OK" || b.Text == "Yes").PerformClick();
                 }
             }

@@ -30,13 +30,19 @@ namespace Ac.Mui
         }
 
         /// <summary>The text of the key; the key itself when no table has it.</summary>
-        public static string GetString(string key) => GetString(key, key);
+        public static string GetString(string key) => key != null && Strings.TryGetValue(key, out var text) ? text : key;
 
         /// <summary>The text of the key with its {0}, {1}, … replaced by the arguments.</summary>
         public static string GetString(string key, string[] args) => string.Format(GetString(key), args);
 
+        /// <summary>
+        /// The callers pass a default text (given when no table has the key) or the value of the text's {0}: an
+        /// argument that is not itself a text with {0} fills the table text's {0}.
+        /// </summary>
         public static string GetString(string key, string defaultValue) =>
-            key != null && Strings.TryGetValue(key, out var text) ? text : defaultValue;
+            key != null && Strings.TryGetValue(key, out var text)
+                ? (defaultValue == null || defaultValue.Contains("{0}") ? text : text.Replace("{0}", defaultValue))
+                : defaultValue;
 
         /// <summary>Sets the text of the control and of each control and menu item in it whose name is a key of the tables.</summary>
         public static void SetControlsText(System.Windows.Forms.Control control)

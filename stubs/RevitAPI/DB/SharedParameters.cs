@@ -119,9 +119,12 @@ namespace Autodesk.Revit.DB
             var file = new DefinitionFile(filename);
             foreach (var line in File.ReadAllLines(filename).Select(l => l.Split('\t')))
             {
-                if (line[0] == "GROUP" && line.Length >= 3)
+                // a group or parameter line cut short makes the file unreadable, as Revit finds it
+                if ((line[0] == "GROUP" && line.Length < 3) || (line[0] == "PARAM" && line.Length < 6))
+                    throw new Autodesk.Revit.Exceptions.InvalidOperationException("The shared parameter file is not valid: " + string.Join(" ", line));
+                if (line[0] == "GROUP")
                     file.Groups.items.Add(new DefinitionGroup(file, int.Parse(line[1]), line[2]));
-                else if (line[0] == "PARAM" && line.Length >= 6)
+                else if (line[0] == "PARAM")
                 {
                     var group = file.Groups.items.FirstOrDefault(g => g.id.ToString() == line[5]);
                     var type = keywords.FirstOrDefault(k => k.Value == line[3]).Key;

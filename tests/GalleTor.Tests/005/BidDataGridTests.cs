@@ -222,10 +222,13 @@ namespace GalleTor.Tests.Extentions
                 {
                     var configurations = grid.FormMultiConfigurationController;
                     var combo = All<ComboBox>(grid).First();
-                    host.Fill = f => ((GalleTor.Revit.Extentions.Common.Controls.FormGetValue)f).TexBoxValue.Text = "By level";
+                    host.Fill = f => { if (f is GalleTor.Revit.Extentions.Common.Controls.FormGetValue g) g.TexBoxValue.Text = "By level"; };
                     configurations.SaveFileAs();
                     Assert.True(File.Exists(Path.Combine(folder, "sp_By level.xml")) && File.Exists(Path.Combine(folder, "sg_By level.xml")));
                     Assert.Equal("By level", combo.Text);
+                    // the name once more: refused, the message names it
+                    configurations.SaveFileAs();
+                    Assert.Equal(new[] { "A configuration named By level exists already." }, host.Messages);
 
                     // a working grouping by type only; opening the saved one brings back level and type
                     GalleTor.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance.ElementFilterSelected.SetConfigurationName(ApplicationData.GetFileName("grouping_sp_Doors.xml", false), "other");

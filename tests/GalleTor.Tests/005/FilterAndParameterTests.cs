@@ -128,12 +128,14 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
-        [Fact]
-        public void AnUnreadableSharedParameterFileCreatesNothingAndIsLeftAsItWas()
+        // A parameter of a group that the file lacks; a parameter line cut short after its type.
+        [Theory]
+        [InlineData("*PARAM\tGUID\tNAME\nPARAM\tnot-a-guid\tBroken\tTEXT\t\t7\t1\n")]
+        [InlineData("*GROUP\tID\tNAME\nGROUP\t1\tGalleTor\n*PARAM\tGUID\tNAME\nPARAM\t0b5f3c1e-8a2d-4c7b-9e41-2f6a8d3c5b17\tGT Code\tTEXT\n")]
+        public void AnUnreadableSharedParameterFileCreatesNothingAndIsLeftAsItWas(string garbage)
         {
             var doc = Model("filter.xml");
             var file = Path.Combine(TestHost.TempFolder(), "shared.txt");
-            var garbage = "*PARAM\tGUID\tNAME\nPARAM\tnot-a-guid\tBroken\tTEXT\t\t7\t1\n";
             File.WriteAllText(file, garbage);
             doc.Application.SharedParametersFilename = "user.txt";
             Create(doc, file, Definitions(doc, BuiltInCategory.OST_Walls));
