@@ -268,7 +268,11 @@ namespace GalleTor.Tests.Extentions
                 {
                     var configurations = grid.FormMultiConfigurationController;
                     var combo = All<ComboBox>(grid).First();
-                    // the doors of level 1, by mark downwards
+                    Func<IEnumerable<string>> levels = () => grid.treeView.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text);
+                    // all the doors, then the doors of level 1, by mark downwards
+                    host.Fill = f => ((GalleTor.Revit.Extentions.Common.Controls.FormGetValue)f).TexBoxValue.Text = "All doors";
+                    configurations.SaveFileAs();
+                    combo.SelectedIndex = 0;
                     grid.treeView.SelectedNode = grid.treeView.Nodes[0].Nodes[0];
                     grid.FilterAndSortControl.SortDataGridView(new List<string> { "Comments" });
                     Assert.Equal(new[] { "D12", "D11" }, Column(grid, "Mark"));
@@ -282,6 +286,18 @@ namespace GalleTor.Tests.Extentions
                     combo.SelectedIndex = combo.FindStringExact("Level 1 sorted");
                     Assert.Equal(new[] { "D12", "D11" }, Column(grid, "Mark"));
                     Assert.Equal("Level 1", grid.treeView.SelectedNode.Text);
+                    Assert.Equal(new[] { "Level 1" }, levels());
+
+                    // each configuration chosen in turn builds its own tree
+                    combo.SelectedIndex = combo.FindStringExact("All doors");
+                    Assert.Equal(new[] { "Level 1", "Level 2", "Link Level" }, levels());
+                    Assert.Equal(4, grid.dataGridView.Rows.Count);
+                    combo.SelectedIndex = combo.FindStringExact("Level 1 sorted");
+                    Assert.Equal(new[] { "Level 1" }, levels());
+                    combo.SelectedIndex = combo.FindStringExact("All doors");
+                    Assert.Equal(new[] { "Level 1", "Level 2", "Link Level" }, levels());
+                    Assert.Equal(4, grid.dataGridView.Rows.Count);
+                    combo.SelectedIndex = combo.FindStringExact("Level 1 sorted");
                 }
                 finally { form.Close(); }
 
@@ -292,6 +308,7 @@ namespace GalleTor.Tests.Extentions
                     Assert.Equal("Level 1 sorted", All<ComboBox>(form.bidData).First().Text);
                     Assert.Equal(new[] { "D12", "D11" }, Column(form.bidData, "Mark"));
                     Assert.Equal("Level 1", form.bidData.treeView.SelectedNode.Text);
+                    Assert.Equal(new[] { "Level 1" }, form.bidData.treeView.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
                 }
                 finally { form.Close(); }
             }

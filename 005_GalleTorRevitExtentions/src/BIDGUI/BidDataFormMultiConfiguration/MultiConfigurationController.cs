@@ -1174,11 +1174,12 @@ namespace GalleTor.Revit.Extentions.BIDGUI.BidDataFormMultiConfiguration
         }
 
         /// <summary>
-        /// Called after the working files change: reloads the grid from them and applies the
-        /// configuration's sort and filter.
+        /// Called after the working files change: loads the configuration's sort and filter, so
+        /// that the tree is built with them, reloads the grid from the files and applies them.
         /// </summary>
         public virtual void CloseDataRefresh()
         {
+            GetRowsFilterForCurrentConfiguration();
             UpdateBIDDataBySelectedConfiguration();
             SetSortFilter();
         }
