@@ -36,6 +36,20 @@ namespace GalleTor.Tests.Extentions
         }
 
         [Fact]
+        public void TheConfigurationDialogShowsTheSavedTypeAndGapAndOkKeepsThem()
+        {
+            using (var host = Host(0.15))
+            {
+                ApplicationData.SerializeXml(new WallJoinsConfiguration { ShorteringType = WallShorteningType.AtEndPoint, GapDistanceInFeet = 0.15 }, "WallJoinsConfiguration.xml");
+                Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Run(new WallJoinsConfigurationCommand()));
+
+                var saved = WallJoinsConfiguration.GetConfiguration();
+                Assert.Equal(WallShorteningType.AtEndPoint, saved.ShorteringType);
+                Assert.Equal(0.15, saved.GapDistanceInFeet, 9);
+            }
+        }
+
+        [Fact]
         public void DisallowCutsBackByTheGapStretchesThePartnerAndStoresTheEnds()
         {
             using (var host = Host(0.2))

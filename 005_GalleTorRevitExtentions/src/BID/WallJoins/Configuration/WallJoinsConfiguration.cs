@@ -109,13 +109,15 @@ namespace GalleTor.Revit.Extentions.BID.WallJoins.Configuration
         }
 
         /// <summary>
-        /// The column names must match the DisplayMember and ValueMember set on the combo box.
+        /// The column names must match the DisplayMember and ValueMember set on the combo box. The
+        /// values are kept as the enum's own values (an enum-typed column may keep its numbers), so
+        /// that SelectedValue finds the stored type.
         /// </summary>
         private static DataTable GetShorteningTypesDt()
         {
             DataTable dt = new DataTable();
 
-            dt.Columns.Add("ShorteningType", typeof(WallShorteningType));
+            dt.Columns.Add("ShorteningType", typeof(object));
 
             dt.Columns.Add("Name", typeof(string));
 
