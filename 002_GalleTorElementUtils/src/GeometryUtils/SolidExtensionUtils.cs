@@ -37,9 +37,8 @@ namespace GalleTor.ElementUtils.GeometryUtils
         }
 
         /// <summary>
-        /// Appends solids and, when recursive, recurses into subcomponents. Calling it with
-        /// recursive set on an element that is not a FamilyInstance throws, because instance is
-        /// then null.
+        /// Appends solids and, when recursive, recurses into subcomponents. An element that is
+        /// not a FamilyInstance has no subcomponents to recurse into.
         /// </summary>
         public static void GetSolids(Element element, ref List<Solid> solids, bool recursive)
         {
@@ -52,7 +51,7 @@ namespace GalleTor.ElementUtils.GeometryUtils
             if (recursive)
             {
                 var instance = element as FamilyInstance;
-                var subs = instance.GetSubComponents();
+                var subs = instance?.GetSubComponents();
                 if (subs != null && subs.Count > 0)
                     foreach (var e in subs)
                         GetSolids(element.Document.GetElement(e), ref solids, recursive);
