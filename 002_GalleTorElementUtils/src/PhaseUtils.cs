@@ -43,7 +43,11 @@ namespace GalleTor.ElementUtils
                             parameter = null;
                     }
                     if (parameter == null || id == ElementId.InvalidElementId)
+                    {
                         parameter = ParameterUtils.GetParameter(element, "Phase");
+                        if (parameter != null && parameter.StorageType == StorageType.ElementId)
+                            id = parameter.AsElementId();
+                    }
                     // The id used is the one read by the last step whose parameter had ElementId
                     // storage. The phase is looked up only when that id is valid.
                     if (parameter != null && parameter.StorageType == StorageType.ElementId && id != ElementId.InvalidElementId)
