@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace GalleTor.ElementUtils.ReflectionUtils
 {
@@ -129,6 +130,14 @@ namespace GalleTor.ElementUtils.ReflectionUtils
     {
         public List<T> _found = new List<T>();
 
+        private readonly HashSet<object> _visited = new HashSet<object>(new ReferenceComparer());
+
+        private sealed class ReferenceComparer : IEqualityComparer<object>
+        {
+            public new bool Equals(object x, object y) { return ReferenceEquals(x, y); }
+            public int GetHashCode(object obj) { return RuntimeHelpers.GetHashCode(obj); }
+        }
+
         /// <summary>
         /// Creates a new List containing Objects of the specified type
         /// </summary>
@@ -152,9 +161,9 @@ namespace GalleTor.ElementUtils.ReflectionUtils
         {
             // Walks public instance properties depth first and collects every object that is a T,
             // including obj itself.
-            if (obj == null) return;
+            if (obj == null || !_visited.Add(obj)) return;
 
-            if (obj is T)
+            if (obj is T && !_found.Exists(f => ReferenceEquals(f, obj)))
             {
                 _found.Add(obj as T);
             }
