@@ -1218,7 +1218,7 @@ namespace GalleTor.Geometry
         /// </summary>
         public static List<Curve> GetContiguosCurves(List<Curve> curves)
         {
-            if (CheckIfLoopIsClosed(curves))
+            if (curves.Count > 0 && CheckIfLoopIsClosed(curves))
             {
 
                 List<Curve> islanCurvess2 = new List<Curve>() { curves[0] };
