@@ -283,8 +283,8 @@ namespace GalleTor.Geometry
 
       try
       {
-        // Connectivity is judged by AreConnected against edges already grouped, in one pass in
-        // list order.
+        // Connectivity is judged by AreConnected against edges already grouped, repeating passes in
+        // list order until a group stops growing.
         List<Edge> tempEdges = new List<Edge>(edges);
         if (!CollectionUtils.IsNullOrEmptyIList(tempEdges))
         {
@@ -296,15 +296,20 @@ namespace GalleTor.Geometry
               List<Edge> group = new List<Edge>();
               group.Add(e1);
 
-              foreach (Edge e2 in edges)
+              bool added = true;
+              while (added)
               {
-                // Only edges after a linking edge in the list join in the same pass, so an edge
-                // met before its link can start a separate group.
-                if (!group.Any(x => IsEqual(x, e2)))
+                added = false;
+                foreach (Edge e2 in edges)
                 {
-                  if (group.Any(x => AreConnected(x, e2)))
+                  // An edge met before its link in the list joins on a later pass.
+                  if (!group.Any(x => IsEqual(x, e2)))
                   {
-                    group.Add(e2);
+                    if (group.Any(x => AreConnected(x, e2)))
+                    {
+                      group.Add(e2);
+                      added = true;
+                    }
                   }
                 }
               }
