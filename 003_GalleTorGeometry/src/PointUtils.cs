@@ -454,11 +454,11 @@ namespace GalleTor.Geometry
     {
       try
       {
-        // Samples at 0, 1/n, ... up to (n-1)/n on the normalized parameter, so the curve end
-        // itself is never tested; pointCount of 0 gives an infinite step and no samples.
+        // Samples at 0, 1/n, ... up to 1 on the normalized parameter, so both curve ends are
+        // tested; pointCount of 0 gives an infinite step and no usable samples.
         var oneStep = 1d / pointCount;
 
-        for ( int i = 0; i < pointCount; i++ )
+        for ( int i = 0; i <= pointCount; i++ )
         {
           var div = oneStep * i;
           var pointMainEval = curveMain.Evaluate( div, true );
@@ -738,7 +738,7 @@ namespace GalleTor.Geometry
       // mean point (empty input) makes the subtraction throw.
       var meanPt = GetMeanPoint( points );
 
-      var pointsDir = new Dictionary<double, Point>();
+      var pointsDir = new List<KeyValuePair<double, Point>>();
       var dirGoing = dir;
       foreach ( var pt in points )
       {
@@ -746,17 +746,16 @@ namespace GalleTor.Geometry
         // AngleOnPlaneTo gives radians in the range 0 to 2π; multiplying by 180/π maps this onto 0
         // to 360 degrees, e.g. π/2 becomes 90.
         var angle = ptDir.AngleOnPlaneTo( dirGoing, normal ) * ( 180 / Math.PI );
-        // Angles are dictionary keys, so two points at exactly the same angle from the centre
-        // throw on Add rather than both being kept.
-        pointsDir.Add( angle, pt );
+        // Points at exactly the same angle from the centre are all kept.
+        pointsDir.Add( new KeyValuePair<double, Point>( angle, pt ) );
       }
 
-      // The dictionary is rebuilt from the sorted pairs and its Values are read back in insertion
-      // order, which is what carries the angle order out.
+      // The pairs are sorted by angle (stably) and their points are read back in that order,
+      // which is what carries the angle order out.
       pointsDir = pointsDir.OrderBy( kv => kv.Key )
-          .ToDictionary( k => k.Key, k => k.Value );
+          .ToList();
 
-      return pointsDir.Values.ToList();
+      return pointsDir.Select( kv => kv.Value ).ToList();
     }
 
     public static IEnumerable<Point> MovePoints( IEnumerable<Point> points, Point moveVector )
