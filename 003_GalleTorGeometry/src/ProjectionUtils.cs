@@ -192,7 +192,7 @@ namespace GalleTor.Geometry
                     }
                 }
             }
-            catch { }
+            catch { curveArrayNew = null; }
             return curveArrayNew;
         }
 
@@ -211,7 +211,7 @@ namespace GalleTor.Geometry
                 }
                 // A curve that is neither arc nor line casts to null here and is returned
                 // unchanged.
-                return ProjectionUtils.LineProjectationOnPlane(plane, curve as Autodesk.Revit.DB.Line);
+                return ProjectionUtils.LineProjectationOnPlane(plane, curve as Autodesk.Revit.DB.Line) ?? curve;
             }
             catch { }
             return curve;
