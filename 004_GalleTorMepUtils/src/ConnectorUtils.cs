@@ -128,11 +128,11 @@ namespace GalleTor.MepUtils
         {
             try
             {
-                // Connectors are read from the curve's MEP system, not from the curve itself. A
-                // curve without a system gives null.
-                if (element != null && element.MEPSystem != null && element.MEPSystem.ConnectorManager != null && element.MEPSystem.ConnectorManager.Connectors != null && element.MEPSystem.ConnectorManager.Connectors.Size > 0)
+                // Connectors are read from the curve itself. A curve without connectors gives
+                // null.
+                if (element != null && element.ConnectorManager != null && element.ConnectorManager.Connectors != null && element.ConnectorManager.Connectors.Size > 0)
                 {
-                    ConnectorManager connectorManager = element.MEPSystem.ConnectorManager;
+                    ConnectorManager connectorManager = element.ConnectorManager;
                     List<Connector> list = new List<Connector>();
 
                     foreach (Connector connect in connectorManager.Connectors)
