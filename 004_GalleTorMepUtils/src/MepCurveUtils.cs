@@ -881,13 +881,13 @@ namespace GalleTor.MepUtils
                                 if (connsFI != null && connsFI.Count == 2)
                                 {
                                     // When a fitting sits on this side, the search moves to the
-                                    // damper's other connector, the one farthest from c, with the
-                                    // damper itself excluded. So the curve added here comes from
-                                    // the opposite side, not from beyond the fitting.
-                                    Connector cfarthest = ConnectorUtils.GetConnectorFarthest(connectors, c.Origin);
+                                    // fitting's other connector, the one farthest from c, with the
+                                    // fitting itself excluded. So the curve added here comes from
+                                    // beyond the fitting.
+                                    Connector cfarthest = ConnectorUtils.GetConnectorFarthest(connsFI, c.Origin);
                                     if (cfarthest != null)
                                     {
-                                        List<Element> eleList2 = ConnectorUtils.GetConnectedElements(cfarthest, new HashSet<string>() { damper.UniqueId });
+                                        List<Element> eleList2 = ConnectorUtils.GetConnectedElements(cfarthest, new HashSet<string>() { eleList[0].UniqueId });
                                         if (eleList2 != null && eleList2.Count == 1 && eleList2[0] is MEPCurve)
                                         {
                                             mepList.Add(eleList2[0] as MEPCurve);
