@@ -382,6 +382,11 @@ namespace GalleTor.Revit.Extentions.BID.WallJoins
                 {
                     Wall wallSecond = idWallEndType.GetWall(uiapp.ActiveUIDocument.Document);
 
+                    if (wallSecond == null)
+                    {
+                        continue;
+                    }
+
                     LocationCurve lcSecondWall = LocationUtils.GetLocationCurve(wallSecond);
 
                     // Extends the partner's curve so that the projection of the end point is found
@@ -395,7 +400,14 @@ namespace GalleTor.Revit.Extentions.BID.WallJoins
                     {
                         var vector = VectorUtils.GetVector(endPoint, projectedPoint);
 
-                        var dir = (lc.Curve as Line).Direction;
+                        Line lcLine = lc.Curve as Line;
+
+                        if (lcLine == null)
+                        {
+                            return -1;
+                        }
+
+                        var dir = lcLine.Direction;
 
                         // Accepted only when the way from the end point to the projection runs
                         // along this wall in either direction, that is, when the partner sits in
