@@ -882,8 +882,8 @@ namespace GalleTor.Revit.Extentions.BID.WallJoins
                             break;
                         case WallConnectionType.TType:
                             {
-                                // In the one-end path the T case ignores the type's unjoin flag,
-                                // unlike ProceedTJT.
+                                // In the one-end path the T case checks the stem wall's unjoin
+                                // flag, as ProceedTJT does.
                                 ProceedTJT2(wtc, gapDistanceInFeet);
                             }
                             break;
@@ -1072,6 +1072,11 @@ namespace GalleTor.Revit.Extentions.BID.WallJoins
         private void ProceedTJT2(WallsToConnectJoin wtc, double gapDistanceInFeet)
         {
                 gapDistanceInFeet = GetGapDistanceFromTypesConfig(wtc.TTypeJoiner, gapDistanceInFeet);
+
+            if (!IsUnjoinAllowedFromTypesConfig(wtc.TTypeJoiner))
+            {
+                return;
+            }
 
             LocationCurve wallTtypeLocCurve = LocationUtils.GetLocationCurve(wtc.TTypeJoiner);
 
