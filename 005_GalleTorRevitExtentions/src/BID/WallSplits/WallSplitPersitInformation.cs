@@ -94,8 +94,8 @@ namespace GalleTor.Revit.Extentions.BID.WallSplits
         }
 
         /// <summary>
-        /// Returns -1 when the wall end has no point or is not on the extended line of the wall
-        /// across the gap.
+        /// Returns -1 when the wall end has no point, the wall across the gap is gone, or the end
+        /// is not on the extended line of the wall across the gap.
         /// </summary>
         private double RecalculateGapDistance(Wall wall, WallEndType endType, Document doc)
         {
@@ -104,6 +104,10 @@ namespace GalleTor.Revit.Extentions.BID.WallSplits
             if (point != null)
             {
                 Wall attachedWall = WallUtilities.GetWall(WallEndsSplits[endType].SplittedWallAfterGapUID, doc);
+                if (attachedWall == null)
+                {
+                    return -1;
+                }
                 LocationCurve attchedWallLc = Geometry.LocationUtils.GetLocationCurve(attachedWall);
 
                 // The attached wall's line is extended so a wall end beyond its ends still
@@ -114,7 +118,7 @@ namespace GalleTor.Revit.Extentions.BID.WallSplits
                 {
                     XYZ unitVector = Geometry.VectorUtils.GetVector(point, pointProjected);
                     
-                    XYZ wallDirection = (lc.Curve as Line).Direction;
+                    XYZ wallDirection = (lc.Curve as Line)?.Direction;
 
                     WallEndType end = WallEndType.Start;
                     // Measures against the opposite end of the attached wall, the end facing this
