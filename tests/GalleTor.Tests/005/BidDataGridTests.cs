@@ -249,6 +249,17 @@ namespace GalleTor.Tests.Extentions
                     configurations.DeleteClick();
                     Assert.Empty(Directory.GetFiles(folder));
                     Assert.Equal(-1, combo.FindStringExact("Doors by level"));
+
+                    // renaming onto another configuration's name: refused, both stay
+                    host.Fill = f => { if (f is GalleTor.Revit.Extentions.Common.Controls.FormGetValue g) g.TexBoxValue.Text = "First"; };
+                    configurations.SaveFileAs();
+                    host.Fill = f => { if (f is GalleTor.Revit.Extentions.Common.Controls.FormGetValue g) g.TexBoxValue.Text = "Second"; };
+                    configurations.SaveFileAs();
+                    host.Fill = f => { if (f is GalleTor.Revit.Extentions.Common.Controls.FormGetValue g) g.TexBoxValue.Text = "First"; };
+                    configurations.RenameClick();
+                    Assert.Equal("A configuration named First exists already.", host.Messages.Last());
+                    Assert.Equal(new[] { "sg_First.xml", "sg_Second.xml", "sp_First.xml", "sp_Second.xml" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+                    Assert.Equal(1, combo.Items.Cast<System.Data.DataRowView>().Count(r => (string)r["Files"] == "First"));
                 }
                 finally { form.Close(); }
             }

@@ -387,7 +387,10 @@ namespace GalleTor.Revit.Extentions.BIDGUI.BidDataFormMultiConfiguration
                 }
                 if (comboBox == null)
                 {
+                    bool wasLoaded = IsLoaded;
+                    IsLoaded = false;
                     SetSavedConfigurationItem();
+                    IsLoaded = wasLoaded;
                 }
 
             }
@@ -1001,6 +1004,13 @@ namespace GalleTor.Revit.Extentions.BIDGUI.BidDataFormMultiConfiguration
                 {
                     string dspFFN = null;
                     string dsgFFN = null;
+
+                    GetFiles(configurationName, out dspFFN, out dsgFFN);
+                    if (!string.Equals(configurationName, currentValue, StringComparison.OrdinalIgnoreCase) && File.Exists(dspFFN))
+                    {
+                        MessageBoxUtilities.ShowText(Localization.GetString("messageConfiguration001", configurationName), MessageBoxIcon.Exclamation);
+                        return;
+                    }
 
                     GetFiles(currentValue, out dspFFN, out dsgFFN);
 

@@ -208,7 +208,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers.ModifyMo
             SaveWorkingFiles(SelectedName);
         }
 
-        /// <summary>Saves the selected configuration under a new name and deletes its old files.</summary>
+        /// <summary>Saves the selected configuration under a new name and deletes its old files; a name in use is refused.</summary>
         public virtual void RenameClick()
         {
             string oldName = SelectedName;
@@ -218,6 +218,12 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers.ModifyMo
             if (string.IsNullOrEmpty(configurationName) || configurationName == oldName)
                 return;
             string spFile, sgFile;
+            GetFiles(configurationName, out spFile, out sgFile);
+            if (!string.Equals(configurationName, oldName, StringComparison.OrdinalIgnoreCase) && File.Exists(spFile))
+            {
+                MessageBoxUtilities.ShowText(string.Format(Localization.GetString("messageConfiguration001"), configurationName), MessageBoxIcon.Exclamation);
+                return;
+            }
             GetFiles(oldName, out spFile, out sgFile);
             InputOutputUtilities.DeleteFile(spFile);
             InputOutputUtilities.DeleteFile(sgFile);
