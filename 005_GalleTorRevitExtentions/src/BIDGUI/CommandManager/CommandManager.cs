@@ -126,7 +126,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.CommandManager
             {
                 foreach (ToolStripItem toolStripItem in toolStripItemCollection)
                 {
-                    if (Commands.ContainsKey(toolStripItem.Tag.ToString()))
+                    if (toolStripItem.Tag != null && Commands.ContainsKey(toolStripItem.Tag.ToString()))
                     {
                         Commands[toolStripItem.Tag.ToString()].UIInstances.Add(toolStripItem);
                     }
