@@ -71,12 +71,13 @@ namespace GalleTor.Revit.Extentions.BIDGUI.Forms.NamingConfiguration
                     this.RenameConfigs = this.RenameConfigs.OrderBy(x => x.Name).ToList();
                 }
                 
-                // Any serialization failure is swallowed; the caller cannot tell whether the file
-                // was written.
+                // A serialization failure is shown, so a setup that was not written is not taken
+                // for saved.
                 Utilities.ApplicationData.SerializeXml(this, this.ConfigFilePath);
             }
-            catch
+            catch (System.Exception ex)
             {
+                Utilities.MessageBoxUtilities.ShowTextError(ex.Message);
             }
         }
 
