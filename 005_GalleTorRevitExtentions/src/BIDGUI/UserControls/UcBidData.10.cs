@@ -445,7 +445,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
         {
             // Only ElementId parameters are handled here. CellBeginEdit cancels typing into them,
             // so the change-value command is their only editing path from the grid.
-            if (dataGridView.SelectedCells[0].OwningColumn.ReadOnly == false)
+            if (dataGridView.SelectedCells.Count > 0 && dataGridView.SelectedCells[0].OwningColumn.ReadOnly == false)
             {
                 if (this.CommandsController != null)
                     if (this.CommandsController._commandManager.Commands.ContainsKey(GlobalConstants.menuItemChangeValue))
