@@ -290,13 +290,16 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
 
                     EndTransaction(false);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    DebugUtils.WriteLine("meuItemDeleteRows_ClickTask(object sender, EventArgs e)", ex);
+                    ProgressUtilities.Hide();
+                    MessageBox.Show(ex.Message, Ac.Mui.Localization.GetString("messageBoxCaptionDeletingElements"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 finally
                 {
                     // Runs on every path, including after the commit above. When an exception was
-                    // swallowed by the empty catch, this call is what ends the open transaction
+                    // caught and reported above, this call is what ends the open transaction
                     // with rollback.
                     EndTransaction(true, false);
 
