@@ -94,7 +94,7 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
                         form.buttonOkVisible(true);
                         // The browser opens on the category of the first selected element, so the
                         // whole selection is assumed to share that category.
-                        form.InitializeForTypeChange(DocumentHolder.UiApp, selectedElements[0].Category.Id, selectedElements);
+                        form.InitializeForTypeChange(DocumentHolder.UiApp, validType[0].Category.Id, selectedElements);
                         form.Text = Localization.GetString("menuItemReplaceElement");
 
                         if (form.ShowDialog() == DialogResult.OK && form.SelectedElementId != null)
@@ -579,17 +579,20 @@ namespace GalleTor.Revit.Extentions.BIDGUI.UserControls
             ExecuteUpdater = false;
             // When the command comes from the grid, the transaction is named with the localized
             // menu text instead of the sender's text.
-            this.StartTransaction((sender.ToString().ToLower().Contains("datagrid") ? Localization.GetString("menuItemReplaceNestedType") : sender.ToString()));
-            if (ReplaceNestedTypeCommand.ReplaceNestedType(DocumentHolder.UiApp, dataGridView))
+            try
             {
-                this.EndTransaction(false, false);
-                RefreshAllDataByUpdatingInfoAndSavedParameters();
+                this.StartTransaction((sender.ToString().ToLower().Contains("datagrid") ? Localization.GetString("menuItemReplaceNestedType") : sender.ToString()));
+                if (ReplaceNestedTypeCommand.ReplaceNestedType(DocumentHolder.UiApp, dataGridView))
+                {
+                    this.EndTransaction(false, false);
+                    RefreshAllDataByUpdatingInfoAndSavedParameters();
+                }
             }
-            else
+            finally
             {
                 this.EndTransaction(true, false);
+                ExecuteUpdater = true;
             }
-            ExecuteUpdater = true;
         }
         
         #endregion REPLACE NESTED TYPE
