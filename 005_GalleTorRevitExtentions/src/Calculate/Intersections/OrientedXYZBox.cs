@@ -162,7 +162,10 @@ namespace GalleTor.Revit.Extentions.Calculate.Intersections
             {
                 XYZ PPP1_box;
                 XYZ PPP2_box;
-                box.GetBoxPointsTransformed(out PPP1_box, out PPP2_box);
+                var localBoxDirection = t.Inverse;
+                var boxCorners = new XYZ[] { localBoxDirection.OfPoint(box.P1), localBoxDirection.OfPoint(box.P2), localBoxDirection.OfPoint(box.P3), localBoxDirection.OfPoint(box.P4) };
+                PPP1_box = boxCorners.GetXYZMinFromMany();
+                PPP2_box = boxCorners.GetXYZMaxFromMany();
 
                 
                 XYZ PPP1;
