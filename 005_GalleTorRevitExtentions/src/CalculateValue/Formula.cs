@@ -60,7 +60,7 @@ namespace GalleTor.Revit.Extentions.CalculateValue
                {
                   if (!this.SimpleDoubleFormula && !f.SimpleDoubleFormula)
                   {
-                     return CheckFormulaParts(this.FormulaParts, f.FormulaParts);
+                     return CheckFormulaParts(this.FormulaParts, f.FormulaParts) && (this.FormulaParts != null || this.formulaTXT == f.formulaTXT);
                   }
                }
             }
@@ -592,6 +592,7 @@ namespace GalleTor.Revit.Extentions.CalculateValue
          }
          catch
          {
+            ret = false;
             if (f2 != null)
             {
                try
@@ -699,7 +700,11 @@ namespace GalleTor.Revit.Extentions.CalculateValue
                               fp = ParameterUtils.AddParameter(fm, pr.Name, pr.ParameterGroup, pr.ParameterType, pr.Instance);
                            }
 
-                           if (fp != null && (fp.StorageType == StorageType.Double || fp.StorageType == StorageType.Integer))
+                           if (fp != null && fp.StorageType == StorageType.Double)
+                           {
+                              fm.Set(fp, 1.0);
+                           }
+                           else if (fp != null && fp.StorageType == StorageType.Integer)
                            {
                               fm.Set(fp, 1);
                            }
@@ -953,9 +958,9 @@ namespace GalleTor.Revit.Extentions.CalculateValue
             {
                try
                {
-                  if (t != null)
+                  if (t != null && t.GetStatus() == TransactionStatus.Started)
                   {
-                     t.GetStatus();
+                     t.RollBack();
                   }
                }
                catch
@@ -1001,6 +1006,10 @@ namespace GalleTor.Revit.Extentions.CalculateValue
                      {
                         if (GalleTor.Revit.Extentions.Utilities.ProgressUtilities.WasTerminatedByUser())
                         {
+                           if (t != null && t.GetStatus() == TransactionStatus.Started)
+                           {
+                              t.RollBack();
+                           }
                            return;
                         }
 
@@ -1137,7 +1146,13 @@ namespace GalleTor.Revit.Extentions.CalculateValue
                            {
                               object apiValue = item.Value;
 
-                              ParameterUtils.SetParameterValue(param, apiValue);
+                              try
+                              {
+                                 ParameterUtils.SetParameterValue(param, apiValue);
+                              }
+                              catch
+                              {
+                              }
                            }
                         }
                      }
@@ -1187,7 +1202,7 @@ namespace GalleTor.Revit.Extentions.CalculateValue
 
          foreach (var item in parameters)
          {
-            var m = Regex.Match(txtFormula, @"\b" + item.Key + @"\b");
+            var m = Regex.Match(txtFormula, @"(?<!\w)" + Regex.Escape(item.Key) + @"(?!\w)");
 
             if (m != null && m.Success)
             {
