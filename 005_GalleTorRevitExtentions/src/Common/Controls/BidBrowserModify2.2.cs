@@ -282,6 +282,12 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                             new_tag = new TreeViewTag(fieldName, fieldValue, NodeName, style);
                             new_tag.NodeName = customTitle;
                         }
+                        else
+                        {
+                            finded = parent.Nodes.Add(fieldValue.ToString());
+                            new_tag = new TreeViewTag(fieldName, fieldValue, Message, style);
+                            new_tag.NodeName = customTitle;
+                        }
                         finded.Tag = new_tag;
                         if (new_tag != null)
                             new_tag.ApplyStyleToNode(finded);
