@@ -516,7 +516,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                             }
                         }
 
-                        spaceTreeNode = new TreeNode(spaceElement.Category.Name + " " + nameParameter.Definition.Name + " : " + spaceName);
+                        spaceTreeNode = new TreeNode(spaceElement.Category.Name + " " + (nameParameter != null ? nameParameter.Definition.Name : string.Empty) + " : " + spaceName);
                     }
                     else
                     {
