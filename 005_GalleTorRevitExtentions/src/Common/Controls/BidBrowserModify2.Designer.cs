@@ -80,7 +80,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                     if (definition != null)
                     {
                         Parameter parameter = host.GetParameter(definition);
-                        switch (parameter.StorageType)
+                        switch (parameter != null ? parameter.StorageType : StorageType.None)
                         {
                             case StorageType.Integer:
                                 {
@@ -280,7 +280,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
                     if (definition != null) 
                     {
                         Parameter parameter = host.GetParameter(definition);
-                        switch (parameter.StorageType)
+                        switch (parameter != null ? parameter.StorageType : StorageType.None)
                         {
                             case StorageType.Integer:
                                 {
