@@ -263,6 +263,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
       if (dataGridView.SelectedRows.Count > 0)
       {
         Transaction trans = null;
+        var deletedPairs = new List<KeyValuePair<DataRow, DataRow>>();
         try
         {
           #region Modeless
@@ -331,6 +332,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls
           {
             Progress.SetComment(string.Format(Localization.GetString("messageDeletingElement"), (i + 1).ToString(), totalCount));
             var drGrid = this._newOldRows[toDelete[i]];
+            deletedPairs.Add(new KeyValuePair<DataRow, DataRow>(toDelete[i], drGrid));
             _newOldRows.Remove(toDelete[i]);
             drGrid.Delete();
             toDelete[i].Delete();
@@ -377,7 +379,16 @@ namespace GalleTor.Revit.Extentions.Common.Controls
           TransactionUtilities.RollBack(trans);
           #endregion
 
+          // Restore the rows already deleted so the table matches the rolled back model.
+          foreach (var pair in deletedPairs)
+          {
+            if (pair.Value.RowState == DataRowState.Deleted) pair.Value.RejectChanges();
+            if (pair.Key.RowState == DataRowState.Deleted) pair.Key.RejectChanges();
+            _newOldRows[pair.Key] = pair.Value;
+          }
+
           Progress.Hide();
+          MessageBox.Show(ex.Message);
           if (DeleteRowAction != null)
           {
             DeleteRowAction(sender, e);
