@@ -120,10 +120,12 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
 
                 // Name "x" gives MC/<category>/sp_x.xml for parameters and sg_x.xml for grouping.
                 string folder = Path.Combine(_multiConfigurationFolder, catFilter[0]);
-                string destPartamFileName = ApplicationData.GetFileName(Path.Combine(folder, "sp_" + info + ".xml"), ApplicationData.FileExistsAction.Delete);
-                string destGroupFileName = ApplicationData.GetFileName(Path.Combine(folder, "sg_" + info + ".xml"), ApplicationData.FileExistsAction.Delete);
                 string sourcePartamFileName = ApplicationData.GetFileName(selectedParametersFileName, ApplicationData.FileExistsAction.None);
                 string sourceGroupFileName = ApplicationData.GetFileName(groupingFileName, ApplicationData.FileExistsAction.None);
+                if (!File.Exists(sourcePartamFileName) || !File.Exists(sourceGroupFileName))
+                    return;
+                string destPartamFileName = ApplicationData.GetFileName(Path.Combine(folder, "sp_" + info + ".xml"), ApplicationData.FileExistsAction.Delete);
+                string destGroupFileName = ApplicationData.GetFileName(Path.Combine(folder, "sg_" + info + ".xml"), ApplicationData.FileExistsAction.Delete);
 
                 // File.Copy is called without overwrite, so it throws if the target still exists.
                 File.Copy(sourcePartamFileName, destPartamFileName);
