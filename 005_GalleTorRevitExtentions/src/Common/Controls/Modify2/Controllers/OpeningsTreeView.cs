@@ -153,9 +153,8 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
 
                     DataRow newOpeningRow = bidBrowser.GetAditionalInfoDataRowUniqueID(bidBrowser.AdditionalInfo, dataRow["UNIQUE_ID"].ToString());
 
-                        // This assumes every virtual row has an additional-info row. A missing one
-                        // throws here, and nothing inside the loop catches it.
-                        tag.OpeningInf  = newOpeningRow["OpeningInfo"] as OpeningInfo;
+                        // A virtual row without an additional-info row gets no opening info.
+                        tag.OpeningInf  = newOpeningRow != null ? newOpeningRow["OpeningInfo"] as OpeningInfo : null;
 
                     parent.Tag = tag;
                 }
