@@ -150,7 +150,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.Controls
             {
                 int enumValue = int.Parse(row["EnumValue"].ToString());
                 // Marks are stored without surrounding spaces, so " A " becomes "A".
-                paramEnum.Marks[enumValue] = ((string)row["EnumMark"]).Trim();
+                paramEnum.Marks[enumValue] = row["EnumMark"].ToString().Trim();
             }
         }
 
