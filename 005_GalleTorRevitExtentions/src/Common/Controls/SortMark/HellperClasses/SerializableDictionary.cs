@@ -34,7 +34,8 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.HellperClasses
             while (reader.NodeType != XmlNodeType.EndElement)
             {
                 // Any failed item is swallowed. A duplicate key makes Add throw partway through
-                // the item, leaving the reader wherever it stopped.
+                // the item, and the rest of that item is then skipped.
+                int depth = reader.Depth;
                 try
                 {
                     reader.ReadStartElement("item");
@@ -54,6 +55,15 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.HellperClasses
                 }
                 catch
                 {
+                    while (reader.Depth > depth)
+                    {
+                        reader.Read();
+                    }
+                    if (reader.Depth == depth)
+                    {
+                        reader.Skip();
+                    }
+                    reader.MoveToContent();
                 }
             }
             // Consumes the closing tag of the dictionary element itself.
