@@ -204,8 +204,8 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.MultiConfig
 
         /// <summary>
         /// The name is changed first so the file name is derived from the new name. The old file is
-        /// deleted before the new one is written. If the delete fails, the new file is still
-        /// written.
+        /// deleted only after the new one is written. If the delete fails, the new file is still
+        /// kept.
         /// </summary>
         public void Rename(DeserializedObjectFromFile<SMConfig> itemFrom, string newName)
         {
@@ -214,16 +214,20 @@ namespace GalleTor.Revit.Extentions.Common.Controls.SortMark.MultiConfig
                 if (itemFrom != null)
                 {
                     itemFrom.Item.ConfigurationName = newName;
+                    var newPath = GetFullPath(itemFrom.Item.GetConfigurationFileName());
+                    itemFrom.Item.Save(newPath);
+
                     try
                     {
-                        itemFrom.FileInformation.Delete();
+                        if (!string.Equals(itemFrom.FileInformation.FullName, Path.GetFullPath(newPath),
+                                StringComparison.OrdinalIgnoreCase))
+                        {
+                            itemFrom.FileInformation.Delete();
+                        }
                     }
                     catch
                     {
                     }
-
-                    var newPath = GetFullPath(itemFrom.Item.GetConfigurationFileName());
-                    itemFrom.Item.Save(newPath);
                 }
             }
             catch
