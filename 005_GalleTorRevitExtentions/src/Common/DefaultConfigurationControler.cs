@@ -74,7 +74,7 @@ namespace GalleTor.Revit.Extentions.Common
                     }).Select(@t => new
                     {
                         FullName = @t.@t.a.fn,
-                        fn = @t.@t.a.item
+                        fn = @t.item
                     });
 
                 foreach (var f in fileCollection)
