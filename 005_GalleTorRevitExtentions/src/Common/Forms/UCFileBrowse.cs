@@ -90,6 +90,7 @@ namespace GalleTor.Revit.Extentions.Common.Forms
             this.tableLayoutPanelBrowsingControls.ColumnStyles.Add(new ColumnStyle());
             this.tableLayoutPanelBrowsingControls.Controls.Add(this.labelFile, 0, 0);
             this.tableLayoutPanelBrowsingControls.Controls.Add(this.textBoxPath, 1, 0);
+            this.tableLayoutPanelBrowsingControls.Controls.Add(this.comboBoxPath, 1, 0);
             this.tableLayoutPanelBrowsingControls.Controls.Add(this.buttonBrowse, 2, 0);
             this.tableLayoutPanelBrowsingControls.Dock = DockStyle.Fill;
             this.tableLayoutPanelBrowsingControls.Location = new System.Drawing.Point(0, 0);
