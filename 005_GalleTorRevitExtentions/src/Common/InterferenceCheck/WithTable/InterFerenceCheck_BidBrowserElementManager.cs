@@ -124,7 +124,7 @@ namespace GalleTor.Revit.Extentions.Common.InterferenceCheck.WithTable
             }
             catch
             {
-                if (subTransaction.GetStatus() == Autodesk.Revit.DB.TransactionStatus.Started)
+                if (subTransaction != null && subTransaction.GetStatus() == Autodesk.Revit.DB.TransactionStatus.Started)
                 {
                     subTransaction.RollBack();
                 }
