@@ -172,7 +172,6 @@ namespace GalleTor.Revit.Extentions.Common.Openings
                             {
                                 dublicates.Add(pair);
                             }
-                            break;
                         }
                     }
                     catch
