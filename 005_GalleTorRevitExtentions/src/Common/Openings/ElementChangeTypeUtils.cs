@@ -39,6 +39,7 @@ namespace GalleTor.Revit.Extentions.Common.Openings
         public static HashSet<string> NodesWithChangesForDampers = new HashSet<string>
         {
             Localization.GetString("globalCaptionCreateNew"),
+            Localization.GetString("globalCaptionCreateNewDamper"),
             Localization.GetString("globalCaptionChangePosition"),
             Localization.GetString("globalCaptionChangeDimension"),
             Localization.GetString("globalCaptionChangedType")
