@@ -855,7 +855,7 @@ namespace GalleTor.Revit.Extentions.CutOpening
                                     if (double.TryParse(pi.Value, out val))
                                     {
                                         var displayTypeExport = val.CovertBetweenValues(pi.DisplayUnitType, param.DisplayUnitType);
-                                        param.Set(displayTypeExport.CovertToAPI(pi.DisplayUnitType));
+                                        param.Set(displayTypeExport.CovertToAPI(param.DisplayUnitType));
                                     }
                                 }
                             }
