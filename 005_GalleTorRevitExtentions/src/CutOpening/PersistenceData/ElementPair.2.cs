@@ -357,10 +357,10 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
             faceNormal = planarFace.FaceNormal;
 
           // The insertion point is the midpoint of the two crossing points, then projected onto
-          // the first face when a projection exists. It is indexed before the Exported point
-          // overrides it, so an Exported pair with fewer than two points throws here. The throw is
-          // swallowed by the catch below.
-          XYZ insertionPoint = (intersectingPoints[0] + intersectingPoints[1]) / 2;
+          // the first face when a projection exists. An Exported pair with fewer than two points
+          // starts from its stored point instead.
+          bool hasTwoPoints = intersectingPoints != null && intersectingPoints.Count == 2;
+          XYZ insertionPoint = hasTwoPoints ? (intersectingPoints[0] + intersectingPoints[1]) / 2 : this.InsertedPoint.GetXYZ();
           var cuttingCountourMidPoint = GalleTor.Geometry.ProjectionUtils.GetPointProjected(lFace[0], insertionPoint);
           if (cuttingCountourMidPoint != null)
           {
@@ -368,7 +368,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
           }
           // This may move insertionPoint (passed by ref) and pick a different planar face. When it
           // does, that face's normal replaces the one taken from lFace[0].
-          var neededPlanarFace = CommonForPROandSimple.GetPointAndFaceForRoofFloor(lFace, intersectingPoints, ref insertionPoint);
+          var neededPlanarFace = hasTwoPoints ? CommonForPROandSimple.GetPointAndFaceForRoofFloor(lFace, intersectingPoints, ref insertionPoint) : null;
           if (neededPlanarFace != null && neededPlanarFace is PlanarFace)
             faceNormal = (neededPlanarFace as PlanarFace).FaceNormal;
 
@@ -637,18 +637,23 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
           {
             insertionPoint = (intersectingPoints[0] + intersectingPoints[1]) / 2;
           }
-          // intersectingPoints is indexed here even on the Exported path. That path also passes
-          // the guard when fewer than two points came back.
-          var insertionPointDistancess = intersectingPoints[0].DistanceTo(intersectingPoints[1]);
-          XYZ point1 = new XYZ(intersectingPoints[0].X, intersectingPoints[0].Y, 0);
-          XYZ point2 = new XYZ(intersectingPoints[1].X, intersectingPoints[1].Y, 0);
+          // The crossing points are measured only when two came back. Otherwise, on the Exported
+          // path, both distances stay 0.
+          double distanceInXY = 0;
+          double Zdistance = 0;
+          if (intersectingPoints != null && intersectingPoints.Count == 2)
+          {
+            var insertionPointDistancess = intersectingPoints[0].DistanceTo(intersectingPoints[1]);
+            XYZ point1 = new XYZ(intersectingPoints[0].X, intersectingPoints[0].Y, 0);
+            XYZ point2 = new XYZ(intersectingPoints[1].X, intersectingPoints[1].Y, 0);
 
-          double distanceInXY = point1.DistanceTo(point2);
+            distanceInXY = point1.DistanceTo(point2);
 
-          point1 = new XYZ(0, 0, intersectingPoints[0].Z);
-          point2 = new XYZ(0, 0, intersectingPoints[1].Z);
+            point1 = new XYZ(0, 0, intersectingPoints[0].Z);
+            point2 = new XYZ(0, 0, intersectingPoints[1].Z);
 
-          double Zdistance = point1.DistanceTo(point2);
+            Zdistance = point1.DistanceTo(point2);
+          }
 
           double disFromTwoXYZ = 0;
           // This is the horizontal run across the wall, found by Pythagoras from the XY distance
