@@ -703,11 +703,15 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
 
 				Wall wall = this.HostElement.oElement as Wall;
 
-				foreach (var ind in wall.WallType.GetCompoundStructure().GetLayers())  // structure layers of the wall type
+				CompoundStructure wallStructure = wall.WallType.GetCompoundStructure();
+				if (wallStructure != null)
 				{
-					if (ind != null)
+					foreach (var ind in wallStructure.GetLayers())  // structure layers of the wall type
 					{
-						result += ind.Width;
+						if (ind != null)
+						{
+							result += ind.Width;
+						}
 					}
 				}
 			}
