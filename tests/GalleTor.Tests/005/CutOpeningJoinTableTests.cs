@@ -169,7 +169,7 @@ namespace GalleTor.Tests.Extentions
 
         // C4, the change types and their colours, on a revision of openings-cutjoin.xml's openings: the pipe 201 moved 1 ft
         // up gives its pair "Change position", orange in the tree and the grid's "changed" colour; the pair of 202 stays
-        // unchanged (black, no change).
+        // unchanged (black, no change); the pipe 203, widened and moved clear of its wall, gives "Delete".
         [Fact]
         public void RevisionChangeTypesAndColours()
         {
@@ -180,6 +180,8 @@ namespace GalleTor.Tests.Extentions
                 var t = new Transaction(doc, "move");
                 t.Start();
                 doc.GetElement(new ElementId(201)).Location.Move(new XYZ(0, 0, 1));
+                doc.GetElement(new ElementId(203)).Location.Move(new XYZ(0, 100, 0));
+                doc.GetElement(new ElementId(203)).get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).Set(0.8);
                 t.Commit();
 
                 var analyzer = new ModelDataAnalyzer(host.UiApp, true);
@@ -189,6 +191,7 @@ namespace GalleTor.Tests.Extentions
                 analyzer.DefineElementChanges(pairs, true);
                 var moved = pairs.Single(p => p.CuttingElement.Id == 201).PairStateType;
                 var kept = pairs.Single(p => p.CuttingElement.Id == 202).PairStateType;
+                Assert.Equal(ElementChangeType.Delete, pairs.Single(p => p.CuttingElement.Id == 203).PairStateType);
                 Assert.Equal(ElementChangeType.ChangePosition, moved);
                 Assert.Equal("Change position", ElementChangeTypeUtils.GetName(moved));
                 Assert.True(ElementChangeTypeUtils.IsChangedChangeType(moved));

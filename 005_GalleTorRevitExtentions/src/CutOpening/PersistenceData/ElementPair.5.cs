@@ -169,8 +169,8 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                 if (positionChange != ElementChangeType.None)
                 {
                     // A size change plus a position change is reported as the combined type,
-                    // whatever the position check returned.
-                    changeType = ElementChangeType.ChangePositionSize;
+                    // unless the position check returned Delete or Unjoin.
+                    changeType = (positionChange == ElementChangeType.Delete || positionChange == ElementChangeType.Unjoin) ? positionChange : ElementChangeType.ChangePositionSize;
                 }
                 else
                 {
