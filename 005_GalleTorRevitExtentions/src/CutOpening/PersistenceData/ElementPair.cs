@@ -340,12 +340,14 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                                             catch (Exception)
                                             {
                                                 s.RollBack();
+                                                result = null;
                                             }
                                         }
                                         catch (Exception)
                                         {
-
+                                            s.RollBack();
                                         }
+                                        s.Dispose();
                                         
                                         if (result != null)
                                         {
@@ -456,8 +458,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                                 this.Id = oElement.Id.IntegerValue;
 
                                 ElementInfoCS openingHostData = ElementInfoCS.GetHostData(oElement);
-                                if (openingHostData != null && openingHostData.HostElement != null &&
-                                    HostElement.oElement != null)
+                                if (openingHostData != null && openingHostData.HostElement != null)
                                 {
                                     this.HostElement = new HostElement(openingHostData.HostElement);
                                 }
