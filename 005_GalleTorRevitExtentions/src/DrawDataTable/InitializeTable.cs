@@ -317,7 +317,7 @@ namespace GalleTor.Revit.Extentions.DrawDataTable
 								
 								// Empty or whitespace-only cells get no note. Their position is
 								// still advanced, so the cells that follow stay in their columns.
-								if(!String.IsNullOrEmpty(data[rowCounter][t]) && data[rowCounter][t].Trim() != "")
+								if(!String.IsNullOrEmpty(data[c == 0 ? 0 : rowCounter][t]) && data[c == 0 ? 0 : rowCounter][t].Trim() != "")
 								{
 									TextNoteType txtntyp = _textNoteType;
 									if(counter == data.Count + iterationsCount - 2) 
@@ -448,12 +448,15 @@ namespace GalleTor.Revit.Extentions.DrawDataTable
 			catch
 			{
 				// Any failure rolls back the transaction started here. When none was started, _t
-				// is null and the exception from RollBack is swallowed.
+				// is null and the exception from RollBack is swallowed. The progress window is
+				// closed and the failure passed on to the caller.
+				FormProgressThread.Finish();
 				try
 				{
 					_t.RollBack();
 				}
 				catch{}
+				throw;
 			}
 		}
 	}

@@ -250,11 +250,21 @@ namespace GalleTor.Revit.Extentions.DrawDataTable
 				t = new Transaction(doc, textBoxTableName.Text);
 				t.Start();
 			}
-			View view = target.View ?? ViewDrafting.Create(doc, DraftingTypeId());
-			InitializeTable.DrawDataTable(uiApp, update, view, draftingName, data, formatting.Select(f => f.headerAlignment).ToList(), formatting.Select(f => f.textAlignment).ToList(),
-				types, checkBoxWrap.Checked, rowHeightFactor, (int)numericUpDownRowsPerTable.Value, dimensions, formatting, modeless);
-			if (t != null)
-				t.Commit();
+			try
+			{
+				View view = target.View ?? ViewDrafting.Create(doc, DraftingTypeId());
+				InitializeTable.DrawDataTable(uiApp, update, view, draftingName, data, formatting.Select(f => f.headerAlignment).ToList(), formatting.Select(f => f.textAlignment).ToList(),
+					types, checkBoxWrap.Checked, rowHeightFactor, (int)numericUpDownRowsPerTable.Value, dimensions, formatting, modeless);
+				if (t != null)
+					t.Commit();
+			}
+			catch (Exception ex)
+			{
+				// A table that failed part way is not kept: its transaction is rolled back.
+				if (t != null)
+					t.RollBack();
+				MessageBox.Show(ex.Message, ConfigAppDomain.GetComponentName(), MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 		}
 
 		private void buttonOK_Click(object sender, EventArgs e)
