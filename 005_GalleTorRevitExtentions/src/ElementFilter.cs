@@ -440,10 +440,11 @@ namespace GalleTor.Revit.Extentions
                         newNode.Name = nextLevelFilterName;
                         if (baseFilters != null && baseFilters.Count()>0)
                         {
-                            // Single requires the extension to produce exactly one filter. If the
-                            // base filters yield zero or several combinations, or the node's value
-                            // conflicts with every base filter, Single throws.
-                            newNode.Tag = ExtendFilters(new[] { newFilters[nextLevelFilterName] }, baseFilters).Single();
+                            // If the base filters yield several combinations, the node keeps its
+                            // own filter. If they yield none, because the node's value conflicts
+                            // with every base filter, Single throws.
+                            var extendedFilters = ExtendFilters(new[] { newFilters[nextLevelFilterName] }, baseFilters).ToList();
+                            newNode.Tag = extendedFilters.Count > 1 ? newFilters[nextLevelFilterName] : extendedFilters.Single();
                         }
                         else
                         {
