@@ -30,12 +30,23 @@ namespace GalleTor.Tests.Extentions
             return new Autodesk.Revit.ApplicationServices.Application().OpenDocumentFile(path);
         }
 
+        static IEnumerable<T> All<T>(Control c) where T : Control =>
+            c.Controls.Cast<Control>().SelectMany(k => (k is T t ? new[] { t } : new T[0]).Concat(All<T>(k)));
+
         [Fact]
         public void FilterCommandSelectsEveryDoorAtTheRootAndKeepsTheSettings()
         {
             var settings = ApplicationData.GetFileName(GlobalConstants.File_FilterFile, true);
             using (var host = new TestHost(TestHost.Data("filter.xml")))
             {
+                // Level moved down as far as it goes: it stops above the fixed document
+                host.Fill = f =>
+                {
+                    var levels = All<ListView>(f).Single();
+                    levels.Items["globalCaptionLevel"].Selected = true;
+                    for (int i = 0; i < levels.Items.Count; i++)
+                        All<Button>(f).Single(b => b.Name == "buttonMoveDown").PerformClick();
+                };
                 Assert.Equal(Result.Cancelled, host.Run(new ElementsFilterCommand()));
                 Assert.Equal(new[] { 105, 106, 107, 112, 113, 114 },
                     host.UiApp.ActiveUIDocument.Selection.GetElementIds().Select(id => id.IntegerValue).OrderBy(i => i));

@@ -308,7 +308,9 @@ namespace GalleTor.Revit.Extentions.ElementsFilter.Forms
 				// Each call replaces the recorded positions, so only the items from the latest
 				// call are guarded.
 				_fixedIndices = new System.Collections.Generic.List<int>();
-				foreach (var currentFixedCategory in fixedCategories)
+				// Placed last to first, so each removal happens above the tail slots already
+				// filled and the reinsertion restores their recorded positions.
+				foreach (var currentFixedCategory in fixedCategories.Reverse())
 				{
 					var currentFixedItem = listViewFilterLevelList.Items[currentFixedCategory];
 					// Names not present in the list are skipped.
@@ -458,12 +460,14 @@ namespace GalleTor.Revit.Extentions.ElementsFilter.Forms
 		private void moveDownButton_Click(object sender, EventArgs e)
 		{
 			// Runs bottom-up so that a lower selected item moves before the one above it, keeping
-			// adjacent selected rows from swapping with each other. The last row stays put.
+			// adjacent selected rows from swapping with each other. The last row, and the row above a
+			// fixed one, stay put.
 			for (int i = listViewFilterLevelList.SelectedItems.Count - 1;
 				 i >= 0; i--)
 			{
 				ListViewItem item = listViewFilterLevelList.SelectedItems[i];
-				if (item.Index < listViewFilterLevelList.Items.Count - 1)
+				if (item.Index < listViewFilterLevelList.Items.Count - 1 &&
+					(_fixedIndices == null || !_fixedIndices.Contains(item.Index + 1)))
 				{
 					var itemIndex = item.Index;
 					var moveDownButtonItem =item;
