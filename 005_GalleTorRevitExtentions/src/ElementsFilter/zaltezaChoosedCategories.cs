@@ -65,9 +65,8 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
             string filter = "";
             foreach (zaltezaChoosedCategoryGroupingField f in GroupingFields)
             {
-                // Id values are written into the filter unquoted, and only DBNull and string
-                // values produce a condition; any other type leaves a bare " AND " that breaks the
-                // expression.
+                // Id values are written into the filter unquoted; DBNull gives an "is null"
+                // condition and any other value is compared by its invariant text.
                 if (f.FieldName == GlobalConstants.Global_Id)
                 {
                     string filter1 = " AND ";
@@ -81,6 +80,10 @@ namespace GalleTor.Revit.Extentions.ElementsFilter
                     {
                         string gVal = val as string;
                         filter1 = filter1 + "[" + f.FieldName + "]=" + gVal;
+                    }
+                    else
+                    {
+                        filter1 = filter1 + "[" + f.FieldName + "]=" + System.Convert.ToString(val, System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     filter = filter + filter1;
