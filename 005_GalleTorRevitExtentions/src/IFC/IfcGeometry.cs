@@ -498,8 +498,8 @@ namespace GalleTor.Revit.Extentions.IFC
 					{
 						vector = eadgeVector;
 						// The first edge parallel to the known direction is taken as the run edge,
-						// and its length is removed once from the distinct lengths so the
-						// remaining ones are the section sizes.
+						// and its length is removed once from the distinct lengths, unless a
+						// section edge shares it, so the remaining ones are the section sizes.
 						var dists = allPointsPairs.Select(item => new {item, vect = item.GetVector()}).
 							Select(a => new {a, dist = a.item.GetDistance(3)}).
 							Where(a => VectorUtils.IsCollinearVectors(vector, a.a.vect, .001)).
@@ -508,9 +508,10 @@ namespace GalleTor.Revit.Extentions.IFC
 						firstPair = dists[0].item;
 						vector = (firstPair.Point1 - firstPair.Point0).Normalize();
 						var eadgeDist = dists[0].dist;
+						var sharedBySection = allPointsPairs.Any(p => Math.Abs(p.GetDistance(3) - eadgeDist) < 0.001 && !VectorUtils.IsCollinearVectors(vector, p.GetVector(), .001));
 						foreach (var distance in allDistances)
 						{
-							if (Math.Abs(distance - eadgeDist) < 0.001)
+							if (!sharedBySection && Math.Abs(distance - eadgeDist) < 0.001)
 							{
 								// Removal happens inside foreach, so the loop must break at once
 								// or the enumerator throws.
