@@ -72,6 +72,7 @@ namespace GalleTor.Revit.Extentions.InsertElements
             if (groupIds != null)
             {
                 List<FamilyInstance> vGroupElements = new List<FamilyInstance>();
+                Document doc = vgGroupElements.Count > 0 ? vgGroupElements[0]?.Document : null;
                 foreach (FamilyInstance fi in vgGroupElements)
                 {
                     if (fi != null && groupIds.Any(x => x == fi.Id.IntegerValue))
@@ -97,7 +98,7 @@ namespace GalleTor.Revit.Extentions.InsertElements
                             ElementId id = new ElementId(groupIds[i]);
                             if (id.IntegerValue != ElementId.InvalidElementId.IntegerValue)
                             {
-                                DocumentUtils.DeleteElement(vgGroupElements[0].Document, id);
+                                DocumentUtils.DeleteElement(doc, id);
                                 groupIds.RemoveAt(i);
                             }
                         }
