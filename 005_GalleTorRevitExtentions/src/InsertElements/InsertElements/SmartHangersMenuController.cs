@@ -160,9 +160,9 @@ namespace GalleTor.Revit.Extentions.InsertElements.InsertElements
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }
             finally
             {
