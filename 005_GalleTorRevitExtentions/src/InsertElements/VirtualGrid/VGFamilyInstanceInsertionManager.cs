@@ -137,8 +137,9 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
 								grid.BindToGroup(guid);
 							}
 						}
-						catch
+						catch (Exception ex)
 						{
+							MessageBoxUtilities.ShowMessage1(ex.Message, MessageBoxIcon.Error, true, false);
 						}
 
 						// Runs after the try block so the temporary floor never remains in the
@@ -240,8 +241,9 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
 								vgridMan.BindToGroup(guid);
 							}
 						}
-						catch
+						catch (Exception ex)
 						{
+							MessageBoxUtilities.ShowMessage1(ex.Message, MessageBoxIcon.Error, true, false);
 						}
 
 						if (gridFloor != null)
