@@ -40,11 +40,16 @@ namespace GalleTor.Revit.Extentions.InsertElements.VirtualGrid
                     // even when no wall is found.
                     pickedP = pickedData.GlobalPoint;
                     var documents = DocumentUtils.GetLinkedDocuments(uiDoc.Document);
-                    // The linked element id is tried against every linked document in turn and the
-                    // first match that is a wall wins, so the same id in two links can resolve to
-                    // the wrong model.
+                    var pickedLinkInstance = uiDoc.Document.GetElement(pickedData.ElementId) as RevitLinkInstance;
+                    Document pickedLinkDoc = pickedLinkInstance != null ? pickedLinkInstance.GetLinkDocument() : null;
+                    // The linked element id is looked up only in the document of the picked link
+                    // instance, and the first match that is a wall wins.
                     foreach (Document document in documents)
                     {
+                        if (pickedLinkDoc != null && !document.Equals(pickedLinkDoc))
+                        {
+                            continue;
+                        }
                         Element refEl = document.GetElement(pickedData.LinkedElementId);
                         if (refEl != null)
                         {
