@@ -149,7 +149,7 @@ namespace GalleTor.Revit.Extentions.MSProject
         }
         
         /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(DataType="integer")]
+        [System.Xml.Serialization.XmlElementAttribute()]
         public string ValueGUID {
             get {
                 return this.valueGUIDField;
