@@ -105,7 +105,7 @@ namespace GalleTor.Revit.Extentions.MappingUtilities.Controllers
         public override void DefaultColumnsInitialization()
         {
             // Without a grouping file name, or outside the parameter view, base columns are used.
-            if (string.IsNullOrEmpty(groupingFileName) || (!string.IsNullOrEmpty(groupingFileName) &&
+            if (string.IsNullOrEmpty(groupingFileName) || ParametersFileName == null || (!string.IsNullOrEmpty(groupingFileName) &&
                 !groupingFileName.Contains(ParametersFileName)))
             {
                 base.DefaultColumnsInitialization();
