@@ -132,11 +132,11 @@ namespace Tallenex.Revit.CutOpeningPro.OpeningUtils
 
 
                     // Only indexes below i are scanned, so a pair is tested only against pairs
-                    // earlier in the list. Pairs placed in an earlier group are not skipped here
-                    // and can be added to a second group.
+                    // earlier in the list. Pairs placed in an earlier group are skipped here.
                     for (int j = i - 1; j >= 0; j--)
                     {
                         ElementPair secondTuple = groupPairs[j];
+                        if (alreadyGrouped.Any(x => ElementPair.IsEqual(x, secondTuple))) continue;
 
                         try
                         {
@@ -428,10 +428,6 @@ namespace Tallenex.Revit.CutOpeningPro.OpeningUtils
                     Reference wallReference = null;
                     if (wallFace != null) wallReference = wallFace.Reference;
 
-                    // The originals are deleted before the new opening is placed; if placement
-                    // then fails, they stay deleted and only their data remains in the sub-pairs.
-                    allJoinedElements.DeleteElements(docManager.CurrentProjectDocument);
-
                     FamilyInstance newOpening = null;
 
                     // Without a host face the opening is placed as a level-hosted instance, and
@@ -456,6 +452,9 @@ namespace Tallenex.Revit.CutOpeningPro.OpeningUtils
 
                     if (newOpening != null)
                     {
+                        // The originals are deleted only once the new opening has been placed.
+                        allJoinedElements.DeleteElements(docManager.CurrentProjectDocument);
+
                         // A zero move is applied to the new instance; the code expects it to make
                         // the later parameter writes take effect.
                         ElementTransformUtils.MoveElement(docManager.CurrentProjectDocument, newOpening.Id, XYZ.Zero);
