@@ -19,7 +19,7 @@ namespace Tallenex.Revit.Extensions.Forms.GravityPointErrorReport
 
         public int OkCount { get; set; } = 1;
 
-        public List<AssemblyErrorLogItem> LogItems = GravityPointErrorLoger.LogItems;
+        public List<AssemblyErrorLogItem> LogItems = GravityPointErrorLoger.LogItems?.ToList();
 
         public GravityPointErrorLogerVM()
         {
@@ -44,7 +44,7 @@ namespace Tallenex.Revit.Extensions.Forms.GravityPointErrorReport
                     ProjectName = firstElem.GetProjectName();
                 }
                 CreatedUpdatedCount = LogItems.Count(x => x.TypeOfLogItem == ReportItemType.AssemblyCreated);
-                // Created items are counted first and then removed from the shared log list, so
+                // Created items are counted first and then removed from this copy of the log list, so
                 // the warning count below covers only the remaining entries.
                 LogItems.RemoveAll(x => x.TypeOfLogItem == ReportItemType.AssemblyCreated);
                 // Warnings are counted per distinct element id, so several entries for one element
