@@ -350,6 +350,7 @@ namespace GalleTor.Revit.Extentions.Utilities
             }
             catch
             {
+                new_fs = null;
             }
 
             return new_fs;
