@@ -90,7 +90,7 @@ namespace GalleTor.Revit.Extentions.Utilities
                 // rather than stacking on it.
                 if (_hiddenElements.Count > 0)
                 {
-                    UnhideHiddenElements(_hiddenElements);
+                    UnhideHiddenElementsTask(_hiddenElements);
                 }
                 // The collector is scoped to view.Id, so only elements visible in this view are
                 // candidates.
