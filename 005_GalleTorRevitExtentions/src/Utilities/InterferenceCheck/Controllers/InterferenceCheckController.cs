@@ -477,19 +477,35 @@ namespace GalleTor.Revit.Extentions.Utilities.InterferenceCheck.Controllers
                 var dgv = sender as DataGridView;
                 if (dgv != null)
                 {
-                    // The defaults go to the row with the current cell, not to the rows in e.
-                    var row = dgv.CurrentCell.OwningRow;
+                    // The defaults go to the rows in e. For the placeholder row they go to the row
+                    // being edited, and a row that already has a key is left as it is.
+                    for (int i = e.RowIndex; i < e.RowIndex + e.RowCount; i++)
+                    {
+                        var row = dgv.Rows[i];
+                        if (row.IsNewRow)
+                        {
+                            if (dgv.CurrentCell == null)
+                            {
+                                continue;
+                            }
+                            row = dgv.CurrentCell.OwningRow;
+                        }
+                        if (row.IsNewRow || Convert.ToString(row.Cells[InterferenceCheckConstants.Guid_FieldName].Value) != "")
+                        {
+                            continue;
+                        }
 
-                    // Each new rule gets its own key. It starts inactive, so a half-made rule is
-                    // never returned by the queries that filter on Active.
-                    row.Cells[InterferenceCheckConstants.Guid_FieldName].Value = Guid.NewGuid().ToString();
-                    row.Cells[InterferenceCheckConstants.Active_FieldName].Value = false;
+                        // Each new rule gets its own key. It starts inactive, so a half-made rule is
+                        // never returned by the queries that filter on Active.
+                        row.Cells[InterferenceCheckConstants.Guid_FieldName].Value = Guid.NewGuid().ToString();
+                        row.Cells[InterferenceCheckConstants.Active_FieldName].Value = false;
 
-                    var ruleParameterSet = new GalleTor.Revit.Extentions.Common.Serializations.RuleParameters.RuleParameterSet();
-                    // An empty list, not null, lets DeleteGroup and AddRuleParameter work on a new
-                    // rule right away.
-                    ruleParameterSet.RuleParameters = new List<Common.Serializations.RuleParameters.RuleParameter>();
-                    row.Cells[InterferenceCheckConstants.RuleParameterSet_FieldName].Value = ruleParameterSet;
+                        var ruleParameterSet = new GalleTor.Revit.Extentions.Common.Serializations.RuleParameters.RuleParameterSet();
+                        // An empty list, not null, lets DeleteGroup and AddRuleParameter work on a new
+                        // rule right away.
+                        ruleParameterSet.RuleParameters = new List<Common.Serializations.RuleParameters.RuleParameter>();
+                        row.Cells[InterferenceCheckConstants.RuleParameterSet_FieldName].Value = ruleParameterSet;
+                    }
                 }
             }
             catch (Exception ex)
