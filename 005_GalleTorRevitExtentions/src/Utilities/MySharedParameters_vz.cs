@@ -223,8 +223,8 @@ namespace GalleTor.Revit.Extentions.Utilities
                             bool NeedUpdate = false;
                             string sAddNotFoundCats = "";
                             // This is the same object as the list entry, not a copy, so replacing
-                            // Categories below changes the caller's definition to the missing
-                            // categories only.
+                            // Categories below changes the caller's definition to the bound and
+                            // missing categories.
                             Definition tParamDef = paramDef;
 
                             var pCatsNotFound = app.Application.Create.NewCategorySet();
@@ -245,11 +245,12 @@ namespace GalleTor.Revit.Extentions.Utilities
 
                                 try
                                 {
+                                    foreach (Category cat in pCatsBinded[paramDef.Name])
+                                        pCatsNotFound.Insert(cat);
                                     tParamDef.Categories = pCatsNotFound;
 
-                                    // Only the missing categories are bound. The existing binding
-                                    // is not merged, so it depends on the insert keeping
-                                    // categories already bound.
+                                    // The missing categories are bound together with those
+                                    // already bound, since the binding is replaced as a whole.
                                     OK = InsertParameterBindings(app, oDocument, oDefGroup, tParamDef);
                                     NewParameterIsCreated = true;
                                 }
@@ -389,6 +390,9 @@ namespace GalleTor.Revit.Extentions.Utilities
                 RetValue = app.ActiveUIDocument.Document.ParameterBindings.Insert(def, binding, paramDef.ParameterGroup);
             else
                 RetValue = doc.ParameterBindings.Insert(def, binding, paramDef.ParameterGroup);
+
+            if (!RetValue)
+                RetValue = (doc ?? app.ActiveUIDocument.Document).ParameterBindings.ReInsert(def, binding, paramDef.ParameterGroup);
 
             return RetValue;
         }
