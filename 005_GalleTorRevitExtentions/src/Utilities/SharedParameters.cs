@@ -118,9 +118,8 @@ namespace GalleTor.Revit.Extentions.Utilities {
                     myDefinitionGroup = myDefinitionGroups[GroupName];
                 }
 
-                // Pre-seeded for each requested name. The iterator below indexes these without
-                // ContainsKey, so a name bound in the document under the other kind (instance
-                // versus type) throws and ends the whole method.
+                // Pre-seeded for each requested name. The iterator below skips a binding whose
+                // kind (instance versus type) has no entry for that name.
                 Dictionary<string, CategorySet> InstanceCategories = new Dictionary<string, CategorySet>();
                 Dictionary<string, CategorySet> TypeCategories = new Dictionary<string, CategorySet>();
                 Dictionary<string, Dictionary<int, InstanceBinding>> InstanceBindingList = new Dictionary<string, Dictionary<int, InstanceBinding>>();
@@ -150,7 +149,7 @@ namespace GalleTor.Revit.Extentions.Utilities {
                     string bindingName = definition.Name;
 
                     if (paramDefs.ContainsKey(bindingName)) {
-                        if (binding is InstanceBinding) {
+                        if (binding is InstanceBinding && InstanceCategories.ContainsKey(bindingName)) {
                             InstanceBinding instanceBinding = (InstanceBinding)binding;
                             foreach (Category bindingCategory in instanceBinding.Categories) {
                                 if (!InstanceCategories[bindingName].Contains(bindingCategory))
@@ -160,7 +159,7 @@ namespace GalleTor.Revit.Extentions.Utilities {
                             // iteration order.
                             InstanceBindingList[bindingName][InstanceBindingList[bindingName].Count] = instanceBinding;
                             InstanceBindingDefinitionList[bindingName][InstanceBindingDefinitionList[bindingName].Count] = definition;
-                        } else if (binding is TypeBinding) {
+                        } else if (binding is TypeBinding && TypeCategories.ContainsKey(bindingName)) {
                             TypeBinding typeBinding = (TypeBinding)binding;
                             foreach (Category bindingCategory in typeBinding.Categories) {
                                 if (!TypeCategories[bindingName].Contains(bindingCategory))
@@ -868,13 +867,14 @@ namespace GalleTor.Revit.Extentions.Utilities {
                         return;
 
                     // Categories are inserted into the binding object taken from the document,
-                    // with no ReInsert. VariesAcrossGroups is not set on this path.
+                    // then written back with ReInsert. VariesAcrossGroups is not set on this path.
                     var ebin = existedParam.BindingType as ElementBinding;
 
                     foreach (var c in categories) {
                         if(!ebin.Categories.Contains(c))
                             ebin.Categories.Insert(c);
                     }
+                    document.ParameterBindings.ReInsert(existedParam.DefinitionInfo, ebin);
                 } else {
                     CategorySet cats = GeneralUtils.ConvertToSet(categories);
                     // An empty CategorySet is skipped, so no binding with zero categories is
