@@ -25,7 +25,7 @@ namespace GalleTor.Tests.Extentions
             new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
                 .Where(f => f.Symbol.Family.Name.Contains("Face Opening")).OrderBy(f => ((LocationPoint)f.Location).Point.X).ToList();
 
-        // O6 on openings-cutjoin.xml: the openings of the pipes 201 (x 5) and 202 (x 6), round 0.5 ft, are joined into one
+        // On openings-cutjoin.xml: the openings of the pipes 201 (x 5) and 202 (x 6), round 0.5 ft, are joined into one
         // rectangular opening 1.5 x 0.5 ft centred at x 5.5 that covers both join outlines; the originals are its sub-pairs and
         // the opening of 203 stays. Unjoining places the two round openings again and drops the joined pair.
         [Fact]
@@ -72,7 +72,7 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
-        // O1 on openings-cutjoin-report.html: the report is picked and handed to MepHtmlParser's WebBrowser, which has no
+        // On openings-cutjoin-report.html: the report is picked and handed to MepHtmlParser's WebBrowser, which has no
         // browser engine under Mono, so nothing is read and the model is left as it was.
         [Fact]
         public void ReportReadThroughTheBrowserGivesNothing()
@@ -88,7 +88,7 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
-        // O9 on the pairs of the pipes 201, 202 and 203 through the wall 101 as the analysis gives them: grouped by host and by
+        // On the pairs of the pipes 201, 202 and 203 through the wall 101 as the analysis gives them: grouped by host and by
         // the cutters' category (201, 202 without a system are "other pipes", rectangular openings only; 203 hydronic, round
         // or rectangular); the grid's table gets the openings' columns and a pair guid per row, and the rows give the pairs
         // back; the read form keeps only its predefined parameters.
@@ -141,7 +141,7 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
-        // C4, the line against the host's faces and the opening size of an oblique pass, as the XML start uses them on
+        // The line against the host's faces and the opening size of an oblique pass, as the XML start uses them on
         // openings.xml: the pipe 203 (OD 0.552 ft) crosses the wall 101 (t 0.984 ft) at 45° in plan, rising 1 in 4; its
         // line meets the wall's faces at y -t/2 and t/2, and its round opening is D = OD·√2 + t (the pass's width on a face
         // plus its run across the wall), at the middle of the pass.
@@ -167,7 +167,7 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
-        // C4, the change types and their colours, on a revision of openings-cutjoin.xml's openings: the pipe 201 moved 1 ft
+        // The change types and their colours, on a revision of openings-cutjoin.xml's openings: the pipe 201 moved 1 ft
         // up gives its pair "Change position", orange in the tree and the grid's "changed" colour; the pair of 202 stays
         // unchanged (black, no change); the pipe 203, widened and moved clear of its wall, gives "Delete".
         [Fact]
@@ -204,7 +204,7 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
-        // C4, the dampers' persistence: a damper's info kept on the project information is read back by uid and by id
+        // The dampers' persistence: a damper's info kept on the project information is read back by uid and by id
         // from the document, and removed again.
         [Fact]
         public void DamperInfoKeptOnTheProject()

@@ -10,7 +10,7 @@ namespace GalleTor.Tests.Extentions
 {
     public class CutOpeningStructDamperTests
     {
-        // O7 on openings-struct.xml: the door (301, 900x2100) gets an opening of the picked door-category type in its
+        // On openings-struct.xml: the door (301, 900x2100) gets an opening of the picked door-category type in its
         // wall, sized to it, and the pair is kept; a second run changes nothing; the door moved 2 ft, the opening follows.
         [Fact]
         public void StructuralOpeningSizedToTheDoorFollowsIt()
@@ -48,7 +48,7 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
-        // O7 on openings-struct-window.xml: the window gets one window-category opening in the wall behind it; a second
+        // On openings-struct-window.xml: the window gets one window-category opening in the wall behind it; a second
         // run doesn't take that opening, paired as it is, for a window: nothing is paired or placed again.
         [Fact]
         public void WindowCategoryOpeningNotTakenForAWindow()
@@ -65,7 +65,7 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
-        // O8 on openings-dampers.xml: FD1 (301) of the type 600x400 takes the mapped 400x300, FD2 (302) 1 ft off the
+        // On openings-dampers.xml: FD1 (301) of the type 600x400 takes the mapped 400x300, FD2 (302) 1 ft off the
         // wall's mid-plane is moved onto it, FD3 (303), right from the start, is not reported; the pairs are kept. Run
         // again, FD2's stored point is taken up; then a run finds nothing changed and keeps each pair with its damper's
         // two ducts once.

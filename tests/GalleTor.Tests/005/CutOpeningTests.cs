@@ -10,7 +10,7 @@ namespace GalleTor.Tests.Extentions
 {
     public class CutOpeningTests
     {
-        // O2 (as the report's analysis runs it) and the pairs' storage (J4) on cutopening.xml: the pipe crossing the wall
+        // The pairs checked against the model (as the report's analysis runs it) and their storage on cutopening.xml: the pipe crossing the wall
         // keeps its pair, with its round
         // section (0.5 ft outside, 0.4 ft diameter) and the insertion point in the middle of the wall; the pipe running
         // in the wall along it is left out as parallel. The kept pair is stored in DataStorage and read back.

@@ -33,7 +33,7 @@ namespace GalleTor.Tests.Extentions
             return leftOut;
         }
 
-        // O5, O2, O3 through the command: one opening per pair on the crossed face of the host model, sized from the
+        // Openings from XML through the command: one opening per pair on the crossed face of the host model, sized from the
         // MEP section (round pipe D = outside diameter; duct b = height, h = width, as AddOpeningInWall swaps them;
         // the exported pair its stored sizes), Depth the host's thickness, the oblique pipe's D widened as
         // GetWHRecalculated computes (45° in plan: 2·√2·r + t); the parallel pipe left out with its reason; the
@@ -71,7 +71,7 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
-        // O4: the pipe moved 2 ft along the wall; its stored pair is found changed in position, the revision moves
+        // The pipe moved 2 ft along the wall; its stored pair is found changed in position, the revision moves
         // the opening to the new crossing (the mean of the face hits, in the wall's middle) and keeps the pairs; the
         // exported pair, whose duct is not in this model, is deleted with its opening; the pair is kept with the pipe's
         // new line, so a second revision changes nothing.

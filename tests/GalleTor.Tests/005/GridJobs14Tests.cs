@@ -19,7 +19,7 @@ using Xunit;
 namespace GalleTor.Tests.Extentions
 {
     /// <summary>
-    /// Issue 14's jobs started from the BID grid on the doors of tests/data/gridjobs.xml: Sort &amp; Mark, type
+    /// Jobs started from the BID grid on the doors of tests/data/gridjobs.xml: Sort &amp; Mark, type
     /// naming, formula values and the drawn table; the dialogs are answered through TestHost.Fill.
     /// </summary>
     public class GridJobs14Tests

@@ -18,7 +18,7 @@ namespace GalleTor.Tests.Extentions
         static bool Runs(Curve c, XYZ a, XYZ b) =>
             c.GetEndPoint(0).IsAlmostEqualTo(a) && c.GetEndPoint(1).IsAlmostEqualTo(b) || c.GetEndPoint(0).IsAlmostEqualTo(b) && c.GetEndPoint(1).IsAlmostEqualTo(a);
 
-        // O10: the placeholders of ifc.xml, read from their solids: 40 a cylinder 0.5 ft across, 10 ft along X at z 12.25
+        // The placeholders of ifc.xml, read from their solids: 40 a cylinder 0.5 ft across, 10 ft along X at z 12.25
         // (152 mm, to the mm); 41 a box 8 × 1 × 0.5 ft (300 × 150 mm, ducts to 10 mm); 42 an 8-sided prism 1 ft
         // across (300 mm); 43 a box in Pipes, rectangular, for which no pipe type is listed; 44 a DirectShape box
         // 0.8 × 6 × 0.4 ft along Y (240 × 120 mm). The pipe and the ducts
@@ -68,7 +68,7 @@ namespace GalleTor.Tests.Extentions
             }
         }
 
-        // U4: the wall of profiles.xml, (0,0)-(12,0), 0.5 ft wide, z -0.5 to 10, with a door 3 × 7 at x 3 and a window
+        // The wall of profiles.xml, (0,0)-(12,0), 0.5 ft wide, z -0.5 to 10, with a door 3 × 7 at x 3 and a window
         // 4 × 4 at x 8, z 3. Its exterior face (y 0.25) has an inner loop per opening. With the inserts deleted in a
         // sub-transaction the face has none, and the outer profile is its rectangle; the rollback brings them back.
         // Seen from the exterior (+Y), x 12 is on the left; the model is sorted along -X, as the code expects.
@@ -105,7 +105,7 @@ namespace GalleTor.Tests.Extentions
             t.RollBack();
         }
 
-        // U5: a 2 × 2 × 2 box turned 90° about Z (facing +X), against a segment through it, one
+        // A 2 × 2 × 2 box turned 90° about Z (facing +X), against a segment through it, one
         // beside it and one above it; the hit of the segment through is where it enters the box.
         [Fact]
         public void SegmentThroughBesideAndAboveBox()
