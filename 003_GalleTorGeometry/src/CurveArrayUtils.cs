@@ -371,9 +371,9 @@ namespace GalleTor.Geometry
 
             ProceedLinesData pld = new ProceedLinesData(tunbundLines);
 
-            var sss = pld.GetLinesContinuos();
+            var continuousLines = pld.GetLinesContinuos();
 
-            return sss;
+            return continuousLines;
         }
 
         /// <summary>
@@ -591,10 +591,10 @@ namespace GalleTor.Geometry
 
             ProceedLinesData pld = new ProceedLinesData(tunbundLines);
 
-            var sss = pld.GetLinesContinuos();
+            var continuousLines = pld.GetLinesContinuos();
 
             // Only the first continuous chain is returned. An empty result makes this index throw.
-            return sss[0];
+            return continuousLines[0];
         }
 
 

@@ -1123,9 +1123,9 @@ namespace GalleTor.Revit.Extentions.CalculateValue
 
             if (elementAndFormulasDicrionary != null && elementAndFormulasDicrionary.Count > 0)
             {
-               Dictionary<Element, object> nnn = CalculateFormulaForElements(_doc, pathForFormulaCheckFamily, mainParameter, this, elementAndFormulasDicrionary, false);
+               Dictionary<Element, object> calculatedValues = CalculateFormulaForElements(_doc, pathForFormulaCheckFamily, mainParameter, this, elementAndFormulasDicrionary, false);
 
-               if (nnn != null && nnn.Count > 0)
+               if (calculatedValues != null && calculatedValues.Count > 0)
                {
                   if (startTransaction)
                   {
@@ -1136,7 +1136,7 @@ namespace GalleTor.Revit.Extentions.CalculateValue
 
                   try
                   {
-                     foreach (var item in nnn)
+                     foreach (var item in calculatedValues)
                      {
                         if (item.Key != null && item.Value != null)
                         {

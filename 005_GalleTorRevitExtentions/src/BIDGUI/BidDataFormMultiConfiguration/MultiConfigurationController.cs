@@ -376,12 +376,12 @@ namespace GalleTor.Revit.Extentions.BIDGUI.BidDataFormMultiConfiguration
                 cb.Items.Clear();
                 // Only "sp_" files are listed. The matching "sg_" grouping file shares the same
                 // name.
-                DataTable window1 = GetSavedConfigurations("sp_", category, configDefaultName);
-                if (window1 != null)
+                DataTable savedConfigurations = GetSavedConfigurations("sp_", category, configDefaultName);
+                if (savedConfigurations != null)
                 {
                     // Binding can raise SelectedIndexChanged before ValueMember is set. The
                     // handler skips that case through IsLoaded and its DataRowView check.
-                    cb.DataSource = window1.DefaultView;
+                    cb.DataSource = savedConfigurations.DefaultView;
                     cb.DisplayMember = "Files";    // text to be displayed in UI
                     cb.ValueMember = "Value";    // value that's stored in the model
                 }
