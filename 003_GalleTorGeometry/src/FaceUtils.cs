@@ -60,7 +60,7 @@ namespace GalleTor.Geometry
             UV midpoint = min + 0.5 * (max - min);
             XYZ normal = f.ComputeNormal(midpoint);
 
-            return PointsDownwards(normal);
+            return PointsDownwards(normal, basis);
         }
 
         private static bool IsTopPlanarFace(Face f)
@@ -1222,12 +1222,16 @@ namespace GalleTor.Geometry
             foreach (GeometryObject oGeomObj in oGeom)
             {
                 var gi = oGeomObj as GeometryInstance;
+                if (gi == null)
+                    continue;
                 var instance = gi.SymbolGeometry as GeometryElement;
                 foreach (GeometryObject oObj in instance)
                 {
                     var oSo = oObj as Solid;
-                    // Only the first face of the first solid of each instance is read. Any
-                    // non-instance object or non-solid member throws, because the cast gives null.
+                    // Only the first face of the first solid with faces of each instance is read;
+                    // other objects and empty solids are passed over.
+                    if (oSo == null || oSo.Faces.IsEmpty)
+                        continue;
                     var oFace = oSo.Faces[0] as Face;
                     retVal = oFace.Reference;
                     break;

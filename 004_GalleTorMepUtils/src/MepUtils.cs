@@ -474,13 +474,19 @@ namespace GalleTor.MepUtils
                     }
                 }
                     
-                var result = pipe.Document.Create.NewTakeoffFitting(connector, pipe);
-                if (oldType != null)
+                try
                 {
-                    pi.PipeType = oldType;
-                    pi.MoveElement(XYZ.Zero);
+                    return pipe.Document.Create.NewTakeoffFitting(connector, pipe);
                 }
-                return result;
+                finally
+                {
+                    // The main gets its own type back even when the takeoff fails.
+                    if (oldType != null)
+                    {
+                        pi.PipeType = oldType;
+                        pi.MoveElement(XYZ.Zero);
+                    }
+                }
             }
             catch (Exception ex)
             {

@@ -28,9 +28,10 @@ namespace GalleTor.ElementUtils.CopyUtils
                  && string.Equals(System.IO.Path.GetExtension(fullPathToRvtFile), ".rvt", StringComparison.OrdinalIgnoreCase))
             {
                 _sourceDoc = _currentDoc.Application.OpenDocumentFile(fullPathToRvtFile);
+                return _sourceDoc != null;
             }
 
-            return _sourceDoc != null;
+            return false;
         }
 
         /// <summary>
@@ -140,8 +141,8 @@ namespace GalleTor.ElementUtils.CopyUtils
               copiedToOriginalElementMap
                 = new Dictionary<ElementId, ElementId>();
 
-            // Pairing is done by element name. Duplicate names throw in Add, and unnamed elements
-            // are skipped.
+            // Pairing is done by element name. Of elements sharing a name, the last one is paired,
+            // and unnamed elements are skipped.
             if (findMatchingElements)
             {
                 // Find matching elementsids 
@@ -157,7 +158,7 @@ namespace GalleTor.ElementUtils.CopyUtils
                     string name = elem.Name;
                     if (!string.IsNullOrEmpty(name))
                     {
-                        nameToOriginalIdMap.Add(name, id);
+                        nameToOriginalIdMap[name] = id;
                     }
                 }
 
@@ -170,7 +171,7 @@ namespace GalleTor.ElementUtils.CopyUtils
                     string name = elem.Name;
                     if (!string.IsNullOrEmpty(name))
                     {
-                        nameToCopiedIdMap.Add(name, id);
+                        nameToCopiedIdMap[name] = id;
                     }
                 }
 

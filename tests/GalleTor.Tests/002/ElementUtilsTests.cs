@@ -93,12 +93,18 @@ namespace GalleTor.Tests.ElementUtils
 
             Assert.Equal("Oak", InTransaction(doc, () => GalleTor.ElementUtils.MaterialUtils.MaterialUtils.CreateMaterial(doc, "Oak")).Name);
 
-            // Copying into another document keeps that document's type of the same name.
+            // Copying into another document keeps that document's type of the same name; of two walls named alike,
+            // the last is paired with its copy.
             var target = Model();
-            var map = TransfferBetweenProjects.DuplicateElementsAcrossDocuments(doc, new List<ElementId> { new ElementId(13) }, target, true);
+            var map = TransfferBetweenProjects.DuplicateElementsAcrossDocuments(doc, new List<ElementId> { new ElementId(11), new ElementId(13) }, target, true);
             var copy = (Wall)target.GetElement(map[new ElementId(13)]);
             Assert.Equal(10, copy.GetTypeId().IntegerValue);
-            Assert.False(new TransfferBetweenProjects(doc).SetSourceDocument(TestHost.Data("missing.rvt")));
+            // A missing file opens nothing, even after a source was opened.
+            var source = System.IO.Path.Combine(TestHost.TempFolder(), "source.rvt");
+            System.IO.File.Copy(TestHost.Data("elements.xml"), source);
+            var transfer = new TransfferBetweenProjects(doc);
+            Assert.True(transfer.SetSourceDocument(source));
+            Assert.False(transfer.SetSourceDocument(TestHost.Data("missing.rvt")));
         }
 
         [Fact]

@@ -97,6 +97,8 @@ namespace GalleTor.Tests.Geometry
             var face = FaceUtils.GetBiggestFaceByDirection(floor, XYZ.BasisX);
             Assert.Equal(6, face.Area, 9);
             Assert.Equal(4, face.Origin.X, 9);
+            // With X taken for up, the wall's face looking along -X is a bottom face.
+            Assert.True(FaceUtils.IsBottomFace(FaceUtils.GetBiggestFaceByDirection(wall, -XYZ.BasisX), XYZ.BasisX));
 
             // The wall face nearest to a room point in front of it, on a line through the insertion point.
             XYZ insertion = new XYZ(5, 0, 3);

@@ -105,7 +105,8 @@ namespace GalleTor.Tests.MepUtils
         public void AddFittingsChoosesByConnectorsAngleAndSize()
         {
             var doc = Model();
-            FamilyInstance elbow = null, inLine = null, transition = null, noTee = null;
+            FamilyInstance elbow = null, inLine = null, transition = null, noTee = null, takeoff = null;
+            PipeType tap = null;
             InTransaction(doc, () =>
             {
                 NewPipe(doc, new XYZ(0, 20, 0), new XYZ(5, 20, 0));
@@ -121,7 +122,14 @@ namespace GalleTor.Tests.MepUtils
                 // Where the routing preferences give no junction, the three pipes stay as they are.
                 Standard(doc).RoutingPreferenceManager.RemoveRule(RoutingPreferenceRuleGroupType.Junctions, 0);
                 noTee = AddFittings(doc, Junction);
+                // A takeoff that can't be placed, along the main, leaves the main of a tap type with that type.
+                tap = (PipeType)Standard(doc).Duplicate("Tap");
+                tap.RoutingPreferenceManager.PreferredJunctionType = PreferredJunctionType.Tap;
+                PipeOf(doc, 31).PipeType = tap;
+                takeoff = FittingUtils.NewTakeoffFitting(PipeOf(doc, 31).ConnectorManager.Lookup(1), PipeOf(doc, 32));
             });
+            Assert.Null(takeoff);
+            Assert.Equal(tap.Id, PipeOf(doc, 31).PipeType.Id);
             Assert.True(ElbowUtils.IsElbow(elbow));
             Assert.Null(inLine);
             Assert.Equal(PartType.Transition, PartTypeUtils.GetPartType(transition));

@@ -100,6 +100,8 @@ namespace GalleTor.Tests.Extentions
                 var doc = host.Document;
                 Element wall = doc.GetElement(new ElementId(101));
                 var pairs = new[] { 201, 202, 203 }.Select(i => new ElementPair(doc.GetElement(new ElementId(i)), wall)).ToList();
+                // The host's file name as a report gives it, the host in the current project.
+                pairs.ForEach(p => p.HostElement.RvtFileName = "openings-cutjoin.rvt");
                 new ModelDataAnalyzer(host.UiApp, true).GetModelData(ref pairs);
                 Assert.Equal(3, pairs.Count);
                 pairs.ForEach(p => p.CuttingElement.ElementCategory = Constants.GetElementCategoryEnumByPelreLiaCutElement(p));

@@ -67,8 +67,8 @@ namespace GalleTor.Tests.Extentions
 
         // On openings-dampers.xml: FD1 (301) of the type 600x400 takes the mapped 400x300, FD2 (302) 1 ft off the
         // wall's mid-plane is moved onto it, FD3 (303), right from the start, is not reported; the pairs are kept. Run
-        // again, FD2's stored point is taken up; then a run finds nothing changed and keeps each pair with its damper's
-        // two ducts once.
+        // again, nothing is changed and each pair keeps its damper's two ducts once. With the wall's type no longer
+        // mapped, each damper's type is invalid and ends its check: FD2, moved off again, stays where it is.
         [Fact]
         public void DamperOfWrongTypeAndPositionFixed()
         {
@@ -81,10 +81,20 @@ namespace GalleTor.Tests.Extentions
                 Assert.True(((LocationPoint)doc.GetElement(new ElementId(302)).Location).Point.IsAlmostEqualTo(new XYZ(20, 0, 7)));
                 Assert.Equal(new[] { 301, 302, 303 }, DampersCollection.ReadElementPairCollectionForDocument(doc).Select(p => p.Id).OrderBy(i => i).ToArray());
 
-                host.Run(new DamperChangesCommand());
                 Assert.Equal(Result.Succeeded, host.Run(new DamperChangesCommand()));
                 Assert.Equal("3 dampers kept, 0 changed ().", host.Message);
                 Assert.All(DampersCollection.ReadElementPairCollectionForDocument(doc), p => Assert.Equal(3, p.CuttingElements.Count));
+
+                using (var t = new Transaction(doc, "unmapped wall type, FD2 off the wall"))
+                {
+                    t.Start();
+                    doc.GetElement(new ElementId(10)).Name = "Concrete 200";
+                    ElementTransformUtils.MoveElement(doc, new ElementId(302), new XYZ(0, 1, 0));
+                    t.Commit();
+                }
+                Assert.Equal(Result.Succeeded, host.Run(new DamperChangesCommand()));
+                Assert.Equal("3 dampers kept, 3 changed (301: InvalidChangeType, 302: InvalidChangeType, 303: InvalidChangeType).", host.Message);
+                Assert.True(((LocationPoint)doc.GetElement(new ElementId(302)).Location).Point.IsAlmostEqualTo(new XYZ(20, 1, 7)));
             }
         }
     }

@@ -173,11 +173,16 @@ namespace GalleTor.Tests.VentmasterImporter
 
                 var familyDoc = new Autodesk.Revit.ApplicationServices.Application().NewFamilyDocument(
                     Path.Combine(Path.GetDirectoryName(typeof(TestHost).Assembly.Location), "library", "AHU.rft"));
+                // A file of the user's under the drawing's name beside the archive is left as it was.
+                var mine = Path.Combine(Path.GetDirectoryName(rv5), ahu.DxfFullName);
+                Directory.CreateDirectory(Path.GetDirectoryName(mine));
+                File.WriteAllText(mine, "mine");
                 using (var t = new Transaction(familyDoc, "link"))
                 {
                     t.Start();
                     Assert.NotNull(VentmasterFileDataService.Service.LoadAhuDxf(rv5, ahu.DxfFullName, ImportUnit.Millimeter, familyDoc));
                 }
+                Assert.Equal("mine", File.ReadAllText(mine));
             }
             finally
             {

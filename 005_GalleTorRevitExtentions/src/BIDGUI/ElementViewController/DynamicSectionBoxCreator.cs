@@ -385,10 +385,9 @@ namespace GalleTor.Revit.Extentions.BIDGUI.ElementViewController
                                 }
                                 else
                                 {
-                                    // With no level above the highest selected one, 100 is used as
-                                    // the upper bound (99 after the shift below). This is an
-                                    // absolute elevation, not an offset from the selection.
-                                    minToNextLevel = 100;
+                                    // With no level above the highest selected one, the upper
+                                    // bound is 100 above it (99 after the shift below).
+                                    minToNextLevel = maxSelected + 100;
                                 }
 
                                 // Both bounds drop by 1 so the box starts just below the lowest

@@ -771,13 +771,13 @@ namespace GalleTor.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
                 {
                     foreach (var item in DocManager.AllDocumentsInfo)
                     {
-                        // tHost is taken from the first linked document that contains an element
-                        // with the host id. Once tHost is set, this check is skipped for the rest
-                        // of the documents.
+                        // tHost is taken from the first link instance of the host's own document;
+                        // a host in the current project has none. Once tHost is set, this check is
+                        // skipped for the rest of the documents.
                         if (oElementPair.HostElement != null && !string.IsNullOrEmpty(oElementPair.HostElement.RvtFileName) && item.document != null && tHost == null)
                         {
                             var h = CollectorUtils.GetElement(item.document, oElementPair.HostElement.Id);
-                            if (h != null)
+                            if (h != null && item.instance != null && item.document.Equals(oElementPair.HostElement.oElement?.Document))
                             {
                                 tHost = item.instance.GetTransform();
                             }

@@ -66,10 +66,10 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                     Common.Openings.ElementChangeType checkTypeResult= this.CheckType(docManager.CurrentProjectDocument, mappingConfig, connectedMEPCurves, ref newDamperFamilySymbol);
                     if (checkTypeResult !=Common.Openings.ElementChangeType.None)
                     {
-                        // When the connection result was InvalidChangeType or Delete, the type
-                        // result becomes the final pair state.
-                        if ( checkCuttingElementResult ==Common.Openings.ElementChangeType.InvalidChangeType 
-                            || checkCuttingElementResult == Common.Openings.ElementChangeType.Delete)
+                        // An InvalidChangeType or Delete from the type check becomes the final
+                        // pair state.
+                        if ( checkTypeResult ==Common.Openings.ElementChangeType.InvalidChangeType 
+                            || checkTypeResult == Common.Openings.ElementChangeType.Delete)
                         {
                             this.PairStateType = checkTypeResult;
                             return;
@@ -577,6 +577,7 @@ namespace GalleTor.Revit.Extentions.CutOpening.PersistenceData
                                                     if (MEP.DuctAccesories.Utilities.CheckIfPipeWillStillHaveSomeDistanceAfterDamperMove(mepCurveLine, accesoryMeanPoint, changeTypeDirection, damperLength))
                                                     {
                                                         ElementTransformUtils.MoveElement(this.oElement.Document, this.oElement.Id, moveAmout);
+                                                        this.InsertedPoint = new XYZPoint(accesoryMeanPoint);
                                                         if (this.ChangeTypes.Contains(Common.Openings.ElementChangeType.ChangePosition))
                                                         {
                                                             this.ChangeTypes.Remove(Common.Openings.ElementChangeType.ChangePosition);

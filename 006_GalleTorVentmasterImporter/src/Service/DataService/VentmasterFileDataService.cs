@@ -129,13 +129,13 @@ namespace GalleTor.VentmasterImporter.Service.DataService
         }
 
         /// <summary>
-        /// Extracts the named DXF next to the zip file, links it, then deletes the extracted copy
-        /// in all cases. Returns null when the entry is missing, escapes the folder, or linking
-        /// fails.
+        /// Extracts the named DXF into a new folder under the temp folder, links it, then deletes
+        /// the extracted copy and the folder in all cases. Returns null when the entry is missing,
+        /// escapes the folder, or linking fails.
         /// </summary>
         public ElementId LoadAhuDxf(string filePath, string dxfName, ImportUnit unit, Document doc)
         {
-            string zipPath = Path.GetDirectoryName(filePath);
+            string zipPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             string finalDxfPath = null;
             ElementId ahuTempId = null;
             try
@@ -147,15 +147,15 @@ namespace GalleTor.VentmasterImporter.Service.DataService
                     ZipArchiveEntry entry = archive.Entries.First(e => e.FullName == dxfName);
                     string basePath = Path.GetFullPath(zipPath + "\\");
                     // Resolving the full path collapses ".." segments so the prefix check below
-                    // catches entries that would extract outside the zip's folder.
+                    // catches entries that would extract outside that folder.
                     string targetPath = Path.GetFullPath(zipPath + "\\" + entry.FullName);
                     if (!targetPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
                     {
                         throw new IOException("The archive entry is outside of the target folder.");
                     }
                     finalDxfPath = targetPath;
-                    // Overwrites any existing file of the same name in that folder, and that file
-                    // is deleted again in finally.
+                    // The folder is new, so no file of the user's is overwritten or deleted in
+                    // finally.
                     Directory.CreateDirectory(Path.GetDirectoryName(finalDxfPath));
                     entry.ExtractToFile(finalDxfPath, true);
                 }
@@ -171,6 +171,7 @@ namespace GalleTor.VentmasterImporter.Service.DataService
                 // Runs even when extraction never happened; finalDxfPath is then null and
                 // File.Exists returns false, so nothing is removed.
                 RemoveFile(finalDxfPath);
+                try { Directory.Delete(zipPath, true); } catch { }
             }
 
             return ahuTempId;

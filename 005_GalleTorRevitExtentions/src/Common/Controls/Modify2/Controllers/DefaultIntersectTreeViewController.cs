@@ -62,7 +62,7 @@ namespace GalleTor.Revit.Extentions.Common.Controls.Modify2.Controllers
                     {
                         GalleTor.Revit.Extentions.Common.Controls.Modify3.Classes.TreeViewTag tag2;
                         ElementInfoCS ecs = row3["ZALTEZAElementHid"] as ElementInfoCS;
-                        if (ecs != null)
+                        if (ecs != null && ecs.Element != null)
                         {
                             string strFamilyName = "";
                             string strTypeName = "";
