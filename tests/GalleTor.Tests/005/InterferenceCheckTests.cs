@@ -85,11 +85,14 @@ namespace GalleTor.Tests.Extentions
                     TestHost.Pump(() => !Hidden(host, 101));
                     Assert.False(Hidden(host, 101) || Hidden(host, 202) || Hidden(host, 401));
 
-                    // the section box follows the node's rows: level 1's storey
+                    // the section box follows the node's rows: level 1's storey; above the top level (2, P2's), 100 ft
                     var view = (View3D)host.Document.ActiveView;
                     All<CheckBox>(form.elementBrowser.tableLayoutPanelTopControls).Single().Checked = true;
                     browser.treeView.SelectedNode = Find(root, "ID : 202");
-                    TestHost.Pump(() => view.IsSectionBoxActive && Math.Abs(view.GetSectionBox().Max.Z - 9) < 1e-6);
+                    TestHost.Pump(() => view.IsSectionBoxActive && Math.Abs(view.GetSectionBox().Min.Z - 9) < 1e-6);
+                    Assert.Equal(109, view.GetSectionBox().Max.Z, 6);
+                    browser.treeView.SelectedNode = Find(root, "ID : 102");
+                    TestHost.Pump(() => Math.Abs(view.GetSectionBox().Max.Z - 9) < 1e-6);
                     Assert.Equal(-1, view.GetSectionBox().Min.Z, 6);
                     Assert.Equal(9, view.GetSectionBox().Max.Z, 6);
                 }
