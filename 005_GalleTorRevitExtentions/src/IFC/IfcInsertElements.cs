@@ -409,6 +409,7 @@ namespace GalleTor.Revit.Extentions.IFC
                             var el = element as FamilyInstance;
                             if (el == null)
                             {
+                                elementTransaction.RollBack();
                                 continue;
                             }
 

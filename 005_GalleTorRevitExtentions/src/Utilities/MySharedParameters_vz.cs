@@ -107,8 +107,8 @@ namespace GalleTor.Revit.Extentions.Utilities
         }
         /// <summary>
         /// Sets the application's shared parameter file while it works and always restores the
-        /// previous file name in the finally block, even when it returns early. Every exception is
-        /// swallowed, so a caller cannot tell success from failure except by the message boxes.
+        /// previous file name in the finally block, even when it returns early or throws. An
+        /// exception reaches the caller, except one from rebuilding the default template's parameters.
         /// </summary>
         public static void CreateSharedParameters(UIApplication app, string FileName, string GroupName, Dictionary<string, Definition> paramDefs, Document oDocument = null, bool RecreateParameterList = true)
         {
@@ -317,9 +317,6 @@ namespace GalleTor.Revit.Extentions.Utilities
                 {
 
                 }
-            }
-            catch
-            {
             }
             finally
             {

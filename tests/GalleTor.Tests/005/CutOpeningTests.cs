@@ -46,6 +46,15 @@ namespace GalleTor.Tests.Extentions
                 var stored = ElementPairCollection.ReadElementPairCollectionForDocument(doc);
                 Assert.Equal(crossing.PairGuid, stored.Single().PairGuid);
                 Assert.Equal(201, stored.Single().CuttingElement.Id);
+
+                // With its wall deleted from the model, the pipe's pair is left out.
+                var lost = new List<ElementPair> { new ElementPair(doc.GetElement(new ElementId(201)), wall) };
+                t = new Transaction(doc, "delete wall");
+                t.Start();
+                doc.Delete(new ElementId(101));
+                t.Commit();
+                analyzer.GetModelData(ref lost);
+                Assert.Empty(lost);
             }
         }
     }

@@ -66,6 +66,13 @@ namespace GalleTor.Tests.Extentions
                 Assert.Equal(102 * mm, read(40).Dimention0, 9);
                 ConstantsIfc.ParameterSet = null;
             }
+
+            // One pick at a time: the DirectShape 44 is passed over, and 41 still becomes a duct.
+            using (var host = new TestHost(TestHost.Data("ifc.xml"), "44", "41"))
+            {
+                Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Run(new GalleTor.Revit.Extentions.Commands.IfcToDuctsCommand()));
+                Assert.Single(new FilteredElementCollector(host.Document).OfClass(typeof(Autodesk.Revit.DB.Mechanical.Duct)));
+            }
         }
 
         // The wall of profiles.xml, (0,0)-(12,0), 0.5 ft wide, z -0.5 to 10, with a door 3 × 7 at x 3 and a window

@@ -1264,9 +1264,9 @@ namespace GalleTor.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
             }
             else
             {
-                // With no host found, res stays true, so the pair counts as analyzed even though
-                // the reason is set to NotSupportedHost.
+                // With no host found, the pair is not analyzed and its reason is NotSupportedHost.
                 excludeReason = ExcludeReason.NotSupportedHost;
+                res = false;
             }
             return res;
         }
